@@ -1,0 +1,27 @@
+using UnityEngine;
+using Valvador;
+
+namespace BRIDEREN
+{
+	public class SC_FinalWarningPopup : NGUIPopup
+	{
+		public PopupState Open(bool isPossibleReward)
+		{
+			Find("Info/WarningMessage").SetActive(isPossibleReward);
+			Find("Info/ConfirmMessage").SetActive(!isPossibleReward);
+			
+			return ShowPopup();
+		}
+
+		protected override void OnFirstShow()
+		{
+		}
+
+		protected override void OnShow()
+		{
+		}
+	
+		
+		
+	}
+}

@@ -1,0 +1,79 @@
+using Valvador;
+using System.Collections;
+using UnityEngine;
+
+namespace BRIDEREN
+{
+	public class ScrollingGameRecord : UILayer
+	{
+		[SerializeField]
+		private UIScrollView scrollView;
+		private bool bScrolling;
+		private float scrollSize;
+
+		[SerializeField]
+		private float delay = 1.0f;
+
+		[SerializeField]
+		private float scrollSpeed = 0.3f;
+
+		public override UILayerTypes LayerType { get { return UILayerTypes.Default; } }
+
+		public void Init()
+		{
+			// Stops a pending pause so that it cannot turn scrolling back on after this reset.
+			StopCoroutine("PauseScroll");
+
+			bScrolling = false;
+
+			scrollView.Scroll(0f);
+			scrollView.ResetPosition();
+
+			var backObj = UIUtils.Find<UISprite>(scrollView.gameObject, "Logo");
+			var backObj2 = UIUtils.Find<UILabel>(scrollView.gameObject, "Name");
+			var backObj3 = UIUtils.Find<UILabel>(scrollView.gameObject, "Record");
+
+			// A negative value means the logo, name and record are wider than the panel. The
+			// overflow is how far the view must scroll.
+			scrollSize = scrollView.panel.width - (backObj.width + backObj2.width + backObj3.width);
+
+			// Scrolling runs only when the content overflows the panel.
+			bScrolling = scrollSize < 0;
+		}
+
+		private void Update()
+		{
+			if(bScrolling)
+			{
+				// When the clip offset reaches the overflow, the view pauses, jumps back to the
+				// start, pauses again and resumes.
+				if (scrollView.panel.clipOffset.x < Mathf.Abs(scrollSize))
+				{
+					scrollView.Scroll(Time.deltaTime * scrollSpeed);
+				}
+				else
+				{
+					// bScrolling is cleared at once inside the coroutine, so this starts only one
+					// pause.
+					StartCoroutine("PauseScroll");
+				}
+			}
+		}
+
+		IEnumerator PauseScroll()
+		{
+			bScrolling = false;
+
+			yield return new WaitForSeconds(delay);
+
+			scrollView.Scroll(0f);
+			scrollView.ResetPosition();
+
+			yield return new WaitForSeconds(delay);
+
+			bScrolling = true;
+
+			yield break;
+		}
+	}
+}

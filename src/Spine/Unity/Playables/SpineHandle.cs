@@ -1,0 +1,7 @@
+namespace Spine.Unity.Playables
+{
+	/// <summary>
+	/// Callback that receives a Spine animation Event.
+	/// </summary>
+	public delegate void SpineEventDelegate (Event e);
+}
