@@ -78,7 +78,7 @@ public static class I18nUtils {
     {
         switch(origin.cardType)
         {
-            case (CardType.Player):
+            case (CardType.NORMAL):
                 return origin.DisplayName;
             default:
                 return null;

@@ -1,8 +1,8 @@
 using Valvador;
 using BRIDEREN;
 using BRIDEREN.Ingame;
-using BRIDEREN.Ingame.FielderSimulator;
-using BRIDEREN.Ingame.RunnerSimulator;
+using static BRIDEREN.Ingame.FielderSimulator;
+using static BRIDEREN.Ingame.RunnerSimulator;
 using BRIDEREN.Simulation;
 using System.Collections;
 using System.Collections.Generic;

@@ -47,7 +47,7 @@ namespace BRIDEREN
                     this.bDragSendEvent = true;
                     if (onGestureDrag != null)
                     {
-                        onGestureDrag((this.delta < 0) ? GestureDirection.LEFT : GestureDirection.RIGHT);
+                        onGestureDrag((this.delta < 0) ? GestureDirection.Left : GestureDirection.Right);
                     }
 
                 }

@@ -43,7 +43,7 @@ namespace BRIDEREN
 
 		public void RefreshAll()
 		{
-			string inningFormat = (ingameState.Offense == HomeAway.Away) ? "common_topOfTheInning" : "common_bottomOfTheInning";
+			string inningFormat = (ingameState.Offense == HomeAway.AWAY) ? "common_topOfTheInning" : "common_bottomOfTheInning";
 			NGUIUtils.LocalizedText(Find<UILabel>("Inning"), inningFormat, new object[] { ingameState.Inning });
 			RefreshBS();
 			SetCount("O", 3, ingameState.Outs);

@@ -29,7 +29,7 @@ namespace BRIDEREN
 			string inning = ingameState.Inning.ToString();
 			// Joins the top/bottom label with offense or defense from the local user's side, for
 			// example "top" plus "offense" when the away side bats and the user is away.
-			string text = Localization.Get(ingameState.Offense == HomeAway.Away ? "ingame_topOfTheInning" : "ingame_bottomOfTheInning") + Localization.Get(ingameState.Offense == ingameState.User ? "ingame_offenseInning" : "ingame_defenseInning");
+			string text = Localization.Get(ingameState.Offense == HomeAway.AWAY ? "ingame_topOfTheInning" : "ingame_bottomOfTheInning") + Localization.Get(ingameState.Offense == ingameState.User ? "ingame_offenseInning" : "ingame_defenseInning");
 
 			var table = Find("Table");
 			UIUtils.Find<UILabel>(table, "Inning").text = inning;

@@ -876,7 +876,7 @@ namespace BRIDEREN
                 foreach (LineupType lineupType in this.lineupTypes)
                 {
                     // BULLPEN here means a player in no lineup at all.
-                    if (lineupType == LineupType.BULLPEN)
+                    if (lineupType == LineupType.NONE)
                     {
                         if (0 == player.lineupTypes.Count)
                             return true;

@@ -44,7 +44,7 @@ namespace BRIDEREN
 
         private void SetPopupType()
         {
-            if (popupType == ClanIntroPopupType.CLAN_INTRO)
+            if (popupType == ClanIntroPopupType.INTRO)
             {
                 Find<UILabel>("Info/Title_Line/Label").text = Localization.Get("Clan_ClanInfo_Txt03");
                 Find<UILabel>("Info/Input/Label").text = Localization.Get("Clan_ClanManage_TableTxt01");

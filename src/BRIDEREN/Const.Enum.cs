@@ -642,6 +642,9 @@ namespace BRIDEREN
     {
         NORMAL,
         OPERATION,
+        // 一括受取の対象（アイテム／選手カード）
+        ITEM,
+        PLAYER_CARD,
     }
 
     public enum LevelFilterType

@@ -17,7 +17,7 @@ namespace BRIDEREN {
         }
 
         protected override void OnShow() {
-            Find<UIInput>("Info/Id").onValidate = UIInput.OnValidate(UnicodeUtils.ValidateInput);
+            Find<UIInput>("Info/Id").onValidate = new UIInput.OnValidate(UnicodeUtils.ValidateInput);
             // Prefills the last id that logged in successfully.
             Find<UIInput>("Info/Id").value = PlayerPrefs.GetString("Dev-LoginId", string.Empty);
         }

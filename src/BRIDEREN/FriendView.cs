@@ -209,7 +209,7 @@ namespace BRIDEREN {
         /// holds, which may not be this instance.
         /// </summary>
         public void Show() {
-            UIManager.Instance.WaitForResponse(HttpApi.GetFriendViewData(FriendTab.ALL), (res) => {
+            UIManager.Instance.WaitForResponse(HttpApi.GetFriendViewData(FriendTab.ALL), (FriendViewResponse res) => {
                 UIManager.Instance.View<FriendView>().Show(res);
                 });
         }

@@ -59,7 +59,7 @@ namespace BRIDEREN
 			{
 				// During the GACHA step the shop info comes from the tutorial endpoint. Both
 				// branches route the result through the view held by UIManager.
-				UIManager.Instance.WaitForResponse(HttpApi.PostTutorialGachaInfos(), (res) =>
+				UIManager.Instance.WaitForResponse(HttpApi.PostTutorialGachaInfos(), (GachaProductRespone res) =>
 				{
 					UIManager.Instance.View<GachaShopView>().Show(res);
 				});
@@ -67,7 +67,7 @@ namespace BRIDEREN
 			}
 			else
 			{
-				UIManager.Instance.WaitForResponse(HttpApi.PostGachaInfos(), (res) =>
+				UIManager.Instance.WaitForResponse(HttpApi.PostGachaInfos(), (GachaProductRespone res) =>
 				{
 					UIManager.Instance.View<GachaShopView>().Show(res);
 				});

@@ -112,17 +112,17 @@ namespace BRIDEREN
 			ingameState = new IngameState();
 			ingameState.Initialize(simpleIngame, "NORMAL");
 
-			myTeam = (myHomeAway == HomeAway.Away) ? simpleIngame.awayTeam : simpleIngame.homeTeam;
-			myLineup = (myHomeAway == HomeAway.Away) ? ingameState.AwayLineup : ingameState.HomeLineup;
-			myLineupSkills = (myHomeAway == HomeAway.Away) ? simpleIngame.awayLineupSkillCodes : simpleIngame.homeLineupSkillCodes;
-			myDefaultTP = (myHomeAway == HomeAway.Away) ? simpleIngame.awayDefaultPower : simpleIngame.homeDefaultPower;
-			myLineupSkillTP = (myHomeAway == HomeAway.Away) ? simpleIngame.awayLineupSkillPower : simpleIngame.homeLineupSkillPower;
+			myTeam = (myHomeAway == HomeAway.AWAY) ? simpleIngame.awayTeam : simpleIngame.homeTeam;
+			myLineup = (myHomeAway == HomeAway.AWAY) ? ingameState.AwayLineup : ingameState.HomeLineup;
+			myLineupSkills = (myHomeAway == HomeAway.AWAY) ? simpleIngame.awayLineupSkillCodes : simpleIngame.homeLineupSkillCodes;
+			myDefaultTP = (myHomeAway == HomeAway.AWAY) ? simpleIngame.awayDefaultPower : simpleIngame.homeDefaultPower;
+			myLineupSkillTP = (myHomeAway == HomeAway.AWAY) ? simpleIngame.awayLineupSkillPower : simpleIngame.homeLineupSkillPower;
 
-			otherTeam = (myHomeAway == HomeAway.Away) ? simpleIngame.homeTeam : simpleIngame.awayTeam;
-			otherLineup = (myHomeAway == HomeAway.Away) ? ingameState.HomeLineup : ingameState.AwayLineup;
-			otherLineupSkills = (myHomeAway == HomeAway.Away) ? simpleIngame.homeLineupSkillCodes : simpleIngame.awayLineupSkillCodes;
-			otherDefaultTP = (myHomeAway == HomeAway.Away) ? simpleIngame.homeDefaultPower : simpleIngame.awayDefaultPower;
-			otherLineupSkillTP = (myHomeAway == HomeAway.Away) ? simpleIngame.homeLineupSkillPower : simpleIngame.awayLineupSkillPower;
+			otherTeam = (myHomeAway == HomeAway.AWAY) ? simpleIngame.homeTeam : simpleIngame.awayTeam;
+			otherLineup = (myHomeAway == HomeAway.AWAY) ? ingameState.HomeLineup : ingameState.AwayLineup;
+			otherLineupSkills = (myHomeAway == HomeAway.AWAY) ? simpleIngame.homeLineupSkillCodes : simpleIngame.awayLineupSkillCodes;
+			otherDefaultTP = (myHomeAway == HomeAway.AWAY) ? simpleIngame.homeDefaultPower : simpleIngame.awayDefaultPower;
+			otherLineupSkillTP = (myHomeAway == HomeAway.AWAY) ? simpleIngame.homeLineupSkillPower : simpleIngame.awayLineupSkillPower;
 
 			// Hides the in-game manager while the intro plays.
 			SingletonMonoBehaviour<Ingame.MgrIngame>.Instance.SetActive(false);
@@ -289,8 +289,8 @@ namespace BRIDEREN
 
 		void SetDefaultInfo()
 		{
-			Find<UILabel>("DefaultInfo/My/HomeAway/Label").text = myHomeAway == HomeAway.Away ? Localization.Get("ingame_ready_away") : Localization.Get("ingame_ready_home");
-			Find<UILabel>("DefaultInfo/Other/HomeAway/Label").text = myHomeAway == HomeAway.Away ? Localization.Get("ingame_ready_home") : Localization.Get("ingame_ready_away");
+			Find<UILabel>("DefaultInfo/My/HomeAway/Label").text = myHomeAway == HomeAway.AWAY ? Localization.Get("ingame_ready_away") : Localization.Get("ingame_ready_home");
+			Find<UILabel>("DefaultInfo/Other/HomeAway/Label").text = myHomeAway == HomeAway.AWAY ? Localization.Get("ingame_ready_home") : Localization.Get("ingame_ready_away");
 
 			SpriteStyles.LargeTeamLogo(Find<UISprite>("DefaultInfo/My/TeamLogo/Sprite"), myTeam.preferedTeam.Value, true);
 			SpriteStyles.LargeTeamLogo(Find<UISprite>("DefaultInfo/Other/TeamLogo/Sprite"), otherTeam.preferedTeam.Value, true);

@@ -36,7 +36,7 @@ namespace BRIDEREN
 		{
 			// Mode data is fetched from the server first; everything in Show_View depends on the
 			// response.
-			UIManager.Instance.WaitForResponse(HttpApi.GetModeBridge(), (res) => {
+			UIManager.Instance.WaitForResponse(HttpApi.GetModeBridge(), (ModeBridge res) => {
 				Show_View(res);
 			});
 		}

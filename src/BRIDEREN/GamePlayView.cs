@@ -366,7 +366,7 @@ namespace BRIDEREN
 				// a tactic, and also when both tactics succeeded, because each tactic is then
 				// shown on its own.
 				bool skipVs = defenseTactic == null && offenseTactic == null;
-				if (defenseTacticResult != null && offenseTacticResult != null && defenseTacticResult.status == TacticStatus.SUCCESS && offenseTacticResult.status == TacticStatus.SUCCESS)
+				if (defenseTacticResult != null && offenseTacticResult != null && defenseTacticResult.status == TacticStatus.NORMAL && offenseTacticResult.status == TacticStatus.NORMAL)
 				{
 					skipVs = true;
 					yield return interruptionLayer.ShowTactics(defenseTactic);

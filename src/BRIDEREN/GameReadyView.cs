@@ -123,7 +123,7 @@ namespace BRIDEREN
 		private void SetInfo()
 		{
 			GameObject gameObject = Find("My");
-			gameObject.Find<UILabel>("HomeAway/Label").text = ((overview.MyTeamHomeAway == HomeAway.Home) ? Localization.Get("ingame_ready_home") : Localization.Get("ingame_ready_away"));
+			gameObject.Find<UILabel>("HomeAway/Label").text = ((overview.MyTeamHomeAway == HomeAway.HOME) ? Localization.Get("ingame_ready_home") : Localization.Get("ingame_ready_away"));
 			SpriteStyles.LargeTeamLogo(gameObject.Find<UISprite>("TeamLogo/Sprite"), overview.MyTeam.preferedTeam.Value);
 			gameObject.Find<UILabel>("TP").text = overview.MyTeam.GetTeamPower(LineupType.STAR_CHALLENGE).ToString("N0");
 			gameObject.Find<UILabel>("TeamName").text = overview.MyTeam.name;
@@ -133,7 +133,7 @@ namespace BRIDEREN
 			UIManager.Instance.StartCoroutine(SetStartPitcher(gameObject.Find("StartPitcher"), overview.MyStartPitcher));
 
 			GameObject gameObject2 = Find("Other");
-			gameObject2.Find<UILabel>("HomeAway/Label").text = ((overview.OtherTeamHomeAway == HomeAway.Home) ? Localization.Get("ingame_ready_home") : Localization.Get("ingame_ready_away"));
+			gameObject2.Find<UILabel>("HomeAway/Label").text = ((overview.OtherTeamHomeAway == HomeAway.HOME) ? Localization.Get("ingame_ready_home") : Localization.Get("ingame_ready_away"));
 			SpriteStyles.LargeTeamLogo(gameObject2.Find<UISprite>("TeamLogo/Sprite"), overview.OtherTeam.preferedTeam.Value);
 			gameObject2.Find<UILabel>("TP").text = overview.OtherTeam.GetTeamPower(LineupType.STAR_CHALLENGE).ToString("N0");
 			gameObject2.Find<UILabel>("TeamName").text = overview.OtherTeam.name;

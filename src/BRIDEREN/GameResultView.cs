@@ -148,10 +148,10 @@ namespace BRIDEREN
             otherTeam = startParam.OtherTeam;
             // The line scores and lineups are mapped from home and away to mine and theirs, so
             // every later step works from the local team's point of view.
-            myLineScore = startParam.MyHomeAway == HomeAway.Away? ingameState.AwayLineScore : ingameState.HomeLineScore;
-            otherLineScore = startParam.MyHomeAway == HomeAway.Away ? ingameState.HomeLineScore : ingameState.AwayLineScore;
-            myLineup = startParam.MyHomeAway == HomeAway.Away ? ingameState.AwayLineup : ingameState.HomeLineup;
-            otherLineup = startParam.MyHomeAway == HomeAway.Away ? ingameState.HomeLineup : ingameState.AwayLineup;
+            myLineScore = startParam.MyHomeAway == HomeAway.AWAY? ingameState.AwayLineScore : ingameState.HomeLineScore;
+            otherLineScore = startParam.MyHomeAway == HomeAway.AWAY ? ingameState.HomeLineScore : ingameState.AwayLineScore;
+            myLineup = startParam.MyHomeAway == HomeAway.AWAY ? ingameState.AwayLineup : ingameState.HomeLineup;
+            otherLineup = startParam.MyHomeAway == HomeAway.AWAY ? ingameState.HomeLineup : ingameState.AwayLineup;
 
             SetWinLose();
 
@@ -305,8 +305,8 @@ namespace BRIDEREN
 
             // 홈런
             List<HomerunData> homerunInfos = new List<HomerunData>();
-            List<PlateAppearance> myHr = startParam.MyHomeAway == HomeAway.Away ? ingameState.AwayHR : ingameState.HomeHR;
-            List<PlateAppearance> otherHr = startParam.MyHomeAway == HomeAway.Away ? ingameState.HomeHR : ingameState.AwayHR;
+            List<PlateAppearance> myHr = startParam.MyHomeAway == HomeAway.AWAY ? ingameState.AwayHR : ingameState.HomeHR;
+            List<PlateAppearance> otherHr = startParam.MyHomeAway == HomeAway.AWAY ? ingameState.HomeHR : ingameState.AwayHR;
             
             foreach (PlateAppearance hr in myHr)
             {
@@ -438,7 +438,7 @@ namespace BRIDEREN
 
             // An away offense means the home run came in the top of the inning; a home offense
             // means the bottom.
-            if (hrData.hr.Offense == TeamOrigin.Away) 
+            if (hrData.hr.Offense == HomeAway.AWAY) 
                 innigTxt = "common_topOfTheInning";
             else
                 innigTxt = "common_bottomOfTheInning";

@@ -215,7 +215,7 @@ namespace BRIDEREN {
 		public void UpdateBattingStat(PaResult result) {
 			PaResultCode code = result.code;
 			// None results are ignored entirely, so neither the list nor the counts change.
-			if (code == PaResultCode.None) {
+			if (code == PaResultCode.NONE) {
 				return;
 			}
 			results.Add (result);
@@ -742,7 +742,7 @@ namespace BRIDEREN {
 		public void UpdatePitchingStat(PaResult result)
 		{
 			PaResultCode code = result.code;
-			if (code != PaResultCode.None)
+			if (code != PaResultCode.NONE)
 			{
 				if (PaResultCodeUtils.IsHR(code))
 				{
@@ -981,7 +981,7 @@ namespace BRIDEREN {
         /// </summary>
         public HitHand GetHitHand(PitchHand pitchHand) {
             if (hitHand == HitHand.SWITCH)
-                return pitchHand == PitchHand.RP? HitHand.LP: HitHand.RP;
+                return pitchHand == PitchHand.RIGHT? HitHand.LEFT: HitHand.RIGHT;
             else
                 return hitHand;
         }
@@ -999,7 +999,7 @@ namespace BRIDEREN {
         /// Replaces any earlier buff list and clears AdditionalBuff, so buffs never carry over from
         /// one plate appearance to the next. A null list becomes empty, which lets AddBuff work.
         /// </summary>
-        public void BeginPA(List<IngameBuff> buff, bool characteristicActive, float ppDebuff) {
+        public void BeginPA(List<IngameBuff> buff, bool characteristicActive, float ppDebuff = 0) {
             InPA = true;
             this.buff = buff ?? new List<IngameBuff>();
             IsCharacteristicActive = characteristicActive;

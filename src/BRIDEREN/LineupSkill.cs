@@ -71,7 +71,7 @@ namespace BRIDEREN
     public class LineupSkillDetail
     {
         public ConditionType type;
-        public object[] value;
+        public List<object> value;
         public int? min;
         public int? max;
     }

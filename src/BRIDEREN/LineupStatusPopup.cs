@@ -36,7 +36,7 @@ namespace BRIDEREN
             var grade = PlayerGrade.NORMAL;
             // Counts run over every grade from NORMAL through END_SECRET_SECOND_GOLD in enum
             // order, so each grade in that range needs a matching label.
-            while (grade <= PlayerGrade.END_SECRET_SECOND_GOLD) {
+            while (grade <= PlayerGrade.U_RARE) {
                 Find<UILabel>("Info/Grade/{0}/Count", PlayerGradeUtils.GetCode(grade)).text = this.players.FindAll(p => p.PlayerOrigin.grade == grade).Count.ToString();
                 grade++;
             }
@@ -51,7 +51,7 @@ namespace BRIDEREN
                 data.count = this.players.FindAll(p => p.PlayerOrigin.teamOrigin == value).Count;
 
                 // Every origin that is not Central goes to the Pacific list.
-                if (value.GetLeague() == League.Central) {
+                if (value.GetLeague() == League.CENTRAL) {
                     this.centralList.Add(data);
                 }
                 else {

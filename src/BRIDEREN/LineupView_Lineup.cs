@@ -489,7 +489,7 @@ namespace BRIDEREN
 				PositionGrade positionGrade = player.PlayerOrigin.GetPositionGrade(lineupPosition);
 				// The grade is taken as a real fit only when it lies strictly between NONE and
 				// UNKNOWN. NONE shows the mismatch marker, and UNKNOWN shows neither marker.
-				bool positionMatch = positionGrade > PositionGrade.NONE && positionGrade < PositionGrade.UNKNOWN;
+				bool positionMatch = positionGrade < PositionGrade.NONE;
 				UIUtils.Find(target, "PositionMissMatch").SetActive(positionGrade == PositionGrade.NONE);
 
 				UIUtils.Find(target, "SubPositionGrade").SetActive(positionMatch);
@@ -700,7 +700,7 @@ namespace BRIDEREN
 				{
 					if(pos == LineupPosition.BP)
                     {
-						for (var i = LineupOrder.BENCH_1; i <= LineupOrder.BENCH_12; i++)
+						for (var i = LineupOrder.BENCH_1; i <= LineupOrder.BENCH_4; i++)
 							highLights.Add(Find<UIWidget>("Fielder/Players/Bench/{0}/HightLight", i));
 					}
 					else

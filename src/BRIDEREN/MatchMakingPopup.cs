@@ -118,7 +118,7 @@ namespace BRIDEREN
             {
                 var param = new GameStartDataParam();
                 sync.SetReceived();
-                param.type = LeagueType.PvP;
+                param.type = LeagueType.RealtimeCommandBattle;
                 param.gameId = roomId;
                 param.pvpHost = pvpHost; 
                 param.sync = sync;

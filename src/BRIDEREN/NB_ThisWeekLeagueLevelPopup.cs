@@ -55,7 +55,7 @@ namespace BRIDEREN
       // Levels 6 to 10 also show an East or West badge taken from the prefecture.
       if (6 <= value && value <= 10)
       {
-        Find<UITexture>("Info/RegionStep/Step/EastWest").mainTexture = ResourceLoader.Instance.LoadFrom<Texture>("common", prefecture.GetEastNWest() == BattleJapanArea.Area.East ? "iconNB_Title_Step3_East" : "iconNB_Title_Step3_West");
+        Find<UITexture>("Info/RegionStep/Step/EastWest").mainTexture = ResourceLoader.Instance.LoadFrom<Texture>("common", prefecture.GetEastNWest() == EastNWest.EAST ? "iconNB_Title_Step3_East" : "iconNB_Title_Step3_West");
         Find("Info/RegionStep/Step/EastWest").SetActive(true);
       }
       else
@@ -139,7 +139,7 @@ namespace BRIDEREN
 
       if (6 <= value && value <= 10)
       {
-        Find<UITexture>("Info/RegionStep/Step/EastWest").mainTexture = ResourceLoader.Instance.LoadFrom<Texture>("common", prefecture.GetEastNWest() == BattleJapanArea.Area.East ? "iconNB_Title_Step3_East" : "iconNB_Title_Step3_West");
+        Find<UITexture>("Info/RegionStep/Step/EastWest").mainTexture = ResourceLoader.Instance.LoadFrom<Texture>("common", prefecture.GetEastNWest() == EastNWest.EAST ? "iconNB_Title_Step3_East" : "iconNB_Title_Step3_West");
         Find("Info/RegionStep/Step/EastWest").SetActive(true);
       }
       else

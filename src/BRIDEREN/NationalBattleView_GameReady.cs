@@ -155,7 +155,7 @@ namespace BRIDEREN
             {
                 Find<UITexture>("Title/RegionStep/Step/EastWest").mainTexture
                = SingletonMonoBehaviour<ResourceLoader>.Instance.LoadFrom<Texture>("common",
-                    overview.myPrefecture.GetEastNWest().Equals(EastWest.EAST) == true ? "iconNB_Title_Step3_East" : "iconNB_Title_Step3_West");
+                    overview.myPrefecture.GetEastNWest().Equals(EastNWest.EAST) == true ? "iconNB_Title_Step3_East" : "iconNB_Title_Step3_West");
                 Find("Title/RegionStep/Step/EastWest").SetActive(true);
             }
             else

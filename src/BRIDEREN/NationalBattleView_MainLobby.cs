@@ -254,7 +254,7 @@ namespace BRIDEREN
             // West from the prefecture.
             if (levelIndex >= 6 && levelIndex <= 10)
             {
-                Find<UITexture>("RegionStep/Step/EastWest").mainTexture = ResourceLoader.Instance.LoadFrom<Texture>("common", (nationalBattleTop.prefecture.GetEastNWest() == EastWest.EAST ? "iconNB_Title_Step3_East" : "iconNB_Title_Step3_West"));
+                Find<UITexture>("RegionStep/Step/EastWest").mainTexture = ResourceLoader.Instance.LoadFrom<Texture>("common", (nationalBattleTop.prefecture.GetEastNWest() == EastNWest.EAST ? "iconNB_Title_Step3_East" : "iconNB_Title_Step3_West"));
                 Find("RegionStep/Step/EastWest").SetActive(true);
             }
             else

@@ -55,7 +55,7 @@ namespace BRIDEREN
             // prefecture.
             if (levelIndex >= 6 && levelIndex <= 10)
             {
-                Find<UITexture>("Title/RegionStep/Step/EastWest").mainTexture = ResourceLoader.Instance.LoadFrom<Texture>("common", overview.myPrefecture.GetEastNWest() == EastWest.EAST ? "iconNB_Title_Step3_East" : "iconNB_Title_Step3_West");
+                Find<UITexture>("Title/RegionStep/Step/EastWest").mainTexture = ResourceLoader.Instance.LoadFrom<Texture>("common", overview.myPrefecture.GetEastNWest() == EastNWest.EAST ? "iconNB_Title_Step3_East" : "iconNB_Title_Step3_West");
                 Find("Title/RegionStep/Step/EastWest").SetActive(true);
             }
             else

@@ -300,7 +300,7 @@ namespace BRIDEREN {
     /// <param name="count"></param>
     public void SetTopBuff(LeagueOperationType buffType, bool isEnable, int count) {
       // Only these two buff types have indicators; any other type is ignored.
-      if(buffType == LeagueOperationType.OB_FACILITY) {
+      if(buffType == LeagueOperationType.ADD_FACILITY) {
         Find<UILabel>("Top/Buff/Grid/TeamFacility/Count").Text("League_manage_text20", count);
         Find("Top/Buff/Grid/TeamFacility").SetActive(isEnable);
       } else if(buffType == LeagueOperationType.IMPROVE_ROCKER) {

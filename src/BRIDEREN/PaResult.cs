@@ -29,7 +29,7 @@ namespace BRIDEREN {
         public List<Running> runnings;          // 주루
 
         [JsonProperty("s")]
-        public List<Substitution> substitutions;// 교체
+        public Substitution[] substitutions;// 교체
 
         [JsonProperty("a")]
         public List<AllowedRun> allowedRuns;    // 실점
@@ -71,13 +71,13 @@ namespace BRIDEREN {
         /// reads as called when no swing was made.
         /// </summary>
         public string GetResultText(bool batter = true) {
-            if (code == PaResultCode.None) {
+            if (code == PaResultCode.NONE) {
                 if (nonPa == NonPaResultCode.SB)
                     return Localization.Get(Fielding.CountPO(fieldings) == 0 ? "result_normal_steel" : "result_normal_steelFail");
                 return string.Empty;
             }
             if (code == PaResultCode.SO)
-                return LocalizationAttribute.GetLocalizedString(batting.swing == Swing.NONE ? PaResultText.SO_CALLED_STRIKE : PaResultText.SO_SWINGING_STRIKE);
+                return LocalizationAttribute.GetLocalizedString(batting.swing == Swing.NONE ? PaResultText.SO_LOOKING : PaResultText.SO_SWING);
             if (code == PaResultCode.HR) {
                 string key = string.Empty;
                 // The home-run text depends on runs batted in: 1 to 4 give solo through grand
@@ -95,7 +95,7 @@ namespace BRIDEREN {
         }
 
         public bool IsPositiveToOffense =>
-            code == PaResultCode.None ? (nonPa == NonPaResultCode.SB && Fielding.CountPO(fieldings) == 0) : code.IsPositiveToOffense();
+            code == PaResultCode.NONE ? (nonPa == NonPaResultCode.SB && Fielding.CountPO(fieldings) == 0) : code.IsPositiveToOffense();
 
         /// <summary>
         /// tacticResults is indexed by the HomeAway value, so the array must hold an entry for each

@@ -12,7 +12,7 @@ namespace BRIDEREN
       {
         switch(result.nonPa)
         {
-          case NonPaResultCode.SB: return Fielding.CountPO(result.fieldings) == 0 ? PaResultText.PO_SB : PaResultText.E_SB;
+          case NonPaResultCode.SB: return Fielding.CountPO(result.fieldings) == 0 ? PaResultText.SB : PaResultText.CS;
           case NonPaResultCode.PK: return PaResultText.PK;
           case NonPaResultCode.PB: return PaResultText.PB;
           case NonPaResultCode.WP: return PaResultText.WP;
@@ -23,7 +23,7 @@ namespace BRIDEREN
       IngamePosition? pos = result.batting != null ? result.batting.fielder: null;
       if(result.code == PaResultCode.SO)
       {
-        return result.batting.swing == Swing.NONE ? PaResultText.LOOKING_SO : PaResultText.SO; 
+        return result.batting.swing == Swing.NONE ? PaResultText.SO_LOOKING : PaResultText.SO_SWING; 
       }
       else if(pos != null)
       {

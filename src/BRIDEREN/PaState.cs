@@ -62,7 +62,7 @@ namespace BRIDEREN {
         /// B0 means the batter, taken from the offense's slot in batters; other runners sit one
         /// slot earlier in runners, so B1 maps to index 0. A value of 0 means the base is empty.
         /// </summary>
-        public int GetRunner(Runner runner) => runner == Runner.B0 ? batters[(int)offense] : runners[(int)runner - 1];
+        public int GetRunner(Runner runner) => runner == Runner.BR ? batters[(int)offense] : runners[(int)runner - 1];
         public bool IsRunnerExists(Runner runner) => GetRunner(runner) != 0;
         public PaInterruption GetInterruption(HomeAway homeAway) =>
             interruptions == null ? null : interruptions[(int)homeAway];

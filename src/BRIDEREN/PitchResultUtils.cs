@@ -34,7 +34,7 @@ namespace BRIDEREN
           {
             case Swing.BUNT: return PitchResult.BUNT_MISS;
             case Swing.NORMAL: return PitchResult.SWINGING_S;
-            default: return PitchLocationUtils.IsStrike(result.pitching.pitch.location) ? PitchResult.CALLED_S : PitchResult.B;
+            default: return PitchLocationUtils.IsStrike(result.pitching.pitch.location) ? PitchResult.LOOKING_S : PitchResult.B;
           }
       }
 

@@ -32,7 +32,17 @@ namespace BRIDEREN {
         /// <summary>
         /// 左
         /// </summary>
-        LEFT
+        LEFT,
+
+        /// <summary>
+        /// 右上
+        /// </summary>
+        RIGHT_UP,
+
+        /// <summary>
+        /// 左上
+        /// </summary>
+        LEFT_UP
 
     }
 

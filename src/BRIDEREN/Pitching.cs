@@ -1,4 +1,4 @@
-using BRIDEREN.Valvador.LitJson;
+using Valvador.LitJson;
 
 namespace BRIDEREN
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using BRIDEREN.Valvador.LitJson;
+using Valvador.LitJson;
 
 namespace BRIDEREN
 {
@@ -39,7 +39,7 @@ public class PlateAppearance
 	/// </summary>
 	public int B { get { return result.pitching == null ? 0 : result.pitching.balls; } } 
 	public int S { get { return result.pitching == null ? 0 : result.pitching.strikes; } }
-	public NonPaResultCode NonPaCode { get { return result.code == PaResultCode.NP ? result.nonPa : NonPaResultCode.NONE; } }
+	public NonPaResultCode NonPaCode { get { return result.code == PaResultCode.NONE ? result.nonPa : NonPaResultCode.NONE; } }
 	public PaResultCode Code { get { return result.code; } }
 	
 	// この打席後の走者状態

@@ -197,7 +197,7 @@ namespace BRIDEREN {
 			return gp;
 		}
 
-		public int GetPP(LineupPosition? lineupPosition) {
+		public int GetPP(LineupPosition? lineupPosition = null) {
 			return Calculate_PP(lineupPosition);
 		}
 
@@ -293,7 +293,7 @@ namespace BRIDEREN {
 
 		public bool LimitBreakMaterialAvailable {
 			get {
-				return this.status == PlayerStatus.NONE
+				return this.status == PlayerStatus.NORMAL
 				&& !this.PlayerOrigin.IsAnonymous
 				&& !this.locked
 				&& !this.IsPlaying;
@@ -302,7 +302,7 @@ namespace BRIDEREN {
 
 		public bool IsReleasable {
 			get {
-				return this.status == PlayerStatus.NONE
+				return this.status == PlayerStatus.NORMAL
 				&& !this.locked
 				&& !this.IsPlaying;
 			}
@@ -310,7 +310,7 @@ namespace BRIDEREN {
 
 		public bool IsValidTransferMaterial {
 			get {
-				return this.status == PlayerStatus.NONE
+				return this.status == PlayerStatus.NORMAL
 				&& !this.PlayerOrigin.IsAnonymous
 				&& !this.locked
 				&& !this.IsPlaying;

@@ -358,7 +358,7 @@ namespace BRIDEREN {
         [Batter, Localization("common_abilityType_batter_hit"),
         PlayerAbilityType(PlayerAbilityType.CONTACT)
         ]
-        CONTACT,
+        CONTACT = 1,
 
         /// <summary>
         ///        野手：選球眼
@@ -369,7 +369,7 @@ namespace BRIDEREN {
         [Batter, Localization("common_abilityType_batter_battingEye"),
         PlayerAbilityType(PlayerAbilityType.EYE)
         ]
-        EYE,
+        EYE = 3,
 
         /// <summary>
         /// <code>BatterAttribute</code>
@@ -379,7 +379,7 @@ namespace BRIDEREN {
         [Batter, Localization("common_abilityType_batter_power"),
         PlayerAbilityType(PlayerAbilityType.POWER)
         ]
-        POWER,
+        POWER = 2,
 
         /// <summary>
         /// <code>BatterAttribute</code>
@@ -389,7 +389,7 @@ namespace BRIDEREN {
         [Batter, Localization("common_abilityType_batter_running"),
         PlayerAbilityType(PlayerAbilityType.RUNNING)
         ]
-        RUNNING,
+        RUNNING = 4,
 
         /// <summary>
         ///        野手：守備
@@ -400,7 +400,7 @@ namespace BRIDEREN {
         [Batter, Localization("common_abilityType_batter_fielding"),
         PlayerAbilityType(PlayerAbilityType.B_FIELDING)
         ]
-        B_FIELDING,
+        B_FIELDING = 6,
 
         /// <summary>
         /// <code>PitcherAttribute</code>
@@ -410,7 +410,7 @@ namespace BRIDEREN {
         [Pitcher, Localization("common_abilityType_pitcher_movement"),
         PlayerAbilityType(PlayerAbilityType.MOVEMENT)
         ]
-        MOVEMENT,
+        MOVEMENT = 102,
 
         /// <summary>
         /// <code>PitcherAttribute</code>
@@ -420,7 +420,7 @@ namespace BRIDEREN {
         [Pitcher, Localization("common_abilityType_pitcher_offspeed"),
         PlayerAbilityType(PlayerAbilityType.OFFSPEED)
         ]
-        OFFSPEED,
+        OFFSPEED = 103,
 
         /// <summary>
         ///        投手：制球力
@@ -431,7 +431,7 @@ namespace BRIDEREN {
         [Pitcher, Localization("common_abilityType_pitcher_command"),
         PlayerAbilityType(PlayerAbilityType.CONTROL)
         ]
-        CONTROL,
+        CONTROL = 101,
 
         /// <summary>
         /// <code>PitcherAttribute</code>
@@ -441,7 +441,7 @@ namespace BRIDEREN {
         [Pitcher, Localization("common_abilityType_pitcher_stamina"),
         PlayerAbilityType(PlayerAbilityType.STAMINA)
         ]
-        STAMINA,
+        STAMINA = 400,
 
         /// <summary>
         ///        投手：守備
@@ -452,7 +452,7 @@ namespace BRIDEREN {
         [Pitcher, Localization("common_abilityType_pitcher_mental"),
         PlayerAbilityType(PlayerAbilityType.P_FIELDING)
         ]
-        P_FIELDING
+        P_FIELDING = 104
     }
 
     /// <summary>

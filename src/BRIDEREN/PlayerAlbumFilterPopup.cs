@@ -99,7 +99,7 @@ namespace BRIDEREN
 			// same way, so all three must keep matching.
 			foreach (var position in Enum.GetValues(typeof(Position)) as Position[])
 			{
-				if (position == Position.NONE)
+				if (position == Position.NULL)
 				{
 					continue;
 				}
@@ -179,7 +179,7 @@ namespace BRIDEREN
 			UIUtils.Find(go, "All/on").SetActive(filter.positions.Count == 0);
 			foreach (var position in Enum.GetValues(typeof(Position)) as Position[])
 			{
-				if (position == Position.NONE)
+				if (position == Position.NULL)
 				{
 					continue;
 				}
@@ -244,7 +244,7 @@ namespace BRIDEREN
 		{
 			foreach (var position in Enum.GetValues(typeof(Position)) as Position[])
 			{
-				if(position == Position.NONE)
+				if(position == Position.NULL)
 				{
 					continue;
 				}
@@ -413,7 +413,7 @@ namespace BRIDEREN
 				if (!filter.positions.Contains(position.Value))
 				{
 					filter.positions.Add(position.Value);
-					// Position.NONE never has a button, so the set counts as full once every other
+					// Position.NULL never has a button, so the set counts as full once every other
 					// position is in it. It is then reset to empty, which means "All".
 					if (IsAllSelected_Position())
 					{

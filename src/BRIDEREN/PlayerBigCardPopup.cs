@@ -189,7 +189,7 @@ namespace BRIDEREN
 			if (isMyPlayer)
 			{
 				// Training is only offered above grade D_2.
-				go_BottomInfo.Find<UIButton>("MyButtons/TrainingBtn").isEnabled = (origin.grade > PlayerGrade.D_2);
+				go_BottomInfo.Find<UIButton>("MyButtons/TrainingBtn").isEnabled = (origin.grade > PlayerGrade.NORMAL);
 			}
 		}
 

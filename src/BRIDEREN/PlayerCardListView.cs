@@ -394,7 +394,7 @@ namespace BRIDEREN
 				bool byFilter = filter == null || filter.IsDefault;
 				bool bySort = sortOption == null || sortOption.IsDefault;
 
-				if (filterType != PlayerFilterType.None)
+				if (filterType != PlayerFilterType.All)
 					filterPlayers = filterPlayers.FindAll(GetFilterPredicate(PlayerFilterTypeUtils.GetFilter(filterType)));
 				if (!byFilter)
 					filterPlayers = filterPlayers.FindAll(GetFilterPredicate(filter));

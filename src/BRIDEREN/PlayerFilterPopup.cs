@@ -112,7 +112,7 @@ namespace BRIDEREN
             foreach (Position position in Enum.GetValues(typeof(Position)))
             {
                 // NONE has no button, and it is left out of the "all selected" check.
-                if (position == Position.NONE)
+                if (position == Position.NULL)
                 {
                     continue;
                 }
@@ -217,7 +217,7 @@ namespace BRIDEREN
                 {
                     foreach (Position position in Enum.GetValues(typeof(Position)))
                     {
-                        if (position == Position.NONE)
+                        if (position == Position.NULL)
                         {
                             continue;
                         }
@@ -228,7 +228,7 @@ namespace BRIDEREN
                 {
                     foreach (Position position in Enum.GetValues(typeof(Position)))
                     {
-                        if (position == Position.NONE)
+                        if (position == Position.NULL)
                         {
                             continue;
                         }
@@ -271,7 +271,7 @@ namespace BRIDEREN
 
                 foreach (Position position in Enum.GetValues(typeof(Position)))
                 {
-                    if (position == Position.NONE)
+                    if (position == Position.NULL)
                     {
                         continue;
                     }
@@ -357,7 +357,7 @@ namespace BRIDEREN
 
             foreach (Position position in Enum.GetValues(typeof(Position)))
             {
-                if (position == Position.NONE)
+                if (position == Position.NULL)
                 {
                     continue;
                 }
@@ -471,7 +471,7 @@ namespace BRIDEREN
         {
             foreach (Position position in Enum.GetValues(typeof(Position)))
             {
-                if (position == Position.NONE)
+                if (position == Position.NULL)
                 {
                     continue;
                 }

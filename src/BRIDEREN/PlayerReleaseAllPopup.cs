@@ -132,7 +132,7 @@ namespace BRIDEREN
 				switch (pos)
 				{
 				case R_PositionType.Inside:
-					for (Position flag = Position.B1; flag <= Position.DH; flag++)
+					for (Position flag = Position.B1; flag <= Position.SS; flag++)
 					{
 						tmpPositions.Add(flag);
 					}
@@ -147,7 +147,7 @@ namespace BRIDEREN
 					tmpPositions.Add(Position.C);
 					break;
 				case R_PositionType.Pitcher:
-					for (Position flag = Position.SP; flag <= Position.CP; flag++)
+					for (Position flag = Position.SP; flag <= Position.CL; flag++)
 					{
 						tmpPositions.Add(flag);
 					}

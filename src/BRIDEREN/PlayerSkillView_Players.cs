@@ -57,7 +57,7 @@ namespace BRIDEREN {
 		private void SetInfo()
 		{
 			// 03.31 연습생 스킬은 스킬인벤에 표시되지 않는다.
-			var players = new List<Player>( CommonData.players.FindAll(p => p.PlayerOrigin.grade > 1) );
+			var players = new List<Player>( CommonData.players.FindAll(p => p.PlayerOrigin.grade > PlayerGrade.NORMAL) );
 			
 			// Always true, because the list was just created; an empty result still flows through
 			// to a count of 0.

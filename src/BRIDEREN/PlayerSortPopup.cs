@@ -97,7 +97,7 @@ namespace BRIDEREN
 
 				// Choosing an order with no field set falls back to sorting by grade, so the
 				// option never has an order without a field.
-				if(sortOption.sortBy == PlayerSortField.none)
+				if(sortOption.sortBy == PlayerSortField.None)
 				{
 					sortOption.sortBy = PlayerSortField.Grade;
 				}
@@ -113,7 +113,7 @@ namespace BRIDEREN
 				sortOption.sortBy = sortBy;
 
 				// Choosing a field with no order set falls back to ascending.
-				if(sortOption.sortOrder == PlayerSortOrder.none)
+				if(sortOption.sortOrder == PlayerSortOrder.None)
 				{
 					sortOption.sortOrder = PlayerSortOrder.Ascending;
 				}

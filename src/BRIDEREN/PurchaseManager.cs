@@ -551,7 +551,7 @@ namespace BRIDEREN
                 {
                     case AgeConfirmType.AGE_19:
                         return ageConfirmInfo.cumulativeAmount + price <= 20000f;
-                    case AgeConfirmType.AGE_0:
+                    case AgeConfirmType.UNDER_19:
                         return ageConfirmInfo.cumulativeAmount + price <= 3000f;
                 }
             }

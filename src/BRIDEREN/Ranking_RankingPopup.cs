@@ -78,7 +78,7 @@ namespace BRIDEREN
 		{
 			// A personal ranking tier shows the exact rank, while other tiers show a percent
 			// range.
-			if (reward.rankType == CompetitionRankType.MY_RANKING)
+			if (reward.rankType == CompetitionRewardRankType.RANK)
 			{
 				NGUIUtils.Text(Find<UILabel>("Info/TopUI/Frame/Per"), Localization.Get("League_gameInfo_common_text01"),  competition.currentRanking);
 			}

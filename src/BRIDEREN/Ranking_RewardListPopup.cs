@@ -61,7 +61,7 @@ namespace BRIDEREN
 
             // Single ranks show a fixed rank or a rank range. Otherwise the bounds are
             // percentages: a tier reaching 100 shows "min%~", and any other tier shows "~max%".
-            if (reward.rankType == CompetitionRankType.RANK_TYPE_SINGLE)
+            if (reward.rankType == CompetitionRewardRankType.RANK)
             {
                 go.Find<UILabel>("RankLabel").text = reward.rankMin == reward.rankMax ? string.Format(Localization.Get("ranking_battle_common_text01"), reward.rankMax) :
                         string.Format(Localization.Get("ranking_battle_common_text02"), reward.rankMin, reward.rankMax);

@@ -48,8 +48,8 @@ namespace BRIDEREN
 
         private IEnumerator NextProcess()
         {
-            LineScore myLineScore = startParam.MyHomeAway == HomeAway.Away ? ingameState.AwayLineScore : ingameState.HomeLineScore;
-            LineScore otherLineScore = startParam.MyHomeAway == HomeAway.Away ? ingameState.HomeLineScore : ingameState.AwayLineScore;
+            LineScore myLineScore = startParam.MyHomeAway == HomeAway.AWAY ? ingameState.AwayLineScore : ingameState.HomeLineScore;
+            LineScore otherLineScore = startParam.MyHomeAway == HomeAway.AWAY ? ingameState.HomeLineScore : ingameState.AwayLineScore;
 
             // Only a strict win opens the ranking popup; a draw or a loss goes straight back to
             // the lobby ranking view.
@@ -81,8 +81,8 @@ namespace BRIDEREN
             GameRecordData recordInfoData = new GameRecordData();
             recordInfoData.myTeam = startParam.MyTeam;
             recordInfoData.otherTeam = startParam.OtherTeam;
-            recordInfoData.myLineup = startParam.MyHomeAway == HomeAway.Away ? ingameState.AwayLineup : ingameState.HomeLineup;
-            recordInfoData.otherLineup = startParam.MyHomeAway == HomeAway.Away ? ingameState.HomeLineup : ingameState.AwayLineup;
+            recordInfoData.myLineup = startParam.MyHomeAway == HomeAway.AWAY ? ingameState.AwayLineup : ingameState.HomeLineup;
+            recordInfoData.otherLineup = startParam.MyHomeAway == HomeAway.AWAY ? ingameState.HomeLineup : ingameState.AwayLineup;
 
             Valvador.UIManager.Instance.Popup<IngameRecordPopup>().Open(recordInfoData);
         }

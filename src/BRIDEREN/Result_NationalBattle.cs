@@ -255,7 +255,7 @@ namespace BRIDEREN
             var mvpPlayer = startParam.simpleIngame.FindPlayer(respone.gameResult.heroPlayerId);
             // Shows experience for the player's own lineup, which is the away or home side
             // depending on MyHomeAway.
-            var expPopup = UIManager.Instance.Popup<GameAquireExpPopup>().Open((startParam.MyHomeAway == MyHomeAway.AWAY) ? ingameState.AwayLineup : ingameState.HomeLineup, mvpPlayer, respone.gameResult);
+            var expPopup = UIManager.Instance.Popup<GameAquireExpPopup>().Open((startParam.MyHomeAway == HomeAway.AWAY) ? ingameState.AwayLineup : ingameState.HomeLineup, mvpPlayer, respone.gameResult);
 
             while (!expPopup.State.IsClosed())
                 yield return null;
@@ -304,8 +304,8 @@ namespace BRIDEREN
             recordData.myTeam = startParam.MyTeam;
             recordData.otherTeam = startParam.OtherTeam;
             
-            recordData.myLineup = (startParam.MyHomeAway == MyHomeAway.AWAY) ? ingameState.AwayLineup : ingameState.HomeLineup;
-            recordData.otherLineup = (startParam.MyHomeAway == MyHomeAway.AWAY) ? ingameState.HomeLineup : ingameState.AwayLineup;
+            recordData.myLineup = (startParam.MyHomeAway == HomeAway.AWAY) ? ingameState.AwayLineup : ingameState.HomeLineup;
+            recordData.otherLineup = (startParam.MyHomeAway == HomeAway.AWAY) ? ingameState.HomeLineup : ingameState.AwayLineup;
 
             UIManager.Instance.Popup<IngameRecordPopup>().Open(recordData);
         }

@@ -60,8 +60,8 @@ namespace BRIDEREN
             recordData.myTeam = startParam.MyTeam;
             recordData.otherTeam = startParam.OtherTeam;
             
-            recordData.myLineup = (startParam.MyHomeAway == MyHomeAway.AWAY) ? ingameState.AwayLineup : ingameState.HomeLineup;
-            recordData.otherLineup = (startParam.MyHomeAway == MyHomeAway.AWAY) ? ingameState.HomeLineup : ingameState.AwayLineup;
+            recordData.myLineup = (startParam.MyHomeAway == HomeAway.AWAY) ? ingameState.AwayLineup : ingameState.HomeLineup;
+            recordData.otherLineup = (startParam.MyHomeAway == HomeAway.AWAY) ? ingameState.HomeLineup : ingameState.AwayLineup;
 
             UIManager.Instance.Popup<IngameRecordPopup>().Open(recordData);
         }

@@ -174,7 +174,7 @@ namespace BRIDEREN
 
             if (result.tutorialResult != null)
             {
-	            if (result.tutorialResult == TutorialType.LOSE_THREE)
+	            if (result.tutorialResult == TutorialType.LOSE_THREE_STAR_CHALLENGE)
 	            {
 		            Tutorial_Lose_3();
 	            }
@@ -251,7 +251,7 @@ namespace BRIDEREN
         IEnumerator NextProcess()
         {
 	        var mvpPlayer = startParam.simpleIngame.FindPlayer(result.heroPlayerId);
-	        var expPopup = UIManager.Instance.Popup<GameAquireExpPopup>().Open((startParam.MyHomeAway == MyHomeAway.AWAY) ? ingameState.AwayLineup : ingameState.HomeLineup, mvpPlayer, result);
+	        var expPopup = UIManager.Instance.Popup<GameAquireExpPopup>().Open((startParam.MyHomeAway == HomeAway.AWAY) ? ingameState.AwayLineup : ingameState.HomeLineup, mvpPlayer, result);
 
 	        while (!expPopup.State.IsClosed())
 		        yield return null;
@@ -331,8 +331,8 @@ namespace BRIDEREN
             recordData.myTeam = startParam.MyTeam;
             recordData.otherTeam = startParam.OtherTeam;
             
-            recordData.myLineup = (startParam.MyHomeAway == MyHomeAway.AWAY) ? ingameState.AwayLineup : ingameState.HomeLineup;
-            recordData.otherLineup = (startParam.MyHomeAway == MyHomeAway.AWAY) ? ingameState.HomeLineup : ingameState.AwayLineup;
+            recordData.myLineup = (startParam.MyHomeAway == HomeAway.AWAY) ? ingameState.AwayLineup : ingameState.HomeLineup;
+            recordData.otherLineup = (startParam.MyHomeAway == HomeAway.AWAY) ? ingameState.HomeLineup : ingameState.AwayLineup;
 
             UIManager.Instance.Popup<IngameRecordPopup>().Open(recordData);
         }

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using BRIDEREN.Valvador.LitJson;
+using Valvador.LitJson;
 
 namespace BRIDEREN
 {

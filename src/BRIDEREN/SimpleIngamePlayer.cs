@@ -1,6 +1,6 @@
 using BRIDEREN;
 using System.Collections.Generic;
-using BRIDEREN.Valvador.LitJson;
+using Valvador.LitJson;
 
 namespace BRIDEREN
 {

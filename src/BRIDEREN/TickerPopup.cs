@@ -36,7 +36,7 @@ namespace BRIDEREN
 			getTickers.AddRange(SingletonMonoBehaviour<TickerClient>.Instance.Tickers);
 
 			// NONE tickers belong to the notice list and competition end tickers are not listed.
-			getTickers.RemoveAll(p => ((p.type == TickerType.NONE) || (p.type == TickerType.COMPETITION_EVENT_END)));
+			getTickers.RemoveAll(p => ((p.type == TickerType.NOTICE) || (p.type == TickerType.COMPETITION_EVENT_END)));
 
 			invitationTicker = SingletonMonoBehaviour<TickerClient>.Instance.InvitationTicker;
 
@@ -100,7 +100,7 @@ namespace BRIDEREN
 		{
 			// NONE tickers go to the front of the notice list; others are added once each to the
 			// received list, which SetGetTicker resorts by time.
-			if(ticker.type == TickerType.NONE)
+			if(ticker.type == TickerType.NOTICE)
 			{
 				if(noticeTickers.Contains(ticker) == false)
 				{

@@ -398,6 +398,18 @@ namespace Valvador
             return HttpUtils.Post<AssetInfo>("/asset", "check");
         }
 
+        public static HttpRequest PostInit(System.Action<HttpRequest> errorHandler)
+        {
+            var req = HttpUtils.Post<AppPackageInfo>("/init", "read");
+            req.SetCustomErrorHandler(errorHandler);
+            return req;
+        }
+
+        public static HttpRequest RegisterPvPLineup()
+        {
+            return HttpUtils.Post<string>("/pvp/lineup", "register");
+        }
+
 
         #region 이벤트 브릿지 API
         /// <summary>

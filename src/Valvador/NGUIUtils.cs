@@ -260,7 +260,7 @@ namespace Valvador
 		/// The longest delay plus duration among tweeners on this object only, not its children; it
 		/// is 0 with none.
 		/// </summary>
-		public static float GetTweenDuration(GameObject go)
+		public static float GetTweenDuration(this GameObject go)
 		{
 			var duration = 0f;
 			foreach (var tweener in go.GetComponents<UITweener>()) {
@@ -271,7 +271,7 @@ namespace Valvador
 		/// <summary>
 		/// Returns how long until the last tweener ends, so callers can wait for it.
 		/// </summary>
-		public static float PlayAllTweeners(GameObject go, bool forward = true, bool resetToBeginning = false)
+		public static float PlayAllTweeners(this GameObject go, bool forward = true, bool resetToBeginning = false)
 		{
 			var duration = 0f;
 			foreach (var tweener in go.GetComponents<UITweener>()) {
@@ -303,7 +303,7 @@ namespace Valvador
 			yield return new WaitForSeconds(duration);
 			go.SetActive(false);
 		}
-		public static IEnumerator PlayAllTweenersAndDoAction(GameObject go, bool forward, System.Action action)
+		public static IEnumerator PlayAllTweenersAndDoAction(this GameObject go, bool forward, System.Action action)
 		{
 			var duration = PlayAllTweeners(go, forward, true);
 			yield return new WaitForSeconds(duration);

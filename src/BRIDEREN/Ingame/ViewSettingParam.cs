@@ -1,5 +1,4 @@
 using Valvador;
-using Valvador.SceneManager;
 using BRIDEREN.Simulation;
 using System;
 using UnityEngine;

@@ -1,0 +1,6 @@
+namespace BRIDEREN.Ingame
+{
+    public class IngameSimulationResult
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace BRIDEREN.Ingame
+{
+    public class ShakeCamera : MonoBehaviour
+    {
+    }
+}
