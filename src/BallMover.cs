@@ -1,4 +1,5 @@
 using Valvador;
+using BRIDEREN;
 using BRIDEREN.Ingame;
 using BRIDEREN.Simulation;
 using System.Collections.Generic;
@@ -247,7 +248,7 @@ public class BallMover : MonoBehaviour
 		}
 		else if (ballPath is ThrowedBallPath)
 		{
-			mbPath = ((ThrowedBallPath)ballPath).OriginalPath;
+			mbPath = (MultiBallPath)((ThrowedBallPath)ballPath).OriginalPath;
 		}
 		
 		if (mbPath != null)

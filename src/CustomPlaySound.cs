@@ -112,6 +112,6 @@ public class CustomPlaySound : MonoBehaviour
     /// </summary>
     public void Play()
     {
-        SoundManager.Instance.PlaySoundByKey(key, this.volume, this.pitch);
+        SoundManager.Instance.PlaySoundByKey(key, this.volume, this.pitch, false);
     }
 }

@@ -39,7 +39,7 @@ public class IngameCaster : SingletonMonoBehaviour<IngameCaster>
         TableReader.ReadAll("TextAsset/ingameCaster", (reader) =>
         {
             // A key that appears twice in the table keeps only its last file list.
-            voiceFiles[reader.NextString()] = reader.NextStringList();
+            voiceFiles[reader.NextString()] = reader.NextStringList(',');
         });
     }
 
@@ -691,7 +691,7 @@ public class IngameCaster : SingletonMonoBehaviour<IngameCaster>
             keys.Add(string.Format("RUNNER_COMMENT_{0}", runners));
 
             // The batting order line is only spoken in TV view.
-            if (Valvador.SingletonMonoBehaviour<MgrIngame>.Instance.ViewType == ViewType.TV) {
+            if (Valvador.SingletonMonoBehaviour<MgrIngame>.Instance.ViewType == IngameViewType.PITCHER) {
                 string battingKey = null;
                 if (pa_num == 1) {
                     battingKey = string.Format("BEGIN_BATTING_ORDER_{0}", battingOrder);

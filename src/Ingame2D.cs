@@ -902,7 +902,7 @@ public class Ingame2D : MonoBehaviour
     var battedBall  = (batting != null ? batting.battedBall : null);
     var swing       = (batting != null ? batting.swing : Swing.NONE);
 
-    if (pa.result.fieldingTactic != FieldingTactic.DEFALUT)
+    if (pa.result.fieldingTactic != FieldingTactics.NONE)
     {
       SetFieldingPosition(pa.result.fieldingTactic.ToString());
     }

@@ -216,7 +216,7 @@ public class Player2D : MonoBehaviour
 		}
 	}
 
-	public void SetText(string str, bool opposite)
+	public void SetText(string str, bool opposite = false)
 	{
 		text.color = IsMyPlayer ? myColor : enemyColor;
 		InternalSetText(str, opposite);
@@ -305,7 +305,7 @@ public class Player2D : MonoBehaviour
 		StopCoroutine("DoSwing");
 	}
 
-	public void ShowAura(Color auraColor, bool blink)
+	public void ShowAura(Color auraColor, bool blink = false)
 	{
 		var tween = aura.GetComponent<TweenAlpha>();
 		var color = auraColor;

@@ -356,7 +356,7 @@ public class SimulationView : UIView
             yield return new WaitForSeconds(0.6f);
             // The camera follows the throw to the base the lead runner is stealing, and a runner
             // on third means a home steal.
-            ingame.Cameraworks.PlayRandomSB(Ball.Current.Mover, sb3b ? Base.HOME : sb2b ? Base.THIRD : Base.SECOND);
+            ingame.Cameraworks.PlayRandomSB(Ball.Current.Mover, sb3b ? Base.H : sb2b ? Base.B3 : Base.B2);
             if (sb3b)
             {
                 IngameSimulator.Instance.HomeSteal();
@@ -397,7 +397,7 @@ public class SimulationView : UIView
     /// <summary>
     /// The pitch-out location depends on the batter's hand.
     /// </summary>
-    private Pitch RandomPitchOut(string pitchType) { return new Pitch() { pitchType = (PitchType)Enum.Parse(typeof(PitchType), pitchType), location = MgrIngame.Instance.Batter.IsLeftHander ? PitchLocation.IN_9 : PitchLocation.IN_BODY_RH_11 }; }
+    private Pitch RandomPitchOut(string pitchType) { return new Pitch() { pitchType = (PitchType)Enum.Parse(typeof(PitchType), pitchType), location = MgrIngame.Instance.Batter.IsLeftHander ? PitchLocation.B0 : PitchLocation.B2 }; }
 
     private Coroutine Hit(string pitchType, BRIDEREN.Simulation.BattedBallPath path)
     {
@@ -424,7 +424,7 @@ public class SimulationView : UIView
     private Coroutine SwingMiss(string pitchType)
     {
         var pitch = RandomPitch(pitchType);
-        PaResultCode code = UnityEngine.Random.value < 0.5f ? PaResultCode.FO : PaResultCode.NONE;
+        PaResultCode code = UnityEngine.Random.value < 0.5f ? PaResultCode.SO : PaResultCode.NONE;
         return StartCoroutine(IngameUtils.PlayPitch(pitch, PitchResult.SWINGING_S,
             code, false, null, null, OnEndPitch));
     }
@@ -440,7 +440,7 @@ public class SimulationView : UIView
         var pitch = new Pitch();
         pitch.pitchType = (PitchType)Enum.Parse(typeof(PitchType), pitchType);
         // The hit-by-pitch location is chosen by the batter's hand.
-        pitch.location = MgrIngame.Instance.Batter.IsLeftHander ? PitchLocation.OUT_BODY_RH_18 : PitchLocation.OUT_BODY_LH_17;
+        pitch.location = MgrIngame.Instance.Batter.IsLeftHander ? PitchLocation.B9 : PitchLocation.B8;
         return StartCoroutine(IngameUtils.PlayPitch(pitch, PitchResult.HBP, PaResultCode.HBP, false, null, null, OnEndPitch));
     }
 
@@ -473,14 +473,14 @@ public class SimulationView : UIView
     private Coroutine BuntMiss(string pitchType)
     {
         var pitch = RandomPitch(pitchType);
-        PaResultCode code = UnityEngine.Random.value < 0.5f ? PaResultCode.FO : PaResultCode.NONE;
+        PaResultCode code = UnityEngine.Random.value < 0.5f ? PaResultCode.SO : PaResultCode.NONE;
         return StartCoroutine(IngameUtils.PlayPitch(pitch, PitchResult.BUNT_MISS, code, false, null, null, OnEndPitch));
     }
 
     private Coroutine BuntFoul(string pitchType)
     {
         var pitch = RandomPitch(pitchType);
-        PaResultCode code = UnityEngine.Random.value < 0.5f ? PaResultCode.FO : PaResultCode.NONE;
+        PaResultCode code = UnityEngine.Random.value < 0.5f ? PaResultCode.SO : PaResultCode.NONE;
         return StartCoroutine(IngameUtils.PlayPitch(pitch, PitchResult.BUNT_FOUL, code, false, null, null, OnEndPitch));
     }
 
@@ -497,7 +497,7 @@ public class SimulationView : UIView
         else
         {
             result = PitchResult.BUNT_LOOKING_S;
-            code = UnityEngine.Random.value < 0.5f ? PaResultCode.FO : PaResultCode.NONE;
+            code = UnityEngine.Random.value < 0.5f ? PaResultCode.SO : PaResultCode.NONE;
         }
         return StartCoroutine(IngameUtils.PlayPitch(pitch, result, code, false, null, null, OnEndPitch));
     }

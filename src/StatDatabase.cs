@@ -247,7 +247,7 @@ public class StatDatabase
 
 		// Which split is shown depends on the side the batter hits from against this pitcher's
 		// hand. That is the same value stored in lhb.
-		if (ingame.Batter.GetHitHand(pitcher.pitchHand) == BRIDEREN.Hand.LEFT) { 
+		if (ingame.Batter.GetHitHand(pitcher.pitchHand) == BRIDEREN.HitHand.LEFT) { 
 			pages.Add(GetPitcherStatPage("ingame_record_title03", pitcher, logs, "and lhb=1", l => l.lhb == 1));
 		} else {
 			pages.Add(GetPitcherStatPage("ingame_record_title04", pitcher, logs, "and lhb=0", l => l.lhb == 0));
@@ -292,7 +292,7 @@ public class StatDatabase
 
 		pages.Add(GetBatterOverall(batter, logs));
 
-		if (ingame.Pitcher.pitchHand == BRIDEREN.Hand.LEFT) {
+		if (ingame.Pitcher.pitchHand == BRIDEREN.PitchHand.LEFT) {
 			pages.Add(GetBatterStatPage("ingame_record_title05", batter, logs, "and lhp=1", l => l.lhp == 1));
 		} else {
 			pages.Add(GetBatterStatPage("ingame_record_title06", batter, logs, "and lhp=0", l => l.lhp == 0));
@@ -440,8 +440,8 @@ public class StatDatabase
 				l.pitcherId = state.Pitcher.playerId;
 
 				//좌우 상대전적
-				l.lhb = state.Batter.GetHitHand(state.Pitcher.pitchHand) == BRIDEREN.Hand.LEFT ? 1 : 0;
-				l.lhp = state.Pitcher.pitchHand == BRIDEREN.Hand.LEFT ? 1 : 0;
+				l.lhb = state.Batter.GetHitHand(state.Pitcher.pitchHand) == BRIDEREN.HitHand.LEFT ? 1 : 0;
+				l.lhp = state.Pitcher.pitchHand == BRIDEREN.PitchHand.LEFT ? 1 : 0;
 				
 				//대타
 				l.ph = state.Batter.Position == BRIDEREN.IngamePosition.PH ? 1 : 0;

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Valvador;
 
 namespace BRIDEREN
 {
@@ -318,7 +319,7 @@ namespace BRIDEREN
                     index = bingo.numberData.FindIndex(p => p == num);
                     blockGetState = bingo.booleanData[index] > 0;
 
-                    Find<EffectManager>("BingoBoard/Block/{0}/Block/{1}", index, blockGetState ? "Get" : "Nor").Set();
+                    Find<EffectManager>("BingoBoard/Block/{0}/Block/{1}", index, blockGetState ? "Get" : "Nor").Set(true);
                     Valvador.SingletonMonoBehaviour<SoundManager>.Instance.PlaySoundByKey("BINGO_EVENT_03");
                     yield return new WaitForSeconds(showTime_RandSelEffect);
                 }
@@ -326,7 +327,7 @@ namespace BRIDEREN
 
             // 누른 지정블럭의 이펙트
             blockGetState = bingo.booleanData[blockIndex] > 0;
-            Find<EffectManager>("BingoBoard/Block/{0}/Block/{1}", blockIndex, blockGetState ? "Get" : "Nor").Set();
+            Find<EffectManager>("BingoBoard/Block/{0}/Block/{1}", blockIndex, blockGetState ? "Get" : "Nor").Set(true);
             Valvador.SingletonMonoBehaviour<SoundManager>.Instance.PlaySoundByKey("BINGO_EVENT_04");
 
             yield return new WaitForSeconds(showTime_RandSelEffect);

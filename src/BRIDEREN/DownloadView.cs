@@ -279,15 +279,16 @@ namespace BRIDEREN
                     while (SingletonMonoBehaviour<AssetBundleDownloader>.Instance.IsDownloading)
                     {
                         progressCount.Text("{0}/{1}",
-                            SingletonMonoBehaviour<AssetBundleDownloader>.Instance.DownloadedAssetCount,
-                            SingletonMonoBehaviour<AssetBundleDownloader>.Instance.TotalAssetCount);
+                            SingletonMonoBehaviour<AssetBundleDownloader>.Instance.Downloaded,
+                            SingletonMonoBehaviour<AssetBundleDownloader>.Instance.TotalDownload);
                         yield return null;
                     }
                 }
                 else
                 {
-                    var p = NPBUIManager.Instance.Popup<DownloadPopup>().Open(assetInfo);
-                    while (p.IsShown)
+                    var p = NPBUIManager.Instance.Popup<DownloadPopup>();
+                    p.Open(assetInfo, null);
+                    while (p.IsOpen)
                         yield return null;
                 }
 

@@ -370,7 +370,7 @@ namespace BRIDEREN
 		private float GetPlayerGradePersent(PlayerGrade grade)
 		{
 			float totalPercentage = 0.0f;
-			float playerPercentage = 0.0f;
+			double playerPercentage = 0.0;
 			switch (grade)
 			{
 				case PlayerGrade.NORMAL:
@@ -393,7 +393,7 @@ namespace BRIDEREN
 			List<PlayerOrigin> origins = playerOrigins.FindAll(p => p.grade == grade);
 			if (origins.Count > 0)
 			{
-				totalPercentage = playerPercentage / origins.Count;
+				totalPercentage = (float)(playerPercentage / origins.Count);
 				// Scaling by 10000 before rounding keeps four decimal places.
 				totalPercentage = Mathf.Round(totalPercentage * 10000) / 10000;
 			}

@@ -157,9 +157,9 @@ namespace BRIDEREN
 
 		protected override void OnShow()
 		{
-			SingletonMonoBehaviour<MgrIngame>.Instance.SetActive(isActive: false);
+			SingletonMonoBehaviour<MgrIngame>.Instance.SetActive(bActive: false);
 			Find("GameEnd").SetActive(value: false);
-			SingletonMonoBehaviour<SoundManager>.Instance.PlayBgm(BgmKey, ret: false);
+			SingletonMonoBehaviour<SoundManager>.Instance.PlayBgm(BgmKey, isIgnore: false);
 			teamInfoLayer.Interrupt = false;
 		}
 
@@ -223,7 +223,7 @@ namespace BRIDEREN
 			teamInfoLayer.RefreshScore();
 			teamInfoLayer.RefreshPlayers();
 			teamInfoLayer.RefreshTacticPoints(0);
-			scoreBoardLayer.RefreshScoreBoard(immediate: false);
+			scoreBoardLayer.RefreshScoreBoard(redraw: false);
 		}
 
 		private void UpdateIngameSettings()
@@ -336,7 +336,7 @@ namespace BRIDEREN
 		{
 			Texture2D scoreBoard = scoreBoardLayer.Capture();
 			ingame2D.ShowPlayerInfo(ingameState);
-			teamInfoLayer.SetAllButtonEnabled(enabled: false);
+			teamInfoLayer.SetAllButtonEnabled(isEnabled: false);
 			teamInfoLayer.SetInterruptionMode(interruptionMode: true);
 			comparePlayerLayer.Play();
 			yield return interruptionLayer.Show();
@@ -403,7 +403,7 @@ namespace BRIDEREN
 				// Applied a second time, after the tactic displays, so the refreshed player panels
 				// include the buff.
 				ingameState.ApplyAdditionalBuff();
-				interruptionLayer.RefreshPlayers(showCP: true);
+				interruptionLayer.RefreshPlayers(applyPP: true);
 				if (!skipVs)
 				{
 					yield return directionVSLayer.Play();
@@ -453,7 +453,7 @@ namespace BRIDEREN
 				{
 					MgrIngame ingame = SingletonMonoBehaviour<MgrIngame>.Instance;
 					ingame2D.HidePlayerInfo();
-					teamInfoLayer.SetInterruptButtonEnabled(enabled: true);
+					teamInfoLayer.SetInterruptButtonEnabled(isEnabled: true);
 					teamInfoLayer.SetInterruptionMode(interruptionMode: false);
 					interruptionLayer.HideBottom();
 					yield return interruptionLayer.ShowCenter(scoreBoard);
@@ -637,7 +637,7 @@ namespace BRIDEREN
 			}
 			ingame2D.HidePlayerInfo();
 			interruptionLayer.Hide();
-			teamInfoLayer.SetAllButtonEnabled(enabled: true);
+			teamInfoLayer.SetAllButtonEnabled(isEnabled: true);
 		}
 
 		private void ShowWait(string textKey = "Ingame_WaitingMessage", float alpha = 0.78f)
@@ -688,7 +688,7 @@ namespace BRIDEREN
 					// skips past the end of the game. For example, with RemainedPaCount = 5 and
 					// skipNextPa = 9, it skips 4.
 					ingameState.SkipPA(Mathf.Min(skipNextPa, ingameState.RemainedPaCount - 1));
-					scoreBoardLayer.RefreshScoreBoard(immediate: true);
+					scoreBoardLayer.RefreshScoreBoard(redraw: true);
 					float elapsed = Time.realtimeSinceStartup - beginWaitTime;
 					// Real time is used so that Time.timeScale cannot shorten the minimum wait.
 					// For example, 0.5 s after ShowWait it still waits 1.5 s.
@@ -710,7 +710,7 @@ namespace BRIDEREN
 				if (ingameState.NumberOfPA == startPa && ingameState.CurrentPA.state.inningPaNum == 1)
 				{
 					ingame2D.Reset(ingameState, startParam.MyHomeAway);
-					yield return teamInfoLayer.ChangeTurn(first: true);
+					yield return teamInfoLayer.ChangeTurn(beginning: true);
 					yield return changeTurnLayer.Play();
 					if (tutorial != null)
 					{
@@ -722,7 +722,7 @@ namespace BRIDEREN
 					ingame2D.OnEndOfTurn(startParam.MyHomeAway, offense);
 					inning = ingameState.Inning;
 					offense = ingameState.Offense;
-					yield return teamInfoLayer.ChangeTurn(first: false);
+					yield return teamInfoLayer.ChangeTurn(beginning: false);
 					yield return changeTurnLayer.Play();
 					ingame2D.Reset(ingameState, startParam.MyHomeAway);
 					teamInfoLayer.RefreshAdvise();

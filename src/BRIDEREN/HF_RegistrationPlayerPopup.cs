@@ -70,7 +70,7 @@ namespace BRIDEREN
 
         private void SetRegisterPlayers()
         {
-            registerPlayerList.Init(registerPlayers);
+            registerPlayerList.Init(registerPlayers, PlayerFilterType.All, null, null, null);
             Find("Info/PlayerList/Empty").SetActive(registerPlayers.Count == 0);
         }
 

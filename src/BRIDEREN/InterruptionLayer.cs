@@ -251,13 +251,13 @@ namespace BRIDEREN
     {
       this.tacticSelectable = true;
 
-      if (!this.GamePlayViewTutorial.IsTacticCompleted)
+      if (!GamePlayViewTutorial.IsTacticCompleted)
       {
         var detailButton = this.Find<BoxCollider>("Bottom/DetailBtn");
-        yield return StartCoroutine(this.GamePlayViewTutorial.StarChallengeTactic(detailButton));
+        yield return StartCoroutine(GamePlayViewTutorial.StarChallengeTactic(detailButton));
       }
 
-      if (!this.GamePlayViewTutorial.IsSpecialTacticCompleted)
+      if (!GamePlayViewTutorial.IsSpecialTacticCompleted)
       {
         // The special-tactic tutorial runs only when such a tactic exists and its button is
         // currently active in the grid. Otherwise it is skipped and tried again on a later
@@ -276,7 +276,7 @@ namespace BRIDEREN
                 var widget = button.GetComponent<UIWidget>();
                 if (widget != null)
                 {
-                  yield return StartCoroutine(this.GamePlayViewTutorial.StarChallengeSpecialTactic(widget));
+                  yield return StartCoroutine(GamePlayViewTutorial.StarChallengeSpecialTactic(widget));
                 }
                 // The break runs even when the button has no widget, so the tutorial runs at most
                 // once per call.
@@ -494,7 +494,7 @@ namespace BRIDEREN
         }
       }
 
-      yield return StartCoroutine(this.GamePlayViewTutorial.TutorialInput(tactics, collider));
+      yield return StartCoroutine(GamePlayViewTutorial.TutorialInput(tactics, collider));
 
       // Waits for any selection, including the empty "no tactic" one. Nothing is posted in the
       // tutorial.

@@ -901,7 +901,7 @@ namespace BRIDEREN
 		/// </summary>
 		private IEnumerator PostModifyLineup()
 		{
-			using (var req = HttpApi.PostModifyLineup(lineupDataHolder))
+			using (var req = HttpApi.PostModifyLineup(lineupDataHolder.LineupType, lineupDataHolder.Builder.lineupPlayers))
 			{
 				while (req.State.IsFinal() == false)
 				{
@@ -910,8 +910,8 @@ namespace BRIDEREN
 
 				if (req.ResultState.IsOK())
 				{
+					Refresh(HttpApiUtils.GetResponse<Lineup>(req));
 					UIManager.Instance.Popup<ToastMessagePopup>().Open(
-						() => Refresh(HttpApiUtils.GetResponse<Lineup>(req)), 
 						"info_popup_lineup_save");
 
 					if (CommonData.user.tutorialStep == TutorialStep.LINE_UP_TEAM_RULE)

@@ -120,7 +120,7 @@ namespace BRIDEREN
                 sync.SetReceived();
                 param.type = LeagueType.RealtimeCommandBattle;
                 param.gameId = roomId;
-                param.pvpHost = pvpHost; 
+                param.roomInfo = new MatchRoomInfo { serverUrl = string.Format("http://{0}/pvp", pvpHost), roomId = roomId, gameId = roomId, sync = sync };
                 param.sync = sync;
                 param.simpleIngame = param.sync.game;
                 param.playType = GamePlayingType.Playing;

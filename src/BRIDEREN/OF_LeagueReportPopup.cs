@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Valvador;
 
 
 namespace BRIDEREN
@@ -42,7 +43,7 @@ namespace BRIDEREN
 		// * open popup
 		public static void Open()
 		{
-			Valvador.UIManager.Instance.WaitForResponse (HttpApi.GetOF_LeagueReport (), res => 
+			Valvador.UIManager.Instance.WaitForResponse<OfficialLeagueReport> (HttpApi.GetOF_LeagueReport (), res => 
 				Valvador.UIManager.Instance.Popup<OF_LeagueReportPopup>().Open(res));
 		}
 

@@ -167,7 +167,7 @@ namespace BRIDEREN
             {
                 this.RenderPlayers(true);
                 this.Find("TopPlayer/Batter").SetActive(true);
-                this.Find<FadeInUIWidget>("TopPlayer/Batter").FadeIn(0f, 1f, 0.5f);
+                this.Find<FadeInUIWidget>("TopPlayer/Batter").FadeIn(0f, 1f, 0.5f, 0f);
                 // The wait is slightly longer than the 0.5 s fade, so rewards appear only after
                 // the cards are fully visible.
                 yield return new WaitForSeconds(0.6f);
@@ -192,10 +192,10 @@ namespace BRIDEREN
                 this.RenderPlayers(false);
                 // Fade the batter page out fully before the pitcher page fades in, so the two
                 // never overlap.
-                this.Find<FadeInUIWidget>("TopPlayer/Batter").FadeOut(1f, 0, 0.5f);
+                this.Find<FadeInUIWidget>("TopPlayer/Batter").FadeOut(1f, 0, 0.5f, 0f);
                 yield return new WaitForSeconds(0.5f);
                 this.Find("TopPlayer/Pitcher").SetActive(true);
-                this.Find<FadeInUIWidget>("TopPlayer/Pitcher").FadeIn(0f, 1f, 0.5f);
+                this.Find<FadeInUIWidget>("TopPlayer/Pitcher").FadeIn(0f, 1f, 0.5f, 0f);
                 yield return new WaitForSeconds(0.6f);
 
                 this.SetRewards(this.topPlayerReward.pitcherRewards);

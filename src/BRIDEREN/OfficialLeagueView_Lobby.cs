@@ -464,20 +464,20 @@ namespace BRIDEREN
 			if (summary.remainAddFacilityRound > 0)
 			{
 				UIUtils.Find<UILabel>(scheduleSummaryRoot, "Buff/Grid/TeamFacility/Count").Text(Localization.Get("League_manage_text20"), summary.remainAddFacilityRound);
-				officialLeagueView.SetTopBuff(LeagueOperationType.ADD_FACILITY, isOn: true, summary.remainAddFacilityRound);
+				officialLeagueView.SetTopBuff(LeagueOperationType.ADD_FACILITY, isEnable: true, summary.remainAddFacilityRound);
 			}
 			else
 			{
-				officialLeagueView.SetTopBuff(LeagueOperationType.ADD_FACILITY, isOn: false, summary.remainAddFacilityRound);
+				officialLeagueView.SetTopBuff(LeagueOperationType.ADD_FACILITY, isEnable: false, summary.remainAddFacilityRound);
 			}
 			if (summary.remainImproveLockerRound > 0)
 			{
 				UIUtils.Find<UILabel>(scheduleSummaryRoot, "Buff/Grid/ImproveLocker/Count").Text(Localization.Get("League_manage_text20"), summary.remainImproveLockerRound);
-				officialLeagueView.SetTopBuff(LeagueOperationType.IMPROVE_ROCKER, isOn: true, summary.remainImproveLockerRound);
+				officialLeagueView.SetTopBuff(LeagueOperationType.IMPROVE_ROCKER, isEnable: true, summary.remainImproveLockerRound);
 			}
 			else
 			{
-				officialLeagueView.SetTopBuff(LeagueOperationType.IMPROVE_ROCKER, isOn: false, summary.remainImproveLockerRound);
+				officialLeagueView.SetTopBuff(LeagueOperationType.IMPROVE_ROCKER, isEnable: false, summary.remainImproveLockerRound);
 			}
 			// A buff icon is visible only while its remaining rounds are above zero.
 			UIUtils.Find(scheduleSummaryRoot, "Buff/Grid/TeamFacility").SetActive(summary.remainAddFacilityRound > 0);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Valvador;
 
 namespace BRIDEREN
 {
@@ -20,7 +21,7 @@ namespace BRIDEREN
 
         public static void Open()
         {
-            Valvador.UIManager.Instance.WaitForResponse(HttpApi.GetAcuirePlayerOrigins(),
+            Valvador.UIManager.Instance.WaitForResponse<List<long>>(HttpApi.GetAcuirePlayerOrigins(),
                 res =>
                 {      
                     // The popup opens only after the server returns the ids of acquired player

@@ -78,7 +78,7 @@ namespace BRIDEREN
 
         void SetMaterialPlayers()
         {
-            materialPlayerList.Init(materialList, PlayerFilterType.All);
+            materialPlayerList.Init(materialList, PlayerFilterType.All, null, null, null);
         }
 
         void SetState_SelectBtn()

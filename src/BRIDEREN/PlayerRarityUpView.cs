@@ -53,7 +53,7 @@ namespace BRIDEREN
             // A card is eligible only if it is a grade-up type, has a target (gradeupId above 0),
             // is at or above the max level for its grade, and is not anonymous.
             List<Player> targetPlayers = CommonData.players.FindAll(p => (p.PlayerOrigin.cardType == CardType.GRADE_UP) && (p.PlayerOrigin.gradeupId > 0) && (p.level >= PlayerGradeUtils.GetMaxLevel(p.PlayerOrigin.grade)) && !p.PlayerOrigin.IsAnonymous);
-            playerList.Init(targetPlayers, PlayerFilterType.All, filter, sort);
+            playerList.Init(targetPlayers, PlayerFilterType.All, filter, sort, null);
 
             Find("PlayerList/Empty").SetActive(targetPlayers.Count == 0);
         }

@@ -23,7 +23,7 @@ namespace BRIDEREN
 
 		protected override void OnShow()
 		{
-			playerList.Init(selectedPlayers, PlayerFilterType.All);
+			playerList.Init(selectedPlayers, PlayerFilterType.All, null, null, null);
 			Find<UILabel>("Info/Title/Select").text = selectedPlayers.Count.ToString();
 			Find<UILabel>("Info/Refund_Gold").text = Calculate_RefundGold().ToString("N0");
 			Find<UILabel>("Info/Refund_XP").text = Calculate_RefundXP().ToString("N0");

@@ -98,7 +98,7 @@ namespace BRIDEREN
 				PlayerSkillBlockItemRenderer blockItem = Find<PlayerSkillBlockItemSlot>("Selections/Slot_{0}/Block", i).BlockItem;
 				UIEventListener.Get(blockItem.gameObject).onClick = OnClick_SelectionSlot;
 			}
-			Find("Button/DevAddBlockBtn").SetActive(NPBUIManager.Instance.IsShowTestBtn(prod: true));
+			Find("Button/DevAddBlockBtn").SetActive(NPBUIManager.Instance.IsShowTestBtn(bStageShow: true));
 			EventDelegate.Add(Find<UIButton>("Button/BackBtn").onClick, OnClick_BackBtn);
 			EventDelegate.Add(Find<UIButton>("Button/MixBtn").onClick, OnClick_MixBtn);
 			EventDelegate.Add(Find<UIButton>("Button/AutoBtn").onClick, OnClick_AutoBtn);
@@ -247,7 +247,7 @@ namespace BRIDEREN
 			List<PlayerSkillBlockMixInfo> mixInfo = mixInfos.GetMixInfo(selectedGrade);
 			foreach (PlayerSkillBlockGrade value in Enum.GetValues(typeof(PlayerSkillBlockGrade)))
 			{
-				obtainable.Find<EffectManager>("{0}/Effect", value).Set(is_on: false);
+				obtainable.Find<EffectManager>("{0}/Effect", value).Set(isShow: false);
 				if (value == selectedGrade)
 				{
 					if (selectionBlocks.Count >= minSelection)
@@ -270,7 +270,7 @@ namespace BRIDEREN
 						if (playerSkillBlockMixInfo.upperGradeFactor)
 						{
 							SpriteStyles.SkillBlockGradeMark(obtainable.Find<UISprite>("{0}", value), value);
-							obtainable.Find<EffectManager>("{0}/Effect", value).Set(is_on: true);
+							obtainable.Find<EffectManager>("{0}/Effect", value).Set(isShow: true);
 						}
 						else
 						{

@@ -251,14 +251,14 @@ namespace BRIDEREN
         // The tutorial reward player is put first so the tutorial touch on the list's first child
         // lands on it.
         players.Insert(0, this.promoteGuideReward.player[0]);
-        this.selectTrainingPlayerList.Init(players, PlayerFilterType.All, this.filter, this.sortOption);
+        this.selectTrainingPlayerList.Init(players, PlayerFilterType.All, this.filter, this.sortOption, null);
         this.selectTrainingPlayerList.ClearSelection();
 
         StartCoroutine(this.Tutorial_SelectPlayer());
       }
       else
       {
-        this.selectTrainingPlayerList.Init(players, PlayerFilterType.All, this.filter, this.sortOption);
+        this.selectTrainingPlayerList.Init(players, PlayerFilterType.All, this.filter, this.sortOption, null);
         this.selectTrainingPlayerList.ClearSelection();
       }
     }
@@ -567,7 +567,7 @@ namespace BRIDEREN
         }
 
         TrainingProperty property = CommonData.gameData.GetTrainingProperty(this.currentTrainableStep.Value);
-        var players = CommonData.players.FindAll(p => (!p.IsPlaying) && (!p.locked) && p.PlayerOrigin.grade == property.materialGrade);
+        players = CommonData.players.FindAll(p => (!p.IsPlaying) && (!p.locked) && p.PlayerOrigin.grade == property.materialGrade);
         this.materialPlayerList.Init(players, PlayerFilterType.All, this.material_Filter, this.material_SortOption, property.materialSlotCount, false, false);
 
         this.UpdateMaterialSelections();

@@ -43,7 +43,7 @@ namespace BRIDEREN
 			PlayerFilter filter = new PlayerFilter(PlayerFilterType.All);
 			filter.grades = null;
 			materialPlayerList.AvailableFilterValues = filter;
-			materialPlayerList.Init(materialList, PlayerFilterType.All);
+			materialPlayerList.Init(materialList, PlayerFilterType.All, null, null, null);
 			materialPlayerList.OnSelectionChange = () =>
 			{
 				// Only the first selection is used; an empty selection clears the material and
@@ -74,7 +74,7 @@ namespace BRIDEREN
 		private void OnSyncPlayers()
 		{
 			materialList = getOnSyncPlayers();
-			materialPlayerList.Init(materialList, PlayerFilterType.All);
+			materialPlayerList.Init(materialList, PlayerFilterType.All, null, null, null);
 		}
 
 		protected override void OnResult(PopupResults result)

@@ -202,7 +202,7 @@ namespace BRIDEREN
                     bRenderEffects[i] = true;
                     UIUtils.Find<EffectManager>(gauge.gameObject, "HonorPoint_{0}/Texture", i).Set(true);
                     UIUtils.Find<UILabel>(gauge.gameObject, "HonorPoint_{0}", i).color = new Color32(0x60, 0xff, 0x00, 0xff);
-                    SoundManager.Instance.PlaySoundByKey(SoundManager.Key.INGAME_RESULT_STAR);
+                    SoundManager.Instance.PlaySoundByKey("INGAME_RESULT_STAR");
                 }
             }
         }

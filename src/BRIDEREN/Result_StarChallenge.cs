@@ -203,7 +203,7 @@ namespace BRIDEREN
 			        UIUtils.Find<EffectManager>(gauge.gameObject, "Item_{0}/Star/Effect", i + 1).Set(startParam.finalStage == false);
 			        UIUtils.Find<UISprite>(gauge.gameObject, "Item_{0}/Star", i + 1).alpha = 1f;
 			        UIUtils.Find(gauge.gameObject, "Item_{0}/Dim", i + 1).SetActive(false);
-			        SoundManager.Instance.PlaySoundByKey(SoundManager.Key.INGAME_RESULT_STAR);
+			        SoundManager.Instance.PlaySoundByKey("INGAME_RESULT_STAR");
 		        }
 	        }
         }

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using BRIDEREN;
 using UnityEngine;
+using Valvador;
 
 namespace BRIDEREN
 {

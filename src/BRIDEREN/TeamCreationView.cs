@@ -138,7 +138,7 @@ namespace BRIDEREN
         void OnDrawGridTeam(GameObject go, object value)
         {
             TeamOrigin origin = (TeamOrigin)value;
-            SpriteStyles.LargeTeamLogo(go.Find<UISprite>("Emblem"), (TeamOrigin)value, extraSlash: true);
+            SpriteStyles.LargeTeamLogo(go.Find<UISprite>("Emblem"), (TeamOrigin)value);
 
             go.Find<Transform>("Emblem").localScale = new Vector3(0.5f, 0.5f, 1.0f);
             // The object name is the lookup key for SetDefaultTeamSelect and must stay equal to
@@ -209,7 +209,7 @@ namespace BRIDEREN
         {
             var dataHolder = beforeSelectedObj.GetComponent<DataHolder>();
             creationSelection.Selection((TeamOrigin)dataHolder.Data);
-            SpriteStyles.LargeTeamLogo(Find<UISprite>("TEAMSELECT/SelectAlphaObjs/Selected_Emblem"), (TeamOrigin)dataHolder.Data, extraSlash: true);
+            SpriteStyles.LargeTeamLogo(Find<UISprite>("TEAMSELECT/SelectAlphaObjs/Selected_Emblem"), (TeamOrigin)dataHolder.Data);
 
             SingletonMonoBehaviour<SoundManager>.Instance.PlaySoundByKey("TEAMCREATE_SELECT");
         }
@@ -220,7 +220,7 @@ namespace BRIDEREN
 
             // Entering the name screen always clears both the input and teamName, so Back then
             // Next starts with an empty name.
-            SpriteStyles.LargeTeamLogo(Find<UISprite>("TEAMNAME/Selected_Emblem"), (TeamOrigin)dataHolder.Data, extraSlash: true);
+            SpriteStyles.LargeTeamLogo(Find<UISprite>("TEAMNAME/Selected_Emblem"), (TeamOrigin)dataHolder.Data);
 
             Find<Transform>("TEAMNAME/Selected_Emblem").localScale = new Vector3(0.8f, 0.8f, 1.0f);
 
@@ -232,7 +232,7 @@ namespace BRIDEREN
         {
             var dataHolder = beforeSelectedObj.GetComponent<DataHolder>();
             creationComplete.Complete((TeamOrigin)dataHolder.Data);
-            SpriteStyles.LargeTeamLogo(Find<UISprite>("FINISHSELECT/Selected_Emblem"), (TeamOrigin)dataHolder.Data, extraSlash: true);
+            SpriteStyles.LargeTeamLogo(Find<UISprite>("FINISHSELECT/Selected_Emblem"), (TeamOrigin)dataHolder.Data);
 
             SingletonMonoBehaviour<SoundManager>.Instance.PlaySoundByKey("TEAMCREATE_COMPLETE");
             Find<UILabel>("FINISHSELECT/AlphaObj/TeamOriginName").text =
@@ -372,7 +372,7 @@ namespace BRIDEREN
                     // Reloads all client data after the team exists on the server, and only then
                     // moves from TEAMNAME to FINISHSELECT. On failure the coroutine exits early
                     // and the name screen stays.
-                    yield return StartCoroutine(NPBUIManager.SyncAll(this));
+                    yield return StartCoroutine(NPBUIManager.SyncAll(this, null));
 
                     SetState(true);
                 }

@@ -169,8 +169,8 @@ namespace BRIDEREN
         {
             // commanded is indexed by HomeAway, so it must hold an entry for each side. It starts
             // with two entries.
-            this.Find("My/DirectionComplete").SetActive(this.InterruptionMode && this.commanded[this.userTurn]);
-            this.Find("Other/DirectionComplete").SetActive(this.InterruptionMode && this.commanded[this.userTurn.Other()]);
+            this.Find("My/DirectionComplete").SetActive(this.InterruptionMode && this.commanded[(int)this.userTurn]);
+            this.Find("Other/DirectionComplete").SetActive(this.InterruptionMode && this.commanded[(int)this.userTurn.Other()]);
         }
         public void OnIngameSync(SimpleIngameSync sync)
         {

@@ -302,7 +302,7 @@ namespace BRIDEREN.Ingame
 		private GameObject GetFacePartsPrefab()
 		{
 			// There are three faces per body type, so a non-male face of value 2 uses index 5.
-			return bodyType == CustomizeBodyType.MALE ? facePrefabs[(int)faceType] : facePrefabs[3 + (int)faceType];
+			return bodyType == CustomizeBodyType.NORMAL ? facePrefabs[(int)faceType] : facePrefabs[3 + (int)faceType];
 		}
 
 		private GameObject GetBodyPartsPrefab()

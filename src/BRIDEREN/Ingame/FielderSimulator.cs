@@ -378,7 +378,7 @@ namespace BRIDEREN.Ingame
                 }
                 else if (runningCatch)
                 {
-                    FielderPlayer.ReadyCatch(glovePosition, isBackhand ? FielderPlayer.CatchTypes.RunningBackhand : FielderPlayer.CatchTypes.RunningForehand);
+                    FielderPlayer.ReadyCatch(glovePosition, isBackhand ? FielderPlayer.CatchTypes.Backhand : FielderPlayer.CatchTypes.Forhand);
                 }
                 else
                 {
@@ -441,7 +441,7 @@ namespace BRIDEREN.Ingame
                 readyCatchTime = Mathf.Max(readyCatchTime, catchTime - Config.MaxReadyCatchTime);
                 float time2 = readyCatchTime;
                 var ballMover = IngameSimulator.Instance.CurrentBall.Mover;
-                BattedBall battedBall = ballMover.BattedBall;
+                BattedBallPath battedBall = ballMover.BattedBall;
                 // When the ball hits the fence before the catch, the fielder faces the ball at the
                 // moment of impact instead of at the ready time.
                 if (battedBall != null && battedBall.IsFenceCollidedAtTime(catchTime))

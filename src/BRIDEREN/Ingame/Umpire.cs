@@ -144,7 +144,7 @@ namespace BRIDEREN.Ingame
         {
             // In batter view the shadow goes to "BatterView Ignore", otherwise to the global
             // projector layer.
-            var shadowLayerName = Valvador.SingletonMonoBehaviour<MgrIngame>.Instance.ViewType == MgrIngame.eViewType.BatterView ?
+            var shadowLayerName = Valvador.SingletonMonoBehaviour<MgrIngame>.Instance.ViewType == IngameViewType.BATTER ?
                 "BatterView Ignore" : "GlobalProjectorLayer";
             ProjectorShadowDummy proShadowDummy = GetComponentInChildren<ProjectorShadowDummy>();
             // Only the first ProjectorShadowDummy found among the children is moved.

@@ -268,7 +268,7 @@ namespace BRIDEREN.Simulation
                             spin.wg = 1.0f;
                             position = path2.FinalPosition;
                             velocity = Vector3.Reflect(path2.FinalVelocity, fenceHit.Value.normal) * 0.5f;
-                            path2 = new RollingBallPath(position, velocity, -1.5f);  // 減速度-1.5
+                            path2 = new RollingBallPath(position, velocity, -1.5f, null);  // 減速度-1.5
                             Add(path2);
                         }
                     }

@@ -11,11 +11,7 @@ namespace UnityEngine
         LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
     }
 
-    public enum SystemLanguage
-    {
-        Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Spanish = 34,
-        ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42
-    }
+    public enum SystemLanguage { English = 10, Japanese = 22, Korean = 23, Unknown = 42 }
 
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
@@ -41,29 +37,20 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static bool isEditor => false;
         public static bool isMobilePlatform => false;
-        public static bool isConsolePlatform => false;
         public static bool isPlaying => true;
-        public static bool isFocused => true;
         public static string version => "1.0.0";
-        public static string unityVersion => "2019.4.0f1";
         public static string identifier => "com.standin.game";
         public static string bundleIdentifier => identifier;
         public static string productName => "Game";
-        public static string companyName => "Company";
         public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
-        public static int backgroundLoadingPriority { get; set; }
 
         public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
-        public static event Action quitting;
-        public static event Action<bool> focusChanged;
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
-            Raise(logMessageReceivedThreaded, condition, stackTrace, type);
             // As in Unity, logMessageReceived is raised on the main thread only.
             if (EngineLoop.IsMainThread) Raise(logMessageReceived, condition, stackTrace, type);
             else if (logMessageReceived != null) EngineLoop.Post(() => Raise(logMessageReceived, condition, stackTrace, type));
@@ -87,14 +74,11 @@ namespace UnityEngine
         }
 
         // The stand-in has no window: a quit request is logged and marked for the player (EngineLoop.QuitRequested).
-        public static void Quit() => Quit(0);
-        public static void Quit(int exitCode)
+        public static void Quit()
         {
-            Debug.Log("Application.Quit(" + exitCode + ")");
+            Debug.Log("Application.Quit");
             EngineLoop.QuitRequested = true;
             foreach (MonoBehaviour mb in EngineLoop.AllObjects(typeof(MonoBehaviour), false)) Messages.Send(mb, "OnApplicationQuit");
-            var q = quitting;
-            if (q != null) Messages.Guard(q);
         }
 
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);

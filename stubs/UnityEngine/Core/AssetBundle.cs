@@ -16,8 +16,6 @@ namespace UnityEngine
 
         AssetBundle() { }
 
-        public bool isStreamedSceneAssetBundle => false;
-
         static AssetBundle Open(Func<Stream> open, string what)
         {
             try
@@ -53,17 +51,10 @@ namespace UnityEngine
         public static AssetBundle LoadFromMemory(byte[] binary) => LoadFromMemory(binary, 0);
         public static AssetBundle LoadFromMemory(byte[] binary, uint crc) =>
             binary == null ? null : Open(() => new MemoryStream(binary, false), "memory");
-        public static AssetBundle LoadFromStream(Stream stream) => Open(() => stream, "stream");
-
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path) => Done(new AssetBundleCreateRequest { m_bundle = LoadFromFile(path) });
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) => LoadFromFileAsync(path);
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) => Done(new AssetBundleCreateRequest { m_bundle = LoadFromMemory(binary) });
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary, uint crc) => LoadFromMemoryAsync(binary);
 
         static T Done<T>(T op) where T : AsyncOperation { op.SetDone(); return op; }
 
-        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() => s_loaded.ToArray();
-        public static void UnloadAllAssetBundles(bool unloadAllObjects)
+        internal static void UnloadAllAssetBundles(bool unloadAllObjects)
         {
             foreach (var b in s_loaded.ToArray()) b.Unload(unloadAllObjects);
         }
@@ -100,7 +91,6 @@ namespace UnityEngine
             for (int i = 0; i < names.Length; i++) names[i] = m_entries[i].Key.ToLowerInvariant();
             return names;
         }
-        public string[] GetAllScenePaths() => new string[0];
 
         public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
         public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
@@ -122,13 +112,6 @@ namespace UnityEngine
             var l = new List<Object>();
             for (int i = 0; i < m_entries.Count; i++) { var a = Asset(i, type); if (a is not null) l.Add(a); }
             return l.ToArray();
-        }
-        public AssetBundleRequest LoadAllAssetsAsync() => LoadAllAssetsAsync(typeof(Object));
-        public AssetBundleRequest LoadAllAssetsAsync<T>() => LoadAllAssetsAsync(typeof(T));
-        public AssetBundleRequest LoadAllAssetsAsync(Type type)
-        {
-            var all = LoadAllAssets(type);
-            return Done(new AssetBundleRequest { m_all = all, m_asset = all.Length > 0 ? all[0] : null });
         }
 
         public void Unload(bool unloadAllLoadedObjects)

@@ -50,8 +50,6 @@ namespace UnityEngine
             go.name = src.name;
             go.layer = src.layer;
             go.tag = src.tag;
-            go.isStatic = src.isStatic;
-            go.hideFlags = src.hideFlags;
             go.m_activeSelf = src.m_activeSelf;
             map[src] = go;
             map[src.m_transform] = go.m_transform;
@@ -63,7 +61,6 @@ namespace UnityEngine
                 if (c is Transform || c.m_destroyed) continue;
                 var copy = (Component)Activator.CreateInstance(c.GetType(), true);
                 copy.m_go = go;
-                copy.hideFlags = c.hideFlags;
                 if (c is Behaviour b) ((Behaviour)copy).m_enabled = b.m_enabled;
                 go.m_components.Add(copy);
                 map[c] = copy;

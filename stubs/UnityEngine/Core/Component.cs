@@ -24,9 +24,7 @@ namespace UnityEngine
         public T GetComponent<T>() => m_go.GetComponent<T>();
         public Component GetComponent(Type type) => m_go.GetComponent(type);
         public Component GetComponent(string type) => m_go.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => m_go.TryGetComponent(out component);
         public T[] GetComponents<T>() => m_go.GetComponents<T>();
-        public void GetComponents<T>(List<T> results) => m_go.GetComponents(results);
         public Component[] GetComponents(Type type) => m_go.GetComponents(type);
         public T GetComponentInChildren<T>() => m_go.GetComponentInChildren<T>();
         public T GetComponentInChildren<T>(bool includeInactive) => m_go.GetComponentInChildren<T>(includeInactive);
@@ -34,8 +32,6 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type, bool includeInactive) => m_go.GetComponentInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>() => m_go.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_go.GetComponentsInChildren<T>(includeInactive);
-        public void GetComponentsInChildren<T>(List<T> results) => m_go.GetComponentsInChildren(results);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => m_go.GetComponentsInChildren(includeInactive, results);
         public Component[] GetComponentsInChildren(Type type) => m_go.GetComponentsInChildren(type);
         public Component[] GetComponentsInChildren(Type type, bool includeInactive) => m_go.GetComponentsInChildren(type, includeInactive);
         public T GetComponentInParent<T>() => m_go.GetComponentInParent<T>();

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         bool logEnabled { get; set; }
         LogType filterLogType { get; set; }
-        void Log(LogType logType, object message);
     }
 
     public sealed class Logger : ILogger
@@ -22,11 +21,6 @@ namespace UnityEngine
         public bool IsLogTypeAllowed(LogType logType) =>
             logEnabled && (logType == LogType.Exception || (filterLogType == LogType.Exception ? false : logType <= filterLogType));
 
-        public void Log(LogType logType, object message) => Debug.Write(logType, message, null);
-        public void Log(object message) => Log(LogType.Log, message);
-        public void LogWarning(string tag, object message) => Log(LogType.Warning, tag + ": " + message);
-        public void LogError(string tag, object message) => Log(LogType.Error, tag + ": " + message);
-        public void LogException(Exception exception) => Debug.LogException(exception);
     }
 
     public static class Debug
@@ -36,9 +30,7 @@ namespace UnityEngine
 
         public static ILogger unityLogger => s_logger;
         internal static void ResetLogger() { s_logger.logEnabled = true; s_logger.filterLogType = LogType.Log; }
-        public static ILogger logger => s_logger;
         public static bool isDebugBuild => true;
-        public static bool developerConsoleVisible { get; set; }
 
         internal static void Write(LogType type, object message, Exception e)
         {
@@ -67,13 +59,11 @@ namespace UnityEngine
         public static void LogErrorFormat(Object context, string format, params object[] args) => Write(LogType.Error, string.Format(format, args), null);
         public static void LogException(Exception exception) => Write(LogType.Exception, null, exception ?? new NullReferenceException());
         public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void LogAssertion(object message) => Write(LogType.Assert, message, null);
 
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message, null); }
         public static void Assert(bool condition, string message) { if (!condition) Write(LogType.Assert, message, null); }
         public static void Assert(bool condition, object message, Object context) { if (!condition) Write(LogType.Assert, message, null); }
-        public static void AssertFormat(bool condition, string format, params object[] args) { if (!condition) Write(LogType.Assert, string.Format(format, args), null); }
 
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
@@ -83,7 +73,5 @@ namespace UnityEngine
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
-        public static void Break() { }
-        public static void ClearDeveloperConsole() { }
     }
 }

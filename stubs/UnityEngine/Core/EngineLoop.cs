@@ -87,7 +87,8 @@ namespace UnityEngine
             }
         }
 
-        // Destroys every object, clears the scenes (and their builders), the queues and the clock.
+        // Destroys every object, clears the scenes (and their builders), the queues, the registered assets, the
+        // loaded bundles, PlayerPrefs and the clock: a clean start for the next test.
         public static void Reset()
         {
             s_mainThread = Environment.CurrentManagedThreadId;
@@ -113,6 +114,7 @@ namespace UnityEngine
             s_scriptables.Clear();
             while (s_posted.TryDequeue(out _)) { }
             AssetBundle.UnloadAllAssetBundles(true);
+            PlayerPrefs.DeleteAll();
             SceneManager.ResetScenes();
             Time.ResetClock();
             Debug.ResetLogger();

@@ -40,7 +40,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public int layer { get; set; }
         public string tag { get => m_tag; set => m_tag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
-        public bool isStatic { get; set; }
         public bool activeSelf => m_activeSelf;
         public bool activeInHierarchy
         {
@@ -51,7 +50,6 @@ namespace UnityEngine
                 return p is null ? !m_isAsset : p.m_go.activeInHierarchy;
             }
         }
-        [Obsolete] public bool active { get => activeInHierarchy; set => SetActive(value); }
 
         public Scene scene
         {
@@ -127,12 +125,11 @@ namespace UnityEngine
                 if (!c.m_destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
             return null;
         }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && !(component is Object o && !o); }
-        public T[] GetComponents<T>() { var l = new List<T>(); GetComponents(l); return l.ToArray(); }
-        public void GetComponents<T>(List<T> results)
+        public T[] GetComponents<T>()
         {
-            results.Clear();
-            foreach (var c in m_components) if (!c.m_destroyed && c is T t) results.Add(t);
+            var l = new List<T>();
+            foreach (var c in m_components) if (!c.m_destroyed && c is T t) l.Add(t);
+            return l.ToArray();
         }
         public Component[] GetComponents(Type type)
         {
@@ -170,14 +167,13 @@ namespace UnityEngine
             return l.ToArray();
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); GetComponentsInChildren(includeInactive, l); return l.ToArray(); }
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var l = new List<Component>();
             Collect(this, typeof(T), includeInactive, l, false);
-            results.Clear();
-            foreach (var c in l) results.Add((T)(object)c);
+            var r = new T[l.Count];
+            for (int i = 0; i < r.Length; i++) r[i] = (T)(object)l[i];
+            return r;
         }
 
         public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);

@@ -12,8 +12,6 @@ namespace UnityEngine
         internal bool m_started;
         internal bool m_onEnabled;   // OnEnable ran and OnDisable has not
 
-        public bool useGUILayout { get; set; } = true;
-
         public static void print(object message) => Debug.Log(message);
 
         internal override void EngineActivate()
@@ -68,8 +66,6 @@ namespace UnityEngine
             catch (TargetInvocationException e) { throw e.InnerException ?? e; }
             return StartCoroutineNamed((IEnumerator)r, methodName);
         }
-
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
 
         Coroutine StartCoroutineNamed(IEnumerator routine, string name)
         {

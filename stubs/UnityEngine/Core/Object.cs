@@ -5,13 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8,
-        DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
-    }
-
     public class Object
     {
         static int s_nextId;
@@ -25,8 +18,6 @@ namespace UnityEngine
         public string name { get => GetName(); set => SetName(value); }
         internal virtual string GetName() => m_name;
         internal virtual void SetName(string value) => m_name = value ?? "";
-
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() => m_id;
 
@@ -114,25 +105,22 @@ namespace UnityEngine
 
         // ---- Find ----
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
         public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
-        public static Object FindObjectOfType(Type type, bool includeInactive)
+        static Object FindObjectOfType(Type type, bool includeInactive)
         {
             foreach (var o in EngineLoop.AllObjects(type, includeInactive)) return o;
             return null;
         }
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+        public static T[] FindObjectsOfType<T>() where T : Object
         {
             var list = new List<T>();
-            foreach (var o in EngineLoop.AllObjects(typeof(T), includeInactive)) list.Add((T)o);
+            foreach (var o in EngineLoop.AllObjects(typeof(T), false)) list.Add((T)o);
             return list.ToArray();
         }
-        public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive)
+        public static Object[] FindObjectsOfType(Type type)
         {
             var list = new List<Object>();
-            foreach (var o in EngineLoop.AllObjects(type, includeInactive)) list.Add(o);
+            foreach (var o in EngineLoop.AllObjects(type, false)) list.Add(o);
             return list.ToArray();
         }
     }

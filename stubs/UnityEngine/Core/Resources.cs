@@ -19,7 +19,6 @@ namespace UnityEngine
 
         public string text => m_text ??= Decode(m_bytes);
         public byte[] bytes => m_bytes ??= Encoding.UTF8.GetBytes(m_text);
-        public long dataSize => bytes.LongLength;
         public override string ToString() => text;
 
         static string Decode(byte[] b)
@@ -106,7 +105,5 @@ namespace UnityEngine
             op.SetDone();
             return op;
         }
-
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 }

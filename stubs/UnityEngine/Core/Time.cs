@@ -4,25 +4,18 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static float s_time, s_unscaledTime, s_delta, s_unscaledDelta, s_levelLoadTime, s_fixedTime;
+        internal static float s_time, s_unscaledTime, s_delta, s_unscaledDelta, s_levelLoadTime;
         internal static int s_frameCount;
         static float s_timeScale = 1f;
 
         public static float time => s_time;
-        public static double timeAsDouble => s_time;
         public static float unscaledTime => s_unscaledTime;
         public static float deltaTime => s_delta;
         public static float unscaledDeltaTime => s_unscaledDelta;
-        public static float smoothDeltaTime => s_delta;
         public static float realtimeSinceStartup => s_unscaledTime;
-        public static double realtimeSinceStartupAsDouble => s_unscaledTime;
         public static float timeSinceLevelLoad => s_time - s_levelLoadTime;
         public static int frameCount => s_frameCount;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => s_fixedTime;
-        public static float fixedUnscaledTime => s_unscaledTime;
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
-        public static int captureFramerate { get; set; }
         public static float timeScale
         {
             get => s_timeScale;
@@ -36,12 +29,11 @@ namespace UnityEngine
             s_delta = frameTime * s_timeScale;
             s_unscaledTime += frameTime;
             s_time += s_delta;
-            s_fixedTime = s_time;
         }
 
         internal static void ResetClock()
         {
-            s_time = s_unscaledTime = s_delta = s_unscaledDelta = s_levelLoadTime = s_fixedTime = 0f;
+            s_time = s_unscaledTime = s_delta = s_unscaledDelta = s_levelLoadTime = 0f;
             s_frameCount = 0;
             s_timeScale = 1f;
             fixedDeltaTime = 0.02f;

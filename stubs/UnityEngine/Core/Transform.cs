@@ -19,12 +19,10 @@ namespace UnityEngine
 
         protected internal Transform() { }
 
-        public bool hasChanged { get; set; }
-
         // ---- local values ----
-        public Vector3 localPosition { get => m_localPosition; set { m_localPosition = value; hasChanged = true; } }
-        public Quaternion localRotation { get => m_localRotation; set { m_localRotation = value; hasChanged = true; } }
-        public Vector3 localScale { get => m_localScale; set { m_localScale = value; hasChanged = true; } }
+        public Vector3 localPosition { get => m_localPosition; set => m_localPosition = value; }
+        public Quaternion localRotation { get => m_localRotation; set => m_localRotation = value; }
+        public Vector3 localScale { get => m_localScale; set => m_localScale = value; }
         public Vector3 localEulerAngles { get => m_localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         // ---- world values ----
@@ -45,48 +43,21 @@ namespace UnityEngine
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
 
-        public Matrix4x4 localToWorldMatrix
-        {
-            get
-            {
-                var m = Matrix4x4.TRS(m_localPosition, m_localRotation, m_localScale);
-                return m_parent is null ? m : m_parent.localToWorldMatrix * m;
-            }
-        }
-        public Matrix4x4 worldToLocalMatrix => Matrix4x4.Inverse(localToWorldMatrix);
-
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
-
         // ---- space conversions (exact through the chain of local transforms) ----
         public Vector3 TransformPoint(Vector3 position)
         {
             var p = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, position);
             return m_parent is null ? p : m_parent.TransformPoint(p);
         }
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
 
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             var p = m_parent is null ? position : m_parent.InverseTransformPoint(position);
             return Divide(Quaternion.Inverse(m_localRotation) * (p - m_localPosition), m_localScale);
         }
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
 
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
         public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-        public Vector3 InverseTransformDirection(float x, float y, float z) => InverseTransformDirection(new Vector3(x, y, z));
-
-        public Vector3 TransformVector(Vector3 vector)
-        {
-            var v = m_localRotation * Vector3.Scale(m_localScale, vector);
-            return m_parent is null ? v : m_parent.TransformVector(v);
-        }
-        public Vector3 InverseTransformVector(Vector3 vector)
-        {
-            var v = m_parent is null ? vector : m_parent.InverseTransformVector(vector);
-            return Divide(Quaternion.Inverse(m_localRotation) * v, m_localScale);
-        }
 
         static Vector3 Divide(Vector3 v, Vector3 s) =>
             new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
@@ -95,10 +66,6 @@ namespace UnityEngine
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
         public void Translate(Vector3 translation, Space relativeTo) =>
             position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Translate(Vector3 translation, Transform relativeTo) =>
-            position += relativeTo is null ? translation : relativeTo.TransformDirection(translation);
 
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
         public void Rotate(Vector3 eulers, Space relativeTo)
@@ -108,14 +75,6 @@ namespace UnityEngine
             else rotation = q * rotation;
         }
         public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self) localRotation = m_localRotation * q;
-            else rotation = q * rotation;
-        }
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
@@ -125,7 +84,6 @@ namespace UnityEngine
         }
 
         public void LookAt(Transform target) { if (target is not null) LookAt(target.position, Vector3.up); }
-        public void LookAt(Transform target, Vector3 worldUp) { if (target is not null) LookAt(target.position, worldUp); }
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
@@ -164,7 +122,6 @@ namespace UnityEngine
                 rotation = wr;
                 localScale = p is null ? ws : Divide(ws, p.lossyScale);
             }
-            hasChanged = true;
             bool after = m_go.activeInHierarchy;
             if (before != after) GameObject.Propagate(m_go, after);
         }
@@ -212,7 +169,6 @@ namespace UnityEngine
             }
             return t;
         }
-        [Obsolete] public Transform FindChild(string n) => Find(n);
 
         public IEnumerator GetEnumerator() => m_children.ToArray().GetEnumerator();
     }

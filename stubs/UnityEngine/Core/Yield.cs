@@ -110,15 +110,5 @@ namespace UnityEngine
         public Object asset => m_asset;
     }
 
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        internal AssetBundle m_bundle;
-        public AssetBundle assetBundle => m_bundle;
-    }
-
-    public class AssetBundleRequest : ResourceRequest
-    {
-        internal Object[] m_all;
-        public Object[] allAssets => m_all ?? (m_asset is null ? new Object[0] : new[] { m_asset });
-    }
+    public class AssetBundleRequest : ResourceRequest { }
 }

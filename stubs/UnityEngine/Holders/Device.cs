@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
         A = 97,
         R = 114,
@@ -26,8 +25,8 @@ namespace UnityEngine
     /// <summary>A fixed 1280 x 720 landscape screen.</summary>
     public static class Screen
     {
-        public static int width { get; private set; } = 1280;
-        public static int height { get; private set; } = 720;
+        public static int width => 1280;
+        public static int height => 720;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): ParticleSystem, a holder of its main and emission settings and of
-// whether it plays (no particle is simulated). Written from the project's callers.
+// Stand-in for the Unity engine (UnityEngine): ParticleSystem, a holder of its main and emission settings (no particle
+// is simulated or drawn). Written from the project's callers.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,10 +11,8 @@ namespace UnityEngine
         MinMaxGradient m_StartColor = new MinMaxGradient(Color.white);
         readonly List<Burst> m_Bursts = new List<Burst>();
 
-        public bool isPlaying { get; private set; }
-
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
         public void Clear() { }
 
         public MainModule main => new MainModule(this);
@@ -36,16 +34,12 @@ namespace UnityEngine
             readonly ParticleSystem m_System;
             internal EmissionModule(ParticleSystem system) { m_System = system; }
 
-            public int burstCount => m_System.m_Bursts.Count;
-
             public void SetBurst(int index, Burst burst)
             {
                 List<Burst> b = m_System.m_Bursts;
                 while (b.Count <= index) b.Add(default(Burst));
                 b[index] = burst;
             }
-
-            public Burst GetBurst(int index) => m_System.m_Bursts[index];
         }
 
         public struct Burst

@@ -10,12 +10,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
 
-        public Material sharedMaterial
-        {
-            get { return m_Shared.Length > 0 ? m_Shared[0] : null; }
-            set { sharedMaterials = value != null ? new[] { value } : new Material[0]; }
-        }
-
         public Material[] sharedMaterials
         {
             get { return (Material[])m_Shared.Clone(); }

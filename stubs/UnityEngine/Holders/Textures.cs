@@ -16,8 +16,8 @@ namespace UnityEngine
     {
         internal int m_Width, m_Height;
 
-        public virtual int width { get { return m_Width; } set { m_Width = value; } }
-        public virtual int height { get { return m_Height; } set { m_Height = value; } }
+        public int width => m_Width;
+        public int height => m_Height;
     }
 
     /// <summary>Holds width x height colours, row by row from the bottom-left corner, as Unity lays them out.</summary>

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public abstract class DownloadHandler : IDisposable
+    public abstract class DownloadHandler
     {
         internal byte[] m_Data;
 
@@ -27,35 +27,15 @@ namespace UnityEngine.Networking
                 return Encoding.UTF8.GetString(m_Data, skip, m_Data.Length - skip);
             }
         }
-
-        public void Dispose() { }
     }
 
     public sealed class DownloadHandlerBuffer : DownloadHandler { }
 
-    public abstract class UploadHandler : IDisposable
-    {
-        internal byte[] m_Data;
-        public byte[] data => m_Data;
-        public string contentType { get; set; }
-        public void Dispose() { }
-    }
-
-    public sealed class UploadHandlerRaw : UploadHandler
-    {
-        public UploadHandlerRaw(byte[] data) { m_Data = data; }
-    }
-
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class UnityWebRequest : IDisposable
     {
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbPOST = "POST";
-        public const string kHttpVerbPUT = "PUT";
         public const string kHttpVerbDELETE = "DELETE";
 
         static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { UseCookies = false })
@@ -64,15 +44,11 @@ namespace UnityEngine.Networking
         };
 
         readonly Dictionary<string, string> m_RequestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-        readonly Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         UnityWebRequestAsyncOperation m_Operation;
         CancellationTokenSource m_Cancel;
         volatile bool m_Done;
-        bool m_Aborted;
         string m_Error;
         string m_Reason;
-
-        public UnityWebRequest(string url) : this(url, kHttpVerbGET) { }
 
         public UnityWebRequest(string url, string method)
         {
@@ -85,21 +61,17 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
 
-        public string url { get; set; }
-        public string method { get; set; }
-
-        /// <summary>Seconds before the request gives up; 0 waits for ever.</summary>
-        public int timeout { get; set; }
+        public string url { get; }
+        public string method { get; }
 
         public DownloadHandler downloadHandler { get; set; }
-        public UploadHandler uploadHandler { get; set; }
 
         public bool isDone => m_Done;
 
         /// <summary>The HTTP status, 0 until a reply arrives or when none did.</summary>
         public long responseCode { get; private set; }
 
-        /// <summary>No reply came: the host was not reached, the time ran out, or the request was aborted.</summary>
+        /// <summary>No reply came: the host was not reached, or the request was aborted.</summary>
         public bool isNetworkError => m_Done && responseCode == 0;
 
         public bool isHttpError => m_Done && responseCode >= 400;
@@ -120,12 +92,10 @@ namespace UnityEngine.Networking
 
         public void SetRequestHeader(string name, string value) { m_RequestHeaders[name] = value; }
 
-        public string GetResponseHeader(string name) => m_ResponseHeaders.TryGetValue(name, out string v) ? v : null;
-
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (m_Operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its request cannot be sent again");
-            m_Operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            m_Operation = new UnityWebRequestAsyncOperation();
             HttpRequestMessage message;
             try
             {
@@ -138,7 +108,6 @@ namespace UnityEngine.Networking
                 return m_Operation;
             }
             m_Cancel = new CancellationTokenSource();
-            if (timeout > 0) m_Cancel.CancelAfter(TimeSpan.FromSeconds(timeout));
             CancellationToken token = m_Cancel.Token;
             Task.Run(async () =>
             {
@@ -147,8 +116,6 @@ namespace UnityEngine.Networking
                     using (HttpResponseMessage reply = await s_Client.SendAsync(message, token).ConfigureAwait(false))
                     {
                         byte[] body = await reply.Content.ReadAsByteArrayAsync(token).ConfigureAwait(false);
-                        foreach (var h in reply.Headers) m_ResponseHeaders[h.Key] = string.Join(", ", h.Value);
-                        foreach (var h in reply.Content.Headers) m_ResponseHeaders[h.Key] = string.Join(", ", h.Value);
                         if (downloadHandler != null) downloadHandler.m_Data = body;
                         m_Reason = reply.ReasonPhrase;
                         responseCode = (long)reply.StatusCode;
@@ -156,7 +123,7 @@ namespace UnityEngine.Networking
                 }
                 catch (OperationCanceledException)
                 {
-                    m_Error = m_Aborted ? "Request aborted" : "Request timeout";
+                    m_Error = "Request aborted";
                 }
                 catch (Exception)
                 {
@@ -173,20 +140,11 @@ namespace UnityEngine.Networking
 
         HttpRequestMessage BuildMessage()
         {
+            // No body is ever sent, so a Content-Type header has nothing to describe and is dropped.
             var message = new HttpRequestMessage(new HttpMethod(method ?? kHttpVerbGET), url);
-            if (uploadHandler != null && uploadHandler.data != null)
-            {
-                message.Content = new ByteArrayContent(uploadHandler.data);
-                string type = uploadHandler.contentType;
-                if (type == null) m_RequestHeaders.TryGetValue("Content-Type", out type);
-                message.Content.Headers.TryAddWithoutValidation("Content-Type", type ?? "application/octet-stream");
-            }
             foreach (var h in m_RequestHeaders)
-            {
-                if (string.Equals(h.Key, "Content-Type", StringComparison.OrdinalIgnoreCase)) continue;
-                if (!message.Headers.TryAddWithoutValidation(h.Key, h.Value))
-                    message.Content?.Headers.TryAddWithoutValidation(h.Key, h.Value);
-            }
+                if (!string.Equals(h.Key, "Content-Type", StringComparison.OrdinalIgnoreCase))
+                    message.Headers.TryAddWithoutValidation(h.Key, h.Value);
             return message;
         }
 
@@ -198,16 +156,10 @@ namespace UnityEngine.Networking
             EngineLoop.Post(op.SetDone);
         }
 
-        public void Abort()
-        {
-            if (m_Done || m_Cancel == null) return;
-            m_Aborted = true;
-            m_Cancel.Cancel();
-        }
-
+        /// <summary>Aborts a request still under way.</summary>
         public void Dispose()
         {
-            Abort();
+            if (!m_Done && m_Cancel != null) m_Cancel.Cancel();
         }
     }
 }

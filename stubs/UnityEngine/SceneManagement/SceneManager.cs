@@ -23,24 +23,16 @@ namespace UnityEngine.SceneManagement
         internal readonly SceneData m_data;
         internal Scene(SceneData data) { m_data = data; }
 
-        public int handle => m_data?.handle ?? 0;
         public string name => m_data?.name;
-        public string path => m_data == null ? null : "Assets/Scenes/" + m_data.name + ".unity";
         public int buildIndex => m_data?.buildIndex ?? -1;
         public bool isLoaded => m_data != null && m_data.isLoaded;
-        public int rootCount => m_data?.roots.Count ?? 0;
         public bool IsValid() => m_data != null;
 
         public GameObject[] GetRootGameObjects() => m_data == null ? new GameObject[0] : m_data.roots.ToArray();
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
-            if (m_data != null) rootGameObjects.AddRange(m_data.roots);
-        }
 
         public bool Equals(Scene other) => ReferenceEquals(m_data, other.m_data);
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
-        public override int GetHashCode() => handle;
+        public override int GetHashCode() => m_data?.handle ?? 0;
         public static bool operator ==(Scene a, Scene b) => a.Equals(b);
         public static bool operator !=(Scene a, Scene b) => !a.Equals(b);
     }
@@ -60,7 +52,6 @@ namespace UnityEngine.SceneManagement
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         // Stand-in only: what creates the root objects of the scene of that name (its index is the order of registration).
         public static void RegisterSceneBuilder(string sceneName, Action builder)
@@ -69,29 +60,7 @@ namespace UnityEngine.SceneManagement
             s_builders[sceneName] = builder;
         }
 
-        public static int sceneCount => s_loaded.Count;
-        public static int sceneCountInBuildSettings => s_buildOrder.Count;
-
         public static Scene GetActiveScene() => new Scene(s_active);
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.m_data == null || !s_loaded.Contains(scene.m_data)) return false;
-            var old = s_active;
-            s_active = scene.m_data;
-            RaiseActiveChanged(old);
-            return true;
-        }
-        public static Scene GetSceneAt(int index) => new Scene(s_loaded[index]);
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (var s in s_loaded) if (s.name == name) return new Scene(s);
-            return default;
-        }
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (var s in s_loaded) if (s.buildIndex == buildIndex) return new Scene(s);
-            return default;
-        }
 
         // As in Unity, the load itself happens at the start of the next frame.
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
@@ -110,17 +79,6 @@ namespace UnityEngine.SceneManagement
             if (!Known(sceneName)) return null;
             var op = new AsyncOperation();
             s_pending.Add((sceneName, mode, op));
-            return op;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            if (scene.m_data == null || !s_loaded.Contains(scene.m_data)) return null;
-            Unload(scene.m_data);
-            if (s_active == scene.m_data) { var old = s_active; s_active = s_loaded.Count > 0 ? s_loaded[0] : NewScene("Untitled", -1); RaiseActiveChanged(old); }
-            var op = new AsyncOperation();
-            op.SetDone();
             return op;
         }
 
@@ -151,7 +109,6 @@ namespace UnityEngine.SceneManagement
             if (mode == LoadSceneMode.Single)
                 foreach (var s in s_loaded.ToArray()) Unload(s);
             var scene = NewScene(sceneName, s_buildOrder.IndexOf(sceneName));
-            var old = s_active;
             if (mode == LoadSceneMode.Single || s_active == null || !s_active.isLoaded) s_active = scene;
             if (mode == LoadSceneMode.Single) Time.s_levelLoadTime = Time.time;
             // As with a scene's content, every object the builder makes exists (its fields set) before the
@@ -163,7 +120,6 @@ namespace UnityEngine.SceneManagement
             foreach (var root in AllRoots()) GameObject.Propagate(root, true);
             var h = sceneLoaded;
             if (h != null) foreach (Action<Scene, LoadSceneMode> d in h.GetInvocationList()) Messages.Guard(() => d(new Scene(scene), mode));
-            if (s_active != old) RaiseActiveChanged(old);
         }
 
         static SceneData NewScene(string name, int buildIndex)
@@ -181,12 +137,6 @@ namespace UnityEngine.SceneManagement
             s_loaded.Remove(s);
             var h = sceneUnloaded;
             if (h != null) foreach (Action<Scene> d in h.GetInvocationList()) Messages.Guard(() => d(new Scene(s)));
-        }
-
-        static void RaiseActiveChanged(SceneData old)
-        {
-            var h = activeSceneChanged;
-            if (h != null) foreach (Action<Scene, Scene> d in h.GetInvocationList()) Messages.Guard(() => d(new Scene(old), new Scene(s_active)));
         }
 
         // ---- root lists (used by GameObject and Transform) ----
