@@ -12,32 +12,8 @@ namespace Tests
 	/// The HTTP path (HttpApi, HttpApiUtils, DataHttp, HttpRequest) against the game server
 	/// stand-in on a free loopback port.
 	/// </summary>
-	public class HttpTests : IDisposable
+	public class HttpTests : JobTest
 	{
-		private readonly GameServer.Server server = new GameServer.Server();
-
-		public HttpTests()
-		{
-			// what the init URL's reply does in LoginSceneManager.CheckGameServer
-			BuildPhaseSetting.Instance.Apply(new ServerSetting { apiUrl = server.BaseUrl + "/api" });
-			HttpApi.InitSessionHeader(string.Empty);
-		}
-
-		public void Dispose()
-		{
-			EngineLoop.Reset();
-			server.Dispose();
-			CommonData.user = null;
-			CommonData.team = null;
-			CommonData.players = null;
-		}
-
-		private static HttpRequest Finish(HttpRequest req)
-		{
-			Assert.True(EngineLoop.RunUntil(() => req.State.IsFinal()));
-			return req;
-		}
-
 		[Fact]
 		public void LoginKeepsTheSessionHeaderAndAppliesTheSync()
 		{

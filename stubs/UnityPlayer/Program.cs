@@ -60,6 +60,7 @@ static class Program
 			var names = scene.Value;
 			SceneManager.RegisterSceneBuilder(scene.Key, () => BuildUIScene(names));
 		}
+		SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[UnityPlayer] scene " + scene.name + " loaded");
 		SceneManager.LoadScene(0);
 
 		var clock = Stopwatch.StartNew();
