@@ -65,6 +65,29 @@ namespace Tests
 			Assert.Equal(ErrorAction.HOME, failed.GetErrorResult().errorAction);
 		}
 
+		/// <summary>Receives the sync messages as a view of the scene would.</summary>
+		private class SyncCountingUIManager : UIManager
+		{
+			public int PlayersSyncs;
+
+			private void OnSyncPlayers()
+			{
+				PlayersSyncs++;
+			}
+		}
+
+		[Fact]
+		public void ReplySyncReachesTheSceneOncePerMember()
+		{
+			var ui = new GameObject("UI").AddComponent<SyncCountingUIManager>();
+			server.Register("POST", "/api/coupon?action=redeem", 200,
+				"{\"rst\":null,\"snc\":[{\"pth\":\"/players/7\",\"mtd\":1},{\"pth\":\"/players/8\",\"mtd\":1}]}");
+
+			Finish(HttpApi.PostCouponCode("ABC"));
+
+			Assert.Equal(1, ui.PlayersSyncs);
+		}
+
 		[Fact]
 		public void RequestPastItsTimeoutEndsTimedOut()
 		{

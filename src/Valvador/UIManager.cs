@@ -59,12 +59,14 @@ namespace Valvador
 			pendingViewName = null;
 			pendingViewParam = null;
 			UpdateTargetFrameRate();
+			DataHttp.OnEndDataSync += OnEndDataSync;
 			OnAwakeUI();
 			StartCoroutine(ShowFirstView());
 		}
 
 		private void OnDestroy()
 		{
+			DataHttp.OnEndDataSync -= OnEndDataSync;
 			OnDestroyUI();
 			if (ReferenceEquals(Instance, this))
 			{
@@ -77,6 +79,23 @@ namespace Valvador
 			if (Input.GetKeyDown(KeyCode.Escape))
 			{
 				EscapePressed();
+			}
+		}
+
+		/// <summary>
+		/// Tells the manager and its active layers which members a reply synced: "OnSyncUser",
+		/// "OnSyncTeam", "OnSyncPlayers" ..., once per member, after the whole sync is applied.
+		/// </summary>
+		private void OnEndDataSync(List<DataSync> syncs)
+		{
+			var sent = new HashSet<string>();
+			foreach (var sync in syncs)
+			{
+				var member = sync.path == null ? string.Empty : sync.path.TrimStart('/').Split('/')[0];
+				if (member.Length > 0 && sent.Add(member))
+				{
+					BroadcastMessage("OnSync" + char.ToUpperInvariant(member[0]) + member.Substring(1), SendMessageOptions.DontRequireReceiver);
+				}
 			}
 		}
 

@@ -126,13 +126,14 @@ namespace BRIDEREN.Ingame
             {
                 Style = FielderPlayer.ThrowingStyles.Hard,
                 MinDistance = 3,
-                MaxDistance = 130,
+                MaxDistance = 100,
                 ThrowPosition = new Vector3(0.3f, 1.4f, 0.0f),
                 Delay = 0.4f,
             };
 
             /// <summary>
-            /// Styles by distance; distances outside them are not thrown.
+            /// Styles by distance (the throwing tables hold 3 to 100 m); distances outside them are
+            /// not thrown.
             /// </summary>
             public List<ThrowingStyle> Styles = new List<ThrowingStyle>
             {
@@ -148,7 +149,7 @@ namespace BRIDEREN.Ingame
                 {
                     Style = FielderPlayer.ThrowingStyles.Normal,
                     MinDistance = 16,
-                    MaxDistance = 130,
+                    MaxDistance = 100,
                     ThrowPosition = new Vector3(0.3f, 1.4f, 0.0f),
                     Delay = 0.8f,
                 },

@@ -1,0 +1,275 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BRIDEREN;
+using UnityEngine;
+using Valvador;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Lineup and roster (issue 9): the lineup screens' builder and holder, the auto lineup, the
+	/// team tactic, the player locker, the big card and the album, over the game server stand-in
+	/// with the shipped master data (origins 101143 SS, 101200 RF, 200253 SP, 200300 CL, all 28).
+	/// </summary>
+	public class LineupRosterTests : JobTest
+	{
+		private const LineupType Star = LineupType.STAR_CHALLENGE;
+
+		private static string Slot(long id, long origin, string position, string order)
+		{
+			return "{\"pid\":" + id + ",\"poi\":" + origin + ",\"lps\":\"" + position + "\",\"lod\":\"" + order + "\"}";
+		}
+
+		private static readonly string Lineup4 = "{\"lut\":1,\"lps\":[" + Slot(1, 101143, "SS", "BATTER_1") + "," +
+			Slot(2, 101200, "RF", "BATTER_2") + "," + Slot(3, 200253, "SP", "START_1") + "," + Slot(4, 200300, "CL", "CL") + "]}";
+
+		public LineupRosterTests()
+		{
+			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
+			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
+				.playerOrigins.ToDictionary(p => p.playerOriginId);
+			CommonData.user = new User { id = 1, authId = "auth1" };
+			CommonData.team = new Team { userId = 1, name = "Tigers", preferedTeam = TeamOrigin.HANSHIN_TIGERS };
+			CommonData.players = new List<Player> { NewPlayer(1, 101143), NewPlayer(2, 101200), NewPlayer(3, 200253), NewPlayer(4, 200300) };
+		}
+
+		public override void Dispose()
+		{
+			base.Dispose();
+			PlayerPrefs.DeleteAll();
+			CommonData.gameData = null;
+			CommonData.playerOrigins = null;
+		}
+
+		private static Player NewPlayer(long id, long origin)
+		{
+			return new Player { id = id, playerOriginId = origin, level = 1, lineupTypes = new List<LineupType>() };
+		}
+
+		private static LineupDataHolder NewHolder(Lineup saved)
+		{
+			var holder = new GameObject("Lineup").AddComponent<LineupDataHolder>();
+			holder.Initialize(CommonData.team, Star);
+			holder.SetLineup(saved);
+			return holder;
+		}
+
+		// EDIT_LINEUP ------------------------------------------------------------------------
+
+		[Fact]
+		public void EditLineup_PostLineupFillsTheHolderAndAnOrderSwapIsSavedWithPostModifyLineup()
+		{
+			server.Register("POST", "/api/lineup/STAR_CHALLENGE?action=read", 200, "{\"rst\":{\"lineup\":" + Lineup4 + "},\"snc\":[]}");
+
+			// what LineupView.Show does with the reply
+			var saved = Finish(HttpApi.PostLineup(Star)).GetResponse<LineupRespone>().lineup;
+			var holder = NewHolder(saved);
+			var builder = holder.CreateBuilder();
+
+			Assert.Equal(Enum.GetValues(typeof(LineupOrder)).Length, builder.lineupPlayers.Count);
+			Assert.False(holder.IsDirty);
+
+			builder.SwapLineupOrder(builder.GetLineupPlayer(1L), builder.GetLineupPlayer(2L));
+			Assert.True(holder.IsDirty);
+			Assert.Equal(LineupOrder.BATTER_1, saved.GetLineupPlayer(1L).lineupOrder);
+
+			string swapped = Lineup4.Replace("BATTER_1", "X").Replace("BATTER_2", "BATTER_1").Replace("X", "BATTER_2");
+			server.Register("POST", "/api/lineup/STAR_CHALLENGE?action=modify", 200, "{\"rst\":" + swapped + ",\"snc\":[]}");
+			var reply = Finish(HttpApi.PostModifyLineup(holder.LineupType, builder.lineupPlayers)).GetResponse<Lineup>();
+			var sent = Valvador.LitJson.JsonMapper.ToObject<List<LineupPlayer>>(server.Requests.Last().Body);
+			Assert.Equal(LineupOrder.BATTER_2, sent.Find(lp => lp.playerId == 1).lineupOrder);
+
+			// LineupView_Lineup.Refresh(Lineup): the saved reply becomes the new baseline
+			holder.SetLineup(reply);
+			holder.CreateBuilder();
+			Assert.False(holder.IsDirty);
+			Assert.Equal(LineupOrder.BATTER_2, holder.Lineup.GetLineupPlayer(1L).lineupOrder);
+		}
+
+		[Fact]
+		public void LineupInfo_AnotherTeamsLineupIsBuiltFromTheReplyPlayersWithItsAiBuff()
+		{
+			server.Register("POST", "/api/info/teams/9/lineup/STAR_CHALLENGE?action=read", 200, "{\"rst\":{\"team\":{\"uid\":9,\"ptm\":1}," +
+				"\"lineup\":" + Lineup4 + ",\"aiTeamBuff\":500,\"players\":[{\"id\":2,\"poi\":101200,\"lvl\":3,\"lts\":[1]}]},\"snc\":[]}");
+
+			var res = Finish(HttpApi.PostTeamLineupInfo(9, new LineupInfoParam { aiTeam = true, round = 3 }, Star)).GetResponse<TeamLineupResponse>();
+			Assert.Equal("{\"ait\":true,\"rud\":3}", server.Requests.Last().Body);
+
+			// what LineupInfoPopup.SetInfo does with the reply: only the reply's own player counts
+			res.lineup.aiTeamBuff = res.aiTeamBuff;
+			var holder = new GameObject("Info").AddComponent<LineupDataHolder>();
+			holder.Initialize(res.team, Star);
+			holder.SetLineup(res.lineup, res.players);
+			var builder = holder.CreateBuilder();
+
+			Assert.Null(builder.GetPlayer(1));
+			Assert.Equal(3, builder.GetPlayer(2).level);
+			// two levels add 2 * 5 PP to the RF's 760
+			Assert.Equal(770 + 500, builder.GetTeamPower().Total);
+		}
+
+		// AUTO_LINEUP ------------------------------------------------------------------------
+
+		[Fact]
+		public void AutoLineup_CheckedLineupBecomesTheBuilderWithItsLineupSkillsWorkedOut()
+		{
+			server.Register("POST", "/api/lineup/STAR_CHALLENGE/PLAYER_POWER?action=autoLineupCheck", 200, "{\"rst\":" + Lineup4 + ",\"snc\":[]}");
+			var holder = NewHolder(new Lineup { lineupType = Star, lineupPlayers = new List<LineupPlayer>() });
+
+			// what LineupView_Lineup.PostCheckAutoLineup does with the reply
+			var auto = Finish(HttpApi.PostCheckAutoLineup(Star, AutoLineupType.PLAYER_POWER)).GetResponse<Lineup>();
+			holder.Builder = new LineupBuilder(holder, auto);
+
+			// skill 2 (four players aged 20 to 30) applies, skill 1 (SS_RARE or U_RARE) does not
+			var skills = holder.Builder.skills.OrderBy(s => s.skillCode).ToList();
+			Assert.Equal(new[] { 1, 2 }, skills.Select(s => s.skillCode));
+			Assert.Equal(new[] { false, true }, skills.Select(s => s.apply));
+			// one applied B skill is below the count that adds TP: the players' PP alone
+			Assert.Equal(0, holder.Builder.LineupSkillTeamPower);
+			Assert.Equal(1110 + 760 + 1200 + 860, holder.TeamPower);
+			Assert.True(holder.IsDirty);
+		}
+
+		// TEAM_TACTICS -----------------------------------------------------------------------
+
+		[Fact]
+		public void TeamTactics_GetAndPutTheTacticOfTheLineupTypeWithoutTouchingTheTeam()
+		{
+			server.Register("GET", "/api/team/tactic/STAR_CHALLENGE", 200, "{\"stl\":5,\"run\":4,\"bnt\":1,\"har\":2,\"spc\":3,\"clc\":3,\"pht\":2,\"prn\":2}");
+			var team = CommonData.team;
+
+			var tactic = Finish(HttpApi.GetTeamTactic(Star)).GetResponse<Tactic>();
+			Assert.Equal(5, tactic.steal);
+			Assert.Equal(4, tactic.running);
+
+			// the "Trust" preset of the shipped table replaces the loaded values, which Save sends
+			var preset = CommonData.gameData.GetAutoTeamOperation(AutoTeamOperationType.Trust).Copy();
+			Assert.False(preset.EqualTactic(tactic));
+			Finish(HttpApi.PutTeamTactic(preset, Star));
+
+			var put = server.Requests.Last();
+			Assert.Equal("PUT", put.Method);
+			Assert.True(Valvador.LitJson.JsonMapper.ToObject<Tactic>(put.Body).EqualTactic(preset));
+			Assert.Same(team, CommonData.team);
+			Assert.Equal("Tigers", CommonData.team.name);
+		}
+
+		// PLAYER_LOCKER ----------------------------------------------------------------------
+
+		[Fact]
+		public void PlayerLocker_LockReachesThePlayersAndTheLockerSortsNewPlayersFirst()
+		{
+			var ui = new GameObject("UI").AddComponent<NPBUIManager>();
+			CommonData.players[2].lineupTypes.Add(Star);
+			var newcomer = CommonData.players[3];
+			CommonData.players.Remove(newcomer);
+			ui.LoadCurrentPlayersPrefs();
+			CommonData.players.Add(newcomer);
+			server.Register("POST", "/api/players?action=lock", 200, "{\"rst\":null,\"snc\":[" +
+				"{\"pth\":\"players/1\",\"mtd\":0,\"val\":{\"id\":1,\"poi\":101143,\"lvl\":1,\"lck\":true,\"lts\":[]}}]}");
+
+			Finish(HttpApi.PostPlayerLock(new long[] { 1 }));
+
+			Assert.Equal("[1]", server.Requests.Last().Body);
+			Assert.True(CommonData.FindPlayer(1).locked);
+			var filter = new PlayerFilter(PlayerFilterType.All) { excludeLocked = true };
+			Assert.Equal(new long[] { 2, 3, 4 }, CommonData.players.FindAll(filter.MatchesPlayer).Select(p => p.id));
+			// the locker's order: new first, then playing, then higher grade
+			CommonData.players.Sort(new ComparePlayer_New());
+			Assert.Equal(new long[] { 4, 3, 1, 2 }, CommonData.players.Select(p => p.id));
+		}
+
+		// PLAYER_DETAIL ----------------------------------------------------------------------
+
+		[Fact]
+		public void PlayerDetail_RecordOfTheOriginAndUnlockReplyReachTheCard()
+		{
+			server.Register("GET", "/api/playerOrigins/record/101143", 200, "{\"g\":120,\"avg\":0.301,\"hr\":24}");
+			CommonData.players[0].locked = true;
+			server.Register("POST", "/api/players?action=unlock", 200, "{\"rst\":null,\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":" +
+				"{\"id\":1,\"poi\":101143,\"lvl\":1,\"lck\":false,\"lts\":[],\"mlb\":[{\"aml\":5,\"apy\":true},{\"aml\":10,\"apy\":false}]}}]}");
+
+			var record = Finish(HttpApi.GetPlayerOriginRecord(101143)).GetResponse<PlayerRecord>();
+			Finish(HttpApi.PostPlayerUnLock(new long[] { 1 }));
+
+			Assert.Equal(120, record.game);
+			Assert.Equal(0.301, record.battingAverage);
+			var player = CommonData.FindPlayer(1);
+			Assert.False(player.locked);
+			// PlayerLevelExpandMissionPopup: the applied missions over all of them
+			Assert.Equal(5, player.GetCurrentExtendMaxLevel());
+			Assert.Equal(15, player.GetTotalExtendMaxLevel());
+		}
+
+		// PLAYER_ALBUM -----------------------------------------------------------------------
+
+		[Fact]
+		public void PlayerAlbum_AcquiredOriginsArriveAndTheAlbumFilterAndSortPickTheCards()
+		{
+			server.Register("GET", "/api/players/origin/history", 200, "[101143,200253]");
+
+			var acquired = Finish(HttpApi.GetAcuirePlayerOrigins()).GetResponse<List<long>>();
+
+			Assert.Equal(new long[] { 101143, 200253 }, acquired);
+			Assert.Equal(4, CommonData.players.Count);
+			var filter = new PlayerFilter_Album(PlayerFilterType.All);
+			Assert.Empty(CommonData.playerOrigins.Values.Where(filter.Matches));
+			filter.seasons[0] = Season.Y2020_S1;
+			filter.positions.Add(Position.RP);
+			var shown = CommonData.playerOrigins.Values.Where(filter.Matches).ToList();
+			Assert.Equal(new long[] { 200300 }, shown.Select(o => o.playerOriginId));
+			filter.positions.Clear();
+			shown = CommonData.playerOrigins.Values.Where(filter.Matches).ToList();
+			shown.Sort(new PlayerSortOption());
+			Assert.Equal(new long[] { 200253, 101143, 200300, 101200 }, shown.Select(o => o.playerOriginId));
+		}
+	
+		// Rules the lineup screens rest on -----------------------------------------------------
+
+		[Fact]
+		public void RankingLineup_PenalizesTheMissingGradeUntilASubstituteMeetsTheCondition()
+		{
+			server.Register("POST", "/api/lineup/COMPETITION_RANKING?action=read", 200, "{\"rst\":{\"lineup\":" +
+				Lineup4.Replace("\"lut\":1", "\"lut\":4,\"ldp\":0.2,\"cls\":[{\"cte\":1,\"cv1\":3,\"cv2\":4}]") + "},\"snc\":[]}");
+			var saved = Finish(HttpApi.PostLineup(LineupType.COMPETITION_RANKING)).GetResponse<LineupRespone>().lineup;
+			var holder = new GameObject("Lineup").AddComponent<LineupDataHolder>();
+			holder.Initialize(CommonData.team, LineupType.COMPETITION_RANKING);
+			holder.SetLineup(saved);
+			var builder = holder.CreateBuilder();
+
+			// three of four players are S_RARE or above: the RARE one carries the penalty
+			Assert.False(builder.IsMatch_CompetitionLineupCondition());
+			Assert.Equal(new long[] { 2 }, builder.lineupPlayers.FindAll(lp => lp.penalty).Select(lp => lp.playerId));
+			Assert.Equal(0.2f, builder.GetTeamPower().lineupDebuffPercent);
+
+			var substitute = NewPlayer(5, 101143);
+			CommonData.players.Add(substitute);
+			builder.SubstitutePlayer(builder.GetLineupPlayer(2L), substitute);
+
+			Assert.True(builder.IsMatch_CompetitionLineupCondition());
+			Assert.DoesNotContain(builder.lineupPlayers, lp => lp.penalty);
+			Assert.Equal(0f, builder.GetTeamPower().lineupDebuffPercent);
+			Assert.Null(builder.GetPlayer(2));
+			Assert.Equal(LineupPosition.RF, builder.GetLineupPlayer(5L).lineupPosition);
+			Assert.True(holder.IsDirty);
+		}
+
+		[Fact]
+		public void ReleasedLineupPlayer_LeavesItsSlotEmptyWhenTheHolderRefreshes()
+		{
+			server.Register("POST", "/api/players?action=release", 200, "{\"rst\":null,\"snc\":[{\"pth\":\"players/2\",\"mtd\":1}]}");
+			var holder = NewHolder(Valvador.LitJson.JsonMapper.ToObject<Lineup>(Lineup4));
+			var builder = holder.CreateBuilder();
+
+			Finish(HttpApi.PostPlayerRelease(new long[] { 2 }));
+			holder.RefreshPlayers();
+
+			Assert.Null(CommonData.FindPlayer(2));
+			Assert.Equal(0L, builder.GetLineupPlayer(LineupPosition.RF).playerId);
+			Assert.Equal(1110 + 1200 + 860, holder.TeamPower);
+			Assert.True(holder.IsDirty);
+		}
+	}
+}

@@ -1,0 +1,217 @@
+using System;
+using System.Collections.Generic;
+using BRIDEREN;
+using BRIDEREN.Ingame;
+using BRIDEREN.Simulation;
+using UnityEngine;
+using Valvador;
+using Valvador.LitJson;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The match: IngameState replaying a game that the server decided, and the ball physics with
+	/// the shipped tables under Resources/TextAsset/Simulation.
+	/// </summary>
+	public class MatchTests : IDisposable
+	{
+		public void Dispose()
+		{
+			EngineLoop.Reset();
+			CommonData.user = null;
+		}
+
+		// Away (user 1): batters 101-106 in orders 1-6 and starter 110. Home: catcher 201 and starter 210.
+		const string Lineups =
+			"\"atm\":{\"uid\":1},\"htm\":{\"uid\":2}," +
+			"\"alu\":{\"usr\":true,\"stp\":\"START_1\",\"pls\":[" +
+			"{\"pid\":101,\"lvl\":1,\"lod\":\"BATTER_1\",\"lps\":\"CF\"},{\"pid\":102,\"lvl\":1,\"lod\":\"BATTER_2\",\"lps\":\"SS\"}," +
+			"{\"pid\":103,\"lvl\":1,\"lod\":\"BATTER_3\",\"lps\":\"RF\"},{\"pid\":104,\"lvl\":1,\"lod\":\"BATTER_4\",\"lps\":\"B1\"}," +
+			"{\"pid\":105,\"lvl\":1,\"lod\":\"BATTER_5\",\"lps\":\"B3\"},{\"pid\":106,\"lvl\":1,\"lod\":\"BATTER_6\",\"lps\":\"LF\"}," +
+			"{\"pid\":110,\"lvl\":1,\"lod\":\"START_1\",\"lps\":\"SP\"}]}," +
+			"\"hlu\":{\"stp\":\"START_1\",\"pls\":[" +
+			"{\"pid\":201,\"lvl\":1,\"lod\":\"BATTER_1\",\"lps\":\"C\"},{\"pid\":210,\"lvl\":1,\"lod\":\"START_1\",\"lps\":\"SP\"}]}";
+
+		/// <summary>The top of the first: batting order, outs, runners (orders on 1B-3B), away runs.</summary>
+		static string State(int order, int outs, int r1, int r2, int awayRuns)
+		{
+			return "{\"i\":1,\"t\":\"AWAY\",\"n\":" + order + ",\"o\":" + outs + ",\"r\":[" + r1 + "," + r2 + ",0],\"b\":[" + order + ",1],\"s\":[" + awayRuns + ",0]}";
+		}
+
+		static string Pitching(int pitches)
+		{
+			return "\"p\":{\"pid\":210,\"p\":" + pitches + "}";
+		}
+
+		static readonly string Hit = "{\"s\":" + State(1, 0, 0, 0, 0) + ",\"r\":{\"c\":\"H1\"," + Pitching(3) + ",\"b\":{\"pid\":101},\"r\":[{\"pid\":101,\"p\":1,\"ab\":[\"H\"]}]}}";
+
+		static string Walk(string tactics = "")
+		{
+			return "{\"s\":" + State(2, 0, 1, 0, 0) + tactics + ",\"r\":{\"c\":\"BB\"," + Pitching(5) + ",\"b\":{\"pid\":102}," +
+				"\"r\":[{\"pid\":102,\"p\":2,\"ab\":[\"B\"]},{\"pid\":101,\"p\":1,\"ab\":[\"N\",\"B\"]}]" +
+				(tactics.Length > 0 ? ",\"trs\":[{\"d\":\"G\",\"s\":30},null]" : "") + "}}";
+		}
+
+		static SimpleIngame Game(string plateAppearances, string paState = null)
+		{
+			CommonData.user = new User { id = 1 };
+			return JsonMapper.ToObject<SimpleIngame>("{" + Lineups + ",\"pas\":[" + plateAppearances + "]" +
+				(paState == null ? "" : ",\"pst\":" + paState) + "}");
+		}
+
+		[Fact]
+		public void ResultReplayScoresTheGameAndDecidesThePitchers()
+		{
+			string strikeout = "{\"s\":" + State(3, 0, 2, 1, 0) + ",\"r\":{\"c\":\"SO\"," + Pitching(4) + ",\"b\":{\"pid\":103}," +
+				"\"f\":[{\"pid\":201,\"pos\":\"C\",\"po\":1}]}}";
+			string homeRun = "{\"s\":" + State(4, 1, 2, 1, 0) + ",\"r\":{\"c\":\"HR\"," + Pitching(1) + ",\"b\":{\"pid\":104}," +
+				"\"r\":[{\"pid\":104,\"p\":4,\"ab\":[\"H\",\"H\",\"H\",\"H\"],\"r\":true,\"rbi\":true}," +
+				"{\"pid\":101,\"p\":1,\"ab\":[\"N\",\"N\",\"AB\",\"AB\"],\"r\":true,\"rbi\":true}," +
+				"{\"pid\":102,\"p\":2,\"ab\":[\"N\",\"AB\",\"AB\",\"AB\"],\"r\":true,\"rbi\":true}]," +
+				"\"a\":[{\"pid\":210,\"ra\":3,\"er\":3}]},\"pdr\":{\"w\":110,\"l\":210}}";
+			string single = "{\"s\":" + State(5, 1, 0, 0, 3) + ",\"r\":{\"c\":\"H1\"," + Pitching(2) + ",\"b\":{\"pid\":105}," +
+				"\"r\":[{\"pid\":105,\"p\":5,\"ab\":[\"H\"]}]}}";
+			string steal = "{\"s\":" + State(6, 1, 5, 0, 3) + ",\"r\":{\"c\":\"NONE\",\"n\":\"SB\"," + Pitching(1) + "," +
+				"\"r\":[{\"pid\":105,\"p\":5,\"ab\":[\"N\",\"SB\"]}],\"f\":[{\"pid\":201,\"pos\":\"C\"}]}}";
+			var state = new IngameState();
+			state.Initialize(Game(string.Join(",", Hit, Walk(), strikeout, homeRun, single, steal)));
+
+			// GamePlayView's Result play type.
+			while (!state.IsEndOfGame)
+			{
+				state.UpdateCurrentPA();
+				state.NextPA();
+			}
+
+			LineScore away = state.AwayLineScore;
+			Assert.Equal(new[] { 3, 3, 1, 0 }, new[] { away.r, away.h, away.b, state.HomeLineScore.r });
+			Assert.Equal(3, away.GetR(1));
+			Assert.Equal(1, state.Outs);
+			Assert.Equal(Runners.B_2, state.Runners);
+			Assert.Equal(GameDecision.WIN, state.AwayLineup.Decision);
+			Assert.Equal(GameDecision.LOSS, state.HomeLineup.Decision);
+			Assert.Equal(PitcherDecision.W, state.FindPlayer(110).PitcherStat.Decision);
+			IngamePitcherStat loser = state.FindPlayer(210).PitcherStat;
+			Assert.Equal(PitcherDecision.L, loser.Decision);
+			Assert.Equal(new[] { 5, 3, 1, 1, 1, 1, 3, 16 }, new[] { loser.PA, loser.H, loser.HR, loser.B, loser.SO, loser.IP3, loser.ER, loser.PIT });
+			IngameBatterStat slugger = state.FindPlayer(104).BatterStat;
+			Assert.Equal(new[] { 1, 3 }, new[] { slugger.HR, slugger.RBI });
+			Assert.Equal(1, state.FindPlayer(105).BatterStat.SB);
+		}
+
+		[Fact]
+		public void TacticReplyAddedThroughAddResultIsPlayed()
+		{
+			var state = new IngameState();
+			// The server sent the first plate appearance and the state of the next one, which waits
+			// for the user's tactic.
+			state.Initialize(Game(Hit, State(2, 0, 1, 0, 0)));
+			state.UpdateCurrentPA();
+			state.NextPA();
+			Assert.True(state.IsTacticMode);
+			int points = state.TacticPoint;
+
+			var reply = JsonMapper.ToObject<List<PlateAppearance>>("[" + Walk(",\"ts\":[{\"o\":\"C\",\"tpt\":2},null]") + "]");
+			state.AddResult(reply);
+			Assert.False(state.IsTacticMode);
+			state.UpdateCurrentPA();
+			state.NextPA();
+
+			Assert.Equal(points - 2, state.TacticPoint);
+			Assert.Equal(30, state.TotalTacticScore);
+			Assert.Equal(Runners.B_1 | Runners.B_2, state.Runners);
+			Assert.Equal(1, state.AwayLineScore.b);
+			Assert.True(state.IsEndOfGame);
+		}
+
+		static BallPathFactory Physics()
+		{
+			var factory = new BallPathFactory();
+			var throwing = new IngameConfiguration().Throwing;
+			factory.Load(throwing.MaxThrowingSpeed, throwing.GetThrowingSpeed);
+			return factory;
+		}
+
+		[Fact]
+		public void HitClearsTheFenceOnlyAtEnoughSpeedAndAngle()
+		{
+			var factory = Physics();
+			var contact = new Vector3(0f, 1f, 0f);
+
+			BattedBallPath homeRun = factory.Hit(contact, 0f, 170f, 28f);
+			Assert.True(homeRun.IsHR);
+			Assert.InRange(homeRun.OverFenceTime.Value, 3f, 7f);
+			Assert.False(factory.Hit(contact, 0f, 130f, 28f).IsHR);
+			Assert.False(factory.Hit(contact, 0f, 170f, 8f).IsHR);
+			// Down the line the fence is nearer: the same fly that dies in centre clears it.
+			Assert.True(factory.Hit(contact, 40f, 150f, 30f).IsHR);
+			Assert.False(factory.Hit(contact, 0f, 150f, 30f).IsHR);
+		}
+
+		[Fact]
+		public void PitchReachesThePlateAtItsLocation()
+		{
+			var factory = Physics();
+			foreach (var form in new[] { PitchForm.OVER, PitchForm.UNDER })
+			{
+				foreach (var type in new[] { PitchType.FASTBALL, PitchType.CURVEBALL })
+				{
+					foreach (var location in new[] { PitchLocation.S4, PitchLocation.B5 })
+					{
+						foreach (bool rightHanded in new[] { true, false })
+						{
+							Vector3 target = location.Center();
+							PitchedBallPath pitch = factory.Pitch(form, type, string.Empty, rightHanded, target);
+							Assert.InRange(pitch.BaseTime, 0.35f, 0.7f);
+							Vector3 atPlate = pitch.GetPositionAtTime(pitch.BaseTime);
+							Assert.InRange(atPlate.x, target.x - 0.05f, target.x + 0.05f);
+							Assert.InRange(atPlate.y, target.y - 0.05f, target.y + 0.05f);
+							Assert.True(pitch.CatchTime > pitch.BaseTime);
+						}
+					}
+				}
+			}
+			Assert.True(factory.Pitch(PitchForm.OVER, PitchType.CURVEBALL, "", true, Vector3.zero).BaseTime >
+				factory.Pitch(PitchForm.OVER, PitchType.FASTBALL, "", true, Vector3.zero).BaseTime);
+		}
+
+		[Fact]
+		public void ThrowTakesLongerTheFartherItGoes()
+		{
+			var factory = Physics();
+			var throwing = new IngameConfiguration().Throwing;
+			float previous = 0f;
+			foreach (float distance in new[] { 5f, 20f, 38.1f, 60f, 90f })
+			{
+				float time = throwing.GetThrowingTime(distance, factory.Throwing);
+				Assert.True(time > previous, distance + " m");
+				previous = time;
+
+				// The throw leaves the hand and reaches the glove (the longest on the hop) at the table's time.
+				ThrowingStyle style = throwing.Get(distance, 0f);
+				var from = new Vector3(0f, style.ThrowPosition.y, 0f);
+				var to = new Vector3(-distance, style.CatchHeight, 0f);
+				float flight = time - style.Delay;
+				ThrowedBallPath path = factory.Throw(from, to, flight, style.GetParameters(distance, false, factory.Throwing));
+				Vector3 end = path.GetPositionAtTime(flight);
+				Assert.True(MathUtils.DistanceXZ(end, to) < 0.3f, distance + " m: " + end);
+			}
+			Assert.Equal(FielderPlayer.ThrowingStyles.UnderToss, throwing.Get(8f, -30f).Style);
+			Assert.Null(throwing.Get(1f, 0f));
+		}
+
+		[Fact]
+		public void TableReaderSkipsCommentsAndReadsShortHands()
+		{
+			var reader = new TableReader();
+			Assert.True(reader.OpenString("# comment\n\n  7\t25%\t=\t-\n"));
+			Assert.Equal(7, reader.NextInt());
+			Assert.Equal(0.25f, reader.NextFloat(), 5);
+			Assert.Equal("25%", reader.NextString());
+			Assert.Equal(3f, reader.NextFloat(3f));
+			Assert.True(reader.IsEndOfLine);
+			Assert.False(reader.NextRow());
+		}
+	}
+}
