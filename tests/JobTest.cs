@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Reflection;
 using BRIDEREN;
 using UnityEngine;
 using Valvador;
@@ -27,6 +29,32 @@ namespace Tests
 			CommonData.user = null;
 			CommonData.team = null;
 			CommonData.players = null;
+		}
+
+		protected const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+		/// <summary>Calls a screen's own method, private ones too.</summary>
+		protected static object Call(object o, string name, params object[] args)
+		{
+			return o.GetType().GetMethod(name, Members).Invoke(o, args);
+		}
+
+		protected static T Get<T>(object o, string name)
+		{
+			return (T)o.GetType().GetField(name, Members).GetValue(o);
+		}
+
+		protected static void Set(object o, string name, object value)
+		{
+			o.GetType().GetField(name, Members).SetValue(o, value);
+		}
+
+		/// <summary>Runs one of the screen's own request coroutines until its loading count is back to zero.</summary>
+		protected static void Run(UILayer layer, string coroutine, params object[] args)
+		{
+			layer.gameObject.SetActive(true);
+			layer.StartCoroutine((IEnumerator)Call(layer, coroutine, args));
+			Assert.True(EngineLoop.RunUntil(() => !layer.Loading));
 		}
 
 		/// <summary>Runs frames until the request has ended.</summary>

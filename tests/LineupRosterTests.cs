@@ -48,10 +48,11 @@ namespace Tests
 			return new Player { id = id, playerOriginId = origin, level = 1, lineupTypes = new List<LineupType>() };
 		}
 
-		private static LineupDataHolder NewHolder(Lineup saved)
+		/// <summary>A lineup screen's holder over the saved lineup, as LineupView.Show sets it up.</summary>
+		private static LineupDataHolder NewHolder(Lineup saved, LineupType type = Star)
 		{
 			var holder = new GameObject("Lineup").AddComponent<LineupDataHolder>();
-			holder.Initialize(CommonData.team, Star);
+			holder.Initialize(CommonData.team, type);
 			holder.SetLineup(saved);
 			return holder;
 		}
@@ -68,9 +69,11 @@ namespace Tests
 			var holder = NewHolder(saved);
 			var builder = holder.CreateBuilder();
 
+			// every order without a player becomes an empty slot
 			Assert.Equal(Enum.GetValues(typeof(LineupOrder)).Length, builder.lineupPlayers.Count);
 			Assert.False(holder.IsDirty);
 
+			// the batting order tab swaps the first two batters on a copy of the saved slots
 			builder.SwapLineupOrder(builder.GetLineupPlayer(1L), builder.GetLineupPlayer(2L));
 			Assert.True(holder.IsDirty);
 			Assert.Equal(LineupOrder.BATTER_1, saved.GetLineupPlayer(1L).lineupOrder);
@@ -99,7 +102,7 @@ namespace Tests
 
 			// what LineupInfoPopup.SetInfo does with the reply: only the reply's own player counts
 			res.lineup.aiTeamBuff = res.aiTeamBuff;
-			var holder = new GameObject("Info").AddComponent<LineupDataHolder>();
+			var holder = new GameObject("LineupInfoPopup").AddComponent<LineupDataHolder>();
 			holder.Initialize(res.team, Star);
 			holder.SetLineup(res.lineup, res.players);
 			var builder = holder.CreateBuilder();
@@ -161,12 +164,13 @@ namespace Tests
 		[Fact]
 		public void PlayerLocker_LockReachesThePlayersAndTheLockerSortsNewPlayersFirst()
 		{
+			// the locker's last visit saw players 1 to 3; player 3 is in a lineup
 			var ui = new GameObject("UI").AddComponent<NPBUIManager>();
-			CommonData.players[2].lineupTypes.Add(Star);
 			var newcomer = CommonData.players[3];
 			CommonData.players.Remove(newcomer);
 			ui.LoadCurrentPlayersPrefs();
 			CommonData.players.Add(newcomer);
+			CommonData.players[2].lineupTypes.Add(Star);
 			server.Register("POST", "/api/players?action=lock", 200, "{\"rst\":null,\"snc\":[" +
 				"{\"pth\":\"players/1\",\"mtd\":0,\"val\":{\"id\":1,\"poi\":101143,\"lvl\":1,\"lck\":true,\"lts\":[]}}]}");
 
@@ -174,9 +178,10 @@ namespace Tests
 
 			Assert.Equal("[1]", server.Requests.Last().Body);
 			Assert.True(CommonData.FindPlayer(1).locked);
+			// the filter popup's "exclude locked" and the locker's sort (PlayerLockerView.OnShow)
 			var filter = new PlayerFilter(PlayerFilterType.All) { excludeLocked = true };
 			Assert.Equal(new long[] { 2, 3, 4 }, CommonData.players.FindAll(filter.MatchesPlayer).Select(p => p.id));
-			// the locker's order: new first, then playing, then higher grade
+			// new first, then playing, then higher grade
 			CommonData.players.Sort(new ComparePlayer_New());
 			Assert.Equal(new long[] { 4, 3, 1, 2 }, CommonData.players.Select(p => p.id));
 		}
@@ -213,37 +218,39 @@ namespace Tests
 			var acquired = Finish(HttpApi.GetAcuirePlayerOrigins()).GetResponse<List<long>>();
 
 			Assert.Equal(new long[] { 101143, 200253 }, acquired);
+			// the history path is no player key: the players stay as they are
 			Assert.Equal(4, CommonData.players.Count);
+			// the album's filter starts at the current season (2019 S1), so no 2020 card shows
 			var filter = new PlayerFilter_Album(PlayerFilterType.All);
 			Assert.Empty(CommonData.playerOrigins.Values.Where(filter.Matches));
+			// a position matches on the sub position too (the CL's RP)
 			filter.seasons[0] = Season.Y2020_S1;
 			filter.positions.Add(Position.RP);
 			var shown = CommonData.playerOrigins.Values.Where(filter.Matches).ToList();
 			Assert.Equal(new long[] { 200300 }, shown.Select(o => o.playerOriginId));
 			filter.positions.Clear();
 			shown = CommonData.playerOrigins.Values.Where(filter.Matches).ToList();
+			// the album's default sort: higher grade first
 			shown.Sort(new PlayerSortOption());
 			Assert.Equal(new long[] { 200253, 101143, 200300, 101200 }, shown.Select(o => o.playerOriginId));
 		}
-	
+
 		// Rules the lineup screens rest on -----------------------------------------------------
 
 		[Fact]
 		public void RankingLineup_PenalizesTheMissingGradeUntilASubstituteMeetsTheCondition()
 		{
-			server.Register("POST", "/api/lineup/COMPETITION_RANKING?action=read", 200, "{\"rst\":{\"lineup\":" +
-				Lineup4.Replace("\"lut\":1", "\"lut\":4,\"ldp\":0.2,\"cls\":[{\"cte\":1,\"cv1\":3,\"cv2\":4}]") + "},\"snc\":[]}");
-			var saved = Finish(HttpApi.PostLineup(LineupType.COMPETITION_RANKING)).GetResponse<LineupRespone>().lineup;
-			var holder = new GameObject("Lineup").AddComponent<LineupDataHolder>();
-			holder.Initialize(CommonData.team, LineupType.COMPETITION_RANKING);
-			holder.SetLineup(saved);
+			// four players of S_RARE or above wanted, or a 20% debuff
+			var saved = Valvador.LitJson.JsonMapper.ToObject<Lineup>(Lineup4.Replace("\"lut\":1", "\"lut\":4,\"ldp\":0.2,\"cls\":[{\"cte\":1,\"cv1\":3,\"cv2\":4}]"));
+			var holder = NewHolder(saved, LineupType.COMPETITION_RANKING);
 			var builder = holder.CreateBuilder();
 
-			// three of four players are S_RARE or above: the RARE one carries the penalty
+			// three of the four are: the RARE one carries the penalty
 			Assert.False(builder.IsMatch_CompetitionLineupCondition());
 			Assert.Equal(new long[] { 2 }, builder.lineupPlayers.FindAll(lp => lp.penalty).Select(lp => lp.playerId));
 			Assert.Equal(0.2f, builder.GetTeamPower().lineupDebuffPercent);
 
+			// LineupView_Substitution puts an SS_RARE from the inventory in the RARE one's place
 			var substitute = NewPlayer(5, 101143);
 			CommonData.players.Add(substitute);
 			builder.SubstitutePlayer(builder.GetLineupPlayer(2L), substitute);
@@ -264,6 +271,7 @@ namespace Tests
 			var builder = holder.CreateBuilder();
 
 			Finish(HttpApi.PostPlayerRelease(new long[] { 2 }));
+			// what LineupView_Lineup.OnSyncPlayers does
 			holder.RefreshPlayers();
 
 			Assert.Null(CommonData.FindPlayer(2));

@@ -18,35 +18,10 @@ namespace Tests
 	/// </summary>
 	public class PlayerGrowthTests : JobTest
 	{
-		private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
 		public override void Dispose()
 		{
 			base.Dispose();
 			CommonData.playerOrigins = null;
-		}
-
-		private static object Call(object o, string name, params object[] args)
-		{
-			return o.GetType().GetMethod(name, Members).Invoke(o, args);
-		}
-
-		private static T Get<T>(object o, string name)
-		{
-			return (T)o.GetType().GetField(name, Members).GetValue(o);
-		}
-
-		private static void Set(object o, string name, object value)
-		{
-			o.GetType().GetField(name, Members).SetValue(o, value);
-		}
-
-		/// <summary>Runs one of the screen's own request coroutines until it has ended.</summary>
-		private static void Run(UILayer layer, string coroutine, params object[] args)
-		{
-			layer.gameObject.SetActive(true);
-			layer.StartCoroutine((IEnumerator)Call(layer, coroutine, args));
-			Assert.True(EngineLoop.RunUntil(() => !layer.Loading));
 		}
 
 		/// <summary>A UIManager with its view and popup roots, holding the given screens.</summary>

@@ -47,6 +47,7 @@ namespace Tests
 		public override void Dispose()
 		{
 			base.Dispose();
+			AssetBundleInfo.Load("playerorigin")?.Delete();
 			PlayerPrefs.DeleteAll();
 			CommonData.gameData = null;
 			CommonData.playerOrigins = null;
@@ -111,6 +112,27 @@ namespace Tests
 			Assert.True(lobby.eventModeActivated);
 			Assert.True(PromotionPopup.ShowableBannerExist(lobby.eventBanners));
 			Assert.False(PromotionPopup.ShowableBannerExist(lobby.eventBanners.Take(1).ToList()));
+		}
+
+		// HOME_LOBBY, the ticker long poll: other players' news goes to the header's history, an
+		// invitation is kept apart, and an event-end ticker sets the flag the ranking screens read.
+		[Fact]
+		public void Ticker_LongPollSortsHistoryInvitationAndEventEnd()
+		{
+			NewUI();
+			BuildPhaseSetting.Instance.Apply(new ServerSetting { apiUrl = server.BaseUrl + "/api", tickerUrl = server.BaseUrl });
+			server.Register("GET", "/tickers/7", 200, "[{\"typ\":1,\"msg\":\"UR\"},{\"typ\":4,\"msg\":\"come\"},{\"typ\":3,\"eed\":true}]");
+			CommonData.user = new User { id = 7 };
+			var ticker = SingletonMonoBehaviour<TickerClient>.Instance;
+
+			ticker.OnLogin();
+			Assert.True(EngineLoop.RunUntil(() => ticker.Tickers.Count > 0));
+
+			Assert.Equal("UR", ticker.Tickers[0].message);
+			Assert.DoesNotContain(ticker.Tickers, t => t.type != TickerType.GET_UR);
+			Assert.Equal("come", ticker.InvitationTicker.message);
+			Assert.True(ticker.CompetitionEventEnd);
+			ticker.OnLogout();
 		}
 
 		// MODE_SELECT: the mode bridge's events become the badges of the star challenge and national

@@ -82,6 +82,31 @@ namespace BRIDEREN {
             StartCoroutine("Init");
         }
 
+        /// <summary>
+        /// Downloads the bundles of assetInfo, the in-memory text bundle aside, as the small-download
+        /// path of LoginSceneManager.DownloadAsset does; a complete download loads the game data,
+        /// hands on to onDownloadComplete and closes the popup, a failed one waits for Retry.
+        /// </summary>
+        IEnumerator Init() {
+            List<string> inMemoryBundles = new List<string>();
+            inMemoryBundles.Add("textasset");
+            Find("Info/Download").SetActive(true);
+            var downloader = SingletonMonoBehaviour<AssetBundleDownloader>.Instance;
+            downloader.Download(assetInfo.assets, inMemoryBundles);
+            while (downloader.IsDownloading) {
+                yield return null;
+            }
+            if (downloader.State != AssetBundleDownloader.States.Complete) {
+                Debug.LogError("DownloadPopup : download fail");
+                yield break;
+            }
+            yield return NPBUIManager.Instance.LoadGameData();
+            Close();
+            if (onDownloadComplete != null) {
+                onDownloadComplete();
+            }
+        }
+
         #region tip
         private void SetTip(int num) {
             // Wraps both ways, so Prev on the first tip shows the last one and Next on the last

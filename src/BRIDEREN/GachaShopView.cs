@@ -862,7 +862,7 @@ namespace BRIDEREN
 				// With free uses left and no cooldown, no price is checked and no confirm popup is
 				// shown.
 				if(product.gachaType == GachaType.FREE)
-					freeGacha = product.Pick1RemainFreeBuyCount < 0 && product.remainPick1FreeTime <= 0;
+					freeGacha = product.Pick1RemainFreeBuyCount > 0 && product.remainPick1FreeTime <= 0;
 
 
 				if(freeGacha == false)

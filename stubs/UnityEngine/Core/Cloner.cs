@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): what Object.Instantiate does. A GameObject tree is copied with
 // its components; the serialized fields of scripts (public, or [SerializeField]) are copied, lists, arrays and
 // [Serializable] classes by value, and references to objects inside the copied tree point at the copies.
+#pragma warning disable SYSLIB0050 // the Serializable flags are what Unity goes by
 using System;
 using System.Collections;
 using System.Collections.Generic;

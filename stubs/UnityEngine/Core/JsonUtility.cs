@@ -2,6 +2,7 @@
 // [SerializeField] private fields (not properties) of serializable types; enums are numbers; a nested
 // serializable class is never null; references to engine objects are written as {"instanceID":n}.
 // Written from the project's callers.
+#pragma warning disable SYSLIB0050 // the Serializable flags are what Unity goes by
 using System;
 using System.Collections;
 using System.Collections.Generic;

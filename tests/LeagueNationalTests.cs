@@ -1,0 +1,153 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using BRIDEREN;
+using UnityEngine;
+using Valvador;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The official league and the national battle: each screen's own call against the game server
+	/// stand-in, and the rule the screen computes from the reply.
+	/// </summary>
+	public class LeagueNationalTests : JobTest
+	{
+		private readonly UIManager ui;
+
+		public LeagueNationalTests()
+		{
+			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
+			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
+				.playerOrigins.ToDictionary(p => p.playerOriginId);
+			CommonData.user = new User { id = 1, authId = "a1", leaguePoint = 30 };
+			CommonData.team = new Team { userId = 1 };
+			ui = new GameObject("UI").AddComponent<UIManager>();
+			new GameObject("View").transform.parent = ui.transform;
+			new GameObject("Popup").transform.parent = ui.transform;
+		}
+
+		public override void Dispose()
+		{
+			base.Dispose();
+			PlayerPrefs.DeleteAll();
+			CommonData.gameData = null;
+			CommonData.playerOrigins = null;
+		}
+
+		private T NewLayer<T>(UILayerTypes root, params string[] buttons) where T : UILayer
+		{
+			var go = new GameObject(typeof(T).Name);
+			go.transform.parent = ui.GetLayerRoot(root);
+			go.SetActive(false);
+			foreach (var button in buttons)
+			{
+				new GameObject(button).AddComponent<UIButton>().transform.parent = go.transform;
+			}
+			return go.AddComponent<T>();
+		}
+
+		// OFFICIAL_LEAGUE ----------------------------------------------------
+
+		private static string Game(int id, string sides)
+		{
+			return "{\"gid\":" + id + ",\"rud\":" + id + "," + sides + "}";
+		}
+
+		[Fact]
+		public void OfficialLeague_TacticsPageSplitsTheScheduleIntoMatchSetsSeenFromTheTeamsOwnSide()
+		{
+			// Games 1-3: the team (user 1) is away at Bears; games 4-6: at home to Hawks; then a playoff.
+			string away = "\"hti\":7,\"htn\":\"Bears\",\"htp\":900,\"ati\":1,\"hts\":[1],\"ats\":[2],\"cht\":[2],\"cat\":[1]";
+			string home = "\"hti\":1,\"ati\":8,\"atn\":\"Hawks\",\"ark\":4,\"hts\":[]";
+			server.Register("GET", "/api/officialLeague/tactics", 200, "[{\"srs\":\"REGULAR\",\"rud\":4,\"hou\":18,\"gsm\":[" +
+				string.Join(",", Game(1, away), Game(2, away), Game(3, away), Game(4, home), Game(5, home), Game(6, home)) +
+				"]},{\"srs\":\"PO\",\"rud\":1,\"gsm\":[" + Game(7, home) + "," + Game(8, home) + "]}]");
+			var tactics = NewLayer<OfficialLeagueView_Tactics>(UILayerTypes.View);
+
+			tactics.Show();
+			Assert.True(EngineLoop.RunUntil(() => Get<List<OF_TacticsData>>(tactics, "tacticsDatas") != null));
+
+			var sets = Get<List<OF_TacticsData>>(tactics, "tacticsDatas");
+			Assert.Equal(new[] { "1,2,3", "4,5,6", "7,8" }, sets.Select(s => string.Join(",", s.gameIds)));
+			Assert.Equal(new[] { true, true, false }, sets.Select(s => s.nextMatch));
+			Assert.Equal(new object[] { "Bears", 900, 1, "Hawks", 4 }, new object[] { sets[0].otherTeamName, sets[0].otherTP, sets[0].otherRank, sets[1].otherTeamName, sets[1].otherRank });
+			// The team's own side: away tactics and the away lock list in games 1-3.
+			Assert.Equal(new[] { 2 }, sets[0].applyTactics);
+			Assert.Equal(new[] { false, true }, sets[0].propertyInfos.Select(p => p.bUsable));
+			// A playoff offers only the tactics listed for PO.
+			Assert.Equal(new[] { 2 }, sets[2].propertyInfos.Select(p => p.property.id));
+		}
+
+		[Fact]
+		public void OfficialLeague_TeamTrainingAllowsALevelOnlyWhileItsSidesPointsAndTheTotalLimitCoverIt()
+		{
+			// Costs (shipped table): the 1st level 0, the 2nd 10.
+			server.Register("GET", "/api/officialLeague/teamTraining", 200,
+				"{\"btp\":5,\"ptp\":10,\"tal\":2,\"trc\":100,\"tab\":{\"ctt\":1,\"ctr\":1,\"mvn\":1}}");
+			var training = NewLayer<OfficialLeagueView_Training>(UILayerTypes.View);
+
+			training.Show();
+			Assert.True(EngineLoop.RunUntil(() => Get<OfficialLeagueTeamTraining>(training, "teamTraining") != null));
+
+			Assert.Equal(5, Get<int>(training, "point_B"));
+			// CONTACT's 2nd level costs 10 of the batters' 5 (the pitchers' 10 don't count); POWER's
+			// 1st is free; STAMINA is free but the pitchers' total (2) is at the limit.
+			Assert.Equal(new object[] { false, true, false }, new[] { PlayerAbilityType.CONTACT, PlayerAbilityType.POWER, PlayerAbilityType.STAMINA }
+				.Select(t => Call(training, "IsTrainingAble", t)));
+		}
+
+		[Fact]
+		public void OfficialLeague_BridgeOffersTheJoinPopupWhenNotJoinedAndJoinsOnOK()
+		{
+			server.Register("POST", "/api/officialLeague/summary?action=read", 200, GameServer.Server.EmptyEnvelope);
+			server.Register("POST", "/api/officialLeague?action=join", 200, GameServer.Server.EmptyEnvelope);
+			var bridge = NewLayer<GameModeBridgeView>(UILayerTypes.View);
+			var join = NewLayer<OF_LeagueJoinPopup>(UILayerTypes.Popup, "OK");
+
+			ui.StartCoroutine((IEnumerator)Call(bridge, "PostCheckOfficialLeague"));
+			Assert.True(EngineLoop.RunUntil(() => join.gameObject.activeSelf));
+			Assert.DoesNotContain(server.Requests, r => r.PathAndAction.Contains("action=join"));
+
+			join.transform.Find("OK").gameObject.SendMessage("OnClick");
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction.Contains("action=join"))));
+		}
+
+		// NATIONAL_BATTLE ----------------------------------------------------
+
+		[Fact]
+		public void NationalBattle_TopReachesTheHandlerAndOnlyASeasonChangeAcrossTiersPlaysTheMapAnimation()
+		{
+			server.Register("POST", "/api/nationalBattle/top?action=read", 200, "{\"rst\":{\"lvl\":\"EAST_WEST_5\",\"prf\":\"AICHIKEN\",\"fpt\":1200," +
+				"\"mch\":false,\"rfp\":-1,\"clr\":{\"bsl\":\"NEAR_REGION_1\",\"lvl\":\"EAST_WEST_5\"}},\"snc\":[]}");
+
+			var top = Finish(HttpApi.PostNationalBattleTop()).GetResponse<NationalBattleTop>();
+
+			Assert.Equal(Prefecture.AICHIKEN, top.prefecture);
+			Assert.Equal(1200, top.famePoint);
+			var reward = top.currentSeasonStartLevelReward;
+			// What NationalBattleView.CheckPlayUpDownMapAnimation decides: a tier change animates,
+			// and the lower boundary number is the rise.
+			Assert.True(NationalBattleLevelUtils.IsPlayDownUpAnimation(reward.level, reward.beforeSeasonLevel));
+			Assert.True(reward.level.GetBoundaryNum() < reward.beforeSeasonLevel.GetBoundaryNum());
+			Assert.False(NationalBattleLevelUtils.IsPlayDownUpAnimation(NationalBattleLevel.EAST_WEST_5, NationalBattleLevel.EAST_WEST_1));
+		}
+
+		[Fact]
+		public void NationalBattle_GettablePlayersPopupGroupsTheRegionsPlayersByTeamBestGradeFirst()
+		{
+			server.Register("GET", "/api/nationalBattle/AICHIKEN/players", 200, "[101143,101200,200253,200300]");
+			var popup = NewLayer<NB_GettablePlayerListPopup>(UILayerTypes.Popup);
+
+			NB_GettablePlayerListPopup.Open(Prefecture.AICHIKEN);
+			Assert.True(EngineLoop.RunUntil(() => Get<List<long>>(popup, "prefecturePlayerOriginIds") != null));
+
+			var byTeam = Get<Dictionary<TeamOrigin, List<PlayerOrigin>>>(popup, "teamOriginPlayersDic");
+			Assert.Equal(new long[] { 200253, 101143 }, byTeam[TeamOrigin.YOMIURI_GIANTS].Select(p => p.playerOriginId));
+			Assert.Equal(new long[] { 200300, 101200 }, byTeam[TeamOrigin.HANSHIN_TIGERS].Select(p => p.playerOriginId));
+			Assert.Empty(byTeam[TeamOrigin.CHUNICHI_DRAGONS]);
+		}
+	}
+}
