@@ -222,7 +222,7 @@ namespace Tests
 			Assert.Equal(4, CommonData.players.Count);
 			// the album's filter starts at the current season (2019 S1), so no 2020 card shows
 			var filter = new PlayerFilter_Album(PlayerFilterType.All);
-			Assert.Empty(CommonData.playerOrigins.Values.Where(filter.Matches));
+			Assert.DoesNotContain(CommonData.playerOrigins.Values, filter.Matches);
 			// a position matches on the sub position too (the CL's RP)
 			filter.seasons[0] = Season.Y2020_S1;
 			filter.positions.Add(Position.RP);

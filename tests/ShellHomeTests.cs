@@ -53,22 +53,29 @@ namespace Tests
 			CommonData.playerOrigins = null;
 		}
 
-		// LOGIN: the asset check lists the bundles; the data bundles download (the text one kept in
-		// memory), NPBUIManager.LoadGameData reads them, and afterwards only the in-memory text bundle
-		// is left to collect, which LoginSceneManager.DownloadAsset takes as nothing left to download.
+		// LOGIN: the asset check lists the bundles; DownloadPopup, which LoginSceneManager.DownloadAsset
+		// hands a large download to, downloads the data bundles (the text one kept in memory), has
+		// NPBUIManager.LoadGameData read them and hands on to the login's DownloadComplete; afterwards
+		// only the in-memory text bundle is left to collect, which DownloadAsset takes as nothing left.
 		[Fact]
 		public void Login_AssetCheckBundlesLoadGameDataAndLeaveNothingToDownload()
 		{
-			var ui = NewUI();
+			NewUI();
 			var assetInfo = Finish(HttpApi.PostAssetInfo()).GetResponse<AssetInfo>();
 			var inMemory = new List<string> { "textasset" };
 			var downloader = SingletonMonoBehaviour<AssetBundleDownloader>.Instance;
+			var popupObject = new GameObject("DownloadPopup");
+			new GameObject("Download").transform.parent = new GameObject("Info").transform;
+			GameObject.Find("Info").transform.parent = popupObject.transform;
+			var popup = popupObject.AddComponent<DownloadPopup>();
+			var completed = false;
+			Set(popup, "assetInfo", assetInfo);
+			Set(popup, "onDownloadComplete", (Action)(() => completed = true));
 
-			Assert.True(downloader.Download(assetInfo.assets, inMemory));
-			Assert.True(EngineLoop.RunUntil(() => !downloader.IsDownloading));
+			popup.StartCoroutine("Init");
+
+			Assert.True(EngineLoop.RunUntil(() => completed));
 			Assert.Equal(AssetBundleDownloader.States.Complete, downloader.State);
-			ui.StartCoroutine(ui.LoadGameData());
-			Assert.True(EngineLoop.RunUntil(() => CommonData.playerOrigins != null));
 
 			Assert.NotNull(SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadAsset("TextAsset/GameData/PlayerExpTable", false));
 			Assert.Equal(250, CommonData.gameData.GetPlayerLevelExp(2));
