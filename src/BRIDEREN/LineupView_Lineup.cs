@@ -487,8 +487,8 @@ namespace BRIDEREN
 				UIUtils.Find(target, "PP").SetActive(cardViewStateType == CardViewStateType.PP);
 				
 				PositionGrade positionGrade = player.PlayerOrigin.GetPositionGrade(lineupPosition);
-				// The grade is taken as a real fit only when it lies strictly between NONE and
-				// UNKNOWN. NONE shows the mismatch marker, and UNKNOWN shows neither marker.
+				// The grade is taken as a real fit when it is S to C, the grades declared before
+				// NONE. NONE shows the mismatch marker.
 				bool positionMatch = positionGrade < PositionGrade.NONE;
 				UIUtils.Find(target, "PositionMissMatch").SetActive(positionGrade == PositionGrade.NONE);
 
