@@ -140,21 +140,7 @@ public class UIGrid : MonoBehaviour
 
 	public List<Transform> GetChildList()
 	{
-		var list = new List<Transform>();
-		for (int i = 0; i < transform.childCount; ++i) {
-			Transform t = transform.GetChild(i);
-			if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-		}
-		if (sorting == Sorting.Alphabetic) {
-			// A stable sort, so equal names keep their order.
-			var byName = new List<Transform>(list);
-			list.Sort((a, b) => {
-				int c = string.CompareOrdinal(a.name, b.name);
-				return c != 0 ? c : byName.IndexOf(a).CompareTo(byName.IndexOf(b));
-			});
-			for (int i = 0; i < list.Count; ++i) list[i].SetSiblingIndex(i);
-		}
-		return list;
+		return UITable.ChildList(transform, hideInactive, sorting == Sorting.Alphabetic);
 	}
 
 	public void Reposition()
@@ -195,12 +181,21 @@ public class UITable : MonoBehaviour
 
 	public List<Transform> GetChildList()
 	{
+		return ChildList(transform, hideInactive, sorting == Sorting.Alphabetic);
+	}
+
+	/// <summary>
+	/// The children to lay out, in sibling order; alphabetic sorting (stable, so equal names keep
+	/// their order) reorders the child transforms by name first.
+	/// </summary>
+	internal static List<Transform> ChildList(Transform parent, bool hideInactive, bool alphabetic)
+	{
 		var list = new List<Transform>();
-		for (int i = 0; i < transform.childCount; ++i) {
-			Transform t = transform.GetChild(i);
+		for (int i = 0; i < parent.childCount; ++i) {
+			Transform t = parent.GetChild(i);
 			if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
 		}
-		if (sorting == Sorting.Alphabetic) {
+		if (alphabetic) {
 			var byName = new List<Transform>(list);
 			list.Sort((a, b) => {
 				int c = string.CompareOrdinal(a.name, b.name);
