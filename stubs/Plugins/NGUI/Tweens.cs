@@ -128,6 +128,15 @@ public abstract class UITweener : MonoBehaviour
 		comp.enabled = true;
 		return comp;
 	}
+
+	/// <summary>A tween begun with no duration lands on its end value at once and stops.</summary>
+	protected void EndIfInstant()
+	{
+		if (duration <= 0f) {
+			Sample(1f, true);
+			enabled = false;
+		}
+	}
 }
 
 /// <summary>Tweens the alpha of the object's widget or panel (or else the first one below it).</summary>
@@ -157,10 +166,7 @@ public class TweenAlpha : UITweener
 		TweenAlpha comp = Begin<TweenAlpha>(go, duration, delay);
 		comp.from = comp.value;
 		comp.to = alpha;
-		if (duration <= 0f) {
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
+		comp.EndIfInstant();
 		return comp;
 	}
 
@@ -183,10 +189,7 @@ public class TweenScale : UITweener
 		TweenScale comp = Begin<TweenScale>(go, duration);
 		comp.from = comp.value;
 		comp.to = scale;
-		if (duration <= 0f) {
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
+		comp.EndIfInstant();
 		return comp;
 	}
 
@@ -209,10 +212,7 @@ public class TweenPosition : UITweener
 		TweenPosition comp = Begin<TweenPosition>(go, duration);
 		comp.from = comp.value;
 		comp.to = pos;
-		if (duration <= 0f) {
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
+		comp.EndIfInstant();
 		return comp;
 	}
 
@@ -256,10 +256,7 @@ public class TweenFill : UITweener
 		TweenFill comp = Begin<TweenFill>(go, duration);
 		comp.from = comp.value;
 		comp.to = fill;
-		if (duration <= 0f) {
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
+		comp.EndIfInstant();
 		return comp;
 	}
 
