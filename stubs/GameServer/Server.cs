@@ -162,6 +162,10 @@ namespace GameServer
 				Console.WriteLine("[GameServer] no route for {0} {1}: empty envelope", request.HttpMethod, route);
 				reply = new Reply { Body = Encoding.UTF8.GetBytes(EmptyEnvelope) };
 			}
+			else
+			{
+				Console.WriteLine("[GameServer] {0} {1}: {2}", request.HttpMethod, route, reply.Status);
+			}
 			try
 			{
 				if (reply.Delay > 0)

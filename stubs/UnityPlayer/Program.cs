@@ -3,7 +3,8 @@
 // loads by name from its root objects: the UI manager (NPBUIManager on a UIRoot, with the layer roots
 // that UIManager.GetLayerRoot finds and a camera on layer UI_3D) and, each on its own inactive
 // GameObject under its layer root, the views and popups the code shows in that scene. Their child
-// objects and art come from prefabs, which are engine content and are not written.
+// objects and art come from prefabs, which are engine content and are not written: each layer is a
+// blank prefab instance (UnityEngine.BlankContent), whose children are created as the code asks.
 // Usage: UnityPlayer [--seconds S | --frames N]   (default: 20 seconds); Application.Quit also ends it.
 using System;
 using System.Collections.Generic;
@@ -19,29 +20,30 @@ using Debug = UnityEngine.Debug;
 
 static class Program
 {
-	static readonly string[] Common = { "LoadingPopup", "FadePopup", "MessagePopup" };
-
-	// Scene name -> the layers placed in it (class names; the first view is the one shown when
-	// LoadLevel names none). The names come from the code's LoadLevel calls and the views' use.
+	// Scene name -> the views, headers and footers placed in it (class names; the first view is the one shown
+	// when LoadLevel names none). The names come from the code's LoadLevel calls and the View<T>, Header<T> and
+	// Footer<T> calls of the code that runs in each scene. Every popup is placed in every scene.
 	static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
 	{
-		["Intro"] = new[] { "LoginView", "TeamCreationView", "LoadingPopup", "FadePopup", "MessagePopup",
-			"MaintenancePopup", "TermsAndConditionsAgreementPopup", "SelectLoginPopup", "GuestWarningPopup",
-			"DevLoginPopup", "DownloadPopup", "Tutorial_ScenarioPopup" },
-		["Lobby"] = Common.Concat(new[] { "LobbyView", "GameModeBridgeView", "ShopView", "FriendView",
-			"MailBoxView", "PlayerManagementView", "GachaShopView", "RankingView", "OfficialLeagueView",
-			"RealtimeCommandBattleView", "PlayerLimitBreakView", "PlayerTrainingView", "PlayerSkillView",
-			"PlayerLockerView", "NationalBattleView", "CommonHeader", "CommonButtons" }).ToArray(),
-		["LoadingScene"] = Common.Append("LoadingView").ToArray(),
-		["Ingame"] = Common.Concat(new[] { "GameEntryView", "GamePlayView", "GameResultView" }).ToArray(),
-		["StarChallenge"] = Common.Append("StarChallengeView").ToArray(),
-		["OfficialLeague"] = Common.Append("OfficialLeagueView").ToArray(),
-		["NationalBattle"] = Common.Append("NationalBattleView").ToArray(),
-		["Lineup"] = Common.Append("LineupView").ToArray(),
+		["Intro"] = new[] { "LoginView", "TeamCreationView" },
+		["Lobby"] = new[] { "LobbyView", "GameModeBridgeView", "ShopView", "FriendView", "MailBoxView",
+			"PlayerManagementView", "GachaShopView", "RankingView", "OfficialLeagueView", "RealtimeCommandBattleView",
+			"PlayerLimitBreakView", "PlayerTrainingView", "PlayerSkillView", "PlayerLockerView", "NationalBattleView",
+			"ClanView", "BingoView", "HallOfFameView", "PlayerMixerBridgeView", "PlayerMixerMainView",
+			"PlayerRarityUpView", "PlayerTransferView", "CommonHeader", "CommonButtons" },
+		["LoadingScene"] = new[] { "LoadingView" },
+		["Ingame"] = new[] { "GameEntryView", "GamePlayView", "GameResultView" },
+		["StarChallenge"] = new[] { "StarChallengeView", "GameReadyView" },
+		["OfficialLeague"] = new[] { "OfficialLeagueView" },
+		["NationalBattle"] = new[] { "NationalBattleView" },
+		["Lineup"] = new[] { "LineupView", "CommonHeader", "CommonButtons" },
 	};
 
 	static readonly Dictionary<string, Type> Layers = typeof(UILayer).Assembly.GetTypes()
 		.Where(t => typeof(UILayer).IsAssignableFrom(t) && !t.IsAbstract).ToDictionary(t => t.Name);
+
+	static readonly string[] Popups = Layers.Values.Where(t => typeof(UIPopup).IsAssignableFrom(t))
+		.Select(t => t.Name).OrderBy(n => n, StringComparer.Ordinal).ToArray();
 
 	static int Main(string[] args)
 	{
@@ -90,7 +92,7 @@ static class Program
 			layerRoots[type] = new GameObject(type.ToString()).transform;
 			layerRoots[type].SetParent(root.transform, false);
 		}
-		foreach (var name in names)
+		foreach (var name in names.Concat(Popups))
 		{
 			Type type;
 			if (!Layers.TryGetValue(name, out type))
@@ -98,7 +100,7 @@ static class Program
 				Debug.LogWarning("[UnityPlayer] " + name + " is not in the build; the scene holds no " + name);
 				continue;
 			}
-			var go = new GameObject(name);
+			var go = BlankContent.Create(name);
 			go.SetActive(false);
 			var layer = (UILayer)go.AddComponent(type);
 			go.transform.SetParent(layerRoots[layer.LayerType], false);

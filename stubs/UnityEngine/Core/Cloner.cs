@@ -52,6 +52,7 @@ namespace UnityEngine
             go.layer = src.layer;
             go.tag = src.tag;
             go.m_activeSelf = src.m_activeSelf;
+            go.m_blank = src.m_blank;
             map[src] = go;
             map[src.m_transform] = go.m_transform;
             go.m_transform.localPosition = src.m_transform.localPosition;

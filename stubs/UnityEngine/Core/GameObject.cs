@@ -12,6 +12,7 @@ namespace UnityEngine
         internal Transform m_transform;
         internal bool m_activeSelf = true;
         internal bool m_isAsset;
+        internal bool m_blank;          // stands for a prefab instance whose content isn't shipped (BlankContent)
         internal SceneData m_scene;     // the scene of a root object
         string m_tag = "Untagged";
 
@@ -103,10 +104,11 @@ namespace UnityEngine
             if (componentType == typeof(Transform)) return m_transform;
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (rt != null && GetComponent(rt) is null) AddComponent(rt);
+                    if (rt != null && FindComponent(rt) is null) AddComponent(rt);
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_go = this;
             m_components.Add(c);
+            if (m_blank) BlankContent.FillReferences(c);
             if (activeInHierarchy && !SceneManager.HoldsActivation) c.EngineActivate();
             return c;
         }
@@ -117,8 +119,12 @@ namespace UnityEngine
             return null;
         }
 
-        public T GetComponent<T>() => (T)(object)FindComponent(typeof(T));
-        public Component GetComponent(Type type) => FindComponent(type);
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        public Component GetComponent(Type type)
+        {
+            var c = FindComponent(type);
+            return c is null && m_blank && BlankContent.CanAdd(type) ? AddComponent(type) : c;
+        }
         public Component GetComponent(string type)
         {
             foreach (var c in m_components)

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): TextAsset and Resources. Resources.Load answers an asset that the
 // player or a test registered under that path (RegisterAsset, stand-in only), else a TextAsset read from
-// <AppContext.BaseDirectory>/Resources/<path>.<any extension>, else null. Written from the project's callers.
+// <AppContext.BaseDirectory>/Resources/<path>.<any extension>, else for a GameObject (or untyped) path a blank
+// prefab (BlankContent), else null. Written from the project's callers.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -65,13 +66,22 @@ namespace UnityEngine
             Type type = systemTypeInstance ?? typeof(Object);
             string key = Key(path);
             if (s_registered.TryGetValue(key, out var asset) && asset && type.IsInstanceOfType(asset)) return asset;
-            if (!type.IsAssignableFrom(typeof(TextAsset))) return null;
+            if (!type.IsAssignableFrom(typeof(TextAsset))) return BlankPrefab(key, type);
             if (s_texts.TryGetValue(key, out var cached) && cached) return cached;
             string file = FindFile(key);
-            if (file == null) return null;
+            if (file == null) return BlankPrefab(key, type);
             var ta = new TextAsset(File.ReadAllBytes(file), Path.GetFileNameWithoutExtension(file));
             s_texts[key] = ta;
             return ta;
+        }
+
+        // A GameObject path that isn't shipped stands for a prefab whose content isn't shipped: a blank one.
+        static Object BlankPrefab(string key, Type type)
+        {
+            if (type != typeof(GameObject) && type != typeof(Object)) return null;
+            var go = BlankContent.Create(key.Substring(key.LastIndexOf('/') + 1));
+            RegisterAsset(key, go);
+            return go;
         }
 
         static string FindFile(string key)

@@ -154,7 +154,8 @@ namespace UnityEngine
             return false;
         }
 
-        // Finds a descendant by a path of child names separated by '/'; inactive children count.
+        // Finds a descendant by a path of child names separated by '/'; inactive children count. Under a blank
+        // object the missing children are created (BlankContent).
         public Transform Find(string n)
         {
             if (n == null) return null;
@@ -164,6 +165,7 @@ namespace UnityEngine
                 if (part.Length == 0) continue;
                 Transform next = null;
                 foreach (var c in t.m_children) if (c.m_go.name == part) { next = c; break; }
+                if (next is null && t.m_go.m_blank) next = BlankContent.CreateChild(t, part).m_transform;
                 if (next is null) return null;
                 t = next;
             }

@@ -1,0 +1,122 @@
+// Stand-in for the Unity engine (UnityEngine): blank prefab content. A screen's child objects and serialized
+// references come from its prefab, which is engine content and is not written; the engine stand-in gives what a
+// prefab would hold as blank objects, so that each screen's own code runs when it opens. An object is blank when it
+// stands for a prefab instance whose content isn't shipped: the layer objects that the player places in a scene
+// (BlankContent.Create), what Resources.Load gives for a GameObject path that isn't shipped, a clone of a blank
+// object, and every object that the rules below create. Under a blank object:
+// - a path lookup (Transform.Find) that finds nothing creates the missing children along the path, blank and active;
+// - GetComponent of a component type that the object lacks adds one (a type that can't be added answers null);
+// - a component added to it gets each serialized reference that is still null (public or [SerializeField]
+//   instance fields of a GameObject or Component type, in classes of src/) as a blank child named after the field,
+//   holding that component; null arrays and lists of such references become empty ones.
+// Objects that the code creates itself (new GameObject, AddComponent on an object that isn't blank) are not blank.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
+
+namespace UnityEngine
+{
+    public static class BlankContent
+    {
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        static readonly Dictionary<Assembly, HashSet<Type>> s_standInTypes = new Dictionary<Assembly, HashSet<Type>>();
+
+        // Stand-in only: a blank object, as a prefab instance whose content isn't shipped.
+        public static GameObject Create(string name)
+        {
+            var go = new GameObject(name);
+            go.m_blank = true;
+            return go;
+        }
+
+        internal static GameObject CreateChild(Transform parent, string name)
+        {
+            var go = new GameObject(true) { name = name, m_blank = true };
+            go.m_transform.m_parent = parent;
+            parent.m_children.Add(go.m_transform);
+            go.layer = parent.m_go.layer;
+            return go;
+        }
+
+        internal static bool CanAdd(Type type) =>
+            type != null && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters
+            && type != typeof(Transform) && type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour);
+
+        // Gives a component added to a blank object its missing serialized references.
+        internal static void FillReferences(Component c)
+        {
+            for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            {
+                if (!IsProjectType(t)) continue;
+                foreach (var f in t.GetFields(Fields))
+                {
+                    if (f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
+                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    Type ft = f.FieldType;
+                    if (IsReference(ft))
+                    {
+                        if (f.GetValue(c) is Object o && o) continue;
+                        var r = Reference(c.m_go, f.Name, ft);
+                        if (r is not null) f.SetValue(c, r);
+                    }
+                    else if (f.GetValue(c) == null && ft.IsArray && IsReference(ft.GetElementType()))
+                        f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (f.GetValue(c) == null && ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsReference(ft.GetGenericArguments()[0]))
+                        f.SetValue(c, Activator.CreateInstance(ft));
+                }
+            }
+        }
+
+        static bool IsReference(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
+
+        static Object Reference(GameObject owner, string name, Type type)
+        {
+            if (type != typeof(GameObject) && type != typeof(Transform) && !CanAdd(type)) return null;
+            // A reference of a type that an object above already holds would nest without end.
+            if (type != typeof(GameObject) && type != typeof(Transform))
+                for (var t = owner.m_transform; t is not null; t = t.m_parent)
+                    if (t.m_go.FindComponent(type)?.GetType() == type) return null;
+            Transform found = null;
+            foreach (var ch in owner.m_transform.m_children) if (ch.m_go.name == name) { found = ch; break; }
+            GameObject child = found is null ? CreateChild(owner.m_transform, name) : found.m_go;
+            if (type == typeof(GameObject)) return child;
+            if (type == typeof(Transform)) return child.m_transform;
+            return child.FindComponent(type) ?? child.AddComponent(type);
+        }
+
+        // Classes of src/, as against the plug-in stand-ins compiled beside them (files under stubs/).
+        static bool IsProjectType(Type t)
+        {
+            HashSet<Type> standIns;
+            lock (s_standInTypes)
+                if (!s_standInTypes.TryGetValue(t.Assembly, out standIns))
+                    s_standInTypes[t.Assembly] = standIns = StandInTypes(t.Assembly);
+            for (Type d = t; d != null; d = d.DeclaringType) if (standIns.Contains(d)) return false;
+            return true;
+        }
+
+        static HashSet<Type> StandInTypes(Assembly assembly)
+        {
+            var set = new HashSet<Type>();
+            string pdb = Path.ChangeExtension(assembly.Location, ".pdb");
+            if (string.IsNullOrEmpty(assembly.Location) || !File.Exists(pdb)) return set;
+            using var stream = File.OpenRead(pdb);
+            using var provider = MetadataReaderProvider.FromPortablePdbStream(stream);
+            var reader = provider.GetMetadataReader();
+            foreach (var h in reader.MethodDebugInformation)
+            {
+                var info = reader.GetMethodDebugInformation(h);
+                if (info.Document.IsNil) continue;
+                string file = reader.GetString(reader.GetDocument(info.Document).Name).Replace('\\', '/');
+                if (!file.Contains("/stubs/")) continue;
+                try { set.Add(assembly.ManifestModule.ResolveMethod(MetadataTokens.GetToken(h.ToDefinitionHandle())).DeclaringType); }
+                catch (ArgumentException) { }
+            }
+            return set;
+        }
+    }
+}
