@@ -1,12 +1,22 @@
 // Stand-in for the Unity player: what it does for this game and no more. It loads the first scene (a
 // GameObject with CISceneManager), runs frames at 60 per second, and builds each scene that the code
-// loads by name from its root objects: the UI manager (NPBUIManager on a UIRoot, with the layer roots
-// that UIManager.GetLayerRoot finds and a camera on layer UI_3D) and, each on its own inactive
+// loads by name from its root objects: the UI manager (NPBUIManager on a UIRoot, with NGUI's camera, the
+// layer roots that UIManager.GetLayerRoot finds and a camera on layer UI_3D) and, each on its own inactive
 // GameObject under its layer root, the views and popups the code shows in that scene. Their child
 // objects and art come from prefabs, which are engine content and are not written: each layer is a
 // blank prefab instance (UnityEngine.BlankContent), whose children are created as the code asks.
+// It also does the device's part for a user: it reads the player's commands from standard input while the
+// frames run, one a frame:
+//   tap PATH          the click that NGUI's UICamera delivers to the object at PATH (press, release, click)
+//   type PATH TEXT    sets the UIInput at PATH to TEXT, as typing does (its onChange runs)
+//   wait SECONDS      the next line is read after that many seconds of frames
+//   show              prints what is on screen: the current view, the active header and footer and the open
+//                     popups (top-most last), each active object under them by path, with the text of each
+//                     UILabel, the value of each UIInput, and [button] on what carries a UIButton
+// PATH is a path from a scene root, as GameObject.Find takes it.
 // Usage: UnityPlayer [--seconds S | --frames N]   (default: 20 seconds); Application.Quit also ends it.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
@@ -65,10 +75,22 @@ static class Program
 		SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[UnityPlayer] scene " + scene.name + " loaded");
 		SceneManager.LoadScene(0);
 
+		var commands = new BlockingCollection<string>();
+		new Thread(() => { string line; while ((line = Console.In.ReadLine()) != null) commands.Add(line); }) { IsBackground = true }.Start();
+		float readAt = 0f;
+
 		var clock = Stopwatch.StartNew();
 		long n = 0;
 		for (; (frames < 0 ? clock.Elapsed.TotalSeconds < seconds : n < frames) && !EngineLoop.QuitRequested; n++)
 		{
+			string command;
+			if (Time.unscaledTime >= readAt && commands.TryTake(out command))
+			{
+				float pause = 0f;
+				try { if (!Run(command.Trim(), out pause)) pause = 0f; }
+				catch (Exception e) { Debug.LogException(e); }   // as an exception in UICamera's Update is logged
+				readAt = Time.unscaledTime + pause;
+			}
 			EngineLoop.Step();
 			var wait = TimeSpan.FromSeconds((n + 1) * (double)EngineLoop.FrameTime) - clock.Elapsed;
 			if (wait > TimeSpan.Zero) Thread.Sleep(wait);
@@ -77,11 +99,108 @@ static class Program
 		return 0;
 	}
 
+	// Runs one of the player's commands; true with the seconds to wait before the next one.
+	static bool Run(string command, out float wait)
+	{
+		wait = 0f;
+		if (command.Length == 0) return false;
+		Console.WriteLine("[UnityPlayer] > " + command);
+		string[] parts = command.Split(' ', 2);
+		string arg = parts.Length > 1 ? parts[1].Trim() : string.Empty;
+		switch (parts[0])
+		{
+		case "wait":
+			if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out wait)) break;
+			return true;
+		case "show":
+			Show();
+			return false;
+		case "tap":
+			{
+				var go = Lookup(arg);
+				if (go == null) break;
+				// What UICamera sends to the object under a finger that touches and lifts.
+				UICamera.currentTouch = UICamera.GetTouch(0, true);
+				UICamera.currentTouch.pos = UICamera.lastEventPosition = Vector2.zero;
+				UICamera.onPress?.Invoke(go, true);
+				go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+				UICamera.onPress?.Invoke(go, false);
+				go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+				go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				return false;
+			}
+		case "type":
+			{
+				// The path ends at the last space after which the rest is text; paths may hold spaces ("UI Root").
+				for (int i = arg.LastIndexOf(' '); i > 0; i = arg.LastIndexOf(' ', i - 1))
+				{
+					var go = Lookup(arg.Substring(0, i), false);
+					var input = go == null ? null : go.GetComponents<UIInput>().FirstOrDefault();
+					if (input == null) continue;
+					try { input.value = arg.Substring(i + 1); }
+					catch (Exception e) { Debug.LogException(e); }
+					return false;
+				}
+				break;
+			}
+		}
+		Console.WriteLine("[UnityPlayer] can't do that: " + command);
+		return false;
+	}
+
+	// The active object at a path from a scene root, as GameObject.Find takes it, without creating anything.
+	static GameObject Lookup(string path, bool report = true)
+	{
+		string[] names = path.Trim('/').Split('/');
+		var root = GameObject.Find("/" + names[0]);
+		Transform t = root == null ? null : root.transform;
+		for (int i = 1; i < names.Length && t != null; i++)
+			t = t.Cast<Transform>().FirstOrDefault(c => c.name == names[i]);
+		if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+		if (report) Console.WriteLine("[UnityPlayer] nothing active at " + path);
+		return null;
+	}
+
+	static void Show()
+	{
+		var ui = UIManager.Instance;
+		if (ui == null) { Console.WriteLine("[show] no UI manager in scene " + SceneManager.GetActiveScene().name); return; }
+		var layers = new List<UILayer>();
+		if (ui.CurrentView != null) layers.Add(ui.CurrentView);
+		foreach (var type in new[] { UILayerTypes.Header, UILayerTypes.Footer })
+			layers.AddRange(ui.GetLayerRoot(type).GetComponentsInChildren<UILayer>(false).Where(l => l.transform.parent == ui.GetLayerRoot(type)));
+		layers.AddRange(ui.CurrentPopups.Where(p => p != null && p.gameObject.activeInHierarchy));
+		Console.WriteLine("[show] scene " + SceneManager.GetActiveScene().name);
+		foreach (var layer in layers)
+		{
+			Console.WriteLine("[show] " + layer.LayerType.ToString().ToLowerInvariant() + " " + layer.GetType().Name);
+			Print(layer.transform, PathOf(layer.transform));
+		}
+	}
+
+	static void Print(Transform t, string path)
+	{
+		var line = "  " + path;
+		foreach (var label in t.GetComponents<UILabel>()) line += " \"" + label.text + "\"";
+		foreach (var input in t.GetComponents<UIInput>()) line += " [input \"" + input.value + "\"]";
+		if (t.GetComponents<UIButton>().Length > 0) line += " [button]";
+		Console.WriteLine(line);
+		foreach (Transform child in t)
+			if (child.gameObject.activeSelf) Print(child, path + "/" + child.name);
+	}
+
+	static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+
 	static void BuildUIScene(string[] names)
 	{
 		var root = new GameObject("UI Root");
 		root.AddComponent<UIRoot>();
 		root.AddComponent<NPBUIManager>();
+		var uiCamera = new GameObject("Camera");
+		uiCamera.transform.SetParent(root.transform, false);
+		uiCamera.layer = LayerMask.NameToLayer("UI");
+		uiCamera.AddComponent<Camera>().cullingMask = 1 << uiCamera.layer;
+		uiCamera.AddComponent<UICamera>();
 		var camera = new GameObject("UI3DCamera");
 		camera.transform.SetParent(root.transform, false);
 		camera.layer = LayerMask.NameToLayer("UI_3D");

@@ -8,7 +8,8 @@
 // - GetComponent of a component type that the object lacks adds one (a type that can't be added answers null);
 // - a component added to it gets each serialized reference that is still null (public or [SerializeField]
 //   instance fields of a GameObject or Component type, in classes of src/) as a blank child named after the field,
-//   holding that component; null arrays and lists of such references become empty ones.
+//   holding that component; its other serialized fields that hold nothing get what deserializing a prefab gives
+//   them: "" for a string, an empty array or list, a [Serializable] class with its empty fields filled alike.
 // Objects that the code creates itself (new GameObject, AddComponent on an object that isn't blank) are not blank.
 using System;
 using System.Collections;
@@ -63,12 +64,27 @@ namespace UnityEngine
                         var r = Reference(c.m_go, f.Name, ft);
                         if (r is not null) f.SetValue(c, r);
                     }
-                    else if (f.GetValue(c) == null && ft.IsArray && IsReference(ft.GetElementType()))
-                        f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-                    else if (f.GetValue(c) == null && ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsReference(ft.GetGenericArguments()[0]))
-                        f.SetValue(c, Activator.CreateInstance(ft));
+                    else if (f.GetValue(c) == null) f.SetValue(c, Empty(ft, 0));
                 }
             }
+        }
+
+        // What deserializing a prefab leaves in a serialized field that holds nothing: "" for a string, an empty
+        // array or list, and a [Serializable] class with its own empty fields filled the same way.
+        static object Empty(Type t, int depth)
+        {
+            if (depth > 7 || !Cloner.SerializableType(t, 0) || t.IsValueType || typeof(Object).IsAssignableFrom(t)) return null;
+            if (t == typeof(string)) return "";
+            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+            if (t.Assembly == typeof(Object).Assembly || t.GetConstructor(Fields, null, Type.EmptyTypes, null) == null && !t.IsGenericType) return null;
+            object v = Activator.CreateInstance(t, true);
+            if (t.IsGenericType) return v;
+            for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
+                foreach (var f in bt.GetFields(Fields))
+                    if (!f.IsInitOnly && !f.IsLiteral && (f.Attributes & FieldAttributes.NotSerialized) == 0
+                        && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && f.GetValue(v) == null)
+                        f.SetValue(v, Empty(f.FieldType, depth + 1));
+            return v;
         }
 
         static bool IsReference(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
