@@ -105,29 +105,60 @@ namespace Tests
 			Assert.Equal(0, CommonData.user.ball);
 		}
 
-		[Fact]
-		public void Shop_InAppPurchaseIsNotDeliveredWhileTheStoreAnswersUnpaid()
+		/// <summary>The lobby's manager with the diamond confirm and loading popups; the server grants the token.</summary>
+		private ChargeDiamondConfirmPopup NewInAppShop(out NPBUIManager ui)
 		{
-			var ui = NewManager<NPBUIManager>();
+			ui = NewManager<NPBUIManager>();
 			var confirm = NewLayer<ChargeDiamondConfirmPopup>(ui, UILayerTypes.Popup, "OK", "Cancel");
 			new GameObject("Loading").transform.parent = NewLayer<LoadingPopup>(ui, UILayerTypes.Popup).transform;
 			CommonData.user = new User { id = 3, diamond = 10 };
 			server.Register("POST", "/api/shop/iap/token?action=generate", 200, "{\"rst\":{\"iapTokenString\":\"t1\",\"validProduct\":true},\"snc\":[]}");
-			var product = new Product { productId = "d1", iapProductId = "dia_100", shopType = ShopType.DIAMOND, price = 120 };
-			var purchase = SingletonMonoBehaviour<PurchaseManager>.Instance;
-			purchase.SaveAgeConfirmInfo(AgeConfirmType.OVER_19);
-			bool delivered = false, failed = false;
+			SingletonMonoBehaviour<PurchaseManager>.Instance.SaveAgeConfirmInfo(AgeConfirmType.OVER_19);
+			return confirm;
+		}
 
-			purchase.BuyProduct(product, r => delivered = true, () => failed = true);
+		private static Product InAppDiamonds()
+		{
+			return new Product { productId = "d1", iapProductId = "dia_100", shopType = ShopType.DIAMOND, price = 120 };
+		}
+
+		[Fact]
+		public void Shop_InAppPurchaseFromTheShopFailsThereWhenTheStoreAnswersUnpaid()
+		{
+			var confirm = NewInAppShop(out var ui);
+			var shop = NewLayer<ShopView>(ui, UILayerTypes.View);
+			var row = new GameObject("Row");
+			row.AddComponent<DataHolder>().Data = InAppDiamonds();
+
+			Call(shop, "OnClick_Buy", row);
 			confirm.transform.Find("OK").gameObject.SendMessage("OnClick");
-			// The token reply hands the product to the store, which waits on the view.
+			// The token reply hands the product to the store, which the view waits on until it answers.
 			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView.Loading));
-			EngineLoop.Run(60);
+			Assert.NotNull(Get<Product>(shop, "currentProduct"));
+			// FailToPurchase ran to its end: the shop's fail handler, then the view's loading off.
+			Assert.True(EngineLoop.RunUntil(() => !ui.CurrentView.Loading));
 
-			Assert.Equal("\"d1\"", server.Requests.Last().Body);
+			Assert.Null(Get<Product>(shop, "currentProduct"));
 			Assert.DoesNotContain(server.Requests, r => r.PathAndAction.StartsWith("/api/shop/iap/receipt"));
-			Assert.False(delivered || failed);
 			Assert.Equal(10, CommonData.user.diamond);
+		}
+
+		[Fact]
+		public void Shop_InAppPurchasePaidByTheStoreSendsItsReceiptAndDeliversItsSync()
+		{
+			var confirm = NewInAppShop(out _);
+			server.Register("POST", "/api/shop/iap/receipt?action=purchase", 200, "{\"rst\":{\"product\":{\"pid\":\"d1\",\"ubc\":1}}," +
+				"\"snc\":[{\"pth\":\"user\",\"mtd\":0,\"val\":{\"dmd\":110}}]}");
+			AndroidActivity.PayNextPurchaseForTest("120", "JPY");
+			PurchaseResult bought = null;
+
+			SingletonMonoBehaviour<PurchaseManager>.Instance.BuyProduct(InAppDiamonds(), r => bought = (PurchaseResult)r);
+			confirm.transform.Find("OK").gameObject.SendMessage("OnClick");
+			Assert.True(EngineLoop.RunUntil(() => bought != null));
+
+			Assert.Contains("\"iapProductId\":\"dia_100\"", server.Requests.Last().Body);
+			Assert.Equal(110, CommonData.user.diamond);
+			Assert.Equal("[]", PlayerPrefs.GetString("PurchaseReceipt"));
 		}
 
 		[Fact]

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): the Android Java bridge as seen off Android - objects can be made and
-// disposed, every call does nothing and answers default values (never throws). Written from the project's callers.
+// disposed, every call does nothing and answers default values (never throws); only the UnityPlayer class's
+// currentActivity is the game's activity, whose store calls AndroidActivity.cs answers. Written from the project's callers.
 using System;
 
 #pragma warning disable CS8981 // jvalue is the engine's own lower-case name
@@ -10,14 +11,18 @@ namespace UnityEngine
 
     public class AndroidJavaObject : IDisposable
     {
-        public AndroidJavaObject(string className, params object[] args) { }
+        readonly string m_className;
 
-        public void Call(string methodName, params object[] args) { }
+        public AndroidJavaObject(string className, params object[] args) { m_className = className; }
+
+        public virtual void Call(string methodName, params object[] args) { }
         public T Call<T>(string methodName, params object[] args) => default(T);
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) => default(T);
         public T Get<T>(string fieldName) => default(T);
-        public T GetStatic<T>(string fieldName) => default(T);
+        public T GetStatic<T>(string fieldName) =>
+            m_className == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity" && AndroidActivity.Current is T activity
+                ? activity : default(T);
         public IntPtr GetRawObject() => IntPtr.Zero;
         public IntPtr GetRawClass() => IntPtr.Zero;
         public void Dispose() { }

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): Application, off-device (a Linux player): paths under the temp
-// folder, the log event, frame rate and quit requests. Written from the project's callers.
+// Stand-in for the Unity engine (UnityEngine): Application, as the Android player the game is built for reports it,
+// run off-device: paths under the temp folder, the log event, frame rate and quit requests. Written from the
+// project's callers.
 using System;
 using System.IO;
 
@@ -34,7 +35,7 @@ namespace UnityEngine
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
 
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isEditor => false;
         public static bool isMobilePlatform => false;
         public static bool isPlaying => true;
