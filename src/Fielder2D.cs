@@ -3,13 +3,17 @@ using UnityEngine;
 
 /// <summary>
 /// A fielder on the 2D board: stands at his initial position, walks to a point over a given
-/// time, or follows the ball.
+/// time, runs to a point to be there at a given time, or follows the ball.
 /// </summary>
 public class Fielder2D : IngameObject2D
 {
+	[SerializeField]
+	float runningSpeed = 8f;
 	Vector3 from;
 	Vector3 to;
 	Ball2D follow;
+	bool moving;
+	float followTime = float.MaxValue;
 
 	public Player2D Player { get; private set; }
 
@@ -44,21 +48,29 @@ public class Fielder2D : IngameObject2D
 
 	public void MoveTo(Vector3 position, float duration)
 	{
-		follow = null;
+		Stop();
 		from = Position;
 		to = position;
-		ElapsedTime = 0f;
 		Duration = duration;
+		moving = true;
 	}
 
 	/// <summary>
-	/// Runs to position in time seconds after waiting delay seconds. follow keeps him on the ball
-	/// once he gets there.
+	/// Runs to position to be there at decisionTime, or as soon as his running speed allows if
+	/// that is later, and by arrivalTime at the latest (board seconds from now). follow puts him
+	/// on the ball from arrivalTime on.
 	/// </summary>
-	public void Play(Vector3 position, float time = 1f, float delay = 0f, bool follow = false)
+	public void Play(Vector3 position, float decisionTime = 0f, float arrivalTime = float.MaxValue, bool follow = false)
 	{
-		MoveTo(position, time);
-		ElapsedTime = -delay;
+		var runningTime = Vector3.Distance(Position, position) / runningSpeed;
+		var time = Mathf.Min(Mathf.Max(runningTime, decisionTime), arrivalTime);
+		MoveTo(position, Mathf.Min(runningTime, time));
+		// Negative while he waits to leave.
+		ElapsedTime = Duration - time;
+		if (follow)
+		{
+			followTime = arrivalTime + ElapsedTime;
+		}
 	}
 
 	public void Follow(Ball2D ball)
@@ -69,6 +81,8 @@ public class Fielder2D : IngameObject2D
 	public void Stop()
 	{
 		follow = null;
+		moving = false;
+		followTime = float.MaxValue;
 		ElapsedTime = Duration = 0f;
 	}
 
@@ -78,12 +92,20 @@ public class Fielder2D : IngameObject2D
 		{
 			Position = follow.Position;
 		}
-		else if (ElapsedTime < Duration)
+		else if (moving)
 		{
-			ElapsedTime = Mathf.Min(ElapsedTime + Time.deltaTime * Ingame.TimeScale, Duration);
+			ElapsedTime += Time.deltaTime * Ingame.TimeScale;
 			if (ElapsedTime >= 0f)
 			{
-				Position = Vector3.Lerp(from, to, ElapsedTime / Duration);
+				Position = ElapsedTime < Duration ? Vector3.Lerp(from, to, ElapsedTime / Duration) : to;
+			}
+			if (ElapsedTime >= followTime)
+			{
+				Follow(Ingame.Ball);
+			}
+			else if (ElapsedTime >= Duration && followTime == float.MaxValue)
+			{
+				moving = false;
 			}
 		}
 	}
