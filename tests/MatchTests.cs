@@ -181,8 +181,13 @@ namespace Tests
 		{
 			var factory = Physics();
 			var throwing = new IngameConfiguration().Throwing;
+			// A deep fly that dies on the centre-field fence: the last throw goes home from there.
+			BattedBallPath fly = factory.Hit(new Vector3(0f, 1f, 0f), 0f, 160f, 25f);
+			Assert.False(fly.IsHR);
+			float fence = MathUtils.DistanceXZ(fly.GetPositionAtTime(fly.FenceCollisionTime.Value), Vector3.zero);
+			Assert.InRange(fence, 120f, 123f);
 			float previous = 0f;
-			foreach (float distance in new[] { 5f, 20f, 38.1f, 60f, 90f })
+			foreach (float distance in new[] { 5f, 20f, 38.1f, 60f, 90f, fence })
 			{
 				float time = throwing.GetThrowingTime(distance, factory.Throwing);
 				Assert.True(time > previous, distance + " m");

@@ -132,8 +132,8 @@ namespace BRIDEREN.Ingame
             };
 
             /// <summary>
-            /// Styles by distance (the throwing tables hold 3 to 100 m); distances outside them are
-            /// not thrown.
+            /// Styles by distance: the throwing tables hold 3 to 125 m, which takes in every throw
+            /// from inside the fence (122 m at its deepest); shorter distances are not thrown.
             /// </summary>
             public List<ThrowingStyle> Styles = new List<ThrowingStyle>
             {
@@ -149,7 +149,7 @@ namespace BRIDEREN.Ingame
                 {
                     Style = FielderPlayer.ThrowingStyles.Normal,
                     MinDistance = 16,
-                    MaxDistance = 100,
+                    MaxDistance = 125,
                     ThrowPosition = new Vector3(0.3f, 1.4f, 0.0f),
                     Delay = 0.8f,
                 },
