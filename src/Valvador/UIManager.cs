@@ -217,7 +217,7 @@ namespace Valvador
 
 		/// <summary>
 		/// Activates the layer. A view replaces the current view, which is hidden and remembered for
-		/// GoBack; a popup goes on top of the popup stack (top-most popups above the others).
+		/// GoBack, and shows the scene's headers and footers; a popup goes on top of the popup stack (top-most popups above the others).
 		/// </summary>
 		protected virtual void OnShowLayer(UILayer layer)
 		{
@@ -245,6 +245,7 @@ namespace Valvador
 					}
 				}
 				layer.gameObject.SetActive(true);
+				ShowBars();
 			}
 			else if (layer.LayerType == UILayerTypes.Popup && popup != null)
 			{
@@ -265,6 +266,30 @@ namespace Valvador
 			else
 			{
 				layer.gameObject.SetActive(true);
+			}
+		}
+
+		/// <summary>
+		/// The scene's headers and footers are shown again with each view, which they read
+		/// (CommonButtons disables the button of the current view).
+		/// </summary>
+		private void ShowBars()
+		{
+			foreach (var type in new[] { UILayerTypes.Header, UILayerTypes.Footer })
+			{
+				var root = GetLayerRoot(type);
+				if (root == null)
+				{
+					continue;
+				}
+				foreach (Transform child in root)
+				{
+					var bar = child.GetComponent<UILayer>();
+					if (bar != null)
+					{
+						bar.ShowLayer();
+					}
+				}
 			}
 		}
 

@@ -5,7 +5,8 @@
 // (BlankContent.Create), what Resources.Load gives for a GameObject path that isn't shipped, a clone of a blank
 // object, and every object that the rules below create. Under a blank object:
 // - a path lookup (Transform.Find) that finds nothing creates the missing children along the path, blank and active;
-// - GetComponent of a component type that the object lacks adds one (a type that can't be added answers null);
+// - GetComponent of a component type that the object lacks adds one; for an abstract type (UITweener), which the
+//   prefab held as one of its concrete classes, the first of those by name; a type that can't be added answers null;
 // - a component added to it gets each serialized reference that is still null (public or [SerializeField]
 //   instance fields of a GameObject or Component type, in classes of src/) as a blank child named after the field,
 //   holding that component; its other serialized fields that hold nothing get what deserializing a prefab gives
@@ -15,6 +16,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
@@ -25,6 +27,7 @@ namespace UnityEngine
     {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly Dictionary<Assembly, HashSet<Type>> s_standInTypes = new Dictionary<Assembly, HashSet<Type>>();
+        static readonly Dictionary<Type, Type> s_concrete = new Dictionary<Type, Type>();
 
         // Stand-in only: a blank object, as a prefab instance whose content isn't shipped.
         public static GameObject Create(string name)
@@ -41,6 +44,21 @@ namespace UnityEngine
             parent.m_children.Add(go.m_transform);
             go.layer = parent.m_go.layer;
             return go;
+        }
+
+        // The type that GetComponent adds under a blank object: the type itself, or for an abstract one (a tweener
+        // that the prefab held as TweenScale or TweenAlpha...) its first concrete class by name; else null.
+        internal static Type Addable(Type type)
+        {
+            if (type == null || !typeof(Component).IsAssignableFrom(type)) return null;
+            if (!type.IsAbstract) return CanAdd(type) ? type : null;
+            lock (s_concrete)
+            {
+                if (!s_concrete.TryGetValue(type, out var found))
+                    s_concrete[type] = found = type.Assembly.GetTypes().Where(t => type.IsAssignableFrom(t) && CanAdd(t))
+                        .OrderBy(t => t.FullName, StringComparer.Ordinal).FirstOrDefault();
+                return found;
+            }
         }
 
         internal static bool CanAdd(Type type) =>

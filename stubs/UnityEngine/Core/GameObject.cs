@@ -123,7 +123,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             var c = FindComponent(type);
-            return c is null && m_blank && BlankContent.CanAdd(type) ? AddComponent(type) : c;
+            return c is null && m_blank && BlankContent.Addable(type) is Type t ? AddComponent(t) : c;
         }
         public Component GetComponent(string type)
         {
