@@ -10,7 +10,8 @@
 //   a component of a subclass added later takes that one's place with its fields (the prefab held the subclass);
 // - a component added to it gets each serialized reference that is still null (public or [SerializeField]
 //   instance fields of a GameObject or Component type, in classes of src/) as a blank child named after the field,
-//   holding that component; its other serialized fields that hold nothing get what deserializing a prefab gives
+//   holding that component, or the component of that type that an object above holds (a page's screen), unless a
+//   lookup added that one; its other serialized fields that hold nothing get what deserializing a prefab gives
 //   them: "" for a string, an empty array or list, a [Serializable] class with its empty fields filled alike.
 // Objects that the code creates itself (new GameObject, AddComponent on an object that isn't blank) are not blank.
 using System;
@@ -122,10 +123,11 @@ namespace UnityEngine
         static Object Reference(GameObject owner, string name, Type type)
         {
             if (type != typeof(GameObject) && type != typeof(Transform) && !CanAdd(type)) return null;
-            // A reference of a type that an object above already holds would nest without end.
+            // A reference of a type that an object above holds as its prefab's own part (not one that a lookup added)
+            // is that component, as a page's reference to the screen that holds it; a blank child would nest without end.
             if (type != typeof(GameObject) && type != typeof(Transform))
                 for (var t = owner.m_transform; t is not null; t = t.m_parent)
-                    if (t.m_go.FindComponent(type)?.GetType() == type) return null;
+                    if (t.m_go.FindComponent(type) is Component held && held.GetType() == type && !held.m_blankAdded) return held;
             Transform found = null;
             foreach (var ch in owner.m_transform.m_children) if (ch.m_go.name == name) { found = ch; break; }
             GameObject child = found is null ? CreateChild(owner.m_transform, name) : found.m_go;
