@@ -31,6 +31,19 @@ namespace Tests
 			CommonData.players = null;
 		}
 
+		/// <summary>
+		/// Loads the scene as the player builds it (stubs/UnityPlayer: the real NPBUIManager with its layer
+		/// roots and the scene's views, headers, footers and every popup as blank instances) and returns its
+		/// UI manager. The scene's first view shows at the next frame unless the test shows one before.
+		/// </summary>
+		public static NPBUIManager OpenScene(string sceneName)
+		{
+			Program.RegisterScenes();
+			UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName);
+			EngineLoop.Step();
+			return Assert.IsType<NPBUIManager>(UIManager.Instance);
+		}
+
 		protected const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
 		/// <summary>Calls a screen's own method, private ones too.</summary>

@@ -28,6 +28,9 @@ using UnityEngine.SceneManagement;
 using Valvador;
 using Debug = UnityEngine.Debug;
 
+// The tests build their scenes with the player's own scene builders.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 static class Program
 {
 	// Scene name -> the views, headers and footers placed in it (class names; the first view is the one shown
@@ -65,13 +68,7 @@ static class Program
 			else if (args[i] == "--frames") frames = long.Parse(args[i + 1]);
 		}
 
-		// The first scene's name is not in the code; it is build index 0.
-		SceneManager.RegisterSceneBuilder("CI", () => new GameObject("CISceneManager").AddComponent<CISceneManager>());
-		foreach (var scene in Scenes)
-		{
-			var names = scene.Value;
-			SceneManager.RegisterSceneBuilder(scene.Key, () => BuildUIScene(names));
-		}
+		RegisterScenes();
 		SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[UnityPlayer] scene " + scene.name + " loaded");
 		SceneManager.LoadScene(0);
 
@@ -97,6 +94,18 @@ static class Program
 		}
 		Console.WriteLine("[UnityPlayer] stopped after {0} frames, {1:0.0} s, in scene {2}", n, clock.Elapsed.TotalSeconds, SceneManager.GetActiveScene().name);
 		return 0;
+	}
+
+	// Registers the builder of each scene of the build.
+	internal static void RegisterScenes()
+	{
+		// The first scene's name is not in the code; it is build index 0.
+		SceneManager.RegisterSceneBuilder("CI", () => new GameObject("CISceneManager").AddComponent<CISceneManager>());
+		foreach (var scene in Scenes)
+		{
+			var names = scene.Value;
+			SceneManager.RegisterSceneBuilder(scene.Key, () => BuildUIScene(names));
+		}
 	}
 
 	// Runs one of the player's commands; true with the seconds to wait before the next one.
