@@ -18,6 +18,8 @@ namespace Tests
 
 		protected JobTest()
 		{
+			PlayerPrefs.DeleteAll();
+			BuildPhaseSetting.Instance.initUrl = server.BaseUrl + "/init?version={0}-{1}";
 			BuildPhaseSetting.Instance.Apply(new ServerSetting { apiUrl = server.BaseUrl + "/api" });
 			HttpApi.InitSessionHeader(string.Empty);
 		}
@@ -29,6 +31,7 @@ namespace Tests
 			CommonData.user = null;
 			CommonData.team = null;
 			CommonData.players = null;
+			CommonData.gameData = null;
 		}
 
 		/// <summary>
@@ -42,6 +45,41 @@ namespace Tests
 			UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName);
 			EngineLoop.Step();
 			return Assert.IsType<NPBUIManager>(UIManager.Instance);
+		}
+
+		/// <summary>The player's tap on the active object at a path from a scene root ("UI Root/View/LobbyView/...").</summary>
+		protected static void Tap(string path)
+		{
+			Program.Tap(Active(path));
+		}
+
+		/// <summary>The player's typing into the UIInput at a path.</summary>
+		protected static void Type(string path, string text)
+		{
+			Active(path).GetComponent<UIInput>().value = text;
+		}
+
+		/// <summary>The active object at a path, once frames have made it so.</summary>
+		protected static GameObject Active(string path)
+		{
+			GameObject go = null;
+			Assert.True(EngineLoop.RunUntil(() => (go = Program.Lookup(path, false)) != null, 600), "nothing active at " + path);
+			return go;
+		}
+
+		/// <summary>What a popup's button named after the result does: NGUIPopup binds the prefab's OK, Cancel, Yes
+		/// and No buttons, which blank content lacks, to OnResult.</summary>
+		protected static void Press(UIPopup popup, PopupResults result)
+		{
+			Assert.True(EngineLoop.RunUntil(() => popup.gameObject.activeInHierarchy, 600));
+			Call(popup, "OnResult", result);
+		}
+
+		/// <summary>The DEV login against the server's own data (user and team synced) and the shipped master data.</summary>
+		protected static void SignIn()
+		{
+			Finish(HttpApi.PostLogin(new LoginParam { sn = "dev1" }));
+			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
 		}
 
 		protected const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;

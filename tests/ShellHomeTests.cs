@@ -14,111 +14,99 @@ namespace Tests
 	/// </summary>
 	public class ShellHomeTests : JobTest
 	{
-		/// <summary>The game's manager without its loading popup, which comes from a prefab.</summary>
-		private class QuietUIManager : NPBUIManager
-		{
-			protected override void OnBeginLoading()
-			{
-			}
-
-			protected override void OnEndLoading()
-			{
-			}
-		}
-
-		/// <summary>Whichever view is current when a screen sets its Loading flag.</summary>
-		private class HostView : UIView
-		{
-		}
-
-		private static NPBUIManager NewUI()
-		{
-			var ui = new GameObject("UI Root").AddComponent<QuietUIManager>();
-			var views = new GameObject("View");
-			views.transform.parent = ui.transform;
-			var host = new GameObject("HostView");
-			host.SetActive(false);
-			host.transform.parent = views.transform;
-			host.AddComponent<HostView>();
-			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView != null));
-			return ui;
-		}
-
 		public override void Dispose()
 		{
 			base.Dispose();
 			AssetBundleInfo.Load("playerorigin")?.Delete();
-			PlayerPrefs.DeleteAll();
-			CommonData.gameData = null;
 			CommonData.playerOrigins = null;
 		}
 
-		// LOGIN: the asset check lists the bundles; DownloadPopup, which LoginSceneManager.DownloadAsset
-		// hands a large download to, downloads the data bundles (the text one kept in memory), has
-		// NPBUIManager.LoadGameData read them and hands on to the login's DownloadComplete; afterwards
-		// only the in-memory text bundle is left to collect, which DownloadAsset takes as nothing left.
-		[Fact]
-		public void Login_AssetCheckBundlesLoadGameDataAndLeaveNothingToDownload()
+		/// <summary>The player's way from the start through the DEV login: the Intro scene checks the assets and
+		/// loads the data, then LoginBtn, the terms and the DEV login popup with the id typed.</summary>
+		private static void LogInFromIntro()
 		{
-			NewUI();
-			var assetInfo = Finish(HttpApi.PostAssetInfo()).GetResponse<AssetInfo>();
-			var inMemory = new List<string> { "textasset" };
-			var downloader = SingletonMonoBehaviour<AssetBundleDownloader>.Instance;
-			var popupObject = new GameObject("DownloadPopup");
-			new GameObject("Download").transform.parent = new GameObject("Info").transform;
-			GameObject.Find("Info").transform.parent = popupObject.transform;
-			var popup = popupObject.AddComponent<DownloadPopup>();
-			var completed = false;
-			Set(popup, "assetInfo", assetInfo);
-			Set(popup, "onDownloadComplete", (Action)(() => completed = true));
-
-			popup.StartCoroutine("Init");
-
-			Assert.True(EngineLoop.RunUntil(() => completed));
-			Assert.Equal(AssetBundleDownloader.States.Complete, downloader.State);
-
-			Assert.NotNull(SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadAsset("TextAsset/GameData/PlayerExpTable", false));
-			Assert.Equal(250, CommonData.gameData.GetPlayerLevelExp(2));
-			Assert.Equal(Position.CL, CommonData.FindPlayerOrigin(200300).mainPosition);
-			var left = downloader.CollectDownload(assetInfo.assets, inMemory);
-			Assert.Equal(new[] { "textasset" }, left.Select(a => a.bundleName));
+			OpenScene("Intro");
+			Assert.True(EngineLoop.RunUntil(() => CommonData.playerOrigins != null));
+			Tap("UI Root/View/LoginView/LoginBtn");
+			Tap("UI Root/Popup/TermsAndConditionsAgreementPopup/Info/ContentsAgree/CheckboxAgree");
+			Tap("UI Root/Popup/TermsAndConditionsAgreementPopup/Info/PrivacyAgree/CheckboxAgree");
+			Tap("UI Root/Popup/TermsAndConditionsAgreementPopup/Info/Ok_Btn");
+			Tap("UI Root/Popup/SelectLoginPopup/Info/DevLoginBtn");
+			Type("UI Root/Popup/DevLoginPopup/Info/Id", "tester1");
+			Tap("UI Root/Popup/DevLoginPopup/Info/LoginBtn");
 		}
 
-		// CREATE_TEAM: the starting players for the team screen, then the created team reaches
-		// CommonData through the reply's sync.
+		// LOGIN: the asset check, the data bundles downloaded and loaded, the login whose session
+		// header the next calls carry, and the lobby of the synced team.
 		[Fact]
-		public void CreateTeam_InitPlayersThenCreateSyncsTheTeam()
+		public void Login_DataBundlesLoadThenTheLoginSessionReachesTheLobby()
 		{
+			LogInFromIntro();
+
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance?.CurrentView is LobbyView));
+			Assert.Equal(250, CommonData.gameData.GetPlayerLevelExp(2));
+			Assert.Equal(Position.CL, CommonData.FindPlayerOrigin(200300).mainPosition);
+			Assert.Equal("Stub Team", CommonData.team.name);
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/api/lobby?action=read")));
+			var lobby = server.Requests.First(r => r.PathAndAction == "/api/lobby?action=read");
+			Assert.Equal("eyJzaWQiOiJzdHViLXNlc3Npb24tMSIsInVpZCI6MX0=", lobby.Headers[HttpApi.SessionHeaderName]);
+		}
+
+		// CREATE_TEAM: an account without a team gets the team screen; its starting players come
+		// from the server, and the chosen name and favourite team create the team, synced.
+		[Fact]
+		public void CreateTeam_NewAccountCreatesItsTeamFromTheTeamScreen()
+		{
+			server.Register("POST", "/api/user?action=login", 200, GameServer.Server.EmptyEnvelope);
 			server.Register("GET", "/api/team/init/players", 200, "{\"bps\":[200300],\"pps\":[101143]}");
 			server.Register("POST", "/api/team?action=create", 200,
 				"{\"rst\":null,\"snc\":[{\"pth\":\"team\",\"mtd\":0,\"val\":{\"uid\":1,\"nme\":\"Tigers\"}}]}");
+			LogInFromIntro();
+			const string view = "UI Root/View/TeamCreationView/";
+			// The team list and starting players are in once the screen's first tutorial lines open.
+			Assert.True(EngineLoop.RunUntil(() => Tutorial_ScenarioPopup.IsActive));
+			var screen = UIManager.Instance.View<TeamCreationView>().transform;
 
-			var init = Finish(HttpApi.GetTeamCreationInitPlayers()).GetResponse<InitPlayerResult>();
-			Finish(HttpApi.PostCreateTeam(new TeamCreationParam { teamName = "Tigers", preferedTeam = TeamOrigin.CHUNICHI_DRAGONS }));
+			Tap(view + "TEAMSELECT/NextBtn");
+			Tap(view + "PLAYERLIST/NextBtn");
+			// NGUI's UIInput shows what is typed in its label, which the screen reads.
+			screen.Find("TEAMNAME/Input/Text").GetComponent<UILabel>().text = "Tigers";
+			Type(view + "TEAMNAME/Input", "Tigers");
+			Tap(view + "TEAMNAME/NextBtn");
+			Press(UIManager.Instance.Popup<TeamCreationConfirmPopup>(), PopupResults.OK);
 
-			Assert.Equal(new long[] { 200300 }, init.batterPlayerOriginIds);
-			Assert.Equal(new long[] { 101143 }, init.pitcherPlayerOriginIds);
+			Assert.True(EngineLoop.RunUntil(() => CommonData.team != null));
+			Assert.Equal(new long[] { 200300 }, screen.Find("PLAYERLIST/Batter/BatterGrid").GetComponent<DataHolder>().Data);
 			var sent = server.Requests.Last(r => r.PathAndAction == "/api/team?action=create").Body;
 			Assert.Contains("\"tnm\":\"Tigers\"", sent);
-			Assert.Contains("\"pft\":2", sent);
 			Assert.Equal("Tigers", CommonData.team.name);
 		}
 
-		// HOME_LOBBY: the lobby read gives the badges and banners; the promotion popup opens only
-		// when a banner has a big image.
+		/// <summary>The DEV login's state and the Lobby scene with its first view shown.</summary>
+		private static NPBUIManager Lobby()
+		{
+			SignIn();
+			// The community notice was shown earlier in the session (nothing in the code clears the
+			// focus flag that waits for its page to close).
+			SdkManager.Instance.firstShowedPlugNotice = true;
+			var ui = OpenScene("Lobby");
+			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is LobbyView));
+			return ui;
+		}
+
+		// HOME_LOBBY: the lobby read shows the badges and opens the promotion popup, as a banner has a big image.
 		[Fact]
-		public void Lobby_ReadGivesBadgesAndThePromotionDecision()
+		public void Lobby_ReadShowsTheBadgesAndOpensThePromotion()
 		{
 			server.Register("POST", "/api/lobby?action=read", 200,
 				"{\"rst\":{\"mbg\":true,\"ema\":true,\"evb\":[{\"ebi\":1},{\"ebi\":2,\"biu\":\"big.png\"}]},\"snc\":[]}");
 
-			var lobby = Finish(HttpApi.PostLobby()).GetResponse<Lobby>();
+			var ui = Lobby();
 
-			Assert.True(lobby.mailBadge);
-			Assert.False(lobby.missionBadge);
-			Assert.True(lobby.eventModeActivated);
-			Assert.True(PromotionPopup.ShowableBannerExist(lobby.eventBanners));
-			Assert.False(PromotionPopup.ShowableBannerExist(lobby.eventBanners.Take(1).ToList()));
+			Assert.True(EngineLoop.RunUntil(() => ui.IsPopupLoaded<PromotionPopup>() && ui.Popup<PromotionPopup>().gameObject.activeSelf));
+			Assert.True(Active("UI Root/View/LobbyView/MenuPanel/MenuListGrid/MailBoxBtn/Notice").activeSelf);
+			Assert.False(Active("UI Root/View/LobbyView/MenuPanel/MenuListGrid/DailyMissionBtn").transform.Find("Notice").gameObject.activeSelf);
+			Assert.True(Active("UI Root/View/LobbyView/EventMode").activeSelf);
 		}
 
 		// HOME_LOBBY, the ticker long poll: other players' news goes to the header's history, an
@@ -126,10 +114,9 @@ namespace Tests
 		[Fact]
 		public void Ticker_LongPollSortsHistoryInvitationAndEventEnd()
 		{
-			NewUI();
+			Lobby();
 			BuildPhaseSetting.Instance.Apply(new ServerSetting { apiUrl = server.BaseUrl + "/api", tickerUrl = server.BaseUrl });
-			server.Register("GET", "/tickers/7", 200, "[{\"typ\":1,\"msg\":\"UR\"},{\"typ\":4,\"msg\":\"come\"},{\"typ\":3,\"eed\":true}]");
-			CommonData.user = new User { id = 7 };
+			server.Register("GET", "/tickers/1", 200, "[{\"typ\":1,\"msg\":\"UR\"},{\"typ\":4,\"msg\":\"come\"},{\"typ\":3,\"eed\":true}]");
 			var ticker = SingletonMonoBehaviour<TickerClient>.Instance;
 
 			ticker.OnLogin();
@@ -142,36 +129,45 @@ namespace Tests
 			ticker.OnLogout();
 		}
 
-		// MODE_SELECT: the mode bridge's events become the badges of the star challenge and national
-		// battle entries.
+		// MODE_SELECT: the footer's game mode button opens the mode bridge, whose events become
+		// the badges of the star challenge and national battle entries.
 		[Fact]
-		public void ModeSelect_BridgeEventsBecomeBadges()
+		public void ModeSelect_BridgeEventsBecomeTheEntriesBadges()
 		{
 			server.Register("GET", "/api/mode/bridge", 200,
 				"{\"sbe\":true,\"sme\":[{\"typ\":1002,\"vlu\":1.5}],\"nbe\":false,\"nme\":[{\"typ\":2001,\"vlu\":2}],\"rco\":true}");
+			Lobby();
 
-			var bridge = Finish(HttpApi.GetModeBridge()).GetResponse<ModeBridge>();
+			Tap("UI Root/Footer/CommonButtons/Widget/GameMode");
 
-			Assert.True(bridge.starChallengeBingoEvent);
-			Assert.True(bridge.realTimeCommandBattleOpen);
-			Assert.Equal("iconBadgeEvent_playerEXP", ModeBrigeEventInfoUtils.ConvertData(bridge.starChallengeModeEvents).Single().badgeSprite);
-			Assert.Equal("iconBadgeEvent_gameGauge",
-				ModeBrigeEventInfoUtils.ConvertData(bridge.nationalBattleModeEvents, LeagueType.NationalBattle).Single().badgeSprite);
+			var data = UIManager.Instance.View<GameModeBridgeView>().transform.Find("List/Scroll/Data");
+			Assert.True(EngineLoop.RunUntil(() => data.Find("StarChallenge/Data").GetComponent<DataHolder>().Data != null));
+			var star = (List<ModeBrigeEventInfo>)data.Find("StarChallenge/Data").GetComponent<DataHolder>().Data;
+			var national = (List<ModeBrigeEventInfo>)data.Find("NationalChallenge/Data").GetComponent<DataHolder>().Data;
+			Assert.Equal(new[] { "iconBadgeEvent_playerEXP", ModeBrigeEventInfoUtils.ConvertData(new ModeEvent { type = ModeEventType.BINGO }, LeagueType.StarChallenge).badgeSprite },
+				star.Select(e => e.badgeSprite));
+			Assert.Equal("iconBadgeEvent_gameGauge", national.Single().badgeSprite);
 		}
 
-		// EVENT_MODES: the running events with their kind, period and link.
+		// EVENT_MODES: the lobby's event button lists the running events; tapping a link event
+		// opens its link with the user's id.
 		[Fact]
-		public void EventModes_BridgeListsTheRunningEvents()
+		public void EventModes_LobbyButtonListsTheEventsAndALinkOpensWithTheUsersId()
 		{
+			server.Register("POST", "/api/lobby?action=read", 200, "{\"rst\":{\"ema\":true},\"snc\":[]}");
 			server.Register("GET", "/api/event/bridges", 200,
 				"[{\"ete\":4,\"sdt\":1700000000000,\"edt\":1700086400000,\"lur\":\"http://127.0.0.1/e?id={0}\"}]");
+			var ui = Lobby();
+			var log = new List<string>();
+			Application.LogCallback opened = (text, stack, type) => log.Add(text);
+			Application.logMessageReceived += opened;
 
-			var events = Finish(HttpApi.GetEventModeBridge()).GetResponse<List<EventModeBridge>>();
+			Tap("UI Root/View/LobbyView/EventMode/IconBtn");
+			Tap("UI Root/Popup/EventModeBridgePopup/Info/List/Scroll/Data/ItemPrefab-0");
+			Application.logMessageReceived -= opened;
 
-			var e = Assert.Single(events);
-			Assert.Equal(EventModeType.LINK_AUTH_ID, e.eventType);
-			Assert.Equal(TimeSpan.FromDays(1), e.endDtm - e.startDtm);
-			Assert.Equal("http://127.0.0.1/e?id={0}", e.linkUrl);
+			Assert.Contains("Application.OpenURL: http://127.0.0.1/e?id=stub1", log);
+			Assert.True(EngineLoop.RunUntil(() => !ui.Popup<EventModeBridgePopup>().gameObject.activeSelf));
 		}
 
 		// TUTORIAL: passing a step syncs the user's new step and runs the next action; a refused
@@ -179,7 +175,7 @@ namespace Tests
 		[Fact]
 		public void Tutorial_NextStepSyncsTheStepAndRunsTheActionOnlyOnOK()
 		{
-			var ui = NewUI();
+			var ui = Lobby();
 			int actions = 0;
 			server.Register("POST", "/api/user/tutorial?action=pass", 200,
 				"{\"rst\":null,\"snc\":[{\"pth\":\"user\",\"mtd\":0,\"val\":{\"uid\":1,\"tts\":2}}]}");

@@ -128,14 +128,7 @@ static class Program
 			{
 				var go = Lookup(arg);
 				if (go == null) break;
-				// What UICamera sends to the object under a finger that touches and lifts.
-				UICamera.currentTouch = UICamera.GetTouch(0, true);
-				UICamera.currentTouch.pos = UICamera.lastEventPosition = Vector2.zero;
-				UICamera.onPress?.Invoke(go, true);
-				go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-				UICamera.onPress?.Invoke(go, false);
-				go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-				go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				Tap(go);
 				return false;
 			}
 		case "type":
@@ -157,8 +150,20 @@ static class Program
 		return false;
 	}
 
+	// What UICamera sends to the object under a finger that touches and lifts.
+	internal static void Tap(GameObject go)
+	{
+		UICamera.currentTouch = UICamera.GetTouch(0, true);
+		UICamera.currentTouch.pos = UICamera.lastEventPosition = Vector2.zero;
+		UICamera.onPress?.Invoke(go, true);
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		UICamera.onPress?.Invoke(go, false);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+	}
+
 	// The active object at a path from a scene root, as GameObject.Find takes it, without creating anything.
-	static GameObject Lookup(string path, bool report = true)
+	internal static GameObject Lookup(string path, bool report = true)
 	{
 		string[] names = path.Trim('/').Split('/');
 		var root = GameObject.Find("/" + names[0]);
