@@ -47,6 +47,18 @@ namespace Tests
 			return Assert.IsType<NPBUIManager>(UIManager.Instance);
 		}
 
+		/// <summary>The DEV login's state and the Lobby scene with the lobby shown.</summary>
+		protected static NPBUIManager OpenLobby()
+		{
+			SignIn();
+			// The community notice was shown earlier in the session (nothing in the code clears the
+			// focus flag that waits for its page to close).
+			SdkManager.Instance.firstShowedPlugNotice = true;
+			var ui = OpenScene("Lobby");
+			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is LobbyView));
+			return ui;
+		}
+
 		/// <summary>The player's tap on the active object at a path from a scene root ("UI Root/View/LobbyView/...").</summary>
 		protected static void Tap(string path)
 		{

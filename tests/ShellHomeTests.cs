@@ -82,18 +82,6 @@ namespace Tests
 			Assert.Equal("Tigers", CommonData.team.name);
 		}
 
-		/// <summary>The DEV login's state and the Lobby scene with its first view shown.</summary>
-		private static NPBUIManager Lobby()
-		{
-			SignIn();
-			// The community notice was shown earlier in the session (nothing in the code clears the
-			// focus flag that waits for its page to close).
-			SdkManager.Instance.firstShowedPlugNotice = true;
-			var ui = OpenScene("Lobby");
-			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is LobbyView));
-			return ui;
-		}
-
 		// HOME_LOBBY: the lobby read shows the badges and opens the promotion popup, as a banner has a big image.
 		[Fact]
 		public void Lobby_ReadShowsTheBadgesAndOpensThePromotion()
@@ -101,7 +89,7 @@ namespace Tests
 			server.Register("POST", "/api/lobby?action=read", 200,
 				"{\"rst\":{\"mbg\":true,\"ema\":true,\"evb\":[{\"ebi\":1},{\"ebi\":2,\"biu\":\"big.png\"}]},\"snc\":[]}");
 
-			var ui = Lobby();
+			var ui = OpenLobby();
 
 			Assert.True(EngineLoop.RunUntil(() => ui.IsPopupLoaded<PromotionPopup>() && ui.Popup<PromotionPopup>().gameObject.activeSelf));
 			Assert.True(Active("UI Root/View/LobbyView/MenuPanel/MenuListGrid/MailBoxBtn/Notice").activeSelf);
@@ -114,7 +102,7 @@ namespace Tests
 		[Fact]
 		public void Ticker_LongPollSortsHistoryInvitationAndEventEnd()
 		{
-			Lobby();
+			OpenLobby();
 			BuildPhaseSetting.Instance.Apply(new ServerSetting { apiUrl = server.BaseUrl + "/api", tickerUrl = server.BaseUrl });
 			server.Register("GET", "/tickers/1", 200, "[{\"typ\":1,\"msg\":\"UR\"},{\"typ\":4,\"msg\":\"come\"},{\"typ\":3,\"eed\":true}]");
 			var ticker = SingletonMonoBehaviour<TickerClient>.Instance;
@@ -136,7 +124,7 @@ namespace Tests
 		{
 			server.Register("GET", "/api/mode/bridge", 200,
 				"{\"sbe\":true,\"sme\":[{\"typ\":1002,\"vlu\":1.5}],\"nbe\":false,\"nme\":[{\"typ\":2001,\"vlu\":2}],\"rco\":true}");
-			Lobby();
+			OpenLobby();
 
 			Tap("UI Root/Footer/CommonButtons/Widget/GameMode");
 
@@ -157,7 +145,7 @@ namespace Tests
 			server.Register("POST", "/api/lobby?action=read", 200, "{\"rst\":{\"ema\":true},\"snc\":[]}");
 			server.Register("GET", "/api/event/bridges", 200,
 				"[{\"ete\":4,\"sdt\":1700000000000,\"edt\":1700086400000,\"lur\":\"http://127.0.0.1/e?id={0}\"}]");
-			var ui = Lobby();
+			var ui = OpenLobby();
 			var log = new List<string>();
 			Application.LogCallback opened = (text, stack, type) => log.Add(text);
 			Application.logMessageReceived += opened;
@@ -175,7 +163,7 @@ namespace Tests
 		[Fact]
 		public void Tutorial_NextStepSyncsTheStepAndRunsTheActionOnlyOnOK()
 		{
-			var ui = Lobby();
+			var ui = OpenLobby();
 			int actions = 0;
 			server.Register("POST", "/api/user/tutorial?action=pass", 200,
 				"{\"rst\":null,\"snc\":[{\"pth\":\"user\",\"mtd\":0,\"val\":{\"uid\":1,\"tts\":2}}]}");
