@@ -47,7 +47,7 @@ namespace Tests
 			return Assert.IsType<NPBUIManager>(UIManager.Instance);
 		}
 
-		/// <summary>The DEV login's state and the Lobby scene with the lobby shown.</summary>
+		/// <summary>The DEV login's state and the Lobby scene with the lobby shown and the players synced.</summary>
 		protected static NPBUIManager OpenLobby()
 		{
 			SignIn();
@@ -56,13 +56,20 @@ namespace Tests
 			SdkManager.Instance.firstShowedPlugNotice = true;
 			var ui = OpenScene("Lobby");
 			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is LobbyView));
+			var synced = false;
+			ui.StartCoroutine(NPBUIManager.SyncAll(ui.CurrentView, () => synced = true));
+			Assert.True(EngineLoop.RunUntil(() => synced));
 			return ui;
 		}
 
-		/// <summary>The player's tap on the active object at a path from a scene root ("UI Root/View/LobbyView/...").</summary>
+		/// <summary>The player's tap on the active object at a path from a scene root ("UI Root/View/LobbyView/..."),
+		/// once its button is enabled.</summary>
 		protected static void Tap(string path)
 		{
-			Program.Tap(Active(path));
+			var go = Active(path);
+			var button = go.GetComponent<UIButton>();
+			Assert.True(button == null || EngineLoop.RunUntil(() => button.isEnabled, 600), path + " stays disabled");
+			Program.Tap(go);
 		}
 
 		/// <summary>The player's typing into the UIInput at a path.</summary>

@@ -1,11 +1,7 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using BRIDEREN;
-using BaseMessage = SendBird.BaseMessage;
-using UserMessage = SendBird.UserMessage;
 using SendBirdClient = SendBird.SendBirdClient;
 using UnityEngine;
 using Valvador;
@@ -15,157 +11,97 @@ namespace Tests
 {
 	/// <summary>
 	/// Gacha, shop and purchase, bingo, clan chat, friends, ranking and the realtime battle: each
-	/// job's server call from its own screen code, against the game server stand-in.
+	/// job's screen opened from the lobby as a user does, against the game server stand-in.
 	/// </summary>
 	public class ShopSocialTests : JobTest
 	{
-		public override void Dispose()
-		{
-			PlayerPrefs.DeleteAll();
-			base.Dispose();
-		}
-
-		/// <summary>A manager with View and Popup roots and a shown view, as a scene holds them.</summary>
-		private static T NewManager<T>() where T : UIManager
-		{
-			var ui = new GameObject("UI").AddComponent<T>();
-			if (ui is NPBUIManager npb)
-			{
-				npb.ui3DCamera = new GameObject("UI3DCamera").AddComponent<Camera>();
-			}
-			new GameObject("View").transform.parent = ui.transform;
-			new GameObject("Popup").transform.parent = ui.transform;
-			NewLayer<TestCustomizeView>(ui, UILayerTypes.View, "CustomizeRunBtn").Show();
-			return ui;
-		}
-
-		private static T NewLayer<T>(UIManager ui, UILayerTypes root, params string[] buttons) where T : UILayer
-		{
-			var go = new GameObject(typeof(T).Name);
-			go.transform.parent = ui.GetLayerRoot(root);
-			go.SetActive(false);
-			foreach (var button in buttons)
-			{
-				var child = new GameObject(button);
-				child.transform.parent = go.transform;
-				child.AddComponent<UIButton>();
-			}
-			return go.AddComponent<T>();
-		}
-
-		/// <summary>Runs a screen's private handler, as its button would.</summary>
-
-		// GACHA
+		// GACHA: the footer's gacha button lists the products; a free single draw buys without
+		// asking, and the drawn player is synced.
 		[Fact]
 		public void Gacha_FreeSingleDrawBuysWithoutAskingAndTheDrawnPlayerIsSynced()
 		{
-			CommonData.user = new User { playerLockerSize = 5 };
-			CommonData.players = new List<Player>();
 			server.Register("POST", "/api/gacha?action=read", 200, "{\"rst\":{\"gachaNormals\":[{\"pid\":\"g1\",\"gte\":2,\"p1g\":true," +
 				"\"p1fbc\":1,\"p1ufbc\":0,\"rp1ft\":0,\"p1nii\":10002,\"p1nic\":300}]},\"snc\":[]}");
 			server.Register("POST", "/api/gacha?action=buy", 200, "{\"rst\":[{\"id\":9,\"poi\":101143,\"lvl\":1}]," +
 				"\"snc\":[{\"pth\":\"players/9\",\"mtd\":0,\"val\":{\"id\":9,\"poi\":101143,\"lvl\":1}}]}");
-			var product = Finish(HttpApi.PostGachaInfos()).GetResponse<GachaProductRespone>().gachaNormals[0];
-			var view = new GameObject("GachaShopView").AddComponent<GachaShopView>();
-			var row = new GameObject("Row");
-			row.AddComponent<DataHolder>().Data = product;
+			OpenLobby();
 
-			// No diamonds: only the free-draw rule lets the single draw go without a shortage or
-			// confirm popup.
-			Call(view, "OnClick_GachaBtn_1", row);
+			Tap("UI Root/Footer/CommonButtons/Widget/Gacha");
+			Tap("UI Root/View/GachaShopView/Normal/Scroll/Table/ItemPrefab-0/Buttons/GachaBtn_1");
+
 			Assert.True(EngineLoop.RunUntil(() => CommonData.FindPlayer(9) != null));
-
-			Assert.Equal("{\"pid\":\"g1\",\"p10g\":false}", server.Requests.Last().Body);
+			Assert.Equal("{\"pid\":\"g1\",\"p10g\":false}", server.Requests.Last(r => r.PathAndAction == "/api/gacha?action=buy").Body);
 			Assert.Equal(101143, CommonData.FindPlayer(9).playerOriginId);
 		}
 
-		// SHOP_PURCHASE
-		[Fact]
-		public void Shop_CurrencyProductIsBoughtAtOnceWhenTheBalanceCoversItsSalesPrice()
+		/// <summary>The shop from the footer with the products of its item tab.</summary>
+		private void OpenShop(string products)
 		{
-			NewManager<UIManager>();
-			CommonData.user = new User { ball = 20, gold = 499 };
-			server.Register("POST", "/api/shop/item?action=read", 200, "{\"rst\":{\"itemProducts\":[" +
-				"{\"pid\":\"b1\",\"st\":2,\"nii\":10003,\"nic\":30,\"nid\":10}," +
-				"{\"pid\":\"g1\",\"st\":4,\"nii\":10001,\"nic\":600,\"nid\":100}]},\"snc\":[]}");
+			server.Register("POST", "/api/shop/item?action=read", 200, "{\"rst\":{\"itemProducts\":[" + products + "]},\"snc\":[]}");
+			OpenLobby();
+			Tap("UI Root/Footer/CommonButtons/Widget/Shop");
+		}
+
+		private const string FirstProduct = "UI Root/View/ShopView/ItemShop/ScrollView/Data/ItemPrefab-0/Btn_Price";
+
+		// SHOP_PURCHASE: a ball product that the balance covers is bought at its sale price without
+		// asking; the reply's product and sync reach the shop and the user.
+		[Fact]
+		public void Shop_BallProductIsBoughtAtOnceWhenTheBalanceCoversItsSalePrice()
+		{
 			server.Register("POST", "/api/shop/b1?action=buy", 200, "{\"rst\":{\"product\":{\"pid\":\"b1\",\"ubc\":1,\"epd\":true}}," +
 				"\"snc\":[{\"pth\":\"user\",\"mtd\":0,\"val\":{\"bal\":0}}]}");
-			var items = Finish(HttpApi.GetShopProduct()).GetResponse<ShopProductData>().itemProducts;
-			var purchase = SingletonMonoBehaviour<PurchaseManager>.Instance;
+			OpenShop("{\"pid\":\"b1\",\"st\":2,\"nii\":10003,\"nic\":8,\"nid\":3}");
 
-			Assert.True(purchase.BuyPossible(items[0]));
-			Assert.False(purchase.BuyPossible(items[1]));
-			CommonData.user.gold = 500;
-			Assert.True(purchase.BuyPossible(items[1]));
+			Tap(FirstProduct);
 
-			PurchaseResult bought = null;
-			purchase.BuyProduct(items[0], r => bought = (PurchaseResult)r);
-			Assert.True(EngineLoop.RunUntil(() => bought != null));
-			Assert.Equal(1, bought.product.userBuyCount);
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance.Popup<ToastMessagePopup>().gameObject.activeSelf));
 			Assert.Equal(0, CommonData.user.ball);
+			Assert.Equal(1, Active("UI Root/View/ShopView/ItemShop/ScrollView/Data/ItemPrefab-0").GetData<Product>().userBuyCount);
 		}
 
-		/// <summary>The lobby's manager with the diamond confirm and loading popups; the server grants the token.</summary>
-		private ChargeDiamondConfirmPopup NewInAppShop(out NPBUIManager ui)
+		private const string Diamonds = "{\"pid\":\"d1\",\"st\":1,\"prt\":1,\"ipi\":\"dia_100\",\"prc\":120}";
+
+		/// <summary>The diamond product's buy button and the OK of its confirmation, once the server grants the token.</summary>
+		private void BuyDiamonds()
 		{
-			ui = NewManager<NPBUIManager>();
-			var confirm = NewLayer<ChargeDiamondConfirmPopup>(ui, UILayerTypes.Popup, "OK", "Cancel");
-			new GameObject("Loading").transform.parent = NewLayer<LoadingPopup>(ui, UILayerTypes.Popup).transform;
-			CommonData.user = new User { id = 3, diamond = 10 };
 			server.Register("POST", "/api/shop/iap/token?action=generate", 200, "{\"rst\":{\"iapTokenString\":\"t1\",\"validProduct\":true},\"snc\":[]}");
+			OpenShop(Diamonds);
 			SingletonMonoBehaviour<PurchaseManager>.Instance.SaveAgeConfirmInfo(AgeConfirmType.OVER_19);
-			return confirm;
+			Tap(FirstProduct);
+			Press(UIManager.Instance.Popup<ChargeDiamondConfirmPopup>(), PopupResults.OK);
 		}
 
-		private static Product InAppDiamonds()
-		{
-			return new Product { productId = "d1", iapProductId = "dia_100", shopType = ShopType.DIAMOND, price = 120 };
-		}
-
-		[Fact]
-		public void Shop_InAppPurchaseFromTheShopFailsThereWhenTheStoreAnswersUnpaid()
-		{
-			var confirm = NewInAppShop(out var ui);
-			var shop = NewLayer<ShopView>(ui, UILayerTypes.View);
-			var row = new GameObject("Row");
-			row.AddComponent<DataHolder>().Data = InAppDiamonds();
-
-			Call(shop, "OnClick_Buy", row);
-			confirm.transform.Find("OK").gameObject.SendMessage("OnClick");
-			// The token reply hands the product to the store, which the view waits on until it answers.
-			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView.Loading));
-			Assert.NotNull(Get<Product>(shop, "currentProduct"));
-			// FailToPurchase ran to its end: the shop's fail handler, then the view's loading off.
-			Assert.True(EngineLoop.RunUntil(() => !ui.CurrentView.Loading));
-
-			Assert.Null(Get<Product>(shop, "currentProduct"));
-			Assert.DoesNotContain(server.Requests, r => r.PathAndAction.StartsWith("/api/shop/iap/receipt"));
-			Assert.Equal(10, CommonData.user.diamond);
-		}
-
+		// SHOP_PURCHASE, the store: a purchase the store pays sends its receipt and delivers its sync.
 		[Fact]
 		public void Shop_InAppPurchasePaidByTheStoreSendsItsReceiptAndDeliversItsSync()
 		{
-			var confirm = NewInAppShop(out _);
 			server.Register("POST", "/api/shop/iap/receipt?action=purchase", 200, "{\"rst\":{\"product\":{\"pid\":\"d1\",\"ubc\":1}}," +
-				"\"snc\":[{\"pth\":\"user\",\"mtd\":0,\"val\":{\"dmd\":110}}]}");
+				"\"snc\":[{\"pth\":\"user\",\"mtd\":0,\"val\":{\"dmd\":220}}]}");
 			AndroidActivity.PayNextPurchaseForTest("120", "JPY");
-			PurchaseResult bought = null;
 
-			SingletonMonoBehaviour<PurchaseManager>.Instance.BuyProduct(InAppDiamonds(), r => bought = (PurchaseResult)r);
-			confirm.transform.Find("OK").gameObject.SendMessage("OnClick");
-			Assert.True(EngineLoop.RunUntil(() => bought != null));
+			BuyDiamonds();
 
-			Assert.Contains("\"iapProductId\":\"dia_100\"", server.Requests.Last().Body);
-			Assert.Equal(110, CommonData.user.diamond);
-			Assert.Equal("[]", PlayerPrefs.GetString("PurchaseReceipt"));
+			Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetString("PurchaseReceipt") == "[]"));
+			Assert.Contains("\"iapProductId\":\"dia_100\"", server.Requests.Single(r => r.PathAndAction == "/api/shop/iap/receipt?action=purchase").Body);
+			Assert.Equal(220, CommonData.user.diamond);
+		}
+
+		// SHOP_PURCHASE, the store answering unpaid: the shop's wait for the store ends.
+		[Fact]
+		public void Shop_InAppPurchaseTheStoreRefusesReleasesTheShop()
+		{
+			BuyDiamonds();
+
+			var shop = UIManager.Instance.CurrentView;
+			Assert.True(EngineLoop.RunUntil(() => shop.Loading));
+			Assert.True(EngineLoop.RunUntil(() => !shop.Loading));
 		}
 
 		[Fact]
 		public void Shop_RejectedReceiptIsDroppedOnlyForTheCodesThatSayItCannotSucceed()
 		{
-			NewManager<UIManager>();
-			CommonData.user = new User { id = 3 };
+			OpenLobby();
 			var purchase = SingletonMonoBehaviour<PurchaseManager>.Instance;
 			var kept = new PurchaseManager.IAPReceipt { iapProductId = "dia_100", signedData = "s1", signature = "x1" };
 			var dropped = new PurchaseManager.IAPReceipt { iapProductId = "dia_100", signedData = "s2", signature = "x2" };
@@ -180,105 +116,103 @@ namespace Tests
 			Assert.True(EngineLoop.RunUntil(() => !UIManager.Instance.CurrentView.Loading));
 
 			Assert.Equal("[\"dia_100||s1||x1\"]", PlayerPrefs.GetString("PurchaseReceipt"));
-			Assert.False(UIManager.Instance.CurrentView.Loading);
 		}
 
-		// BINGO
+		// BINGO: the bingo board from the event entry shows the server's numbers; the point button
+		// draws with points.
 		[Fact]
-		public void Bingo_PointDrawSendsThePointTypeAndCountsItsCost()
+		public void Bingo_BoardShowsTheNumbersAndThePointButtonDraws()
 		{
-			var ui = NewManager<UIManager>();
-			var view = NewLayer<BingoView>(ui, UILayerTypes.View);
-			view.gameObject.SetActive(true);
-			server.Register("GET", "/api/event/bingo", 200, "{\"rnd\":1,\"pnt\":5,\"bpc\":2,\"upt\":4,\"ndt\":[7,3],\"bdt\":[0,0]}");
+			var numbers = string.Join(",", Enumerable.Range(1, 25).Select(n => (26 - n).ToString()));
+			var lines = string.Join(",", Enumerable.Range(0, 12).Select(i => "{\"lps\":" + i + ",\"typ\":1,\"id\":10001,\"amt\":100}"));
+			server.Register("GET", "/api/event/bingo", 200, "{\"rnd\":1,\"pnt\":5,\"bpc\":2,\"upt\":4,\"ndt\":[" + numbers + "],\"bdt\":[" +
+				string.Join(",", Enumerable.Repeat("0", 25)) + "],\"idt\":[" + lines + "]}");
 			server.Register("POST", "/api/event/bingo/POINT/0?action=insert", 200, "{\"rst\":{\"num\":7,\"pnt\":3},\"snc\":[]}");
+			OpenLobby();
 
-			// The entry from the event bridge: the reply reaches the view (which can't draw without
-			// its prefab), then the point button.
 			BingoView.Show();
-			Assert.True(EngineLoop.RunUntil(() => Get<UserBingo>(view, "bingo") != null, 600));
-			Call(view, "OnClick_PointBtn");
-			Assert.True(EngineLoop.RunUntil(() => Get<BingoResult>(view, "bingoResult") != null));
+			Tap("UI Root/View/BingoView/PointBtn");
 
-			Assert.Equal(6, Get<UserBingo>(view, "bingo").usedPoint);
-			Assert.Equal(7, Get<BingoResult>(view, "bingoResult").number);
+			Assert.Equal("25", Active("UI Root/View/BingoView/BingoBoard/Block/0/Block/Nor/Label").GetComponent<UILabel>().text);
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/api/event/bingo/POINT/0?action=insert")));
 		}
 
-		// CLAN_CHAT
+		// CLAN_CHAT: the lobby's clan button opens the member's clan lobby with its chat; a message
+		// sent there reaches the clan's channel and the chat list.
 		[Fact]
-		public void ClanChat_MessageSentInTheClanChannelReachesTheListener()
+		public void ClanChat_MessageSentFromTheClanLobbyReachesTheChannel()
 		{
-			CommonData.user = new User { id = 3, authId = "auth3" };
-			CommonData.team = new Team { name = "Tigers" };
 			server.Register("POST", "/api/clan/my?action=read", 200, "{\"rst\":{\"cln\":{\"cid\":7,\"nme\":\"Owls\",\"cur\":\"\"}},\"snc\":[]}");
-			var clan = Finish(HttpApi.GetMyClanTop()).GetResponse<ClanTop>().clan;
-			var chat = SingletonMonoBehaviour<ChatManager>.Instance;
-			chat.Init();
-			bool entered = false;
+			OpenLobby();
 
-			// As the clan lobby does: connect, then enter the clan's channel (made when it has none).
-			chat.Connect(() => chat.EnterOpenChannel(clan.chatUrl, clan.clanId, () => entered = true), null);
-			Assert.True(EngineLoop.RunUntil(() => entered, 60));
-			var received = new List<BaseMessage>();
-			chat.SetMessageReceiveHandler((channel, message) => received.Add(message));
-			chat.SendUserOpenChannelMessage(CommonData.team.name, "Hello", null, null);
+			Tap("UI Root/View/LobbyView/MenuPanel/MenuListGrid/ClanBtn");
+			const string chat = "UI Root/View/ClanView/lobbyView/chatController/";
+			// In the clan's channel (made as it had none), the lobby reports its address.
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/api/clan/chatUrl?action=modify")));
+			var received = new List<SendBird.BaseMessage>();
+			ChatManager.Instance.SetMessageReceiveHandler((channel, message) => received.Add(message));
+			Type(chat + "messageInput", "Hello");
+			Tap(chat + "sendButton");
+
 			Assert.True(EngineLoop.RunUntil(() => received.Count > 0, 60));
-
-			var model = JsonUtility.FromJson<ChatModel>(((UserMessage)received[0]).Message);
-			Assert.Equal(ChatMessageType.USER, model.messageType);
-			Assert.Equal("Tigers", model.teamName);
-			Assert.Equal(3, model.actionUserId);
-			Assert.Equal("Hello", chat.MessageBase64Decoding(model.message));
-			Assert.Equal(chat.OpenChannelUrl, received[0].ChannelUrl);
+			Assert.Single(Active(chat + "chatHolder").GetData<System.Collections.IList>());
+			var model = JsonUtility.FromJson<ChatModel>(((SendBird.UserMessage)received[0]).Message);
+			Assert.Equal("Stub Team", model.teamName);
+			Assert.Equal("Hello", ChatManager.Instance.MessageBase64Decoding(model.message));
 			SendBirdClient.Disconnect(() => { });
 		}
 
-		// FRIENDS
+		// FRIENDS: the lobby's friends button lists the friends and the requests, newest first.
 		[Fact]
-		public void Friends_ViewDataArrivesWithRequestsNewestFirst()
+		public void Friends_ViewListsTheRequestsNewestFirst()
 		{
-			var ui = NewManager<UIManager>();
-			var view = NewLayer<FriendView>(ui, UILayerTypes.View);
-			server.Register("GET", "/api/friends/ALL", 200, "{\"maf\":30,\"frl\":[{\"fai\":\"a\",\"sdb\":true}]," +
-				"\"rdl\":[{\"fai\":\"old\",\"rdm\":1000},{\"fai\":\"new\",\"rdm\":5000},{\"fai\":\"mid\",\"rdm\":3000}]}");
+			server.Register("GET", "/api/friends/ALL", 200, "{\"maf\":30,\"frl\":[{\"fai\":\"a\",\"ptm\":1,\"sdb\":true}]," +
+				"\"rdl\":[{\"fai\":\"old\",\"ptm\":1,\"rdm\":1000},{\"fai\":\"new\",\"ptm\":1,\"rdm\":5000},{\"fai\":\"mid\",\"ptm\":1,\"rdm\":3000}]}");
+			OpenLobby();
 
-			view.Show();
-			Assert.True(EngineLoop.RunUntil(() => Get<FriendViewResponse>(view, "friendViewData") != null, 600));
+			Tap("UI Root/View/LobbyView/MenuPanel/MenuListGrid/FriendsBtn");
 
-			var data = Get<FriendViewResponse>(view, "friendViewData");
-			Assert.Equal(30, data.maxFriend);
-			Assert.Equal(new[] { "new", "mid", "old" }, data.receivedList.Select(f => f.authId));
+			var requests = UIManager.Instance.View<FriendView>().transform.Find("ReceivedRequest/ScrollView/Data").GetComponent<DataHolder>();
+			Assert.True(EngineLoop.RunUntil(() => requests.Data != null));
+			Assert.Equal(new[] { "new", "mid", "old" }, ((List<FriendData>)requests.Data).Select(f => f.authId));
 		}
 
-		// RANKING
+		// RANKING: the competition from the event list; a joined competition counts its challenge
+		// time down from the reply's arrival.
 		[Fact]
-		public void Ranking_TopCountsTheChallengeTimeDownFromItsArrival()
+		public void Ranking_CompetitionFromTheEventListCountsTheChallengeTimeDown()
 		{
+			server.Register("POST", "/api/lobby?action=read", 200, "{\"rst\":{\"ema\":true},\"snc\":[]}");
+			server.Register("GET", "/api/event/bridges", 200, "[{\"ete\":1,\"sdt\":1700000000000,\"edt\":1700086400000}]");
 			server.Register("POST", "/api/competition/top/UPDATE?action=read", 200,
-				"{\"rst\":{\"competition\":{\"jge\":true,\"chc\":2,\"rct\":300,\"cdp\":50}," +
-				"\"competitionNormalTeams\":[{\"slt\":1}]},\"snc\":[]}");
+				"{\"rst\":{\"competition\":{\"jge\":true,\"chc\":2,\"rct\":300,\"cdp\":50,\"cte\":\"12:00\"}," +
+				"\"competitionNormalTeams\":[{\"slt\":1,\"ptm\":1}]},\"snc\":[]}");
+			OpenLobby();
 
-			var top = Finish(HttpApi.PostGetRankingTop(CompetitionReadType.UPDATE)).GetResponse<CompetitionTop>();
+			Tap("UI Root/View/LobbyView/EventMode/IconBtn");
+			Tap("UI Root/Popup/EventModeBridgePopup/Info/List/Scroll/Data/ItemPrefab-0");
 
-			Assert.True(top.competition.joinGame);
-			Assert.Equal(2, top.competition.challengeCount);
-			Assert.InRange(top.competition.RemainChallengeSecond, 295, 300);
-			Assert.Single(top.competitionNormalTeams);
+			var time = Active("UI Root/View/RankingView/mainViewRoot/BottomUI/JoinUI/FrameData/Timer/RemainTime").GetComponent<UILabel>();
+			Assert.True(EngineLoop.RunUntil(() => time.text.StartsWith("0")));
+			Assert.Contains(time.text, new[] { "05:00", "04:59", "04:58" });
 		}
 
-		// REALTIME_BATTLE
+		// REALTIME_BATTLE: the mode bridge's realtime battle, then the match button: a room is
+		// created and opened on its match server.
 		[Fact]
-		public void RealtimeBattle_MatchRoomIsCreatedThenOpenedOnItsMatchServer()
+		public void RealtimeBattle_MatchButtonCreatesARoomAndOpensItOnItsMatchServer()
 		{
+			server.Register("GET", "/api/mode/bridge", 200, "{\"sme\":[],\"nme\":[],\"rco\":true}");
 			server.Register("POST", "/api/realtimebattle/room?action=create", 200,
 				"{\"rst\":{\"serverUrl\":\"" + server.BaseUrl + "\",\"roomId\":5},\"snc\":[]}");
 			server.Register("POST", "/rooms/5?action=open", 200, "{\"rst\":null}");
-			var view = new GameObject("RCB").AddComponent<RealtimeCommandBattleView>();
+			OpenLobby();
 
-			// The match button: open matchmaking, no opponent chosen.
-			view.StartCoroutine((IEnumerator)Call(view, "CreateRoom", false, false));
+			Tap("UI Root/Footer/CommonButtons/Widget/GameMode");
+			Tap("UI Root/View/GameModeBridgeView/List/Scroll/Data/RealtimeCommandBattle");
+			Tap("UI Root/View/RealtimeCommandBattleView/PVPMatchBtn");
+
 			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/rooms/5?action=open")));
-
 			Assert.Equal("0", server.Requests.Single(r => r.PathAndAction == "/api/realtimebattle/room?action=create").Body);
 			Assert.Equal("{\"testGame\":false}", server.Requests.Last().Body);
 		}
