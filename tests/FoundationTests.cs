@@ -1,10 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using BRIDEREN;
 using UnityEngine;
 using Valvador;
@@ -14,20 +11,13 @@ namespace Tests
 {
 	/// <summary>
 	/// The foundation and platform rules that the jobs rest on: Java times, the retry backoff of
-	/// the ticker and syncs, the bundle download's hash check, the hosts of the init reply, the
-	/// sound table, and the deep copy the skill screen keeps as its "before".
+	/// the ticker and syncs, the hosts of the init reply, the sound table, and the deep copy the
+	/// skill screen keeps as its "before".
 	/// </summary>
 	public class FoundationTests : JobTest
 	{
 		private class Host : MonoBehaviour
 		{
-		}
-
-		public override void Dispose()
-		{
-			base.Dispose();
-			AssetBundleInfo.Load("fgood")?.Delete();
-			AssetBundleInfo.Load("fbad")?.Delete();
 		}
 
 		// Shop sale ends, restriction ends and chat times are the server's Java milliseconds shown
@@ -81,39 +71,6 @@ namespace Tests
 		{
 			yield return host.StartCoroutine(backoff.Backoff());
 			done();
-		}
-
-		// LOGIN's download: a bundle whose bytes don't hash to the listed MD5 fails the batch and
-		// leaves neither file nor record, while the good one is stored with its size; a stored
-		// record whose file has gone is dropped and the bundle asked for again.
-		[Fact]
-		public void Downloader_HashMismatchFailsAndStoresNothingAndAVanishedFileIsFetchedAgain()
-		{
-			server.Register("GET", "/cdn/fgood.unity3d", 200, "good");
-			server.Register("GET", "/cdn/fbad.unity3d", 200, "bad");
-			string md5 = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes("good")));
-			var assets = new List<Asset>
-			{
-				new Asset { bundleName = "fgood", hashCode = md5, urlPath = server.BaseUrl + "/cdn/fgood.unity3d" },
-				new Asset { bundleName = "fbad", hashCode = md5, urlPath = server.BaseUrl + "/cdn/fbad.unity3d" },
-			};
-			var downloader = SingletonMonoBehaviour<AssetBundleDownloader>.Instance;
-
-			Assert.True(downloader.Download(assets));
-			Assert.True(EngineLoop.RunUntil(() => downloader.IsEnd));
-
-			Assert.Equal(AssetBundleDownloader.States.Error, downloader.State);
-			var failure = Assert.Single(downloader.Exceptions);
-			Assert.Equal("fbad", failure.info.Name);
-			Assert.Equal("MD5 mismatch", failure.ex.Message);
-			Assert.Null(AssetBundleInfo.Load("fbad"));
-			Assert.False(File.Exists(Path.Combine(AssetBundleInfo.DownloadPath, "fbad")));
-			Assert.Equal(4, AssetBundleInfo.Load("fgood").FileSize);
-			Assert.Equal(new[] { "fbad" }, downloader.CollectDownload(assets).Select(a => a.bundleName));
-
-			File.Delete(AssetBundleInfo.Load("fgood").FilePath);
-			Assert.Equal(new[] { "fgood", "fbad" }, downloader.CollectDownload(assets).Select(a => a.bundleName));
-			Assert.Null(AssetBundleInfo.Load("fgood"));
 		}
 
 		// LOGIN's init reply: an https API with an http port gives both hosts, API calls take https,

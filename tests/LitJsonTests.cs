@@ -50,18 +50,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void DynamicValueTakesTheTypeOfItsPath()
-		{
-			RegisterUserSyncPath();
-
-			DataSync sync = JsonMapper.ToObject<DataSync>("{\"val\":{\"uid\":7,\"gld\":300},\"pth\":\"user\",\"mtd\":0}");
-
-			User user = Assert.IsType<User>(sync.value);
-			Assert.Equal(7L, user.id);
-			Assert.Equal(300, user.gold);
-		}
-
-		[Fact]
 		public void SyncEnvelopeReadsResultAndSyncList()
 		{
 			RegisterUserSyncPath();

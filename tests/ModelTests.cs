@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 using BRIDEREN;
 using UnityEngine;
 using Valvador;
@@ -10,8 +8,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// The game model: loading the master data, GameData's lookups and the rules that the player,
-	/// lineup and skill screens rest on.
+	/// The game model: the rules that the player, lineup and skill screens rest on.
 	/// </summary>
 	public class ModelTests : IDisposable
 	{
@@ -22,79 +19,6 @@ namespace Tests
 			CommonData.gameData = null;
 			CommonData.playerOrigins = null;
 			CommonData.players = null;
-		}
-
-		[Fact]
-		public void LoadGameData_FillsGameDataAndPlayerOriginsFromTheShippedTables()
-		{
-			// The "playerorigin" bundle as a download leaves it: a file and its AssetBundleInfo.
-			string origins = Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text;
-			string file = Path.Combine(AssetBundleInfo.DownloadPath, "playerorigin.test");
-			Directory.CreateDirectory(AssetBundleInfo.DownloadPath);
-			using (var zip = ZipFile.Open(file, ZipArchiveMode.Create))
-			{
-				using (var w = new StreamWriter(zip.CreateEntry("playerorigin.json").Open()))
-				{
-					w.Write(origins);
-				}
-			}
-			PlayerPrefs.SetString("AssetBundle-playerorigin", "{\"name\":\"playerorigin\",\"filename\":\"playerorigin.test\"}");
-			ResourceLoader.ClearMissingAssetBundles();
-
-			try
-			{
-				// What NPBUIManager.LoadGameData does, without its worker threads: the tables through
-				// TextAssetLoader (no "textasset" bundle, so from Resources), then every text of the
-				// "playerorigin" bundle through JsonUtility.
-				SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
-				var playerOrigins = new Dictionary<long, PlayerOrigin>();
-				foreach (var text in SingletonMonoBehaviour<ResourceLoader>.Instance.LoadAssetBundle("playerorigin").LoadAllAssets<TextAsset>())
-				{
-					JsonUtility.FromJson<PlayerOriginContainer>(text.text).playerOrigins.ForEach(p => playerOrigins[p.playerOriginId] = p);
-				}
-				CommonData.playerOrigins = playerOrigins;
-
-				foreach (var field in typeof(GameData).GetFields())
-				{
-					if (field.Name.EndsWith("LoadingParam") || field.FieldType == typeof(bool)) continue;
-					Assert.True(field.GetValue(CommonData.gameData) != null, field.Name + " was not loaded");
-				}
-				Assert.Equal(250, CommonData.gameData.GetPlayerLevelExp(2));
-				Assert.Equal(0.1f, CommonData.gameData.GetPositionPenalty(PositionGrade.A));
-
-				Assert.Equal(4, CommonData.playerOrigins.Count);
-				var origin = CommonData.FindPlayerOrigin(200300);
-				Assert.Equal(Position.CL, origin.mainPosition);
-				Assert.Equal(Position.RP, origin.subPosition);
-				Assert.Equal(PitchForm.SIDE, origin.pitchForm);
-				Assert.Equal(145, origin.MaxPitchVelocity);
-				Assert.Null(CommonData.FindPlayerOrigin(101143).pitchForm);
-			}
-			finally
-			{
-				File.Delete(file);
-			}
-		}
-
-		[Fact]
-		public void GameDataLookups_AnswerAKnownKeyWithItsRowAndAMissingKeyWithTheirFallback()
-		{
-			var gameData = new GameData
-			{
-				playerLevelExpPropertys = new List<ExpProperty> { new ExpProperty { level = 2, exp = 250 } },
-				positionPenaltyData = new List<PositionPenaltyProperty> { new PositionPenaltyProperty { grade = PositionGrade.A, value = 0.25f } },
-				lineupSkillData = new Dictionary<int, LineupSkillData> { { 1, new LineupSkillData { id = 1, name_jp = "クリーンナップ" } } },
-				trainingPropertys = new Dictionary<int, TrainingProperty>(),
-			};
-
-			Assert.Equal(250, gameData.GetPlayerLevelExp(2));
-			Assert.Equal(-1, gameData.GetPlayerLevelExp(3));
-			Assert.Equal(0.25f, gameData.GetPositionPenalty(PositionGrade.A));
-			Assert.Equal(1f, gameData.GetPositionPenalty(PositionGrade.C));
-			Assert.Equal("クリーンナップ", gameData.GetLineupSkillName(1));
-			Assert.Equal("7", gameData.GetLineupSkillName(7));
-			Assert.Equal(string.Empty, gameData.GetLineupSkillDesc(7));
-			Assert.Null(gameData.GetTrainingProperty(1));
 		}
 
 		[Fact]

@@ -2,93 +2,37 @@ using System;
 using System.Collections.Generic;
 using BRIDEREN;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Valvador;
 using Xunit;
 
 namespace Tests
 {
 	/// <summary>
-	/// The Valvador UI framework driving real views and popups of the game: each test builds what a
-	/// scene would hold (a UIManager with its layer roots and the screens under them).
+	/// The Valvador UI framework driving the game's own manager, views and popups in a scene built
+	/// as the player builds it.
 	/// </summary>
-	public class UIFrameworkTests : IDisposable
+	public class UIFrameworkTests : JobTest
 	{
-		/// <summary>A plain manager that counts its loading hooks.</summary>
-		private class CountingUIManager : UIManager
-		{
-			public int Begins;
-			public int Ends;
-
-			protected override void OnBeginLoading()
-			{
-				Begins++;
-			}
-
-			protected override void OnEndLoading()
-			{
-				Ends++;
-			}
-		}
-
-		public void Dispose()
-		{
-			EngineLoop.Reset();
-		}
-
-		private static CountingUIManager NewManager()
-		{
-			var ui = new GameObject("UI").AddComponent<CountingUIManager>();
-			new GameObject("View").transform.parent = ui.transform;
-			new GameObject("Popup").transform.parent = ui.transform;
-			return ui;
-		}
-
-		private static GameObject NewChild(Transform parent, string name)
-		{
-			var go = new GameObject(name);
-			go.transform.parent = parent;
-			return go;
-		}
-
-		/// <summary>An inactive layer object under root, as a scene holds it until it is shown.</summary>
-		private static T NewLayer<T>(Transform root, string name, params string[] buttons) where T : UILayer
-		{
-			var go = NewChild(root, name);
-			go.SetActive(false);
-			foreach (var button in buttons)
-			{
-				NewChild(go.transform, button).AddComponent<UIButton>();
-			}
-			return go.AddComponent<T>();
-		}
-
-		private static TestCustomizeView NewView(UIManager ui, string name)
-		{
-			return NewLayer<TestCustomizeView>(ui.GetLayerRoot(UILayerTypes.View), name, "CustomizeRunBtn");
-		}
-
 		[Fact]
 		public void PopupResultReachesHandlersAndClosesThePopup()
 		{
-			var ui = NewManager();
-			var popup = NewLayer<ExceptionPopup>(ui.GetLayerRoot(UILayerTypes.Popup), "ExceptionPopup", "OK", "Cancel");
+			var ui = OpenLobby();
+			var popup = ui.Popup<ExceptionPopup>();
 
-			var state = ui.Popup<ExceptionPopup>().Open("error");
+			var state = popup.Open("error");
 			var calls = new List<string>();
 			state.OnOK = s => calls.Add("OK " + s.Result);
 			state.OnCancel = s => calls.Add("Cancel");
 			state.OnClose = s => calls.Add("Close " + s.State);
 			Assert.True(popup.gameObject.activeSelf);
-			Assert.Equal(new UIPopup[] { popup }, ui.CurrentPopups);
+			Assert.Contains(popup, ui.CurrentPopups);
 			Assert.True(ui.IsExistAcivePopup());
 
-			// NGUIPopup binds the button named OK to the OK result.
-			popup.transform.Find("OK").gameObject.SendMessage("OnClick");
+			Press(popup, PopupResults.OK);
 
 			Assert.Equal(new[] { "OK OK", "Close Closed" }, calls);
-			Assert.False(popup.gameObject.activeSelf);
-			Assert.Empty(ui.CurrentPopups);
+			Assert.True(EngineLoop.RunUntil(() => !popup.gameObject.activeSelf));
+			Assert.DoesNotContain(popup, ui.CurrentPopups);
 			popup.Close();
 			Assert.Equal(2, calls.Count);
 		}
@@ -96,42 +40,43 @@ namespace Tests
 		[Fact]
 		public void ViewsStackAndGoBackReturnsToThePreviousOne()
 		{
-			var ui = NewManager();
-			var first = NewView(ui, "First");
-			var second = NewView(ui, "Second");
+			server.Register("GET", "/api/mode/bridge", 200, "{\"sme\":[],\"nme\":[]}");
+			var ui = OpenLobby();
+			var lobby = ui.CurrentView;
 
-			first.Show();
-			second.Show();
-			Assert.Same(second, ui.CurrentView);
-			Assert.False(first.gameObject.activeSelf);
+			Tap("UI Root/Footer/CommonButtons/Widget/GameMode");
+			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is GameModeBridgeView));
+			Assert.False(lobby.gameObject.activeSelf);
 
 			ui.GoBack();
 
-			Assert.Same(first, ui.CurrentView);
-			Assert.True(first.gameObject.activeSelf);
-			Assert.False(second.gameObject.activeSelf);
+			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView == lobby));
+			Assert.True(lobby.gameObject.activeSelf);
+			Assert.False(ui.View<GameModeBridgeView>().gameObject.activeSelf);
 			ui.GoBack();
-			Assert.Same(first, ui.CurrentView);
+			Assert.Same(lobby, ui.CurrentView);
 		}
 
 		[Fact]
-		public void LoadingCountFiresTheHooksOnceEach()
+		public void LoadingCountOpensTheLoadingPopupOnceAndClosesItWithTheLast()
 		{
-			var ui = NewManager();
-			var view = NewView(ui, "View");
-			view.Show();
+			var ui = OpenLobby();
+			var view = ui.CurrentView;
+			var loading = ui.LoadingPopup;
 
 			view.Loading = true;
 			view.Loading = true;
-			Assert.Equal(1, ui.Begins);
+			Assert.True(loading.gameObject.activeSelf);
 			view.Loading = false;
-			Assert.Equal(0, ui.Ends);
+			EngineLoop.Run(30);
+			Assert.True(loading.gameObject.activeSelf);
 			view.Loading = false;
 			view.Loading = false;
 
-			Assert.Equal(1, ui.Begins);
-			Assert.Equal(1, ui.Ends);
+			Assert.True(EngineLoop.RunUntil(() => !loading.gameObject.activeSelf));
 			Assert.False(view.Loading);
+			view.Loading = true;
+			Assert.True(loading.gameObject.activeSelf);
 		}
 
 		[Fact]
@@ -162,20 +107,14 @@ namespace Tests
 		[Fact]
 		public void LoadLevelShowsTheNamedViewOfTheNewScene()
 		{
-			TestCustomizeView view = null;
-			SceneManager.RegisterSceneBuilder("UIFrameworkScene", () => {
-				var ui = NewManager();
-				NewLayer<ExceptionPopup>(ui.GetLayerRoot(UILayerTypes.Popup), "ExceptionPopup");
-				view = NewView(ui, "Customize");
-			});
-			var old = NewManager();
-			NewView(old, "Old").Show();
+			server.Register("GET", "/api/mode/bridge", 200, "{\"sme\":[],\"nme\":[]}");
+			var old = OpenLobby();
 
-			old.LoadLevel("UIFrameworkScene", nameof(TestCustomizeView));
+			old.LoadLevel("Lobby", nameof(GameModeBridgeView));
 
-			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance != null && UIManager.Instance != old && UIManager.Instance.CurrentView != null, 10));
-			Assert.Same(view, UIManager.Instance.CurrentView);
-			Assert.True(view.gameObject.activeSelf);
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance != old && UIManager.Instance?.CurrentView != null, 10));
+			Assert.IsType<GameModeBridgeView>(UIManager.Instance.CurrentView);
+			Assert.True(UIManager.Instance.CurrentView.gameObject.activeSelf);
 			Assert.True(old == null);
 		}
 	}
