@@ -10,7 +10,7 @@ namespace Tests
 {
 	/// <summary>
 	/// The shell's jobs: login, team creation, the lobby, the mode screens and the tutorial steps,
-	/// each through the HttpApi call its screen makes and the rule the screen computes from the reply.
+	/// each through its screen, opened and tapped as a user does, against replies the test registers.
 	/// </summary>
 	public class ShellHomeTests : JobTest
 	{
@@ -79,6 +79,7 @@ namespace Tests
 			Assert.Equal(new long[] { 200300 }, screen.Find("PLAYERLIST/Batter/BatterGrid").GetComponent<DataHolder>().Data);
 			var sent = server.Requests.Last(r => r.PathAndAction == "/api/team?action=create").Body;
 			Assert.Contains("\"tnm\":\"Tigers\"", sent);
+			Assert.Contains("\"pft\":" + (int)TeamOrigin.SAITAMA_SEIBU_LIONS, sent);
 			Assert.Equal("Tigers", CommonData.team.name);
 		}
 
@@ -132,8 +133,7 @@ namespace Tests
 			Assert.True(EngineLoop.RunUntil(() => data.Find("StarChallenge/Data").GetComponent<DataHolder>().Data != null));
 			var star = (List<ModeBrigeEventInfo>)data.Find("StarChallenge/Data").GetComponent<DataHolder>().Data;
 			var national = (List<ModeBrigeEventInfo>)data.Find("NationalChallenge/Data").GetComponent<DataHolder>().Data;
-			Assert.Equal(new[] { "iconBadgeEvent_playerEXP", ModeBrigeEventInfoUtils.ConvertData(new ModeEvent { type = ModeEventType.BINGO }, LeagueType.StarChallenge).badgeSprite },
-				star.Select(e => e.badgeSprite));
+			Assert.Equal(new[] { "iconBadgeEvent_playerEXP", "iconBadgeEvent_bingo" }, star.Select(e => e.badgeSprite));
 			Assert.Equal("iconBadgeEvent_gameGauge", national.Single().badgeSprite);
 		}
 
