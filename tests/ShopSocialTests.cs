@@ -98,6 +98,7 @@ namespace Tests
 			Assert.True(EngineLoop.RunUntil(() => !shop.Loading));
 		}
 
+		// SHOP_PURCHASE, a stored receipt the server refuses: dropped only for the codes that say it can't succeed.
 		[Fact]
 		public void Shop_RejectedReceiptIsDroppedOnlyForTheCodesThatSayItCannotSucceed()
 		{
