@@ -62,7 +62,7 @@ namespace Tests
 				Assert.Equal(250, CommonData.gameData.GetPlayerLevelExp(2));
 				Assert.Equal(0.1f, CommonData.gameData.GetPositionPenalty(PositionGrade.A));
 
-				Assert.Equal(4, CommonData.playerOrigins.Count);
+				Assert.Equal(20, CommonData.playerOrigins.Count);
 				var origin = CommonData.FindPlayerOrigin(200300);
 				Assert.Equal(Position.CL, origin.mainPosition);
 				Assert.Equal(Position.RP, origin.subPosition);
