@@ -122,18 +122,20 @@ namespace UnityEngine
 
         static Object Reference(GameObject owner, string name, Type type)
         {
-            if (type != typeof(GameObject) && type != typeof(Transform) && !CanAdd(type)) return null;
+            // An abstract type (DataPanel) is held as its first concrete class by name, as GetComponent adds it.
+            Type add = type == typeof(GameObject) || type == typeof(Transform) ? type : Addable(type);
+            if (add is null) return null;
             // A reference of a type that an object above holds as its prefab's own part (not one that a lookup added)
             // is that component, as a page's reference to the screen that holds it; a blank child would nest without end.
             if (type != typeof(GameObject) && type != typeof(Transform))
                 for (var t = owner.m_transform; t is not null; t = t.m_parent)
-                    if (t.m_go.FindComponent(type) is Component held && held.GetType() == type && !held.m_blankAdded) return held;
+                    if (t.m_go.FindComponent(type) is Component held && held.GetType() == add && !held.m_blankAdded) return held;
             Transform found = null;
             foreach (var ch in owner.m_transform.m_children) if (ch.m_go.name == name) { found = ch; break; }
             GameObject child = found is null ? CreateChild(owner.m_transform, name) : found.m_go;
             if (type == typeof(GameObject)) return child;
             if (type == typeof(Transform)) return child.m_transform;
-            return child.FindComponent(type) ?? child.AddComponent(type);
+            return child.FindComponent(type) ?? child.AddComponent(add);
         }
 
         // Classes of src/, as against the plug-in stand-ins compiled beside them (files under stubs/).
