@@ -38,6 +38,17 @@ namespace UnityEngine
             if (action != null) s_posted.Enqueue(action);
         }
 
+        // The player going to the background (paused) and back, as when a plug-in's own page covers it:
+        // OnApplicationPause(paused) to every active behaviour.
+        public static void ApplicationPause(bool paused)
+        {
+            foreach (MonoBehaviour mb in AllObjects(typeof(MonoBehaviour), false))
+            {
+                var m = Messages.FindFor(mb.GetType(), "OnApplicationPause", paused, out object[] args);
+                if (m != null) Messages.Invoke(m, mb, args, mb);
+            }
+        }
+
         public static void Run(int frames)
         {
             for (int i = 0; i < frames; i++) Step();
