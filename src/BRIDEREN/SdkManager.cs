@@ -666,6 +666,7 @@ namespace BRIDEREN
         void OnApplicationPause(bool pause)
         {
             LocalPushManager.UpdateLocalPush(pause);
+            if (!pause) this.plugSdkfocus = false;
         }
 
         void OnApplicationQuit()
