@@ -117,11 +117,14 @@ namespace UnityEngine
             foreach (var o in EngineLoop.AllObjects(typeof(T), false)) list.Add((T)o);
             return list.ToArray();
         }
+        // The array is of the type asked for, as the engine's is, so callers may cast it to that type's array.
         public static Object[] FindObjectsOfType(Type type)
         {
             var list = new List<Object>();
             foreach (var o in EngineLoop.AllObjects(type, false)) list.Add(o);
-            return list.ToArray();
+            var array = (Object[])Array.CreateInstance(type, list.Count);
+            list.CopyTo(array);
+            return array;
         }
     }
 }
