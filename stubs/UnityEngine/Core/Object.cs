@@ -117,7 +117,7 @@ namespace UnityEngine
             foreach (var o in EngineLoop.AllObjects(typeof(T), false)) list.Add((T)o);
             return list.ToArray();
         }
-        // The array is of the type asked for, as the engine's is, so callers may cast it to that type's array.
+        // As in Unity, the array's element type is the type asked for, so callers may cast it.
         public static Object[] FindObjectsOfType(Type type)
         {
             var list = new List<Object>();
