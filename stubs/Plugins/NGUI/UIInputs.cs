@@ -1,4 +1,4 @@
-// Stand-in for the NGUI plug-in: UIInput, UIPopupList, UIProgressBar and UISlider. They keep their value and run their onChange (and onSubmit) lists with their static current set. No keyboard or list window is shown. Written from the project's callers.
+// Stand-in for the NGUI plug-in: UIInput, UIPopupList, UIProgressBar and UISlider. They keep their value and run their onChange (and onSubmit) lists with their static current set; an input shows its value in the labels under it. No keyboard or list window is shown. Written from the project's callers.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,6 +25,7 @@ public class UIInput : MonoBehaviour
 			if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
 			if (v == mValue) return;
 			mValue = v;
+			UpdateLabels();
 			Run(onChange);
 		}
 	}
@@ -32,6 +33,13 @@ public class UIInput : MonoBehaviour
 	public string text { get { return value; } set { this.value = value; } }
 
 	public void Submit() { Run(onSubmit); }
+
+	/// <summary>NGUI shows the value in the input's label, a UILabel under it; under a blank prefab, each one there.</summary>
+	private void UpdateLabels()
+	{
+		foreach (Transform child in transform)
+			foreach (var label in child.GetComponents<UILabel>()) label.text = mValue;
+	}
 
 	/// <summary>No on-screen keyboard is shown, so there is no focus to drop.</summary>
 	public void RemoveFocus() { }

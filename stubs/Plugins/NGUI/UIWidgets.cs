@@ -98,6 +98,14 @@ public class UILabel : UIWidget
 	public Color gradientBottom = new Color(0.7f, 0.7f, 0.7f);
 
 	public string text { get { return mText; } set { mText = value ?? string.Empty; } }
+
+	/// <summary>A label under an input is the input's label and shows its value from the start.</summary>
+	private void Awake()
+	{
+		var parent = transform.parent;
+		if (parent == null) return;
+		foreach (var input in parent.GetComponents<UIInput>()) mText = input.value;
+	}
 }
 
 /// <summary>Shared part of sprites and textures: flip, fill and border.</summary>
