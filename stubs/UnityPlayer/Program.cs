@@ -8,7 +8,7 @@
 // It also does the device's part for a user: it reads the player's commands from standard input while the
 // frames run, one a frame:
 //   tap PATH          the click that NGUI's UICamera delivers to the object at PATH (press, release, click)
-//   type PATH TEXT    sets the UIInput at PATH to TEXT, as typing does (its onChange runs)
+//   type PATH TEXT    sets the UIInput at PATH to TEXT, as typing does (its onChange runs); PATH alone empties it
 //   wait SECONDS      the next line is read after that many seconds of frames
 //   show              prints what is on screen: the current view, the active header and footer and the open
 //                     popups (top-most last), each active object under them by path, with the text of each
@@ -132,12 +132,16 @@ static class Program
 		case "type":
 			{
 				// The path ends at the last space after which the rest is text; paths may hold spaces ("UI Root").
-				for (int i = arg.LastIndexOf(' '); i > 0; i = arg.LastIndexOf(' ', i - 1))
+				// A path alone, with no text, empties the field.
+				var ends = new List<int>();
+				for (int i = arg.LastIndexOf(' '); i > 0; i = arg.LastIndexOf(' ', i - 1)) ends.Add(i);
+				ends.Add(arg.Length);
+				foreach (int i in ends)
 				{
 					var go = Lookup(arg.Substring(0, i), false);
 					var input = go == null ? null : go.GetComponents<UIInput>().FirstOrDefault();
 					if (input == null) continue;
-					try { input.value = arg.Substring(i + 1); }
+					try { input.value = i < arg.Length ? arg.Substring(i + 1) : string.Empty; }
 					catch (Exception e) { Debug.LogException(e); }
 					return false;
 				}
