@@ -6,8 +6,7 @@
 // object, and every object that the rules below create. Under a blank object:
 // - a path lookup (Transform.Find) that finds nothing creates the missing children along the path, blank and active;
 // - GetComponent of a component type that the object lacks adds one; for an abstract type (UITweener), which the
-//   prefab held as one of its concrete classes, the first of those by name; for a DataEventSource, the DataHolder
-//   that a list item's prefab holds; a type that can't be added answers null;
+//   prefab held as one of its concrete classes, the first of those by name; a type that can't be added answers null;
 // - a component added to it gets each serialized reference that is still null (public or [SerializeField]
 //   instance fields of a GameObject or Component type, in classes of src/) as a blank child named after the field,
 //   holding that component; its other serialized fields that hold nothing get what deserializing a prefab gives
@@ -52,9 +51,6 @@ namespace UnityEngine
         internal static Type Addable(Type type)
         {
             if (type == null || !typeof(Component).IsAssignableFrom(type)) return null;
-            // A list item's prefab holds its event source as the DataHolder that its list fills (Valvador's data
-            // binding: the lists ask the item for its DataEventSource before they give it its data).
-            if (type.FullName == "Valvador.DataEventSource") type = type.Assembly.GetType("Valvador.DataHolder") ?? type;
             if (!type.IsAbstract) return CanAdd(type) ? type : null;
             lock (s_concrete)
             {
