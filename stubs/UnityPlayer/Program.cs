@@ -28,6 +28,9 @@ using UnityEngine.SceneManagement;
 using Valvador;
 using Debug = UnityEngine.Debug;
 
+// The tests build their scenes with the player's own scene builders.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 static class Program
 {
 	// Scene name -> the views, headers and footers placed in it (class names; the first view is the one shown
@@ -65,13 +68,7 @@ static class Program
 			else if (args[i] == "--frames") frames = long.Parse(args[i + 1]);
 		}
 
-		// The first scene's name is not in the code; it is build index 0.
-		SceneManager.RegisterSceneBuilder("CI", () => new GameObject("CISceneManager").AddComponent<CISceneManager>());
-		foreach (var scene in Scenes)
-		{
-			var names = scene.Value;
-			SceneManager.RegisterSceneBuilder(scene.Key, () => BuildUIScene(names));
-		}
+		RegisterScenes();
 		SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[UnityPlayer] scene " + scene.name + " loaded");
 		SceneManager.LoadScene(0);
 
@@ -99,6 +96,18 @@ static class Program
 		return 0;
 	}
 
+	// Registers the builder of each scene of the build.
+	internal static void RegisterScenes()
+	{
+		// The first scene's name is not in the code; it is build index 0.
+		SceneManager.RegisterSceneBuilder("CI", () => new GameObject("CISceneManager").AddComponent<CISceneManager>());
+		foreach (var scene in Scenes)
+		{
+			var names = scene.Value;
+			SceneManager.RegisterSceneBuilder(scene.Key, () => BuildUIScene(names));
+		}
+	}
+
 	// Runs one of the player's commands; true with the seconds to wait before the next one.
 	static bool Run(string command, out float wait)
 	{
@@ -119,14 +128,7 @@ static class Program
 			{
 				var go = Lookup(arg);
 				if (go == null) break;
-				// What UICamera sends to the object under a finger that touches and lifts.
-				UICamera.currentTouch = UICamera.GetTouch(0, true);
-				UICamera.currentTouch.pos = UICamera.lastEventPosition = Vector2.zero;
-				UICamera.onPress?.Invoke(go, true);
-				go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-				UICamera.onPress?.Invoke(go, false);
-				go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-				go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				Tap(go);
 				return false;
 			}
 		case "type":
@@ -152,8 +154,20 @@ static class Program
 		return false;
 	}
 
+	// What UICamera sends to the object under a finger that touches and lifts.
+	internal static void Tap(GameObject go)
+	{
+		UICamera.currentTouch = UICamera.GetTouch(0, true);
+		UICamera.currentTouch.pos = UICamera.lastEventPosition = Vector2.zero;
+		UICamera.onPress?.Invoke(go, true);
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		UICamera.onPress?.Invoke(go, false);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+	}
+
 	// The active object at a path from a scene root, as GameObject.Find takes it, without creating anything.
-	static GameObject Lookup(string path, bool report = true)
+	internal static GameObject Lookup(string path, bool report = true)
 	{
 		string[] names = path.Trim('/').Split('/');
 		var root = GameObject.Find("/" + names[0]);

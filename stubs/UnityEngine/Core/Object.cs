@@ -117,12 +117,12 @@ namespace UnityEngine
             foreach (var o in EngineLoop.AllObjects(typeof(T), false)) list.Add((T)o);
             return list.ToArray();
         }
-        // As in Unity, the array's element type is the type asked for, so callers may cast it.
+        // As in Unity, the array is of the type asked for, so callers may cast it to that type's array.
         public static Object[] FindObjectsOfType(Type type)
         {
             var list = new List<Object>();
             foreach (var o in EngineLoop.AllObjects(type, false)) list.Add(o);
-            var array = (Object[])Array.CreateInstance(type, list.Count);
+            var array = (Object[])Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), list.Count);
             list.CopyTo(array);
             return array;
         }
