@@ -100,6 +100,8 @@ namespace Tests
 			OpenMenu();
 
 			Tap("UI Root/Popup/MenuPopup/Info/Grid/DailyStamp");
+			// The lobby's own attendance may be showing first; the stamp's reply replaces its days.
+			Assert.True(EngineLoop.RunUntil(() => Data<List<DailyAttendanceReward>>("UI Root/Popup/DailyLoginPopup/Info/Grid").Count == 2, 600));
 
 			var days = Data<List<DailyAttendanceReward>>("UI Root/Popup/DailyLoginPopup/Info/Grid");
 			Assert.Equal(ItemType.CURRENCY, days[1].type);
