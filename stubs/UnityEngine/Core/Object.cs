@@ -117,11 +117,14 @@ namespace UnityEngine
             foreach (var o in EngineLoop.AllObjects(typeof(T), false)) list.Add((T)o);
             return list.ToArray();
         }
+        // As in Unity, the array's element type is the type asked for, so callers may cast it.
         public static Object[] FindObjectsOfType(Type type)
         {
             var list = new List<Object>();
             foreach (var o in EngineLoop.AllObjects(type, false)) list.Add(o);
-            return list.ToArray();
+            var array = (Object[])Array.CreateInstance(type, list.Count);
+            list.CopyTo(array);
+            return array;
         }
     }
 }
