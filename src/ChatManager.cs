@@ -35,7 +35,7 @@ public class ChatManager : Valvador.SingletonMonoBehaviour<ChatManager>
 
     #region Event Delegat Register
     public SendBirdClient.ChannelHandler.OnMessageDeletedDelegate OnMessageDeleted;
-    public ChatEventHandler.OnConnectSuccess OnCunnectSuccess;
+    public ChatEventHandler.OnConnectSuccess OnCunnectSuccess = delegate { };
     public ChatEventHandler.OnConnectFail OnConnectFail;
     public ChatEventHandler.OnEnterSuccess OnEnterSuccess;
     public ChatEventHandler.OnEnterFail OnEnterFail;
