@@ -7,10 +7,15 @@
 // - a path lookup (Transform.Find) that finds nothing creates the missing children along the path, blank and active;
 // - GetComponent of a component type that the object lacks adds one; for an abstract type (UITweener), which the
 //   prefab held as one of its concrete classes, the first of those by name; a type that can't be added answers null;
+//   the prefab held it since its instance was made, so on an active object its Start has run when it is answered;
 // - a component added to it gets each serialized reference that is still null (public or [SerializeField]
 //   instance fields of a GameObject or Component type, in classes of src/) as a blank child named after the field,
-//   holding that component; its other serialized fields that hold nothing get what deserializing a prefab gives
-//   them: "" for a string, an empty array or list, a [Serializable] class with its empty fields filled alike.
+//   holding that component, or the component of that type that an object above holds (a page's screen); a
+//   reference to a script of src/ that another script of the same prefab instance also holds under that field
+//   name is the same object (a prefab's sub-panels point at their sibling sub-panels), so the children of one
+//   component are placed before their own references are filled; its other serialized
+//   fields that hold nothing get what deserializing a prefab gives them: "" for a string, an empty array or list,
+//   a [Serializable] class with its empty fields filled alike.
 // Objects that the code creates itself (new GameObject, AddComponent on an object that isn't blank) are not blank.
 using System;
 using System.Collections;
@@ -68,6 +73,7 @@ namespace UnityEngine
         // Gives a component added to a blank object its missing serialized references.
         internal static void FillReferences(Component c)
         {
+            var references = new List<(FieldInfo field, GameObject go)>();
             for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
             {
                 if (!IsProjectType(t)) continue;
@@ -79,11 +85,19 @@ namespace UnityEngine
                     if (IsReference(ft))
                     {
                         if (f.GetValue(c) is Object o && o) continue;
-                        var r = Reference(c.m_go, f.Name, ft);
-                        if (r is not null) f.SetValue(c, r);
+                        var go = Place(c.m_go, f.Name, ft);
+                        if (go is not null) references.Add((f, go));
                     }
                     else if (f.GetValue(c) == null) f.SetValue(c, Empty(ft, 0));
                 }
+            }
+            // All children placed first: the references they fill in turn find their siblings.
+            foreach (var (f, go) in references)
+            {
+                Type ft = f.FieldType;
+                object r = ft == typeof(GameObject) ? go : ft == typeof(Transform) ? go.m_transform : go.FindComponent(ft) ?? go.AddComponent(ft);
+                lock (s_placed) s_placed.Remove(go);
+                f.SetValue(c, r);
             }
         }
 
@@ -107,19 +121,44 @@ namespace UnityEngine
 
         static bool IsReference(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
 
-        static Object Reference(GameObject owner, string name, Type type)
+        // Objects placed for a reference whose component isn't added yet, with the type they are to hold.
+        static readonly Dictionary<GameObject, Type> s_placed = new Dictionary<GameObject, Type>();
+
+        // The object a reference points at: one of the prefab instance named after the field that holds (or is
+        // placed to hold) that script of src/, else a child of the owner named after the field.
+        static GameObject Place(GameObject owner, string name, Type type)
         {
             if (type != typeof(GameObject) && type != typeof(Transform) && !CanAdd(type)) return null;
-            // A reference of a type that an object above already holds would nest without end.
+            // A reference of a type that an object above already holds is that component, as a page's reference to
+            // the screen that holds it (a blank child of its own would nest without end).
             if (type != typeof(GameObject) && type != typeof(Transform))
                 for (var t = owner.m_transform; t is not null; t = t.m_parent)
-                    if (t.m_go.FindComponent(type)?.GetType() == type) return null;
+                    if (t.m_go.FindComponent(type)?.GetType() == type) return t.m_go;
+            if (type != typeof(GameObject) && type != typeof(Transform) && IsProjectType(type))
+            {
+                var root = owner.m_transform;
+                while (root.m_parent is not null && root.m_parent.m_go.m_blank) root = root.m_parent;
+                var same = Named(root, name, type);
+                if (same is not null) return same;
+            }
             Transform found = null;
             foreach (var ch in owner.m_transform.m_children) if (ch.m_go.name == name) { found = ch; break; }
             GameObject child = found is null ? CreateChild(owner.m_transform, name) : found.m_go;
-            if (type == typeof(GameObject)) return child;
-            if (type == typeof(Transform)) return child.m_transform;
-            return child.FindComponent(type) ?? child.AddComponent(type);
+            if (type != typeof(GameObject) && type != typeof(Transform) && child.FindComponent(type) is null)
+                lock (s_placed) s_placed[child] = type;
+            return child;
+        }
+
+        static GameObject Named(Transform t, string name, Type type)
+        {
+            if (t.m_go.name == name)
+            {
+                if (t.m_go.FindComponent(type)?.GetType() == type) return t.m_go;
+                lock (s_placed) if (s_placed.TryGetValue(t.m_go, out var placed) && placed == type) return t.m_go;
+            }
+            foreach (var ch in t.m_children)
+                if (Named(ch, name, type) is GameObject go) return go;
+            return null;
         }
 
         // Classes of src/, as against the plug-in stand-ins compiled beside them (files under stubs/).
