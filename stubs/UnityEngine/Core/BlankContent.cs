@@ -14,8 +14,9 @@
 //   reference to a script of src/ that another script of the same prefab instance also holds under that field
 //   name is the same object (a prefab's sub-panels point at their sibling sub-panels), so the children of one
 //   component are placed before their own references are filled; its other serialized
-//   fields that hold nothing get what deserializing a prefab gives them: "" for a string, an empty array or list,
-//   a [Serializable] class with its empty fields filled alike.
+//   fields that hold nothing get what deserializing a prefab gives them: "" for a string, an empty array or list
+//   (a list of art that isn't shipped, such as the team logos' meshes, holds blank placeholders: missing art is
+//   blank), a [Serializable] class with its empty fields filled alike.
 // Objects that the code creates itself (new GameObject, AddComponent on an object that isn't blank) are not blank.
 using System;
 using System.Collections;
@@ -107,6 +108,14 @@ namespace UnityEngine
         {
             if (depth > 7 || !Cloner.SerializableType(t, 0) || t.IsValueType || typeof(Object).IsAssignableFrom(t)) return null;
             if (t == typeof(string)) return "";
+            if (t.IsArray && IsArt(t.GetElementType()))
+            {
+                // A list of art (the team logos' meshes...) that isn't shipped: blank placeholders, as many as a list
+                // of the game's art holds (one per team, kind or grade).
+                var art = Array.CreateInstance(t.GetElementType(), ArtCount);
+                for (int i = 0; i < ArtCount; i++) art.SetValue(Activator.CreateInstance(t.GetElementType(), true), i);
+                return art;
+            }
             if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
             if (t.Assembly == typeof(Object).Assembly || t.GetConstructor(Fields, null, Type.EmptyTypes, null) == null && !t.IsGenericType) return null;
             object v = Activator.CreateInstance(t, true);
@@ -118,6 +127,12 @@ namespace UnityEngine
                         f.SetValue(v, Empty(f.FieldType, depth + 1));
             return v;
         }
+
+        const int ArtCount = 32;
+
+        // An engine asset (Mesh...) that can be made blank, as against the objects and components of a layout.
+        static bool IsArt(Type t) => typeof(Object).IsAssignableFrom(t) && !IsReference(t) && !t.IsAbstract
+            && t.Assembly == typeof(Object).Assembly && t.GetConstructor(Fields, null, Type.EmptyTypes, null) != null;
 
         static bool IsReference(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
 
