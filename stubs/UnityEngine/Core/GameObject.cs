@@ -123,7 +123,15 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             var c = FindComponent(type);
-            return c is null && m_blank && BlankContent.Addable(type) is Type t ? AddComponent(t) : c;
+            if (c is not null || !m_blank || BlankContent.Addable(type) is not Type t) return c;
+            // The prefab held it since its instance was made: on an active object its Start has run.
+            c = AddComponent(t);
+            if (c is MonoBehaviour mb && mb.m_onEnabled && !mb.m_started && mb.IsAlive && !SceneManager.HoldsActivation)
+            {
+                mb.m_started = true;
+                Messages.Send(mb, "Start");
+            }
+            return c;
         }
         public Component GetComponent(string type)
         {
