@@ -16,7 +16,8 @@
 //   component are placed before their own references are filled; its other serialized
 //   fields that hold nothing get what deserializing a prefab gives them: "" for a string, an empty array or list
 //   (a list of art that isn't shipped, such as the team logos' meshes, holds blank placeholders: missing art is
-//   blank), a [Serializable] class with its empty fields filled alike.
+//   blank), a [Serializable] class with its empty fields filled alike and its references as blank children of a
+//   child named after the field (the result banner's my/teamLogo).
 // Objects that the code creates itself (new GameObject, AddComponent on an object that isn't blank) are not blank.
 using System;
 using System.Collections;
@@ -89,7 +90,7 @@ namespace UnityEngine
                         var go = Place(c.m_go, f.Name, ft);
                         if (go is not null) references.Add((f, go));
                     }
-                    else if (f.GetValue(c) == null) f.SetValue(c, Empty(ft, 0));
+                    else if (f.GetValue(c) == null) f.SetValue(c, Empty(ft, 0, c.m_go, f.Name));
                 }
             }
             // All children placed first: the references they fill in turn find their siblings.
@@ -103,8 +104,10 @@ namespace UnityEngine
         }
 
         // What deserializing a prefab leaves in a serialized field that holds nothing: "" for a string, an empty
-        // array or list, and a [Serializable] class with its own empty fields filled the same way.
-        static object Empty(Type t, int depth)
+        // array or list, and a [Serializable] class with its own empty fields filled the same way, its references
+        // to objects of the prefab as blank children of a child named after the field (owner is the object whose
+        // field it is, name the field's name).
+        static object Empty(Type t, int depth, GameObject owner, string name)
         {
             if (depth > 7 || !Cloner.SerializableType(t, 0) || t.IsValueType || typeof(Object).IsAssignableFrom(t)) return null;
             if (t == typeof(string)) return "";
@@ -120,11 +123,27 @@ namespace UnityEngine
             if (t.Assembly == typeof(Object).Assembly || t.GetConstructor(Fields, null, Type.EmptyTypes, null) == null && !t.IsGenericType) return null;
             object v = Activator.CreateInstance(t, true);
             if (t.IsGenericType) return v;
+            GameObject holder = null;
             for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
                 foreach (var f in bt.GetFields(Fields))
-                    if (!f.IsInitOnly && !f.IsLiteral && (f.Attributes & FieldAttributes.NotSerialized) == 0
-                        && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && f.GetValue(v) == null)
-                        f.SetValue(v, Empty(f.FieldType, depth + 1));
+                {
+                    if (f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0
+                        || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(v) != null) continue;
+                    if (IsReference(f.FieldType))
+                    {
+                        if (holder is null)
+                        {
+                            var found = owner.m_transform.Find(name);
+                            holder = found is null ? CreateChild(owner.m_transform, name) : found.m_go;
+                        }
+                        var go = Place(holder, f.Name, f.FieldType);
+                        if (go is null) continue;
+                        Type ft = f.FieldType;
+                        f.SetValue(v, ft == typeof(GameObject) ? go : ft == typeof(Transform) ? go.m_transform : go.FindComponent(ft) ?? go.AddComponent(ft));
+                        lock (s_placed) s_placed.Remove(go);
+                    }
+                    else f.SetValue(v, Empty(f.FieldType, depth + 1, holder ?? owner, holder is null ? name + "/" + f.Name : f.Name));
+                }
             return v;
         }
 
