@@ -44,6 +44,20 @@ namespace Valvador
 			return newState;
 		}
 
+		/// <summary>
+		/// Popups that show themselves with ShowLayer and hand back their state get a new opening
+		/// when they are not open.
+		/// </summary>
+		internal override void ShowLayer()
+		{
+			if (!IsOpen)
+			{
+				state = new PopupState();
+				state.State = PopupStates.Open;
+			}
+			base.ShowLayer();
+		}
+
 		private PopupState Open(PopupState newState)
 		{
 			// Reopening an open popup ends the previous opening without firing its handlers.
