@@ -80,13 +80,13 @@ namespace UnityEngine
         // Gives a component added to a blank object its missing serialized references.
         internal static void FillReferences(Component c)
         {
-            s_filling.Add(c.GetType());
+            s_filling.Add(c);
             try { FillReferencesOf(c); } finally { s_filling.RemoveAt(s_filling.Count - 1); }
         }
 
-        // The types whose references are being filled, outermost first.
-        [ThreadStatic] static List<Type> s_fillingList;
-        static List<Type> s_filling => s_fillingList ??= new List<Type>();
+        // The components whose references are being filled, outermost first.
+        [ThreadStatic] static List<Component> s_fillingList;
+        static List<Component> s_filling => s_fillingList ??= new List<Component>();
 
         static void FillReferencesOf(Component c)
         {
@@ -134,9 +134,10 @@ namespace UnityEngine
             // An abstract type (DataPanel) is held as its first concrete class by name, as GetComponent adds it.
             Type add = type == typeof(GameObject) || type == typeof(Transform) ? type : Addable(type);
             if (add is null) return null;
-            // A reference of a type whose references are being filled would nest without end (an object above may
-            // hold the same type of its own, as a list item's DataHolder above a card's cardData).
-            if (s_filling.Contains(type)) return null;
+            // A reference of a type whose references are being filled would nest without end: it is that component
+            // above, as a screen's part refers to its screen (an object above may hold the same type of its own
+            // otherwise, as a list item's DataHolder above a card's cardData).
+            if (s_filling.FindLast(c => c.GetType() == type) is Component above) return above;
             Transform found = null;
             foreach (var ch in owner.m_transform.m_children) if (ch.m_go.name == name) { found = ch; break; }
             GameObject child = found is null ? CreateChild(owner.m_transform, name) : found.m_go;
