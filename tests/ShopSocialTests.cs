@@ -22,16 +22,16 @@ namespace Tests
 		{
 			server.Register("POST", "/api/gacha?action=read", 200, "{\"rst\":{\"gachaNormals\":[{\"pid\":\"g1\",\"gte\":2,\"p1g\":true," +
 				"\"p1fbc\":1,\"p1ufbc\":0,\"rp1ft\":0,\"p1nii\":10002,\"p1nic\":300}]},\"snc\":[]}");
-			server.Register("POST", "/api/gacha?action=buy", 200, "{\"rst\":[{\"id\":9,\"poi\":101143,\"lvl\":1}]," +
-				"\"snc\":[{\"pth\":\"players/9\",\"mtd\":0,\"val\":{\"id\":9,\"poi\":101143,\"lvl\":1}}]}");
+			server.Register("POST", "/api/gacha?action=buy", 200, "{\"rst\":[{\"id\":901,\"poi\":101143,\"lvl\":1}]," +
+				"\"snc\":[{\"pth\":\"players/901\",\"mtd\":0,\"val\":{\"id\":901,\"poi\":101143,\"lvl\":1}}]}");
 			OpenLobby();
 
 			Tap("UI Root/Footer/CommonButtons/Widget/Gacha");
 			Tap("UI Root/View/GachaShopView/Normal/Scroll/Table/ItemPrefab-0/Buttons/GachaBtn_1");
 
-			Assert.True(EngineLoop.RunUntil(() => CommonData.FindPlayer(9) != null));
+			Assert.True(EngineLoop.RunUntil(() => CommonData.FindPlayer(901) != null));
 			Assert.Equal("{\"pid\":\"g1\",\"p10g\":false}", server.Requests.Last(r => r.PathAndAction == "/api/gacha?action=buy").Body);
-			Assert.Equal(101143, CommonData.FindPlayer(9).playerOriginId);
+			Assert.Equal(101143, CommonData.FindPlayer(901).playerOriginId);
 		}
 
 		/// <summary>The shop from the footer with the products of its item tab.</summary>

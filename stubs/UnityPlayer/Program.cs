@@ -7,7 +7,9 @@
 // blank prefab instance (UnityEngine.BlankContent), whose children are created as the code asks.
 // It also does the device's part for a user: it reads the player's commands from standard input while the
 // frames run, one a frame:
-//   tap PATH          the click that NGUI's UICamera delivers to the object at PATH (press, release, click)
+//   tap PATH          the click that NGUI's UICamera delivers to the object at PATH (press, release, click); under
+//                     a blank prefab instance, a button the code never looked up (a popup's OK) is made there first
+//   press PATH        the touch alone, and release PATH the lift and click: with a wait between, a long press
 //   type PATH TEXT    sets the UIInput at PATH to TEXT, as typing does (its onChange runs); PATH alone empties it
 //   wait SECONDS      the next line is read after that many seconds of frames
 //   show              prints what is on screen: the current view, the active header and footer and the open
@@ -108,6 +110,10 @@ static class Program
 		}
 	}
 
+	const float LongPressTime = 0.5f;
+	static GameObject pressed;
+	static float pressedAt;
+
 	// Runs one of the player's commands; true with the seconds to wait before the next one.
 	static bool Run(string command, out float wait)
 	{
@@ -125,10 +131,12 @@ static class Program
 			Show();
 			return false;
 		case "tap":
+		case "press":
+		case "release":
 			{
-				var go = Lookup(arg);
+				var go = Lookup(arg, false) ?? Reveal(arg);
 				if (go == null) break;
-				Tap(go);
+				Touch(go, parts[0]);
 				return false;
 			}
 		case "type":
@@ -155,15 +163,31 @@ static class Program
 	}
 
 	// What UICamera sends to the object under a finger that touches and lifts.
-	internal static void Tap(GameObject go)
+	internal static void Tap(GameObject go) => Touch(go, "tap");
+
+	// What UICamera sends to the object under a finger that touches and lifts: a tap is both, and a press held
+	// over a wait ("press", "wait", "release") is a long press.
+	static void Touch(GameObject go, string kind)
 	{
 		UICamera.currentTouch = UICamera.GetTouch(0, true);
 		UICamera.currentTouch.pos = UICamera.lastEventPosition = Vector2.zero;
-		UICamera.onPress?.Invoke(go, true);
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		UICamera.onPress?.Invoke(go, false);
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		if (kind != "release")
+		{
+			UICamera.onPress?.Invoke(go, true);
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			pressed = go;
+			pressedAt = Time.unscaledTime;
+		}
+		if (kind != "press")
+		{
+			// A touch held for the long-press time is a long press before it lifts, as UICamera notifies it.
+			if (pressed == go && Time.unscaledTime - pressedAt >= LongPressTime)
+				go.SendMessage("OnLongPress", SendMessageOptions.DontRequireReceiver);
+			pressed = null;
+			UICamera.onPress?.Invoke(go, false);
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		}
 	}
 
 	// The active object at a path from a scene root, as GameObject.Find takes it, without creating anything.
@@ -177,6 +201,25 @@ static class Program
 		if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 		if (report) Console.WriteLine("[UnityPlayer] nothing active at " + path);
 		return null;
+	}
+
+	// A button that a blank prefab instance holds though the code never looks it up (a popup's OK, which NGUIPopup
+	// binds by name): under the active blank object deepest on the path, the rest of the path is looked up as the
+	// code would (blank content creates it), with its UIButton, and the popup binds it as it binds its buttons.
+	static GameObject Reveal(string path)
+	{
+		string[] names = path.Trim('/').Split('/');
+		var root = GameObject.Find("/" + names[0]);
+		Transform t = root == null ? null : root.transform;
+		int i = 1;
+		for (Transform c; i < names.Length && t != null && (c = t.Cast<Transform>().FirstOrDefault(x => x.name == names[i])) != null; i++)
+			t = c;
+		var made = t == null || i == names.Length || !t.gameObject.activeInHierarchy ? null : t.Find(string.Join("/", names.Skip(i)));
+		if (made == null) { Console.WriteLine("[UnityPlayer] nothing active at " + path); return null; }
+		made.gameObject.GetComponent<UIButton>();
+		made.gameObject.SendMessageUpwards("BindResultButtons", SendMessageOptions.DontRequireReceiver);
+		Console.WriteLine("[UnityPlayer] blank content holds " + path);
+		return made.gameObject;
 	}
 
 	static void Show()

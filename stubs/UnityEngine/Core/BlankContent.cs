@@ -7,12 +7,19 @@
 // - a path lookup (Transform.Find) that finds nothing creates the missing children along the path, blank and active;
 // - GetComponent of a component type that the object lacks adds one; for an abstract type (UITweener), which the
 //   prefab held as one of its concrete classes, the first of those by name; a type that can't be added answers null;
+//   the prefab held it since its instance was made, so on an active object its Start has run when it is answered;
 //   a component of a subclass added later takes that one's place with its fields (the prefab held the subclass);
 // - a component added to it gets each serialized reference that is still null (public or [SerializeField]
 //   instance fields of a GameObject or Component type, in classes of src/) as a blank child named after the field,
-//   holding that component, or the component of that type that an object above holds (a page's screen), unless a
-//   lookup added that one; its other serialized fields that hold nothing get what deserializing a prefab gives
-//   them: "" for a string, an empty array or list, a [Serializable] class with its empty fields filled alike.
+//   holding that component, or the component of that type that an object above holds (a page's screen) unless a
+//   lookup added that one; an abstract type is held as its first concrete class by name; a
+//   reference to a script of src/ that another script of the same prefab instance also holds under that field
+//   name is the same object (a prefab's sub-panels point at their sibling sub-panels), so the children of one
+//   component are placed before their own references are filled; its other serialized
+//   fields that hold nothing get what deserializing a prefab gives them: "" for a string, an empty array or list
+//   (a list of art that isn't shipped, such as the team logos' meshes, holds blank placeholders: missing art is
+//   blank), a [Serializable] class with its empty fields filled alike and its references as blank children of a
+//   child named after the field (the result banner's my/teamLogo).
 // Objects that the code creates itself (new GameObject, AddComponent on an object that isn't blank) are not blank.
 using System;
 using System.Collections;
@@ -81,6 +88,7 @@ namespace UnityEngine
         // Gives a component added to a blank object its missing serialized references.
         internal static void FillReferences(Component c)
         {
+            var references = new List<(FieldInfo field, GameObject go)>();
             for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
             {
                 if (!IsProjectType(t)) continue;
@@ -92,48 +100,114 @@ namespace UnityEngine
                     if (IsReference(ft))
                     {
                         if (f.GetValue(c) is Object o && o) continue;
-                        var r = Reference(c.m_go, f.Name, ft);
-                        if (r is not null) f.SetValue(c, r);
+                        var go = Place(c.m_go, f.Name, ft);
+                        if (go is not null) references.Add((f, go));
                     }
-                    else if (f.GetValue(c) == null) f.SetValue(c, Empty(ft, 0));
+                    else if (f.GetValue(c) == null) f.SetValue(c, Empty(ft, 0, c.m_go, f.Name));
                 }
+            }
+            // All children placed first: the references they fill in turn find their siblings.
+            foreach (var (f, go) in references)
+            {
+                Type ft = f.FieldType;
+                object r = ft == typeof(GameObject) ? go : ft == typeof(Transform) ? go.m_transform : go.FindComponent(ft) ?? go.AddComponent(Addable(ft));
+                lock (s_placed) s_placed.Remove(go);
+                f.SetValue(c, r);
             }
         }
 
         // What deserializing a prefab leaves in a serialized field that holds nothing: "" for a string, an empty
-        // array or list, and a [Serializable] class with its own empty fields filled the same way.
-        static object Empty(Type t, int depth)
+        // array or list, and a [Serializable] class with its own empty fields filled the same way, its references
+        // to objects of the prefab as blank children of a child named after the field (owner is the object whose
+        // field it is, name the field's name).
+        static object Empty(Type t, int depth, GameObject owner, string name)
         {
             if (depth > 7 || !Cloner.SerializableType(t, 0) || t.IsValueType || typeof(Object).IsAssignableFrom(t)) return null;
             if (t == typeof(string)) return "";
+            if (t.IsArray && IsArt(t.GetElementType()))
+            {
+                // A list of art (the team logos' meshes...) that isn't shipped: blank placeholders, as many as a list
+                // of the game's art holds (one per team, kind or grade).
+                var art = Array.CreateInstance(t.GetElementType(), ArtCount);
+                for (int i = 0; i < ArtCount; i++) art.SetValue(Activator.CreateInstance(t.GetElementType(), true), i);
+                return art;
+            }
             if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
             if (t.Assembly == typeof(Object).Assembly || t.GetConstructor(Fields, null, Type.EmptyTypes, null) == null && !t.IsGenericType) return null;
             object v = Activator.CreateInstance(t, true);
             if (t.IsGenericType) return v;
+            GameObject holder = null;
             for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
                 foreach (var f in bt.GetFields(Fields))
-                    if (!f.IsInitOnly && !f.IsLiteral && (f.Attributes & FieldAttributes.NotSerialized) == 0
-                        && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && f.GetValue(v) == null)
-                        f.SetValue(v, Empty(f.FieldType, depth + 1));
+                {
+                    if (f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0
+                        || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(v) != null) continue;
+                    if (IsReference(f.FieldType))
+                    {
+                        if (holder is null)
+                        {
+                            var found = owner.m_transform.Find(name);
+                            holder = found is null ? CreateChild(owner.m_transform, name) : found.m_go;
+                        }
+                        var go = Place(holder, f.Name, f.FieldType);
+                        if (go is null) continue;
+                        Type ft = f.FieldType;
+                        f.SetValue(v, ft == typeof(GameObject) ? go : ft == typeof(Transform) ? go.m_transform : go.FindComponent(ft) ?? go.AddComponent(Addable(ft)));
+                        lock (s_placed) s_placed.Remove(go);
+                    }
+                    else f.SetValue(v, Empty(f.FieldType, depth + 1, holder ?? owner, holder is null ? name + "/" + f.Name : f.Name));
+                }
             return v;
         }
 
+        const int ArtCount = 32;
+
+        // An engine asset (Mesh...) that can be made blank, as against the objects and components of a layout.
+        static bool IsArt(Type t) => typeof(Object).IsAssignableFrom(t) && !IsReference(t) && !t.IsAbstract
+            && t.Assembly == typeof(Object).Assembly && t.GetConstructor(Fields, null, Type.EmptyTypes, null) != null;
+
         static bool IsReference(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
 
-        static Object Reference(GameObject owner, string name, Type type)
+        // Objects placed for a reference whose component isn't added yet, with the type they are to hold.
+        static readonly Dictionary<GameObject, Type> s_placed = new Dictionary<GameObject, Type>();
+
+        // The object a reference points at: one of the prefab instance named after the field that holds (or is
+        // placed to hold) that script of src/, else a child of the owner named after the field.
+        static GameObject Place(GameObject owner, string name, Type type)
         {
-            if (type != typeof(GameObject) && type != typeof(Transform) && !CanAdd(type)) return null;
+            // An abstract type (DataPanel) is held as its first concrete class by name, as GetComponent adds it.
+            Type add = type == typeof(GameObject) || type == typeof(Transform) ? type : Addable(type);
+            if (add is null) return null;
             // A reference of a type that an object above holds as its prefab's own part (not one that a lookup added)
             // is that component, as a page's reference to the screen that holds it; a blank child would nest without end.
             if (type != typeof(GameObject) && type != typeof(Transform))
                 for (var t = owner.m_transform; t is not null; t = t.m_parent)
-                    if (t.m_go.FindComponent(type) is Component held && held.GetType() == type && !held.m_blankAdded) return held;
+                    if (t.m_go.FindComponent(type) is Component held && held.GetType() == add && !held.m_blankAdded) return t.m_go;
+            if (type != typeof(GameObject) && type != typeof(Transform) && IsProjectType(type))
+            {
+                var root = owner.m_transform;
+                while (root.m_parent is not null && root.m_parent.m_go.m_blank) root = root.m_parent;
+                var same = Named(root, name, add);
+                if (same is not null) return same;
+            }
             Transform found = null;
             foreach (var ch in owner.m_transform.m_children) if (ch.m_go.name == name) { found = ch; break; }
             GameObject child = found is null ? CreateChild(owner.m_transform, name) : found.m_go;
-            if (type == typeof(GameObject)) return child;
-            if (type == typeof(Transform)) return child.m_transform;
-            return child.FindComponent(type) ?? child.AddComponent(type);
+            if (type != typeof(GameObject) && type != typeof(Transform) && child.FindComponent(type) is null)
+                lock (s_placed) s_placed[child] = add;
+            return child;
+        }
+
+        static GameObject Named(Transform t, string name, Type type)
+        {
+            if (t.m_go.name == name)
+            {
+                if (t.m_go.FindComponent(type)?.GetType() == type) return t.m_go;
+                lock (s_placed) if (s_placed.TryGetValue(t.m_go, out var placed) && placed == type) return t.m_go;
+            }
+            foreach (var ch in t.m_children)
+                if (Named(ch, name, type) is GameObject go) return go;
+            return null;
         }
 
         // Classes of src/, as against the plug-in stand-ins compiled beside them (files under stubs/).

@@ -127,7 +127,16 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             var c = FindComponent(type);
-            if (c is null && m_blank && BlankContent.Addable(type) is Type t && (c = AddComponent(t)) is not null) c.m_blankAdded = true;
+            if (c is not null || !m_blank || BlankContent.Addable(type) is not Type t) return c;
+            c = AddComponent(t);
+            if (c is null) return null;
+            c.m_blankAdded = true;
+            // The prefab held it since its instance was made: on an active object its Start has run.
+            if (c is MonoBehaviour mb && mb.m_onEnabled && !mb.m_started && mb.IsAlive && !SceneManager.HoldsActivation)
+            {
+                mb.m_started = true;
+                Messages.Send(mb, "Start");
+            }
             return c;
         }
         public Component GetComponent(string type)
