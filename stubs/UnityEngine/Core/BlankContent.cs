@@ -9,8 +9,10 @@
 //   prefab held as one of its concrete classes, the first of those by name; a type that can't be added answers null;
 // - a component added to it gets each serialized reference that is still null (public or [SerializeField]
 //   instance fields of a GameObject or Component type, in classes of src/) as a blank child named after the field,
-//   holding that component, or the component of that type that an object above holds (a page's screen); its other serialized fields that hold nothing get what deserializing a prefab gives
-//   them: "" for a string, an empty array or list, a [Serializable] class with its empty fields filled alike.
+//   holding that component, or the component of that type that an object above holds (a page's screen); its other
+//   serialized fields that hold nothing get what deserializing a prefab gives them: "" for a string, an empty array
+//   or list, a [Serializable] class with its empty fields filled alike; a list of Spine skeletons (characters, art
+//   that isn't shipped) holds blank ones, as a list of the game's art would.
 // Objects that the code creates itself (new GameObject, AddComponent on an object that isn't blank) are not blank.
 using System;
 using System.Collections;
@@ -82,6 +84,8 @@ namespace UnityEngine
                         var r = Reference(c.m_go, f.Name, ft);
                         if (r is not null) f.SetValue(c, r);
                     }
+                    else if (ft.IsArray && IsSkeleton(ft.GetElementType()) && f.GetValue(c) is not Array { Length: > 0 })
+                        f.SetValue(c, Skeletons(c.m_go, f.Name, ft.GetElementType()));
                     else if (f.GetValue(c) == null) f.SetValue(c, Empty(ft, 0));
                 }
             }
@@ -103,6 +107,22 @@ namespace UnityEngine
                         && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && f.GetValue(v) == null)
                         f.SetValue(v, Empty(f.FieldType, depth + 1));
             return v;
+        }
+
+        // The Spine runtime's skeletons: characters drawn from art that isn't shipped.
+        static bool IsSkeleton(Type t) => typeof(Component).IsAssignableFrom(t) && t.Namespace == "Spine.Unity";
+
+        // A list of characters that isn't shipped (the tutorial's navigators): blank ones under a child named after
+        // the field, as many as a list of the game's art holds (one per kind, team or grade).
+        static Array Skeletons(GameObject owner, string name, Type type)
+        {
+            const int count = 32;
+            Transform found = null;
+            foreach (var ch in owner.m_transform.m_children) if (ch.m_go.name == name) { found = ch; break; }
+            GameObject holder = found is null ? CreateChild(owner.m_transform, name) : found.m_go;
+            var list = Array.CreateInstance(type, count);
+            for (int i = 0; i < count; i++) list.SetValue(Reference(holder, i.ToString(), type), i);
+            return list;
         }
 
         static bool IsReference(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
