@@ -19,7 +19,8 @@
 //   fields that hold nothing get what deserializing a prefab gives them: "" for a string, an empty array or list
 //   (a list of art that isn't shipped, such as the team logos' meshes, holds blank placeholders: missing art is
 //   blank), a [Serializable] class with its empty fields filled alike and its references as blank children of a
-//   child named after the field (the result banner's my/teamLogo).
+//   child named after the field (the result banner's my/teamLogo); a list of Spine skeletons (characters, art
+//   that isn't shipped) holds blank ones, as a list of the game's art would.
 // Objects that the code creates itself (new GameObject, AddComponent on an object that isn't blank) are not blank.
 using System;
 using System.Collections;
@@ -103,6 +104,8 @@ namespace UnityEngine
                         var go = Place(c.m_go, f.Name, ft);
                         if (go is not null) references.Add((f, go));
                     }
+                    else if (ft.IsArray && IsSkeleton(ft.GetElementType()) && f.GetValue(c) is not Array { Length: > 0 })
+                        f.SetValue(c, Skeletons(c.m_go, f.Name, ft.GetElementType()));
                     else if (f.GetValue(c) == null) f.SetValue(c, Empty(ft, 0, c.m_go, f.Name));
                 }
             }
@@ -165,6 +168,25 @@ namespace UnityEngine
         // An engine asset (Mesh...) that can be made blank, as against the objects and components of a layout.
         static bool IsArt(Type t) => typeof(Object).IsAssignableFrom(t) && !IsReference(t) && !t.IsAbstract
             && t.Assembly == typeof(Object).Assembly && t.GetConstructor(Fields, null, Type.EmptyTypes, null) != null;
+
+        // The Spine runtime's skeletons: characters drawn from art that isn't shipped.
+        static bool IsSkeleton(Type t) => typeof(Component).IsAssignableFrom(t) && t.Namespace == "Spine.Unity";
+
+        // A list of characters that isn't shipped (the tutorial's navigators): blank ones under a child named after
+        // the field, as many as a list of the game's art holds (one per kind, team or grade).
+        static Array Skeletons(GameObject owner, string name, Type type)
+        {
+            Transform found = null;
+            foreach (var ch in owner.m_transform.m_children) if (ch.m_go.name == name) { found = ch; break; }
+            GameObject holder = found is null ? CreateChild(owner.m_transform, name) : found.m_go;
+            var list = Array.CreateInstance(type, ArtCount);
+            for (int i = 0; i < ArtCount; i++)
+            {
+                var go = CreateChild(holder.m_transform, i.ToString());
+                list.SetValue(go.AddComponent(Addable(type)), i);
+            }
+            return list;
+        }
 
         static bool IsReference(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
 
