@@ -68,6 +68,16 @@ namespace UnityEngine
         // Gives a component added to a blank object its missing serialized references.
         internal static void FillReferences(Component c)
         {
+            s_filling.Add(c.GetType());
+            try { FillReferencesOf(c); } finally { s_filling.RemoveAt(s_filling.Count - 1); }
+        }
+
+        // The types whose references are being filled, outermost first.
+        [ThreadStatic] static List<Type> s_fillingList;
+        static List<Type> s_filling => s_fillingList ??= new List<Type>();
+
+        static void FillReferencesOf(Component c)
+        {
             for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
             {
                 if (!IsProjectType(t)) continue;
@@ -110,10 +120,9 @@ namespace UnityEngine
         static Object Reference(GameObject owner, string name, Type type)
         {
             if (type != typeof(GameObject) && type != typeof(Transform) && !CanAdd(type)) return null;
-            // A reference of a type that an object above already holds would nest without end.
-            if (type != typeof(GameObject) && type != typeof(Transform))
-                for (var t = owner.m_transform; t is not null; t = t.m_parent)
-                    if (t.m_go.FindComponent(type)?.GetType() == type) return null;
+            // A reference of a type whose references are being filled would nest without end (an object above may
+            // hold the same type of its own, as a list item's DataHolder above a card's cardData).
+            if (s_filling.Contains(type)) return null;
             Transform found = null;
             foreach (var ch in owner.m_transform.m_children) if (ch.m_go.name == name) { found = ch; break; }
             GameObject child = found is null ? CreateChild(owner.m_transform, name) : found.m_go;
