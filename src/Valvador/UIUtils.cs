@@ -77,15 +77,8 @@ namespace Valvador
 		/// </summary>
 		public static T FindInParents<T>(GameObject go) where T : Component
 		{
-			for (var t = go.transform; t != null; t = t.parent)
-			{
-				var c = t.GetComponent<T>();
-				if (c != null)
-				{
-					return c;
-				}
-			}
-			return null;
+			// A T that stands on a parent is found before GetComponent fills a blank object with one.
+			return go.GetComponentInParent<T>(true) ?? go.GetComponent<T>();
 		}
 
 		/// <summary>
