@@ -7,6 +7,7 @@
 // - a path lookup (Transform.Find) that finds nothing creates the missing children along the path, blank and active;
 // - GetComponent of a component type that the object lacks adds one; for an abstract type (UITweener), which the
 //   prefab held as one of its concrete classes, the first of those by name; a type that can't be added answers null;
+//   a component of a subclass added later takes that one's place with its fields (the prefab held the subclass);
 // - a component added to it gets each serialized reference that is still null (public or [SerializeField]
 //   instance fields of a GameObject or Component type, in classes of src/) as a blank child named after the field,
 //   holding that component; its other serialized fields that hold nothing get what deserializing a prefab gives
@@ -64,6 +65,17 @@ namespace UnityEngine
         internal static bool CanAdd(Type type) =>
             type != null && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters
             && type != typeof(Transform) && type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour);
+
+        // The component c of a subclass takes the place of the one that a lookup added for its base class, with
+        // that one's field values; the old one is gone without its messages, as it never stood in the prefab.
+        internal static void TakePlace(Component stood, Component c)
+        {
+            for (Type t = stood.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                foreach (var f in t.GetFields(Fields)) f.SetValue(c, f.GetValue(stood));
+            var list = c.m_go.m_components;
+            list[list.IndexOf(stood)] = c;
+            stood.m_destroyed = true;
+        }
 
         // Gives a component added to a blank object its missing serialized references.
         internal static void FillReferences(Component c)

@@ -10,6 +10,7 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject m_go;
+        internal bool m_blankAdded;     // added by a lookup under a blank object (BlankContent)
 
         public GameObject gameObject => m_go;
         public Transform transform => m_go?.m_transform;

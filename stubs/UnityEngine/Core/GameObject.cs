@@ -107,7 +107,11 @@ namespace UnityEngine
                     if (rt != null && FindComponent(rt) is null) AddComponent(rt);
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_go = this;
-            m_components.Add(c);
+            // Under a blank object, a component of a subclass of one that a lookup added there takes that one's
+            // place with its fields: the prefab held the subclass, which the lookup of its base class stood for.
+            var stood = m_blank ? m_components.Find(o => o.m_blankAdded && !o.m_destroyed && o.GetType() != componentType && o.GetType().IsAssignableFrom(componentType)) : null;
+            if (stood is not null) BlankContent.TakePlace(stood, c);
+            else m_components.Add(c);
             if (m_blank) BlankContent.FillReferences(c);
             if (activeInHierarchy && !SceneManager.HoldsActivation) c.EngineActivate();
             return c;
@@ -123,7 +127,8 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             var c = FindComponent(type);
-            return c is null && m_blank && BlankContent.Addable(type) is Type t ? AddComponent(t) : c;
+            if (c is null && m_blank && BlankContent.Addable(type) is Type t && (c = AddComponent(t)) is not null) c.m_blankAdded = true;
+            return c;
         }
         public Component GetComponent(string type)
         {
