@@ -77,8 +77,8 @@ namespace Valvador
 		/// </summary>
 		public static T FindInParents<T>(GameObject go) where T : Component
 		{
-			// A T that stands on a parent is found before GetComponent fills a blank object with one.
-			return go.GetComponentInParent<T>(true) ?? go.GetComponent<T>();
+			// A search: it gives no blank object a T, as GetComponent would.
+			return go.GetComponentInParent<T>(true);
 		}
 
 		/// <summary>
