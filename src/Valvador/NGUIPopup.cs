@@ -92,6 +92,7 @@ namespace Valvador
 				SaveTopDepth();
 			}
 			base.ShowLayer();
+			BindResultButtons();
 		}
 
 		/// <summary>
@@ -115,7 +116,21 @@ namespace Valvador
 
 		protected override void OnAwakeLayer()
 		{
+			BindResultButtons();
+		}
+
+		private readonly System.Collections.Generic.HashSet<UIButton> boundButtons = new System.Collections.Generic.HashSet<UIButton>();
+
+		/// <summary>
+		/// Runs at Awake and at each show, binding each button once: a blank popup's buttons come
+		/// from the code's lookups and the player's taps after Awake.
+		/// </summary>
+		private void BindResultButtons()
+		{
 			foreach (var bt in transform.GetComponentsInChildren<UIButton>(true)) {
+				if (!boundButtons.Add(bt)) {
+					continue;
+				}
 				var name = bt.name;
 				try {
 					// Buttons whose names start with a digit are skipped; other names map to a
