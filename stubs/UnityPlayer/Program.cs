@@ -7,7 +7,8 @@
 // blank prefab instance (UnityEngine.BlankContent), whose children are created as the code asks.
 // It also does the device's part for a user: it reads the player's commands from standard input while the
 // frames run, one a frame:
-//   tap PATH          the click that NGUI's UICamera delivers to the object at PATH (press, release, click)
+//   tap PATH          the click that NGUI's UICamera delivers to the object at PATH (press, release, click); under
+//                     a blank prefab instance, a button the code never looked up (a popup's OK) is made there first
 //   type PATH TEXT    sets the UIInput at PATH to TEXT, as typing does (its onChange runs)
 //   wait SECONDS      the next line is read after that many seconds of frames
 //   show              prints what is on screen: the current view, the active header and footer and the open
@@ -117,7 +118,7 @@ static class Program
 			return false;
 		case "tap":
 			{
-				var go = Lookup(arg);
+				var go = Lookup(arg, false) ?? Reveal(arg);
 				if (go == null) break;
 				// What UICamera sends to the object under a finger that touches and lifts.
 				UICamera.currentTouch = UICamera.GetTouch(0, true);
@@ -159,6 +160,25 @@ static class Program
 		if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 		if (report) Console.WriteLine("[UnityPlayer] nothing active at " + path);
 		return null;
+	}
+
+	// A button that a blank prefab instance holds though the code never looks it up (a popup's OK, which NGUIPopup
+	// binds by name): under the active blank object deepest on the path, the rest of the path is looked up as the
+	// code would (blank content creates it), with its UIButton, and the popup binds it as it binds its buttons.
+	static GameObject Reveal(string path)
+	{
+		string[] names = path.Trim('/').Split('/');
+		var root = GameObject.Find("/" + names[0]);
+		Transform t = root == null ? null : root.transform;
+		int i = 1;
+		for (Transform c; i < names.Length && t != null && (c = t.Cast<Transform>().FirstOrDefault(x => x.name == names[i])) != null; i++)
+			t = c;
+		var made = t == null || i == names.Length || !t.gameObject.activeInHierarchy ? null : t.Find(string.Join("/", names.Skip(i)));
+		if (made == null) { Console.WriteLine("[UnityPlayer] nothing active at " + path); return null; }
+		made.gameObject.GetComponent<UIButton>();
+		made.gameObject.SendMessageUpwards("BindResultButtons", SendMessageOptions.DontRequireReceiver);
+		Console.WriteLine("[UnityPlayer] blank content holds " + path);
+		return made.gameObject;
 	}
 
 	static void Show()
