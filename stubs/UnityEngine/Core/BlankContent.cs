@@ -131,7 +131,9 @@ namespace UnityEngine
 
         static Object Reference(GameObject owner, string name, Type type)
         {
-            if (type != typeof(GameObject) && type != typeof(Transform) && !CanAdd(type)) return null;
+            // An abstract type (DataPanel) is held as its first concrete class by name, as GetComponent adds it.
+            Type add = type == typeof(GameObject) || type == typeof(Transform) ? type : Addable(type);
+            if (add is null) return null;
             // A reference of a type whose references are being filled would nest without end (an object above may
             // hold the same type of its own, as a list item's DataHolder above a card's cardData).
             if (s_filling.Contains(type)) return null;
@@ -140,7 +142,7 @@ namespace UnityEngine
             GameObject child = found is null ? CreateChild(owner.m_transform, name) : found.m_go;
             if (type == typeof(GameObject)) return child;
             if (type == typeof(Transform)) return child.m_transform;
-            return child.FindComponent(type) ?? child.AddComponent(type);
+            return child.FindComponent(type) ?? child.AddComponent(add);
         }
 
         // Classes of src/, as against the plug-in stand-ins compiled beside them (files under stubs/).
