@@ -9,6 +9,7 @@
 // frames run, one a frame:
 //   tap PATH          the click that NGUI's UICamera delivers to the object at PATH (press, release, click); under
 //                     a blank prefab instance, a button the code never looked up (a popup's OK) is made there first
+//   press PATH        the touch alone, and release PATH the lift and click: with a wait between, a long press
 //   type PATH TEXT    sets the UIInput at PATH to TEXT, as typing does (its onChange runs)
 //   wait SECONDS      the next line is read after that many seconds of frames
 //   show              prints what is on screen: the current view, the active header and footer and the open
@@ -100,6 +101,10 @@ static class Program
 		return 0;
 	}
 
+	const float LongPressTime = 0.5f;
+	static GameObject pressed;
+	static float pressedAt;
+
 	// Runs one of the player's commands; true with the seconds to wait before the next one.
 	static bool Run(string command, out float wait)
 	{
@@ -117,17 +122,32 @@ static class Program
 			Show();
 			return false;
 		case "tap":
+		case "press":
+		case "release":
 			{
 				var go = Lookup(arg, false) ?? Reveal(arg);
 				if (go == null) break;
-				// What UICamera sends to the object under a finger that touches and lifts.
+				// What UICamera sends to the object under a finger that touches and lifts: a tap is both, and a
+				// press held over a wait ("press", "wait", "release") is a long press.
 				UICamera.currentTouch = UICamera.GetTouch(0, true);
 				UICamera.currentTouch.pos = UICamera.lastEventPosition = Vector2.zero;
-				UICamera.onPress?.Invoke(go, true);
-				go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-				UICamera.onPress?.Invoke(go, false);
-				go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-				go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				if (parts[0] != "release")
+				{
+					UICamera.onPress?.Invoke(go, true);
+					go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+					pressed = go;
+					pressedAt = Time.unscaledTime;
+				}
+				if (parts[0] != "press")
+				{
+					// A touch held for the long-press time is a long press before it lifts, as UICamera notifies it.
+					if (pressed == go && Time.unscaledTime - pressedAt >= LongPressTime)
+						go.SendMessage("OnLongPress", SendMessageOptions.DontRequireReceiver);
+					pressed = null;
+					UICamera.onPress?.Invoke(go, false);
+					go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+					go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				}
 				return false;
 			}
 		case "type":
