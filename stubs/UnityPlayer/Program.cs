@@ -8,7 +8,7 @@
 // It also does the device's part for a user: it reads the player's commands from standard input while the
 // frames run, one a frame:
 //   tap PATH          the click that NGUI's UICamera delivers to the object at PATH (press, release, click); under
-//                     a blank prefab instance, a button the code never looked up (a popup's OK) is made there first
+//                     a blank prefab instance, a popup's result button the code never made (its OK) is made first
 //   press PATH        the touch alone, and release PATH the lift and click: with a wait between, a long press
 //   type PATH TEXT    sets the UIInput at PATH to TEXT, as typing does (its onChange runs)
 //   wait SECONDS      the next line is read after that many seconds of frames
@@ -125,8 +125,8 @@ static class Program
 		case "press":
 		case "release":
 			{
-				var go = Lookup(arg, false) ?? Reveal(arg);
-				if (go == null) break;
+				var go = Reveal(Lookup(arg, false), arg);
+				if (go == null) { Console.WriteLine("[UnityPlayer] nothing active at " + arg); break; }
 				// What UICamera sends to the object under a finger that touches and lifts: a tap is both, and a
 				// press held over a wait ("press", "wait", "release") is a long press.
 				UICamera.currentTouch = UICamera.GetTouch(0, true);
@@ -182,23 +182,29 @@ static class Program
 		return null;
 	}
 
-	// A button that a blank prefab instance holds though the code never looks it up (a popup's OK, which NGUIPopup
-	// binds by name): under the active blank object deepest on the path, the rest of the path is looked up as the
-	// code would (blank content creates it), with its UIButton, and the popup binds it as it binds its buttons.
-	static GameObject Reveal(string path)
+	// A popup's result button (OK, Cancel, Yes, No, Close, which NGUIPopup binds by name) that a blank prefab instance
+	// holds though the code never looked it up or gave it its UIButton: under the active blank object deepest on the
+	// path, the rest of the path is looked up as the code would (blank content creates it), it gets its UIButton, and
+	// the popup binds it as it binds its buttons (once; the code may have made it after the popup bound its own).
+	static GameObject Reveal(GameObject go, string path)
 	{
 		string[] names = path.Trim('/').Split('/');
-		var root = GameObject.Find("/" + names[0]);
-		Transform t = root == null ? null : root.transform;
-		int i = 1;
-		for (Transform c; i < names.Length && t != null && (c = t.Cast<Transform>().FirstOrDefault(x => x.name == names[i])) != null; i++)
-			t = c;
-		var made = t == null || i == names.Length || !t.gameObject.activeInHierarchy ? null : t.Find(string.Join("/", names.Skip(i)));
-		if (made == null) { Console.WriteLine("[UnityPlayer] nothing active at " + path); return null; }
-		made.gameObject.GetComponent<UIButton>();
-		made.gameObject.SendMessageUpwards("BindResultButtons", SendMessageOptions.DontRequireReceiver);
-		Console.WriteLine("[UnityPlayer] blank content holds " + path);
-		return made.gameObject;
+		if (!Enum.TryParse(names[names.Length - 1], true, out PopupResults result) || result.IsNone()) return go;
+		if (go == null)
+		{
+			var root = GameObject.Find("/" + names[0]);
+			Transform t = root == null ? null : root.transform;
+			int i = 1;
+			for (Transform c; i < names.Length && t != null && (c = t.Cast<Transform>().FirstOrDefault(x => x.name == names[i])) != null; i++)
+				t = c;
+			var made = t == null || i == names.Length || !t.gameObject.activeInHierarchy ? null : t.Find(string.Join("/", names.Skip(i)));
+			if (made == null) return null;
+			go = made.gameObject;
+		}
+		if (go.GetComponents<UIButton>().Length == 0 && go.GetComponent<UIButton>() != null)
+			Console.WriteLine("[UnityPlayer] blank content holds the button " + path);
+		go.SendMessageUpwards("BindResultButtons", SendMessageOptions.DontRequireReceiver);
+		return go;
 	}
 
 	static void Show()
