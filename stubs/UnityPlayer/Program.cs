@@ -193,6 +193,12 @@ static class Program
 
 	static void BuildUIScene(string[] names)
 	{
+		// The match scene's field: its manager (MgrIngame, a blank prefab instance) and the backdrop it finds by tag.
+		if (names.Contains("GamePlayView"))
+		{
+			BlankContent.Create("MgrIngame").AddComponent<BRIDEREN.Ingame.MgrIngame>();
+			BlankContent.Create("Background").tag = "Background";
+		}
 		var root = new GameObject("UI Root");
 		root.AddComponent<UIRoot>();
 		root.AddComponent<NPBUIManager>();
