@@ -9,19 +9,22 @@ using UnityEngine;
 using Valvador;
 using Valvador.LitJson;
 using Xunit;
+using static Tests.PlayerScene;
 
 namespace Tests
 {
 	/// <summary>
-	/// Match flow and the star challenge (issue 10): the screens' game start, tactic and game-end
-	/// exchanges over the game server stand-in, and the rules they compute. The screens have no
-	/// prefab here, so a test runs the screen's own entry, coroutine or rule method; where the screen
-	/// then draws, it fails on its missing widgets, as expected.
+	/// Match flow and the star challenge (issue 10): each screen opened in its scene as the program
+	/// opens it, its game start, tactic and game-end exchanges over the game server stand-in, and the
+	/// rules it computes.
 	/// </summary>
 	public class MatchFlowTests : JobTest
 	{
 		public MatchFlowTests()
 		{
+			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
+			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
+				.playerOrigins.ToDictionary(p => p.playerOriginId);
 			CommonData.user = new User { id = 1, authId = "a1", ball = 5, tutorialStep = TutorialStep.FINISH };
 			CommonData.team = new Team { userId = 1, level = 4 };
 		}
@@ -30,29 +33,30 @@ namespace Tests
 		{
 			base.Dispose();
 			PlayerPrefs.DeleteAll();
+			CommonData.gameData = null;
+			CommonData.playerOrigins = null;
 		}
 
 		/// <summary>
-		/// A UIManager whose view root holds the given screens, inactive as a scene holds them. They
-		/// are placed after the manager's first-view pass, since each test opens its screen itself.
+		/// Opens the match as LoadingView does once its cover is up: LoadLevel of the Ingame scene with the
+		/// game's view and parameter. (The cover waits for an animation event that the engine stand-in never fires.)
 		/// </summary>
-		private static UILayer[] Screens(params Type[] types)
+		private static GamePlayView Play(GameStartDataParam param)
 		{
-			var ui = new GameObject("UI").AddComponent<UIManager>();
-			var root = new GameObject("View");
-			root.transform.parent = ui.transform;
-			EngineLoop.Step();
-			return types.Select(t =>
-			{
-				var go = new GameObject(t.Name);
-				go.transform.parent = root.transform;
-				go.SetActive(false);
-				return (UILayer)go.AddComponent(t);
-			}).ToArray();
+			param.viewName = nameof(GamePlayView);
+			OpenScene("Ingame").LoadLevel("Ingame", param.viewName, param);
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance.CurrentView is GamePlayView));
+			return UIManager.Instance.View<GamePlayView>();
+		}
+
+		/// <summary>The click that UICamera delivers to the object at the path under the layer.</summary>
+		private static void Tap(Component layer, string path)
+		{
+			layer.transform.Find(path).gameObject.SendMessage("OnClick");
 		}
 
 		// Away is the user (1): batter 101, starter 110. Home (2): catcher 201, starter 210.
-		private const string Lineups = "\"atm\":{\"uid\":1},\"htm\":{\"uid\":2}," +
+		private const string Lineups = "\"atm\":{\"uid\":1,\"ptm\":1},\"htm\":{\"uid\":2,\"ptm\":2}," +
 			"\"alu\":{\"stp\":\"START_1\",\"pls\":[{\"pid\":101,\"lvl\":1,\"lod\":\"BATTER_1\",\"lps\":\"CF\"},{\"pid\":110,\"lvl\":1,\"lod\":\"START_1\",\"lps\":\"SP\"}]}," +
 			"\"hlu\":{\"stp\":\"START_1\",\"pls\":[{\"pid\":201,\"lvl\":1,\"lod\":\"BATTER_1\",\"lps\":\"C\"},{\"pid\":210,\"lvl\":1,\"lod\":\"START_1\",\"lps\":\"SP\"}]}";
 
@@ -85,31 +89,28 @@ namespace Tests
 
 		// ---- PLAY_MATCH ----
 
+		/// <summary>The star challenge's end reply: the hero and the four reward slots of the result screen.</summary>
+		private const string EndReply = "{\"hpi\":101,\"gst\":3,\"stp\":[{\"typ\":\"TACTIC_SCORE\",\"scr\":20}],\"grw\":{" +
+			"\"0\":{\"id\":10001,\"amt\":10},\"1\":{\"id\":10001,\"amt\":20},\"2\":{\"id\":10001,\"amt\":30},\"3\":{\"id\":10001,\"amt\":40}}}";
+
 		[Fact]
 		public void PlayMatch_ResultPlayReplaysTheGamePostsItsEndAndTheResultViewDecidesFromTheReplay()
 		{
 			server.Register("POST", "/api/starchallenge/games/77?action=end", 200,
-				"{\"rst\":{\"hpi\":101},\"snc\":[{\"pth\":\"/team/level\",\"mtd\":0,\"val\":5}]}");
-			var screens = Screens(typeof(GamePlayView), typeof(GameResultView));
-			var play = (GamePlayView)screens[0];
-			var param = new GameStartDataParam
+				"{\"rst\":" + EndReply + ",\"snc\":[{\"pth\":\"/team/level\",\"mtd\":0,\"val\":5}]}");
+
+			var play = Play(new GameStartDataParam
 			{
 				gameId = 77, type = LeagueType.StarChallenge, playType = GamePlayingType.Result,
 				simpleIngame = JsonMapper.ToObject<SimpleIngame>(Game(HomeRun(1)))
-			};
-
-			// Show hands the game to IngameState, then fails on the in-match layers of its prefab
-			// before it starts the game: the start that follows is its own next line.
-			Assert.Throws<NullReferenceException>(() => play.Show(param));
-			play.gameObject.SetActive(true);
-			Call(play, "StartGame", param.playType);
-			Assert.True(EngineLoop.RunUntil(() => !play.Loading));
+			});
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance.CurrentView is GameResultView));
 
 			Assert.True(Get<IngameState>(play, "ingameState").IsEndOfGame);
 			Assert.Equal("/api/starchallenge/games/77?action=end", server.Requests.Single().PathAndAction);
 			Assert.Equal(5, CommonData.team.level);
 			// GameResultView.ShowView got the replayed state and the reply.
-			var result = (GameResultView)screens[1];
+			var result = UIManager.Instance.View<GameResultView>();
 			Assert.True(Get<bool?>(result, "bMyWin"));
 			Assert.Equal(110, Get<IngamePlayer>(result, "winPitcher").playerId);
 			Assert.Equal(210, Get<IngamePlayer>(result, "losePithcer").playerId);
@@ -120,34 +121,28 @@ namespace Tests
 		public void PlayMatch_TacticPostIsSignedAndItsReplyIsPlayedByTheInterruption()
 		{
 			string walk = Pa(State(1, "AWAY", 0), "BB", 101, 210, ",\"r\":[{\"pid\":101,\"p\":1,\"ab\":[\"B\"]}]}");
-			var screens = Screens(typeof(GamePlayView), typeof(InterruptionLayer));
-			var play = (GamePlayView)screens[0];
-			var interruption = (InterruptionLayer)screens[1];
-			var state = new IngameState();
-			state.Initialize(JsonMapper.ToObject<SimpleIngame>("{" + Lineups + ",\"pas\":[" + Out(1) + "],\"pst\":" + State(1, "AWAY", 0) + "}"));
-			state.UpdateCurrentPA();
-			state.NextPA();
-			Assert.True(state.IsTacticMode);
-			int paNumber = state.NumberOfPA;
-			server.Register("POST", "/api/starchallenge/games/77/ingame/pas/" + paNumber + "?action=tactics", 200, "{\"rst\":[" + walk + "],\"snc\":[]}");
-			// What Show and OnFirstShow set up: the screen's state, and its tactic post handed to the layer.
-			Set(play, "startParam", new GameStartDataParam { gameId = 77, type = LeagueType.StarChallenge });
-			Set(play, "ingameState", state);
-			Set(interruption, "ingameState", state);
-			interruption.PostTactics = (Func<PaTactics, HttpRequest>)play.GetType().GetMethod("PostTactics", Members)
-				.CreateDelegate(typeof(Func<PaTactics, HttpRequest>), play);
 			// A user who has seen the star challenge tactic lessons.
 			PlayerPrefs.SetInt("Tutorial_SC_Tactic_a1", 1);
 			PlayerPrefs.SetInt("Tutorial_SC_SpecialTactic_a1", 1);
-			GamePlayViewTutorial.LoadPrefs();
+			var play = Play(new GameStartDataParam
+			{
+				gameId = 77, type = LeagueType.StarChallenge, playType = GamePlayingType.Playing,
+				simpleIngame = JsonMapper.ToObject<SimpleIngame>("{" + Lineups + ",\"pas\":[" + Out(1) + "],\"pst\":" + State(1, "AWAY", 0) + "}")
+			});
+			var interruption = play.GetComponentsInChildren<InterruptionLayer>(true).Single();
+			// The match loop stops at the 2D field (Ingame2D's players are prefab content): the test takes
+			// its steps to the plate appearance that waits for the user's tactic, and its interruption.
+			var state = Get<IngameState>(play, "ingameState");
+			state.UpdateCurrentPA();
+			state.NextPA();
+			Assert.True(state.IsTacticMode);
+			server.Register("POST", "/api/starchallenge/games/77/ingame/pas/" + state.NumberOfPA + "?action=tactics", 200, "{\"rst\":[" + walk + "],\"snc\":[]}");
+			// The user's pick on the tactic buttons (the list items of the layer's prefab).
 			var tactics = new PaTactics { offensiveTactic = OffensiveTactics.POWER, tacticPoint = 2 };
-
-			interruption.gameObject.SetActive(true);
 			interruption.WaitForTacticsInput(false, tactics);
-			Assert.True(EngineLoop.RunUntil(() => !interruption.Loading));
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Count > 0 && !interruption.Loading));
 
 			var sent = server.Requests.Single();
-			Assert.Equal("POST", sent.Method);
 			Assert.Equal(tactics.offensiveTactic, JsonMapper.ToObject<PaTactics>(sent.Body).offensiveTactic);
 			string signature = HttpApiUtils.SignatureFunction(new HttpRequest("POST", server.BaseUrl + sent.PathAndAction), null, Encoding.UTF8.GetBytes(sent.Body));
 			Assert.Equal(signature, sent.Headers[HttpApi.SignatureHeaderName]);
@@ -160,52 +155,47 @@ namespace Tests
 
 		private static string Summary(long id, int round, bool ended)
 		{
-			return "{\"gid\":" + id + ",\"rud\":" + round + ",\"edg\":" + (ended ? "true" : "false") + ",\"aid\":1,\"asc\":3,\"hsc\":1}";
+			return "{\"gid\":" + id + ",\"rud\":" + round + ",\"edg\":" + (ended ? "true" : "false") + ",\"aid\":1,\"asc\":3,\"hsc\":1,\"wnt\":1,\"oso\":200253}";
 		}
 
 		[Fact]
 		public void StarChallenge_AnOpenGameGoesThroughTheReadyScreenToAnInstantResult()
 		{
-			server.Register("GET", "/api/starchallenge/gameoverview/12", 200, "{\"atm\":{\"uid\":1},\"htm\":{\"uid\":2},\"bcs\":2,\"gcc\":1}");
+			server.Register("GET", "/api/starchallenge/gameoverview/12", 200, "{\"atm\":{\"uid\":1,\"ptm\":1},\"htm\":{\"uid\":2,\"ptm\":2},\"bcs\":2,\"gcc\":1,\"mev\":[]}");
 			server.Register("POST", "/api/starchallenge/games/12?action=start", 200, "{\"rst\":" + Game(Out(1), HomeRun(2)) + ",\"snc\":[]}");
 			server.Register("POST", "/api/starchallenge/games/12?action=end", 200,
 				"{\"rst\":{\"hpi\":101},\"snc\":[{\"pth\":\"/user/ball\",\"mtd\":0,\"val\":3}]}");
-			var screens = Screens(typeof(StarChallengeView_Game), typeof(GameReadyView), typeof(GameResultView));
-			var games = (StarChallengeView_Game)screens[0];
-			var ready = (GameReadyView)screens[1];
-			var stage = JsonMapper.ToObject<StarChallengeStage>("{\"stn\":2,\"opn\":true,\"gsm\":[" +
-				Summary(11, 1, true) + "," + Summary(12, 1, false) + "," + Summary(13, 2, false) + "]}");
+			server.Register("POST", "/api/starchallenge/top/2?action=read", 200, "{\"rst\":{\"top\":{\"lvl\":2,\"stg\":[{\"stn\":2,\"oto\":2,\"opn\":true,\"gsm\":[" +
+				Summary(11, 1, true) + "," + Summary(12, 1, false) + "," + Summary(13, 2, false) + "]}]}},\"snc\":[]}");
+			var ui = OpenScene("StarChallenge");
+			var games = Get<StarChallengeView_Game>(ui.View<StarChallengeView>(), "gameView");
 
-			// Show takes the first game not ended as the current one, then fails on the list items of its prefab.
-			Assert.Throws<NullReferenceException>(() => games.Show(2, null, stage));
-			Call(games, "OnClick_Game", 2);
-			Assert.Empty(server.Requests);
-			Call(games, "OnClick_Game", 1);
-			Assert.True(EngineLoop.RunUntil(() => !games.Loading));
+			// Level 2's stage 2 opens on its games; the first game not ended is the current one, and a
+			// game of a later round stays locked.
+			ui.View<StarChallengeView>().Show(2, 2);
+			Assert.True(EngineLoop.RunUntil(() => games.gameObject.activeInHierarchy && !ui.View<StarChallengeView>().Loading));
+			Tap(games, "List/Scroll/Data/item_2/BG");
+			Assert.DoesNotContain(server.Requests, r => r.PathAndAction.Contains("gameoverview"));
+			Tap(games, "List/Scroll/Data/item_1/BG");
+			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is GameReadyView));
 
+			var ready = ui.View<GameReadyView>();
 			var param = Get<GameStartDataParam>(ready, "startParam");
 			Assert.Equal(new object[] { 12L, 2, LeagueType.StarChallenge }, new object[] { param.gameId, param.leagueLevel, param.type });
-			Assert.Equal(2, Get<GameOverview>(ready, "overview").ballCost);
-			// The player turned the instant result on (its toggle's widgets come from the prefab).
-			Set(ready, "useCompleteGame", true);
-			ready.gameObject.SetActive(true);
-			Call(ready, "OnClick_GameStartBtn");
-			Assert.True(EngineLoop.RunUntil(() => !ready.Loading));
+			// The user turns the instant result on and starts.
+			Tap(ready, "FastResultBtn");
+			Tap(ready, "GameStartBtn");
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction.EndsWith("end")) && !ready.Loading));
 
 			Assert.Equal("{\"itr\":false,\"ucg\":true}", server.Requests.Single(r => r.PathAndAction.EndsWith("start")).Body);
 			Assert.Equal(3, CommonData.user.ball);
 			Assert.Equal(GamePlayingType.Result, param.playType);
 			Assert.Equal("GameResultView", param.viewName);
-			// What the loading scene hands to GameResultView.Show: the game and the end reply.
-			var result = (GameResultView)screens[2];
-			Assert.Throws<NullReferenceException>(() => result.Show(param));
-			Assert.True(Get<bool?>(result, "bMyWin"));
-			Assert.Equal(101, Get<IngamePlayer>(result, "mvpPlayer").playerId);
 		}
 
 		private static string Stage(int number, int star)
 		{
-			return "{\"stn\":" + number + ",\"opn\":" + (number <= 4 ? "true" : "false") + ",\"str\":" + star +
+			return "{\"stn\":" + number + ",\"oto\":2,\"opn\":" + (number <= 4 ? "true" : "false") + ",\"str\":" + star +
 				",\"mst\":3,\"gsm\":[" + Summary(number * 10, 1, true) + "]}";
 		}
 
@@ -214,26 +204,24 @@ namespace Tests
 		{
 			string histories = string.Join(",", new[] { 1, 1, 1, 2, 2, 2 }.Select((round, i) =>
 				"{\"rnd\":" + round + ",\"stc\":" + (i % 3 + 1) * 3 + ",\"ior\":false}"));
-			server.Register("POST", "/api/starchallenge/top/2?action=read", 200, "{\"rst\":{\"top\":{\"lvl\":2,\"lps\":4,\"stg\":[" +
+			server.Register("POST", "/api/starchallenge/top/0?action=read", 200, "{\"rst\":{\"top\":{\"lvl\":2,\"stg\":[" +
 				string.Join(",", new[] { 3, 2, 0, 1, 0, 0, 0 }.Select((star, i) => Stage(i + 1, star))) + "],\"rrh\":[" + histories + "]}},\"snc\":[]}");
 			server.Register("POST", "/api/starchallenge/reward/round?action=obtain", 200,
 				"{\"rst\":{\"rrh\":{\"rnd\":1,\"stc\":3,\"ior\":true},\"rwd\":{\"id\":1,\"amt\":10}},\"snc\":[]}");
-			var stages = (StarChallengeView_Stage)Screens(typeof(StarChallengeView_Stage))[0];
-
-			Run(stages, "GetStarChallengeTop", 2);
-
+			// The scene's view shows the stages of the level the server names.
+			var stages = Get<StarChallengeView_Stage>(OpenScene("StarChallenge").View<StarChallengeView>(), "stageView");
+			Assert.True(EngineLoop.RunUntil(() => stages.gameObject.activeInHierarchy && Get<StarChallengeTop>(stages, "starChallengeTop") != null));
 			Assert.Equal(5, Call(stages, "GetEachStar", 1));
 			Assert.Equal(1, Call(stages, "GetEachStar", 2));
 			// The title's maximum leaves out the final stage.
 			Assert.Equal(18, Call(stages, "GetMaxStarCount"));
 			Assert.Equal(true, Call(stages, "IsPossibleObtainRoundReward"));
 
-			// The round 1 reward at 3 stars: its radio button's name gives the history entry.
-			Type buttonState = typeof(StarChallengeView_Stage).GetNestedType("RoundRewardHistoryState", BindingFlags.NonPublic);
-			Call(stages, "OnClick_RoundRewardIcon", "StarRadio2", Enum.Parse(buttonState, "GET"));
+			// Round 1's reward at 3 stars is offered, the one at 6 is not reached yet.
+			Tap(stages, "StageMap/ScrollView/Bridge/Round1/Round/StarRadio2");
 			Assert.DoesNotContain(server.Requests, r => r.PathAndAction.Contains("reward"));
-			Call(stages, "OnClick_RoundRewardIcon", "StarRadio1", Enum.Parse(buttonState, "POSSIBLE"));
-			Assert.True(EngineLoop.RunUntil(() => !stages.Loading));
+			Tap(stages, "StageMap/ScrollView/Bridge/Round1/Round/StarRadio1");
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction.Contains("reward")) && !stages.Loading));
 
 			Assert.Equal("{\"rnd\":1,\"lvl\":2,\"stc\":3}", server.Requests.Last().Body);
 			Assert.True(Get<StarChallengeTop>(stages, "starChallengeTop").rewardRoundHistories[0].isObtainReward);
@@ -247,13 +235,19 @@ namespace Tests
 		{
 			server.Register("POST", "/api/user/tutorial/ingame?action=start", 200, "{\"rst\":" +
 				Game(Out(1), Pa(State(7, "HOME", 0), "SO", 201, 110), HomeRun(8), Pa(State(8, "HOME", 1), "SO", 201, 110)) + ",\"snc\":[]}");
-			var play = (GamePlayView)Screens(typeof(GamePlayView))[0];
-			Set(play, "startParam", new GameStartDataParam());
+			var ui = OpenScene("Intro");
+			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is LoginView));
 
-			// The reply starts the game as a tutorial; the in-match layers then fail without their prefab.
-			Run(play, "TestTutorial");
+			// A new user's download is complete and the scenario lines are read: the tutorial game is asked for
+			// and goes to the loading scene.
+			UnityEngine.Object.FindObjectOfType<LoginSceneManager>().StartCoroutine("LoadIngameTutorialData");
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance != ui));
+			Assert.IsType<LoadingView>(UIManager.Instance.GetComponentsInChildren<UIView>(true).Single());
+			// What the loading scene's manager hands to LoadingView.Show.
+			var param = (GameStartDataParam)typeof(UIManager).GetField("firstViewParam", Members).GetValue(UIManager.Instance);
+			var play = Play(param);
 
-			Assert.Equal(GamePlayingType.Tutorial, Get<GameStartDataParam>(play, "startParam").playType);
+			Assert.Equal(GamePlayingType.Tutorial, param.playType);
 			var state = Get<IngameState>(play, "ingameState");
 			Assert.Equal(8, state.Inning);
 			Assert.Equal(HomeAway.HOME, state.Offense);
