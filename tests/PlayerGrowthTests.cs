@@ -7,41 +7,36 @@ using BRIDEREN;
 using UnityEngine;
 using Valvador;
 using Xunit;
+using static Tests.PlayerScene;
 
 namespace Tests
 {
 	/// <summary>
-	/// Player growth (area A10): each screen's request against the game server stand-in, what the
-	/// screen keeps from the reply, and the rule it computes from CommonData. The screens have no
-	/// prefab here, so a test runs the screen's own entry, coroutine or rule method and reads what
-	/// it set; what the screen then draws fails on its missing widgets, as expected.
+	/// Player growth (area A10): each screen in the Lobby scene as the player builds it, its request
+	/// against the game server stand-in, what the screen keeps from the reply, and the rule it
+	/// computes from CommonData.
 	/// </summary>
 	public class PlayerGrowthTests : JobTest
 	{
+		private NPBUIManager ui;
+
 		public override void Dispose()
 		{
 			base.Dispose();
 			CommonData.playerOrigins = null;
+			CommonData.gameData = null;
 		}
 
-		/// <summary>A UIManager with its view and popup roots, holding the given screens.</summary>
-		private static T[] Screens<T>(params Type[] types) where T : UILayer
+		/// <summary>The screen of that type in the Lobby scene, opened on first use.</summary>
+		private T Screen<T>() where T : UILayer
 		{
-			var ui = new GameObject("UI").AddComponent<UIManager>();
-			var roots = new[] { new GameObject("View"), new GameObject("Popup") };
-			Array.ForEach(roots, r => r.transform.parent = ui.transform);
-			return types.Select(t =>
-			{
-				var go = new GameObject(t.Name);
-				go.transform.parent = roots[typeof(UIPopup).IsAssignableFrom(t) ? 1 : 0].transform;
-				go.SetActive(false);
-				return (T)go.AddComponent(t);
-			}).ToArray();
+			ui ??= OpenScene("Lobby");
+			return ui.GetComponentsInChildren<T>(true)[0];
 		}
 
-		private static T Screen<T>() where T : UILayer
+		private static void Tap(Component layer, string path)
 		{
-			return Screens<T>(typeof(T))[0];
+			layer.transform.Find(path).gameObject.SendMessage("OnClick");
 		}
 
 		/// <summary>Origins (id, grade, person code[, alias]) and one card per origin id given.</summary>
@@ -71,19 +66,23 @@ namespace Tests
 		[Fact]
 		public void GrowthHub_KeepsTheSkillBadgeAndClaimingTheGuideRewardClearsTheGuide()
 		{
-			server.Register("GET", "/api/notification", 200, "{\"uid\":1,\"psk\":true,\"nmi\":false}");
+			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
+			var guide = new PromoteGuide { storedExp = true, playerSkill = true, playerTraining = true, limitPass = true, rewardIem = new Item { id = 10001, amount = 500 } };
+			User(guide);
+			server.Register("GET", "/api/notification", 200, "{\"uid\":1,\"psk\":false,\"nmi\":false}");
 			server.Register("POST", "/api/promoteGuide?action=reward", 200, "{\"rst\":{\"id\":3,\"amt\":500},\"snc\":[]}");
 			var hub = Screen<PlayerManagementView>();
 
-			Run(hub, "GetUserNotification");
-			Assert.True(Get<UserNotification>(hub, "userNotification").playerSkill);
+			// The footer's management button: no new skill, so the skill row drops its badge.
+			ui.GoToPlayerManagement();
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/api/notification") && !hub.Loading));
+			Assert.False(hub.transform.Find("List/Scroll/Table/Skill/NewIcon").gameObject.activeSelf);
 
-			// all four missions done and the reward not taken: the popup shows "Complete"
-			var guide = new PromoteGuide { storedExp = true, playerSkill = true, playerTraining = true, limitPass = true };
-			Assert.True(guide.State_Complete);
-			var popup = Screen<PlayerGrowthGuidePopup>();
-			Set(popup, "promoteGuide", guide);
-			Run(popup, "PostPromoteGuideReward");
+			// The lobby's guide button with all four missions done: the user claims the reward.
+			var popup = ui.Popup<PlayerGrowthGuidePopup>();
+			popup.Open(guide);
+			Tap(popup, "Info/Misstion/Complete");
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction.Contains("promoteGuide")) && !popup.Loading));
 			Assert.True(guide.State_Clear);
 			Assert.False(guide.State_Complete);
 		}
@@ -147,16 +146,17 @@ namespace Tests
 			server.Register("POST", "/api/players/1?action=gradeup", 200,
 				"{\"rst\":{\"id\":1,\"poi\":11,\"lvl\":1},\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":{\"id\":1,\"poi\":11,\"lvl\":1}}," +
 				"{\"pth\":\"players/2\",\"mtd\":1}]}");
-			var screens = Screens<UILayer>(typeof(PlayerRarityUpView), typeof(PlayerRarityUpResultPopup));
-			Set(screens[0], "selectedPlayer", CommonData.FindPlayer(1));
+			var view = Screen<PlayerRarityUpView>();
+			Set(view, "selectedPlayer", CommonData.FindPlayer(1));
 
-			Run(screens[0], "PostExcuteGradeUp", new long[] { 2 });
+			Run(view, "PostExcuteGradeUp", new long[] { 2 });
 
 			Assert.Equal("[2]", server.Requests.Last().Body);
 			Assert.Equal(PlayerGrade.SS_RARE, CommonData.FindPlayer(1).PlayerOrigin.grade);
 			Assert.Null(CommonData.FindPlayer(2));
-			Assert.Equal(10, Get<PlayerOrigin>(screens[1], "beforeOrigin").playerOriginId);
-			Assert.Equal(11, Get<PlayerOrigin>(screens[1], "resultOrigin").playerOriginId);
+			var result = ui.Popup<PlayerRarityUpResultPopup>();
+			Assert.Equal(10, Get<PlayerOrigin>(result, "beforeOrigin").playerOriginId);
+			Assert.Equal(11, Get<PlayerOrigin>(result, "resultOrigin").playerOriginId);
 		}
 
 		// ---- TRANSFER ----
@@ -216,11 +216,10 @@ namespace Tests
 			server.Register("GET", "/api/players/skills/blocks/mixInfo", 200,
 				"{\"sts\":[{\"grd\":\"SILVER\",\"cnt\":{\"O1\":2,\"T1\":1}}]," +
 				"\"mif\":{\"SILVER\":[{\"mtc\":4,\"ugf\":true},{\"mtc\":2,\"ugf\":false},{\"mtc\":3,\"ugf\":true}]},\"mxc\":{\"SILVER\":100}}");
-			var screens = Screens<UILayer>(typeof(PlayerSkillView), typeof(PlayerSkillView_BlockMixer));
-			var mixer = screens[1];
-			Set(screens[0], "viewState_BlockMixer", mixer);
+			var view = Screen<PlayerSkillView>();
+			var mixer = Get<PlayerSkillView_BlockMixer>(view, "viewState_BlockMixer");
 
-			Run(screens[0], "GetPlayerSkillBlockMixInfos");
+			Run(view, "GetPlayerSkillBlockMixInfos");
 			Assert.Equal(100, Get<PlayerSkillBlockMixInfos>(mixer, "mixInfos").GetMixCost(PlayerSkillBlockGrade.SILVER));
 
 			Call(mixer, "Init");
@@ -246,7 +245,8 @@ namespace Tests
 		public void HallOfFame_ShowGetsTheSeasonsRegistrationsAndListsTheTeamsOriginsOfThatSeason()
 		{
 			server.Register("GET", "/api/hallOfFame/" + CommonData.currentSeason + "/list", 200, "[2]");
-			var team = TeamOrigin.YOMIURI_GIANTS;
+			// The team shown first (the first by sort order).
+			var team = TeamOrigin.SAITAMA_SEIBU_LIONS;
 			CommonData.playerOrigins = new[]
 			{
 				new PlayerOrigin { playerOriginId = 1, grade = PlayerGrade.RARE, teamOrigin = team, season = CommonData.currentSeason },
@@ -257,19 +257,13 @@ namespace Tests
 				new PlayerOrigin { playerOriginId = 6, grade = PlayerGrade.RARE, teamOrigin = TeamOrigin.CHUNICHI_DRAGONS, season = CommonData.currentSeason },
 			}.ToDictionary(o => o.playerOriginId);
 			var view = Screen<HallOfFameView>();
-			// the list's data holder, which the screen's prefab holds
-			var list = new GameObject("Data").AddComponent<DataHolder>();
-			list.transform.parent = new GameObject("Scroll").transform;
-			list.transform.parent.parent = new GameObject("PlayerList").transform;
-			list.transform.parent.parent.parent = view.transform;
 
 			HallOfFameView.Show();
-			Assert.True(EngineLoop.RunUntil(() => Get<List<long>>(view, "registrationIds").Count > 0));
+			Assert.True(EngineLoop.RunUntil(() => view.gameObject.activeSelf));
 			Assert.Equal(new long[] { 2 }, Get<List<long>>(view, "registrationIds"));
 
-			Set(view, "selectedTeamOrigin", team);
-			Call(view, "SetPlayerOriginList");
 			// higher grade first, then by origin id; no anonymous, other season or other team
+			var list = view.transform.Find("PlayerList/Scroll/Data").GetComponent<DataHolder>();
 			Assert.Equal(new long[] { 2, 1, 3 }, ((List<PlayerOrigin>)list.Data).Select(o => o.playerOriginId));
 
 			Set(view, "filter_Album", new PlayerFilter_Album(PlayerFilterType.All) { grades = new List<PlayerGrade> { PlayerGrade.RARE } });
