@@ -6,27 +6,23 @@ using BRIDEREN;
 using UnityEngine;
 using Valvador;
 using Xunit;
+using static Tests.PlayerScene;
 
 namespace Tests
 {
 	/// <summary>
-	/// The official league and the national battle: each screen's own call against the game server
-	/// stand-in, and the rule the screen computes from the reply.
+	/// The official league and the national battle: each screen in its scene as the player builds it,
+	/// its call against the game server stand-in, and the rule the screen computes from the reply.
 	/// </summary>
 	public class LeagueNationalTests : JobTest
 	{
-		private readonly UIManager ui;
-
 		public LeagueNationalTests()
 		{
 			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
 			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
 				.playerOrigins.ToDictionary(p => p.playerOriginId);
 			CommonData.user = new User { id = 1, authId = "a1", leaguePoint = 30 };
-			CommonData.team = new Team { userId = 1 };
-			ui = new GameObject("UI").AddComponent<UIManager>();
-			new GameObject("View").transform.parent = ui.transform;
-			new GameObject("Popup").transform.parent = ui.transform;
+			CommonData.team = new Team { userId = 1, level = 99, preferedTeam = TeamOrigin.HANSHIN_TIGERS };
 		}
 
 		public override void Dispose()
@@ -37,16 +33,10 @@ namespace Tests
 			CommonData.playerOrigins = null;
 		}
 
-		private T NewLayer<T>(UILayerTypes root, params string[] buttons) where T : UILayer
+		/// <summary>The official league view's tab of that field, in the OfficialLeague scene.</summary>
+		private static T Tab<T>(string field) where T : UILayer
 		{
-			var go = new GameObject(typeof(T).Name);
-			go.transform.parent = ui.GetLayerRoot(root);
-			go.SetActive(false);
-			foreach (var button in buttons)
-			{
-				new GameObject(button).AddComponent<UIButton>().transform.parent = go.transform;
-			}
-			return go.AddComponent<T>();
+			return Get<T>(OpenScene("OfficialLeague").View<OfficialLeagueView>(), field);
 		}
 
 		// OFFICIAL_LEAGUE ----------------------------------------------------
@@ -65,7 +55,7 @@ namespace Tests
 			server.Register("GET", "/api/officialLeague/tactics", 200, "[{\"srs\":\"REGULAR\",\"rud\":4,\"hou\":18,\"gsm\":[" +
 				string.Join(",", Game(1, away), Game(2, away), Game(3, away), Game(4, home), Game(5, home), Game(6, home)) +
 				"]},{\"srs\":\"PO\",\"rud\":1,\"gsm\":[" + Game(7, home) + "," + Game(8, home) + "]}]");
-			var tactics = NewLayer<OfficialLeagueView_Tactics>(UILayerTypes.View);
+			var tactics = Tab<OfficialLeagueView_Tactics>("tacticsView");
 
 			tactics.Show();
 			Assert.True(EngineLoop.RunUntil(() => Get<List<OF_TacticsData>>(tactics, "tacticsDatas") != null));
@@ -87,7 +77,7 @@ namespace Tests
 			// Costs (shipped table): the 1st level 0, the 2nd 10.
 			server.Register("GET", "/api/officialLeague/teamTraining", 200,
 				"{\"btp\":5,\"ptp\":10,\"tal\":2,\"trc\":100,\"tab\":{\"ctt\":1,\"ctr\":1,\"mvn\":1}}");
-			var training = NewLayer<OfficialLeagueView_Training>(UILayerTypes.View);
+			var training = Tab<OfficialLeagueView_Training>("trainingView");
 
 			training.Show();
 			Assert.True(EngineLoop.RunUntil(() => Get<OfficialLeagueTeamTraining>(training, "teamTraining") != null));
@@ -104,14 +94,26 @@ namespace Tests
 		{
 			server.Register("POST", "/api/officialLeague/summary?action=read", 200, GameServer.Server.EmptyEnvelope);
 			server.Register("POST", "/api/officialLeague?action=join", 200, GameServer.Server.EmptyEnvelope);
-			var bridge = NewLayer<GameModeBridgeView>(UILayerTypes.View);
-			var join = NewLayer<OF_LeagueJoinPopup>(UILayerTypes.Popup, "OK");
+			server.Register("GET", "/api/mode/bridge", 200, "{\"sme\":[],\"nme\":[]}");
+			// A user who has seen the modes' unlock effects and the league's lesson.
+			foreach (var key in new[] { "UnLock_NationalChallenge_a1", "UnLock_OfficialLeague_a1", "Tutorial_OfficialLeague_a1" })
+			{
+				PlayerPrefs.SetString(key, "a1");
+			}
+			var ui = OpenScene("Lobby");
+			var bridge = ui.View<GameModeBridgeView>();
+			var join = ui.Popup<OF_LeagueJoinPopup>();
 
-			ui.StartCoroutine((IEnumerator)Call(bridge, "PostCheckOfficialLeague"));
+			// The footer's game mode button, then the official league's entry.
+			ui.GoToGameModeBridge();
+			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView == bridge));
+			bridge.transform.Find("List/Scroll/Data/OfficialLeague").gameObject.SendMessage("OnClick");
 			Assert.True(EngineLoop.RunUntil(() => join.gameObject.activeSelf));
 			Assert.DoesNotContain(server.Requests, r => r.PathAndAction.Contains("action=join"));
 
-			join.transform.Find("OK").gameObject.SendMessage("OnClick");
+			// Its OK button, bound by name when the prefab wakes (a child the code never looks up, so the
+			// blank popup holds none), answers OnResult(OK).
+			Call(join, "OnResult", PopupResults.OK);
 			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction.Contains("action=join"))));
 		}
 
@@ -139,7 +141,7 @@ namespace Tests
 		public void NationalBattle_GettablePlayersPopupGroupsTheRegionsPlayersByTeamBestGradeFirst()
 		{
 			server.Register("GET", "/api/nationalBattle/AICHIKEN/players", 200, "[101143,101200,200253,200300]");
-			var popup = NewLayer<NB_GettablePlayerListPopup>(UILayerTypes.Popup);
+			var popup = OpenScene("NationalBattle").Popup<NB_GettablePlayerListPopup>();
 
 			NB_GettablePlayerListPopup.Open(Prefecture.AICHIKEN);
 			Assert.True(EngineLoop.RunUntil(() => Get<List<long>>(popup, "prefecturePlayerOriginIds") != null));
