@@ -32,6 +32,19 @@ namespace Valvador
 			get { return state != null && state.State == PopupStates.Open; }
 		}
 
+		/// <summary>
+		/// Shown directly, as the Open methods that return state do, a popup that is not open opens a new state.
+		/// </summary>
+		internal override void ShowLayer()
+		{
+			if (!IsOpen)
+			{
+				state = new PopupState();
+				state.State = PopupStates.Open;
+			}
+			base.ShowLayer();
+		}
+
 		protected PopupState ShowPopup()
 		{
 			return Open(new PopupState());
