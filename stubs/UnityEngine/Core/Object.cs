@@ -117,11 +117,14 @@ namespace UnityEngine
             foreach (var o in EngineLoop.AllObjects(typeof(T), false)) list.Add((T)o);
             return list.ToArray();
         }
+        // As in Unity, the array is one of the type asked for, so a caller may cast it to that type's array.
         public static Object[] FindObjectsOfType(Type type)
         {
             var list = new List<Object>();
             foreach (var o in EngineLoop.AllObjects(type, false)) list.Add(o);
-            return list.ToArray();
+            var array = (Object[])Array.CreateInstance(type, list.Count);
+            list.CopyTo(array);
+            return array;
         }
     }
 }
