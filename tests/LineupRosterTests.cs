@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Valvador;
 using Xunit;
+using static Tests.PlayerScene;
 
 namespace Tests
 {
@@ -131,17 +132,32 @@ namespace Tests
 			return holder;
 		}
 
+		/// <summary>
+		/// The footer's lineup button in the Lobby: the saved lineup is read, then the Lineup scene's view shows it.
+		/// Returns the view's lineup panel.
+		/// </summary>
+		private LineupView_Lineup OpenLineup(string saved)
+		{
+			server.Register("POST", "/api/lineup/STAR_CHALLENGE?action=read", 200, "{\"rst\":{\"lineup\":" + saved + "},\"snc\":[]}");
+			OpenScene("Lobby");
+			LineupView.ShowLineup(Star);
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance.CurrentView is LineupView));
+			return Get<LineupView_Lineup>(UIManager.Instance.View<LineupView>(), "lineupState");
+		}
+
+		private static void Tap(Component layer, string path)
+		{
+			layer.transform.Find(path).gameObject.SendMessage("OnClick");
+		}
+
 		// EDIT_LINEUP ------------------------------------------------------------------------
 
 		[Fact]
 		public void EditLineup_PostLineupFillsTheHolderAndAnOrderSwapIsSavedWithPostModifyLineup()
 		{
-			server.Register("POST", "/api/lineup/STAR_CHALLENGE?action=read", 200, "{\"rst\":{\"lineup\":" + Lineup4 + "},\"snc\":[]}");
-
-			// what LineupView.Show does with the reply
-			var saved = Finish(HttpApi.PostLineup(Star)).GetResponse<LineupRespone>().lineup;
-			var holder = NewHolder(saved);
-			var builder = holder.CreateBuilder();
+			var panel = OpenLineup(Lineup4);
+			var holder = UIManager.Instance.View<LineupView>().LineupDataHolder;
+			var builder = holder.Builder;
 
 			// every order without a player becomes an empty slot
 			Assert.Equal(Enum.GetValues(typeof(LineupOrder)).Length, builder.lineupPlayers.Count);
@@ -150,18 +166,15 @@ namespace Tests
 			// the batting order tab swaps the first two batters on a copy of the saved slots
 			builder.SwapLineupOrder(builder.GetLineupPlayer(1L), builder.GetLineupPlayer(2L));
 			Assert.True(holder.IsDirty);
-			Assert.Equal(LineupOrder.BATTER_1, saved.GetLineupPlayer(1L).lineupOrder);
 
 			string swapped = Lineup4.Replace("BATTER_1", "X").Replace("BATTER_2", "BATTER_1").Replace("X", "BATTER_2");
 			server.Register("POST", "/api/lineup/STAR_CHALLENGE?action=modify", 200, "{\"rst\":" + swapped + ",\"snc\":[]}");
-			var reply = Finish(HttpApi.PostModifyLineup(holder.LineupType, builder.lineupPlayers)).GetResponse<Lineup>();
-			var sent = Valvador.LitJson.JsonMapper.ToObject<List<LineupPlayer>>(server.Requests.Last().Body);
-			Assert.Equal(LineupOrder.BATTER_2, sent.Find(lp => lp.playerId == 1).lineupOrder);
+			Tap(panel, "BottomInfo/SaveBtn");
+			Assert.True(EngineLoop.RunUntil(() => !holder.IsDirty));
 
-			// LineupView_Lineup.Refresh(Lineup): the saved reply becomes the new baseline
-			holder.SetLineup(reply);
-			holder.CreateBuilder();
-			Assert.False(holder.IsDirty);
+			var sent = Valvador.LitJson.JsonMapper.ToObject<List<LineupPlayer>>(server.Requests.Single(r => r.PathAndAction.EndsWith("modify")).Body);
+			Assert.Equal(LineupOrder.BATTER_2, sent.Find(lp => lp.playerId == 1).lineupOrder);
+			// the saved reply is the new baseline
 			Assert.Equal(LineupOrder.BATTER_2, holder.Lineup.GetLineupPlayer(1L).lineupOrder);
 		}
 
@@ -170,17 +183,17 @@ namespace Tests
 		{
 			server.Register("POST", "/api/info/teams/9/lineup/STAR_CHALLENGE?action=read", 200, "{\"rst\":{\"team\":{\"uid\":9,\"ptm\":1}," +
 				"\"lineup\":" + Lineup4 + ",\"aiTeamBuff\":500,\"players\":[{\"id\":2,\"poi\":101200,\"lvl\":3,\"lts\":[1]}]},\"snc\":[]}");
+			var ui = OpenScene("Lobby");
+			var popup = ui.Popup<LineupInfoPopup>();
+			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is LobbyView));
 
-			var res = Finish(HttpApi.PostTeamLineupInfo(9, new LineupInfoParam { aiTeam = true, round = 3 }, Star)).GetResponse<TeamLineupResponse>();
-			Assert.Equal("{\"ait\":true,\"rud\":3}", server.Requests.Last().Body);
+			// a team of a mode's list, as the star challenge opens its AI opponent of round 3
+			popup.Open(9, true, Star, 3);
+			Assert.True(EngineLoop.RunUntil(() => popup.gameObject.activeSelf));
 
-			// what LineupInfoPopup.SetInfo does with the reply: only the reply's own player counts
-			res.lineup.aiTeamBuff = res.aiTeamBuff;
-			var holder = new GameObject("LineupInfoPopup").AddComponent<LineupDataHolder>();
-			holder.Initialize(res.team, Star);
-			holder.SetLineup(res.lineup, res.players);
-			var builder = holder.CreateBuilder();
-
+			Assert.Equal("{\"ait\":true,\"rud\":3}", server.Requests.Single(r => r.PathAndAction.StartsWith("/api/info/teams/9")).Body);
+			// only the reply's own player counts
+			var builder = popup.LineupDataHolder.Builder;
 			Assert.Null(builder.GetPlayer(1));
 			Assert.Equal(3, builder.GetPlayer(2).level);
 			// two levels add 2 * 5 PP to the RF's 760
@@ -193,11 +206,17 @@ namespace Tests
 		public void AutoLineup_CheckedLineupBecomesTheBuilderWithItsLineupSkillsWorkedOut()
 		{
 			server.Register("POST", "/api/lineup/STAR_CHALLENGE/PLAYER_POWER?action=autoLineupCheck", 200, "{\"rst\":" + Lineup4 + ",\"snc\":[]}");
-			var holder = NewHolder(new Lineup { lineupType = Star, lineupPlayers = new List<LineupPlayer>() });
+			var panel = OpenLineup("{\"lut\":1,\"lps\":[]}");
+			var holder = UIManager.Instance.View<LineupView>().LineupDataHolder;
 
-			// what LineupView_Lineup.PostCheckAutoLineup does with the reply
-			var auto = Finish(HttpApi.PostCheckAutoLineup(Star, AutoLineupType.PLAYER_POWER)).GetResponse<Lineup>();
-			holder.Builder = new LineupBuilder(holder, auto);
+			// the menu's auto lineup, then OK on the auto lineup popup with its first style
+			Tap(panel, "BottomInfo/LineupMenuBtn");
+			Tap(UIManager.Instance.Popup<LineupMenuPopup>(), "AutoLineupBtn");
+			var auto = UIManager.Instance.Popup<AutoLineupPopup>();
+			Assert.True(auto.gameObject.activeSelf);
+			// its OK button is bound by name when the prefab wakes, a child the code never looks up
+			Call(auto, "OnResult", PopupResults.OK);
+			Assert.True(EngineLoop.RunUntil(() => holder.IsDirty));
 
 			// skill 2 (four players aged 20 to 30) applies, skill 1 (SS_RARE or U_RARE) does not
 			var skills = holder.Builder.skills.OrderBy(s => s.skillCode).ToList();

@@ -223,7 +223,7 @@ namespace Tests
 			Tap(stages, "StageMap/ScrollView/Bridge/Round1/Round/StarRadio1");
 			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction.Contains("reward")) && !stages.Loading));
 
-			Assert.Equal("{\"rnd\":1,\"lvl\":2,\"stc\":3}", server.Requests.Last().Body);
+			Assert.Equal("{\"rnd\":1,\"lvl\":2,\"stc\":3}", server.Requests.Single(r => r.PathAndAction.Contains("reward/round")).Body);
 			Assert.True(Get<StarChallengeTop>(stages, "starChallengeTop").rewardRoundHistories[0].isObtainReward);
 			Assert.Equal(false, Call(stages, "IsPossibleObtainRoundReward"));
 		}

@@ -27,10 +27,14 @@ namespace Tests
 			CommonData.gameData = null;
 		}
 
-		/// <summary>The screen of that type in the Lobby scene, opened on first use.</summary>
+		/// <summary>The screen of that type in the Lobby scene, opened on first use (its lobby shown).</summary>
 		private T Screen<T>() where T : UILayer
 		{
-			ui ??= OpenScene("Lobby");
+			if (ui == null)
+			{
+				ui = OpenScene("Lobby");
+				Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is LobbyView));
+			}
 			return ui.GetComponentsInChildren<T>(true)[0];
 		}
 
@@ -102,7 +106,7 @@ namespace Tests
 
 			Run(view, "PostPlayerTraining", new TrainingParam { targetPlayerId = 1, step = 1, materialPlayerIds = new List<long> { 7 }, ticketCount = 2 });
 
-			var body = server.Requests.Last().Body;
+			var body = server.Requests.Single(r => r.PathAndAction == "/api/players?action=training").Body;
 			Assert.Contains("\"tpi\":1", body);
 			Assert.Contains("\"mpi\":[7]", body);
 			Assert.Contains("\"tct\":2", body);
@@ -151,7 +155,7 @@ namespace Tests
 
 			Run(view, "PostExcuteGradeUp", new long[] { 2 });
 
-			Assert.Equal("[2]", server.Requests.Last().Body);
+			Assert.Equal("[2]", server.Requests.Single(r => r.PathAndAction.Contains("gradeup")).Body);
 			Assert.Equal(PlayerGrade.SS_RARE, CommonData.FindPlayer(1).PlayerOrigin.grade);
 			Assert.Null(CommonData.FindPlayer(2));
 			var result = ui.Popup<PlayerRarityUpResultPopup>();
@@ -178,7 +182,7 @@ namespace Tests
 			Assert.Equal(new long[] { 2 }, Ids((List<Player>)Call(view, "GetOnSyncMaterialPlayers")));
 
 			var info = Finish(HttpApi.PostPlayerTransferInfo(1, 2)).GetResponse<PlayerTransferInfo>();
-			Assert.Equal("2", server.Requests.Last().Body);
+			Assert.Equal("2", server.Requests.Single(r => r.PathAndAction.Contains("transferCheck")).Body);
 			Assert.Equal(3, info.afterLimitPass);
 			Assert.Equal(6, info.skillRewardMap[70].amount);
 		}
