@@ -9,7 +9,7 @@
 //   prefab held as one of its concrete classes, the first of those by name; a type that can't be added answers null;
 // - a component added to it gets each serialized reference that is still null (public or [SerializeField]
 //   instance fields of a GameObject or Component type, in classes of src/) as a blank child named after the field,
-//   holding that component; its other serialized fields that hold nothing get what deserializing a prefab gives
+//   holding that component (for an abstract type, what GetComponent adds); its other serialized fields that hold nothing get what deserializing a prefab gives
 //   them: "" for a string, an empty array or list, a [Serializable] class with its empty fields filled alike.
 // Objects that the code creates itself (new GameObject, AddComponent on an object that isn't blank) are not blank.
 using System;
@@ -109,17 +109,19 @@ namespace UnityEngine
 
         static Object Reference(GameObject owner, string name, Type type)
         {
-            if (type != typeof(GameObject) && type != typeof(Transform) && !CanAdd(type)) return null;
+            // A component reference holds what GetComponent would add: for an abstract type, its first concrete class.
+            Type add = type == typeof(GameObject) || type == typeof(Transform) ? type : Addable(type);
+            if (add == null) return null;
             // A reference of a type that an object above already holds would nest without end.
             if (type != typeof(GameObject) && type != typeof(Transform))
                 for (var t = owner.m_transform; t is not null; t = t.m_parent)
-                    if (t.m_go.FindComponent(type)?.GetType() == type) return null;
+                    if (t.m_go.FindComponent(add)?.GetType() == add) return null;
             Transform found = null;
             foreach (var ch in owner.m_transform.m_children) if (ch.m_go.name == name) { found = ch; break; }
             GameObject child = found is null ? CreateChild(owner.m_transform, name) : found.m_go;
             if (type == typeof(GameObject)) return child;
             if (type == typeof(Transform)) return child.m_transform;
-            return child.FindComponent(type) ?? child.AddComponent(type);
+            return child.FindComponent(type) ?? child.AddComponent(add);
         }
 
         // Classes of src/, as against the plug-in stand-ins compiled beside them (files under stubs/).
