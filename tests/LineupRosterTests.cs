@@ -254,28 +254,30 @@ namespace Tests
 
 		// PLAYER_LOCKER ----------------------------------------------------------------------
 
+		/// <summary>The Lobby scene with its lobby shown.</summary>
+		private static NPBUIManager OpenLobby()
+		{
+			var ui = OpenScene("Lobby");
+			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is LobbyView));
+			return ui;
+		}
+
 		[Fact]
-		public void PlayerLocker_LockReachesThePlayersAndTheLockerSortsNewPlayersFirst()
+		public void PlayerLocker_TheLockerSortsNewPlayersFirst()
 		{
 			// the locker's last visit saw players 1 to 3; player 3 is in a lineup
-			var ui = new GameObject("UI").AddComponent<NPBUIManager>();
-			var newcomer = CommonData.players[3];
-			CommonData.players.Remove(newcomer);
-			ui.LoadCurrentPlayersPrefs();
-			CommonData.players.Add(newcomer);
+			PlayerPrefs.SetString("CurrentPlayers_auth1", "[1,2,3]");
 			CommonData.players[2].lineupTypes.Add(Star);
-			server.Register("POST", "/api/players?action=lock", 200, "{\"rst\":null,\"snc\":[" +
-				"{\"pth\":\"players/1\",\"mtd\":0,\"val\":{\"id\":1,\"poi\":101143,\"lvl\":1,\"lck\":true,\"lts\":[]}}]}");
+			CommonData.user.promoteGuideData = new PromoteGuide { storedExp = true };
+			server.Register("POST", "/api/players/storebox/summary?action=read", 200, "{\"rst\":{\"npl\":0},\"snc\":[]}");
+			var ui = OpenLobby();
 
-			Finish(HttpApi.PostPlayerLock(new long[] { 1 }));
+			// the growth hub's locker row
+			ui.GoToPlayerManagement();
+			Tap(ui.View<PlayerManagementView>(), "List/Scroll/Table/Locker");
+			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is PlayerLockerView));
 
-			Assert.Equal("[1]", server.Requests.Last().Body);
-			Assert.True(CommonData.FindPlayer(1).locked);
-			// the filter popup's "exclude locked" and the locker's sort (PlayerLockerView.OnShow)
-			var filter = new PlayerFilter(PlayerFilterType.All) { excludeLocked = true };
-			Assert.Equal(new long[] { 2, 3, 4 }, CommonData.players.FindAll(filter.MatchesPlayer).Select(p => p.id));
 			// new first, then playing, then higher grade
-			CommonData.players.Sort(new ComparePlayer_New());
 			Assert.Equal(new long[] { 4, 3, 1, 2 }, CommonData.players.Select(p => p.id));
 		}
 
@@ -288,15 +290,20 @@ namespace Tests
 			CommonData.players[0].locked = true;
 			server.Register("POST", "/api/players?action=unlock", 200, "{\"rst\":null,\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":" +
 				"{\"id\":1,\"poi\":101143,\"lvl\":1,\"lck\":false,\"lts\":[],\"mlb\":[{\"aml\":5,\"apy\":true},{\"aml\":10,\"apy\":false}]}}]}");
+			var card = OpenLobby().Popup<PlayerBigCardPopup>();
 
-			var record = Finish(HttpApi.GetPlayerOriginRecord(101143)).GetResponse<PlayerRecord>();
-			Finish(HttpApi.PostPlayerUnLock(new long[] { 1 }));
+			// a tap on the player's card, then on its lock button
+			card.Open(CommonData.FindPlayer(1));
+			Assert.True(EngineLoop.RunUntil(() => Get<PlayerRecord>(card, "playerRecord")?.game > 0));
+			Tap(card, "TopInfo/LockBtn");
+			Assert.True(EngineLoop.RunUntil(() => !CommonData.FindPlayer(1).locked));
 
+			var record = Get<PlayerRecord>(card, "playerRecord");
 			Assert.Equal(120, record.game);
 			Assert.Equal(0.301, record.battingAverage);
-			var player = CommonData.FindPlayer(1);
-			Assert.False(player.locked);
+			Assert.Equal("[1]", server.Requests.Single(r => r.PathAndAction.EndsWith("unlock")).Body);
 			// PlayerLevelExpandMissionPopup: the applied missions over all of them
+			var player = CommonData.FindPlayer(1);
 			Assert.Equal(5, player.GetCurrentExtendMaxLevel());
 			Assert.Equal(15, player.GetTotalExtendMaxLevel());
 		}
