@@ -315,12 +315,17 @@ namespace Tests
 		{
 			server.Register("GET", "/api/players/origin/history", 200, "[101143,200253]");
 
-			var acquired = Finish(HttpApi.GetAcuirePlayerOrigins()).GetResponse<List<long>>();
+			var album = OpenLobby().Popup<PlayerAlbumPopup>();
 
-			Assert.Equal(new long[] { 101143, 200253 }, acquired);
+			// the menu's album
+			PlayerAlbumPopup.Open();
+			Assert.True(EngineLoop.RunUntil(() => album.gameObject.activeSelf));
+
+			Assert.Equal(new long[] { 101143, 200253 }, Get<List<long>>(album, "acquirePlayerOriginIds"));
 			// the history path is no player key: the players stay as they are
 			Assert.Equal(4, CommonData.players.Count);
-			// the album's filter starts at the current season (2019 S1), so no 2020 card shows
+			// the album starts at the current season (2019 S1) and the first team: no shipped 2020 card shows
+			Assert.Empty((List<PlayerOrigin>)album.transform.Find("Info/PlayerList/Scroll/Data").GetComponent<DataHolder>().Data);
 			var filter = new PlayerFilter_Album(PlayerFilterType.All);
 			Assert.DoesNotContain(CommonData.playerOrigins.Values, filter.Matches);
 			// a position matches on the sub position too (the CL's RP)
