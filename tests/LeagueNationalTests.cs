@@ -125,7 +125,10 @@ namespace Tests
 			server.Register("POST", "/api/nationalBattle/top?action=read", 200, "{\"rst\":{\"lvl\":\"EAST_WEST_5\",\"prf\":\"AICHIKEN\",\"fpt\":1200," +
 				"\"mch\":false,\"rfp\":-1,\"clr\":{\"bsl\":\"NEAR_REGION_1\",\"lvl\":\"EAST_WEST_5\"}},\"snc\":[]}");
 
-			var top = Finish(HttpApi.PostNationalBattleTop()).GetResponse<NationalBattleTop>();
+			// The bridge's national challenge: the scene's view asks for the top.
+			var view = OpenScene("NationalBattle").View<NationalBattleView>();
+			Assert.True(EngineLoop.RunUntil(() => Get<NationalBattleTop>(view, "nationalBattleTop") != null));
+			var top = Get<NationalBattleTop>(view, "nationalBattleTop");
 
 			Assert.Equal(Prefecture.AICHIKEN, top.prefecture);
 			Assert.Equal(1200, top.famePoint);
