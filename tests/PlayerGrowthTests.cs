@@ -52,7 +52,7 @@ namespace Tests
 
 		private static PlayerOrigin Origin(long id, PlayerGrade grade, int person, string alias = null)
 		{
-			return new PlayerOrigin { playerOriginId = id, grade = grade, personCode = person, alias = alias };
+			return new PlayerOrigin { playerOriginId = id, grade = grade, personCode = person, alias = alias, teamOrigin = TeamOrigin.YOMIURI_GIANTS };
 		}
 
 		private static long[] Ids(IEnumerable<Player> players)
@@ -172,17 +172,25 @@ namespace Tests
 				(1, 1, 3), (2, 2, 2), (3, 1, 1), (4, 3, 9), (5, 4, 8));
 			server.Register("POST", "/api/players/1?action=transferCheck", 200,
 				"{\"rst\":{\"blp\":1,\"alp\":3,\"gdc\":1000,\"trw\":{\"id\":4,\"amt\":2},\"srm\":{\"70\":{\"id\":5,\"amt\":6}}},\"snc\":[]}");
+			User(new PromoteGuide());
 			var view = Screen<PlayerTransferView>();
 
-			var valid = (List<Player>)Call(view, "InitValidTransferPlayers");
-			Assert.Equal(new long[] { 1, 2, 3 }, Ids(valid));
-			Set(view, "validPlayers", valid);
-			// materials for card 1: the same person and grade under another origin
+			// the growth hub's transfer row: the cards with another origin of the same person and grade
+			ui.GoToPlayerManagement();
+			Tap(ui.View<PlayerManagementView>(), "List/Scroll/Table/Transfer");
+			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView == view));
+			Assert.Equal(new long[] { 1, 2, 3 }, Ids(Get<List<Player>>(view, "validPlayers")));
+
+			// materials for card 1: the same person and grade under another origin (the cards' list items
+			// are prefab content, so the user's picks are set as the lists hand them on)
 			Set(view, "targetPlayer", CommonData.FindPlayer(1));
 			Assert.Equal(new long[] { 2 }, Ids((List<Player>)Call(view, "GetOnSyncMaterialPlayers")));
+			Run(view, "GetTransferInfoData", CommonData.FindPlayer(2));
+			var confirm = ui.Popup<PlayerTransferConfirmPopup>();
+			Assert.True(confirm.gameObject.activeSelf);
 
-			var info = Finish(HttpApi.PostPlayerTransferInfo(1, 2)).GetResponse<PlayerTransferInfo>();
 			Assert.Equal("2", server.Requests.Single(r => r.PathAndAction.Contains("transferCheck")).Body);
+			var info = Get<PlayerTransferInfo>(confirm, "transferInfo");
 			Assert.Equal(3, info.afterLimitPass);
 			Assert.Equal(6, info.skillRewardMap[70].amount);
 		}
