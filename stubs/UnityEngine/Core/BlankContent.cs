@@ -112,8 +112,9 @@ namespace UnityEngine
             // A component reference holds what GetComponent would add: for an abstract type, its first concrete class.
             Type add = type == typeof(GameObject) || type == typeof(Transform) ? type : Addable(type);
             if (add == null) return null;
-            // A reference of a type that an object above already holds would nest without end.
-            if (type != typeof(GameObject) && type != typeof(Transform))
+            // A reference of a type that an object above already holds would nest without end (when that type
+            // has references of its own to fill).
+            if (type != typeof(GameObject) && type != typeof(Transform) && HasReferences(add))
                 for (var t = owner.m_transform; t is not null; t = t.m_parent)
                     if (t.m_go.FindComponent(add)?.GetType() == add) return null;
             Transform found = null;
@@ -122,6 +123,16 @@ namespace UnityEngine
             if (type == typeof(GameObject)) return child;
             if (type == typeof(Transform)) return child.m_transform;
             return child.FindComponent(type) ?? child.AddComponent(add);
+        }
+
+        static bool HasReferences(Type type)
+        {
+            for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                if (IsProjectType(t))
+                    foreach (var f in t.GetFields(Fields))
+                        if (IsReference(f.FieldType) && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null)
+                            && !f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0) return true;
+            return false;
         }
 
         // Classes of src/, as against the plug-in stand-ins compiled beside them (files under stubs/).
