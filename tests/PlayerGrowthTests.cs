@@ -96,20 +96,34 @@ namespace Tests
 		[Fact]
 		public void Training_SendsStepMaterialsAndTicketsAndTheSyncedCardCountsTheStepAsTrained()
 		{
+			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
+			User(new PromoteGuide { playerTraining = true });
+			CommonData.user.gold = 1000000;
 			Cards(new[] { Origin(10, PlayerGrade.RARE, 1) }, (1, 10, 5));
-			CommonData.players[0].trainings = new List<Training> { new Training { step = 1 }, new Training { step = 2 } };
+			CommonData.players[0].trainings = new List<Training> { new Training { step = 1, cost = 100 }, new Training { step = 2, cost = 200 } };
+			server.Register("GET", "/api/player/trainingTickets", 200, "{\"rtk\":{\"id\":1,\"amt\":5},\"srt\":{\"id\":2,\"amt\":0},\"sst\":{\"id\":3,\"amt\":0},\"ret\":{\"id\":4,\"amt\":1}}");
 			server.Register("POST", "/api/players?action=training", 200,
 				"{\"rst\":{\"abt\":\"CONTACT\",\"abv\":2},\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":" +
 				"{\"id\":1,\"poi\":10,\"lvl\":5,\"lts\":[],\"trs\":[{\"stp\":1,\"abt\":\"CONTACT\",\"abv\":2},{\"stp\":2}]}}]}");
 			var view = Screen<PlayerTrainingView>();
-			Set(view, "selectedTrainingPlayer", CommonData.FindPlayer(1));
 
-			Run(view, "PostPlayerTraining", new TrainingParam { targetPlayerId = 1, step = 1, materialPlayerIds = new List<long> { 7 }, ticketCount = 2 });
+			// the card's training button opens the view on the card; the user picks step 1, its materials and trains,
+			// its one slot filled with a ticket
+			view.Show(CommonData.FindPlayer(1));
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction.Contains("trainingTickets")) && !view.Loading));
+			Tap(view, "Detail/Steps/1");
+			Tap(view, "Detail/Buttons/MaterailBtn");
+			Tap(view, "Material/Buttons/UseTicketBtn");
+			Tap(view, "Material/Buttons/TrainingBtn");
+			// the confirm popup's OK button is bound by name when the prefab wakes, a child the code never looks up
+			Call(ui.Popup<PlayerTrainingConfirmPopup>(), "OnResult", PopupResults.OK);
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/api/players?action=training") && !view.Loading));
 
 			var body = server.Requests.Single(r => r.PathAndAction == "/api/players?action=training").Body;
 			Assert.Contains("\"tpi\":1", body);
-			Assert.Contains("\"mpi\":[7]", body);
-			Assert.Contains("\"tct\":2", body);
+			Assert.Contains("\"stp\":1", body);
+			Assert.Contains("\"mpi\":[]", body);
+			Assert.Contains("\"tct\":1", body);
 			// the step shown on the player list: the filled steps in a row from step 1
 			Assert.Equal(0, Call(view, "GetPlayerTrainingStep", Get<Player>(view, "beforePlayer")));
 			Assert.Equal(1, Call(view, "GetPlayerTrainingStep", CommonData.FindPlayer(1)));
