@@ -112,11 +112,14 @@ namespace UnityEngine
             // A component reference holds what GetComponent would add: for an abstract type, its first concrete class.
             Type add = type == typeof(GameObject) || type == typeof(Transform) ? type : Addable(type);
             if (add == null) return null;
-            // A reference of a type that an object above already holds would nest without end (when that type
-            // has references of its own to fill).
+            // A reference of a type that an object above already holds (and that has references of its own to fill)
+            // would nest without end: it is that object's component, as a sub-panel's reference to its owner.
             if (type != typeof(GameObject) && type != typeof(Transform) && HasReferences(add))
                 for (var t = owner.m_transform; t is not null; t = t.m_parent)
-                    if (t.m_go.FindComponent(add)?.GetType() == add) return null;
+                {
+                    var held = t.m_go.FindComponent(add);
+                    if (held?.GetType() == add) return held;
+                }
             Transform found = null;
             foreach (var ch in owner.m_transform.m_children) if (ch.m_go.name == name) { found = ch; break; }
             GameObject child = found is null ? CreateChild(owner.m_transform, name) : found.m_go;
