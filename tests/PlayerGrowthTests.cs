@@ -239,22 +239,26 @@ namespace Tests
 		public void BlockMixer_GetsTheMixInfoAndCountsBlocksPerGradeAndTheSelectionBounds()
 		{
 			User(new PromoteGuide { playerSkill = true, playerSkillBlockMixer = true });
+			Cards(new PlayerOrigin[0]);
 			server.Register("GET", "/api/players/skills/blocks/mixInfo", 200,
 				"{\"sts\":[{\"grd\":\"SILVER\",\"cnt\":{\"O1\":2,\"T1\":1}}]," +
 				"\"mif\":{\"SILVER\":[{\"mtc\":4,\"ugf\":true},{\"mtc\":2,\"ugf\":false},{\"mtc\":3,\"ugf\":true}]},\"mxc\":{\"SILVER\":100}}");
 			var view = Screen<PlayerSkillView>();
 			var mixer = Get<PlayerSkillView_BlockMixer>(view, "viewState_BlockMixer");
 
-			Run(view, "GetPlayerSkillBlockMixInfos");
+			// the hub's skill row, then the players list's block mixer button
+			view.Show();
+			Tap(Get<PlayerSkillView_Players>(view, "viewState_Players"), "Button/BlockMixerBtn");
+			Assert.True(EngineLoop.RunUntil(() => Get<PlayerSkillBlockMixInfos>(mixer, "mixInfos") != null && !view.Loading));
 			Assert.Equal(100, Get<PlayerSkillBlockMixInfos>(mixer, "mixInfos").GetMixCost(PlayerSkillBlockGrade.SILVER));
 
-			Call(mixer, "Init");
 			var blocks = Get<Dictionary<PlayerSkillBlockGrade, List<PlayerSkillBlock>>>(mixer, "dicBlockDatas");
 			Assert.Equal(Enum.GetValues(typeof(PlayerSkillBlockType)).Length, blocks[PlayerSkillBlockGrade.BRONZE].Count);
 			Assert.Equal(2, blocks[PlayerSkillBlockGrade.SILVER].Find(b => b.type == PlayerSkillBlockType.O1).quantity);
 			Assert.Equal(0, blocks[PlayerSkillBlockGrade.SILVER].Find(b => b.type == PlayerSkillBlockType.N1).quantity);
 			Assert.Equal(0, blocks[PlayerSkillBlockGrade.GOLD].Sum(b => b.quantity));
 
+			// the silver tab (its toggles are prefab content: the tab's grade is set as the tab sets it)
 			Set(mixer, "selectedGrade", PlayerSkillBlockGrade.SILVER);
 			Call(mixer, "SetMinMaxSelectCount");
 			Assert.Equal(2, Get<int>(mixer, "minSelection"));
