@@ -52,7 +52,7 @@ namespace Tests
 
 		private static PlayerOrigin Origin(long id, PlayerGrade grade, int person, string alias = null)
 		{
-			return new PlayerOrigin { playerOriginId = id, grade = grade, personCode = person, alias = alias, teamOrigin = TeamOrigin.YOMIURI_GIANTS };
+			return new PlayerOrigin { playerOriginId = id, grade = grade, personCode = person, alias = alias, teamOrigin = TeamOrigin.YOMIURI_GIANTS, defaultAbility = new PlayerAbility() };
 		}
 
 		private static long[] Ids(IEnumerable<Player> players)
@@ -160,16 +160,34 @@ namespace Tests
 		[Fact]
 		public void RarityUp_SendsTheMaterialsAndTheResultShowsTheCardBeforeAndAfter()
 		{
-			Cards(new[] { Origin(10, PlayerGrade.S_RARE, 1), Origin(11, PlayerGrade.SS_RARE, 1), Origin(12, PlayerGrade.RARE, 2) }, (1, 10, 50), (2, 12, 1));
+			// card 1 is at its grade's top level and grades up to origin 11; the shipped table takes two S_RARE cards
+			var target = Origin(10, PlayerGrade.S_RARE, 1);
+			target.cardType = CardType.GRADE_UP;
+			target.gradeupId = 11;
+			Cards(new[] { target, Origin(11, PlayerGrade.SS_RARE, 1), Origin(12, PlayerGrade.S_RARE, 2) },
+				(1, 10, PlayerGradeUtils.GetMaxLevel(PlayerGrade.S_RARE)), (2, 12, 1), (3, 12, 1));
 			server.Register("POST", "/api/players/1?action=gradeup", 200,
 				"{\"rst\":{\"id\":1,\"poi\":11,\"lvl\":1},\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":{\"id\":1,\"poi\":11,\"lvl\":1}}," +
-				"{\"pth\":\"players/2\",\"mtd\":1}]}");
+				"{\"pth\":\"players/2\",\"mtd\":1},{\"pth\":\"players/3\",\"mtd\":1}]}");
+			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
+			User(new PromoteGuide());
+			CommonData.user.gold = 1000000;
 			var view = Screen<PlayerRarityUpView>();
-			Set(view, "selectedPlayer", CommonData.FindPlayer(1));
 
-			Run(view, "PostExcuteGradeUp", new long[] { 2 });
+			// the growth hub's rarity row; the user taps card 1 and Rarity Up, cards 2 and 3 as materials, then OK twice
+			// (the popups' OK buttons are bound by name when the prefab wakes, children the code never looks up)
+			ui.GoToPlayerManagement();
+			Tap(ui.View<PlayerManagementView>(), "List/Scroll/Table/Gradeup");
+			Get<PlayerCardList>(view, "playerList").SelectPlayer(CommonData.FindPlayer(1));
+			Tap(view, "RarityUpBtn");
+			var material = ui.Popup<PlayerRarityUpMaterialPopup>();
+			Get<PlayerCardList>(material, "materialPlayerList").SelectPlayer(CommonData.FindPlayer(2));
+			Get<PlayerCardList>(material, "materialPlayerList").SelectPlayer(CommonData.FindPlayer(3));
+			Call(material, "OnResult", PopupResults.OK);
+			Call(ui.Popup<PlayerRarityUpConfirmPopup>(), "OnResult", PopupResults.OK);
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction.Contains("gradeup")) && !view.Loading));
 
-			Assert.Equal("[2]", server.Requests.Single(r => r.PathAndAction.Contains("gradeup")).Body);
+			Assert.Equal("[2,3]", server.Requests.Single(r => r.PathAndAction.Contains("gradeup")).Body);
 			Assert.Equal(PlayerGrade.SS_RARE, CommonData.FindPlayer(1).PlayerOrigin.grade);
 			Assert.Null(CommonData.FindPlayer(2));
 			var result = ui.Popup<PlayerRarityUpResultPopup>();
