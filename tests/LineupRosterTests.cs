@@ -123,24 +123,15 @@ namespace Tests
 			return new Player { id = id, playerOriginId = origin, level = 1, lineupTypes = new List<LineupType>() };
 		}
 
-		/// <summary>A lineup screen's holder over the saved lineup, as LineupView.Show sets it up.</summary>
-		private static LineupDataHolder NewHolder(Lineup saved, LineupType type = Star)
-		{
-			var holder = new GameObject("Lineup").AddComponent<LineupDataHolder>();
-			holder.Initialize(CommonData.team, type);
-			holder.SetLineup(saved);
-			return holder;
-		}
-
 		/// <summary>
 		/// The footer's lineup button in the Lobby: the saved lineup is read, then the Lineup scene's view shows it.
 		/// Returns the view's lineup panel.
 		/// </summary>
-		private LineupView_Lineup OpenLineup(string saved)
+		private LineupView_Lineup OpenLineup(string saved, LineupType type = Star)
 		{
-			server.Register("POST", "/api/lineup/STAR_CHALLENGE?action=read", 200, "{\"rst\":{\"lineup\":" + saved + "},\"snc\":[]}");
+			server.Register("POST", "/api/lineup/" + type + "?action=read", 200, "{\"rst\":{\"lineup\":" + saved + "},\"snc\":[]}");
 			OpenScene("Lobby");
-			LineupView.ShowLineup(Star);
+			LineupView.ShowLineup(type);
 			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance.CurrentView is LineupView));
 			return Get<LineupView_Lineup>(UIManager.Instance.View<LineupView>(), "lineupState");
 		}
@@ -346,9 +337,9 @@ namespace Tests
 		public void RankingLineup_PenalizesTheMissingGradeUntilASubstituteMeetsTheCondition()
 		{
 			// four players of S_RARE or above wanted, or a 20% debuff
-			var saved = Valvador.LitJson.JsonMapper.ToObject<Lineup>(Lineup4.Replace("\"lut\":1", "\"lut\":4,\"ldp\":0.2,\"cls\":[{\"cte\":1,\"cv1\":3,\"cv2\":4}]"));
-			var holder = NewHolder(saved, LineupType.COMPETITION_RANKING);
-			var builder = holder.CreateBuilder();
+			OpenLineup(Lineup4.Replace("\"lut\":1", "\"lut\":4,\"ldp\":0.2,\"cls\":[{\"cte\":1,\"cv1\":3,\"cv2\":4}]"), LineupType.COMPETITION_RANKING);
+			var holder = UIManager.Instance.View<LineupView>().LineupDataHolder;
+			var builder = holder.Builder;
 
 			// three of the four are: the RARE one carries the penalty
 			Assert.False(builder.IsMatch_CompetitionLineupCondition());
@@ -372,15 +363,15 @@ namespace Tests
 		public void ReleasedLineupPlayer_LeavesItsSlotEmptyWhenTheHolderRefreshes()
 		{
 			server.Register("POST", "/api/players?action=release", 200, "{\"rst\":null,\"snc\":[{\"pth\":\"players/2\",\"mtd\":1}]}");
-			var holder = NewHolder(Valvador.LitJson.JsonMapper.ToObject<Lineup>(Lineup4));
-			var builder = holder.CreateBuilder();
+			OpenLineup(Lineup4);
+			var holder = UIManager.Instance.View<LineupView>().LineupDataHolder;
 
+			// the locker releases player 2 while the lineup screen is open: its sync reaches the lineup panel
 			Finish(HttpApi.PostPlayerRelease(new long[] { 2 }));
-			// what LineupView_Lineup.OnSyncPlayers does
-			holder.RefreshPlayers();
+			EngineLoop.Step();
 
 			Assert.Null(CommonData.FindPlayer(2));
-			Assert.Equal(0L, builder.GetLineupPlayer(LineupPosition.RF).playerId);
+			Assert.Equal(0L, holder.Builder.GetLineupPlayer(LineupPosition.RF).playerId);
 			Assert.Equal(1110 + 1200 + 860, holder.TeamPower);
 			Assert.True(holder.IsDirty);
 		}
