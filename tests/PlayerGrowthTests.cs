@@ -43,6 +43,13 @@ namespace Tests
 			layer.transform.Find(path).gameObject.SendMessage("OnClick");
 		}
 
+		/// <summary>The footer's management button, then that row of the growth hub.</summary>
+		private void TapHubRow(string row)
+		{
+			ui.GoToPlayerManagement();
+			Tap(ui.View<PlayerManagementView>(), "List/Scroll/Table/" + row);
+		}
+
 		/// <summary>Origins (id, grade, person code[, alias]) and one card per origin id given.</summary>
 		private static void Cards(PlayerOrigin[] origins, params (long id, long origin, int level)[] cards)
 		{
@@ -145,7 +152,7 @@ namespace Tests
 			CommonData.FindPlayer(5).limitPassCount = PlayerGrade.S_RARE.GetMaxLimitBreakCount();
 			var view = Screen<PlayerLimitBreakView>();
 
-			view.Show(null);
+			TapHubRow("Limit");
 			Assert.True(EngineLoop.RunUntil(() => Get<LimitPassTicketResult>(view, "tickets") != null));
 
 			Assert.Equal(1, Get<LimitPassTicketResult>(view, "tickets").srTicketCount);
@@ -176,8 +183,7 @@ namespace Tests
 
 			// the growth hub's rarity row; the user taps card 1 and Rarity Up, cards 2 and 3 as materials, then OK twice
 			// (the popups' OK buttons are bound by name when the prefab wakes, children the code never looks up)
-			ui.GoToPlayerManagement();
-			Tap(ui.View<PlayerManagementView>(), "List/Scroll/Table/Gradeup");
+			TapHubRow("Gradeup");
 			Get<PlayerCardList>(view, "playerList").SelectPlayer(CommonData.FindPlayer(1));
 			Tap(view, "RarityUpBtn");
 			var material = ui.Popup<PlayerRarityUpMaterialPopup>();
@@ -208,8 +214,7 @@ namespace Tests
 			var view = Screen<PlayerTransferView>();
 
 			// the growth hub's transfer row: the cards with another origin of the same person and grade
-			ui.GoToPlayerManagement();
-			Tap(ui.View<PlayerManagementView>(), "List/Scroll/Table/Transfer");
+			TapHubRow("Transfer");
 			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView == view));
 			Assert.Equal(new long[] { 1, 2, 3 }, Ids(Get<List<Player>>(view, "validPlayers")));
 
@@ -238,7 +243,7 @@ namespace Tests
 				"\"rgm\":{\"mif\":[{\"mtc\":4,\"ugf\":false}],\"evf\":false}}");
 			var view = Screen<PlayerMixerBridgeView>();
 
-			PlayerMixerBridgeView.Show();
+			TapHubRow("Mixer");
 			Assert.True(EngineLoop.RunUntil(() => Get<PlayerMixInfos>(view, "mixInfos") != null));
 
 			var infos = Get<PlayerMixInfos>(view, "mixInfos");
@@ -265,7 +270,7 @@ namespace Tests
 			var mixer = Get<PlayerSkillView_BlockMixer>(view, "viewState_BlockMixer");
 
 			// the hub's skill row, then the players list's block mixer button
-			view.Show();
+			TapHubRow("Skill");
 			Tap(Get<PlayerSkillView_Players>(view, "viewState_Players"), "Button/BlockMixerBtn");
 			Assert.True(EngineLoop.RunUntil(() => Get<PlayerSkillBlockMixInfos>(mixer, "mixInfos") != null && !view.Loading));
 			Assert.Equal(100, Get<PlayerSkillBlockMixInfos>(mixer, "mixInfos").GetMixCost(PlayerSkillBlockGrade.SILVER));
@@ -292,6 +297,7 @@ namespace Tests
 		[Fact]
 		public void HallOfFame_ShowGetsTheSeasonsRegistrationsAndListsTheTeamsOriginsOfThatSeason()
 		{
+			User(new PromoteGuide());
 			server.Register("GET", "/api/hallOfFame/" + CommonData.currentSeason + "/list", 200, "[2]");
 			// The team shown first (the first by sort order).
 			var team = TeamOrigin.SAITAMA_SEIBU_LIONS;
@@ -306,7 +312,7 @@ namespace Tests
 			}.ToDictionary(o => o.playerOriginId);
 			var view = Screen<HallOfFameView>();
 
-			HallOfFameView.Show();
+			TapHubRow("HallOfFame");
 			Assert.True(EngineLoop.RunUntil(() => view.gameObject.activeSelf));
 			Assert.Equal(new long[] { 2 }, Get<List<long>>(view, "registrationIds"));
 
