@@ -224,6 +224,8 @@ namespace Tests
 		[Fact]
 		public void TeamTactics_GetAndPutTheTacticOfTheLineupTypeWithoutTouchingTheTeam()
 		{
+			// TeamOperationPopup, which makes these calls, can't open on blank content: its sliders' step count is prefab
+			// content, and without it the slider handlers set each other's values without end.
 			server.Register("GET", "/api/team/tactic/STAR_CHALLENGE", 200, "{\"stl\":5,\"run\":4,\"bnt\":1,\"har\":2,\"spc\":3,\"clc\":3,\"pht\":2,\"prn\":2}");
 			var team = CommonData.team;
 
