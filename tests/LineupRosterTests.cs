@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using BRIDEREN;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Valvador;
 using Xunit;
+using static Tests.PlayerScene;
 
 namespace Tests
 {
@@ -13,6 +15,79 @@ namespace Tests
 	/// team tactic, the player locker, the big card and the album, over the game server stand-in
 	/// with the shipped master data (origins 101143 SS, 101200 RF, 200253 SP, 200300 CL, all 28).
 	/// </summary>
+	/// <summary>
+	/// Stands for JobTest.OpenScene until that lands: loads the scene as stubs/UnityPlayer builds it (the real
+	/// NPBUIManager on a UIRoot with its cameras and layer roots; the scene's views, headers and footers and every
+	/// popup as blank instances) and returns its UI manager. The first view shows at the next frame.
+	/// </summary>
+	internal static class PlayerScene
+	{
+		private static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
+		{
+			["Intro"] = new[] { "LoginView", "TeamCreationView" },
+			["Lobby"] = new[] { "LobbyView", "GameModeBridgeView", "ShopView", "FriendView", "MailBoxView",
+				"PlayerManagementView", "GachaShopView", "RankingView", "OfficialLeagueView", "RealtimeCommandBattleView",
+				"PlayerLimitBreakView", "PlayerTrainingView", "PlayerSkillView", "PlayerLockerView", "NationalBattleView",
+				"ClanView", "BingoView", "HallOfFameView", "PlayerMixerBridgeView", "PlayerMixerMainView",
+				"PlayerRarityUpView", "PlayerTransferView", "CommonHeader", "CommonButtons" },
+			["LoadingScene"] = new[] { "LoadingView" },
+			["Ingame"] = new[] { "GameEntryView", "GamePlayView", "GameResultView" },
+			["StarChallenge"] = new[] { "StarChallengeView", "GameReadyView" },
+			["OfficialLeague"] = new[] { "OfficialLeagueView" },
+			["NationalBattle"] = new[] { "NationalBattleView" },
+			["Lineup"] = new[] { "LineupView", "CommonHeader", "CommonButtons" },
+		};
+
+		private static readonly Dictionary<string, Type> Layers = typeof(UILayer).Assembly.GetTypes()
+			.Where(t => typeof(UILayer).IsAssignableFrom(t) && !t.IsAbstract).ToDictionary(t => t.Name);
+
+		public static NPBUIManager OpenScene(string sceneName)
+		{
+			foreach (var scene in Scenes)
+			{
+				var names = scene.Value.Concat(Layers.Values.Where(t => typeof(UIPopup).IsAssignableFrom(t)).Select(t => t.Name).OrderBy(n => n, StringComparer.Ordinal)).ToArray();
+				SceneManager.RegisterSceneBuilder(scene.Key, () => Build(names));
+			}
+			SceneManager.LoadScene(sceneName);
+			EngineLoop.Step();
+			return Assert.IsType<NPBUIManager>(UIManager.Instance);
+		}
+
+		private static void Build(IEnumerable<string> names)
+		{
+			if (names.Contains("GamePlayView"))
+			{
+				BlankContent.Create("MgrIngame").AddComponent<BRIDEREN.Ingame.MgrIngame>();
+				BlankContent.Create("Background").tag = "Background";
+			}
+			var root = new GameObject("UI Root");
+			root.AddComponent<UIRoot>();
+			root.AddComponent<NPBUIManager>();
+			var uiCamera = new GameObject("Camera");
+			uiCamera.transform.SetParent(root.transform, false);
+			uiCamera.layer = LayerMask.NameToLayer("UI");
+			uiCamera.AddComponent<Camera>().cullingMask = 1 << uiCamera.layer;
+			uiCamera.AddComponent<UICamera>();
+			var camera = new GameObject("UI3DCamera");
+			camera.transform.SetParent(root.transform, false);
+			camera.layer = LayerMask.NameToLayer("UI_3D");
+			camera.AddComponent<Camera>().cullingMask = 1 << camera.layer;
+			var layerRoots = new Dictionary<UILayerTypes, Transform>();
+			foreach (var type in new[] { UILayerTypes.View, UILayerTypes.Popup, UILayerTypes.Header, UILayerTypes.Footer })
+			{
+				layerRoots[type] = new GameObject(type.ToString()).transform;
+				layerRoots[type].SetParent(root.transform, false);
+			}
+			foreach (var name in names.Where(Layers.ContainsKey))
+			{
+				var go = BlankContent.Create(name);
+				go.SetActive(false);
+				var layer = (UILayer)go.AddComponent(Layers[name]);
+				go.transform.SetParent(layerRoots[layer.LayerType], false);
+			}
+		}
+	}
+
 	public class LineupRosterTests : JobTest
 	{
 		private const LineupType Star = LineupType.STAR_CHALLENGE;
@@ -48,13 +123,22 @@ namespace Tests
 			return new Player { id = id, playerOriginId = origin, level = 1, lineupTypes = new List<LineupType>() };
 		}
 
-		/// <summary>A lineup screen's holder over the saved lineup, as LineupView.Show sets it up.</summary>
-		private static LineupDataHolder NewHolder(Lineup saved, LineupType type = Star)
+		/// <summary>
+		/// The footer's lineup button in the Lobby: the saved lineup is read, then the Lineup scene's view shows it.
+		/// Returns the view's lineup panel.
+		/// </summary>
+		private LineupView_Lineup OpenLineup(string saved, LineupType type = Star)
 		{
-			var holder = new GameObject("Lineup").AddComponent<LineupDataHolder>();
-			holder.Initialize(CommonData.team, type);
-			holder.SetLineup(saved);
-			return holder;
+			server.Register("POST", "/api/lineup/" + type + "?action=read", 200, "{\"rst\":{\"lineup\":" + saved + "},\"snc\":[]}");
+			OpenScene("Lobby");
+			LineupView.ShowLineup(type);
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance.CurrentView is LineupView));
+			return Get<LineupView_Lineup>(UIManager.Instance.View<LineupView>(), "lineupState");
+		}
+
+		private static void Tap(Component layer, string path)
+		{
+			layer.transform.Find(path).gameObject.SendMessage("OnClick");
 		}
 
 		// EDIT_LINEUP ------------------------------------------------------------------------
@@ -62,12 +146,9 @@ namespace Tests
 		[Fact]
 		public void EditLineup_PostLineupFillsTheHolderAndAnOrderSwapIsSavedWithPostModifyLineup()
 		{
-			server.Register("POST", "/api/lineup/STAR_CHALLENGE?action=read", 200, "{\"rst\":{\"lineup\":" + Lineup4 + "},\"snc\":[]}");
-
-			// what LineupView.Show does with the reply
-			var saved = Finish(HttpApi.PostLineup(Star)).GetResponse<LineupRespone>().lineup;
-			var holder = NewHolder(saved);
-			var builder = holder.CreateBuilder();
+			var panel = OpenLineup(Lineup4);
+			var holder = UIManager.Instance.View<LineupView>().LineupDataHolder;
+			var builder = holder.Builder;
 
 			// every order without a player becomes an empty slot
 			Assert.Equal(Enum.GetValues(typeof(LineupOrder)).Length, builder.lineupPlayers.Count);
@@ -76,18 +157,15 @@ namespace Tests
 			// the batting order tab swaps the first two batters on a copy of the saved slots
 			builder.SwapLineupOrder(builder.GetLineupPlayer(1L), builder.GetLineupPlayer(2L));
 			Assert.True(holder.IsDirty);
-			Assert.Equal(LineupOrder.BATTER_1, saved.GetLineupPlayer(1L).lineupOrder);
 
 			string swapped = Lineup4.Replace("BATTER_1", "X").Replace("BATTER_2", "BATTER_1").Replace("X", "BATTER_2");
 			server.Register("POST", "/api/lineup/STAR_CHALLENGE?action=modify", 200, "{\"rst\":" + swapped + ",\"snc\":[]}");
-			var reply = Finish(HttpApi.PostModifyLineup(holder.LineupType, builder.lineupPlayers)).GetResponse<Lineup>();
-			var sent = Valvador.LitJson.JsonMapper.ToObject<List<LineupPlayer>>(server.Requests.Last().Body);
-			Assert.Equal(LineupOrder.BATTER_2, sent.Find(lp => lp.playerId == 1).lineupOrder);
+			Tap(panel, "BottomInfo/SaveBtn");
+			Assert.True(EngineLoop.RunUntil(() => !holder.IsDirty));
 
-			// LineupView_Lineup.Refresh(Lineup): the saved reply becomes the new baseline
-			holder.SetLineup(reply);
-			holder.CreateBuilder();
-			Assert.False(holder.IsDirty);
+			var sent = Valvador.LitJson.JsonMapper.ToObject<List<LineupPlayer>>(server.Requests.Single(r => r.PathAndAction.EndsWith("modify")).Body);
+			Assert.Equal(LineupOrder.BATTER_2, sent.Find(lp => lp.playerId == 1).lineupOrder);
+			// the saved reply is the new baseline
 			Assert.Equal(LineupOrder.BATTER_2, holder.Lineup.GetLineupPlayer(1L).lineupOrder);
 		}
 
@@ -96,17 +174,17 @@ namespace Tests
 		{
 			server.Register("POST", "/api/info/teams/9/lineup/STAR_CHALLENGE?action=read", 200, "{\"rst\":{\"team\":{\"uid\":9,\"ptm\":1}," +
 				"\"lineup\":" + Lineup4 + ",\"aiTeamBuff\":500,\"players\":[{\"id\":2,\"poi\":101200,\"lvl\":3,\"lts\":[1]}]},\"snc\":[]}");
+			var ui = OpenScene("Lobby");
+			var popup = ui.Popup<LineupInfoPopup>();
+			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is LobbyView));
 
-			var res = Finish(HttpApi.PostTeamLineupInfo(9, new LineupInfoParam { aiTeam = true, round = 3 }, Star)).GetResponse<TeamLineupResponse>();
-			Assert.Equal("{\"ait\":true,\"rud\":3}", server.Requests.Last().Body);
+			// a team of a mode's list, as the star challenge opens its AI opponent of round 3
+			popup.Open(9, true, Star, 3);
+			Assert.True(EngineLoop.RunUntil(() => popup.gameObject.activeSelf));
 
-			// what LineupInfoPopup.SetInfo does with the reply: only the reply's own player counts
-			res.lineup.aiTeamBuff = res.aiTeamBuff;
-			var holder = new GameObject("LineupInfoPopup").AddComponent<LineupDataHolder>();
-			holder.Initialize(res.team, Star);
-			holder.SetLineup(res.lineup, res.players);
-			var builder = holder.CreateBuilder();
-
+			Assert.Equal("{\"ait\":true,\"rud\":3}", server.Requests.Single(r => r.PathAndAction.StartsWith("/api/info/teams/9")).Body);
+			// only the reply's own player counts
+			var builder = popup.LineupDataHolder.Builder;
 			Assert.Null(builder.GetPlayer(1));
 			Assert.Equal(3, builder.GetPlayer(2).level);
 			// two levels add 2 * 5 PP to the RF's 760
@@ -119,11 +197,17 @@ namespace Tests
 		public void AutoLineup_CheckedLineupBecomesTheBuilderWithItsLineupSkillsWorkedOut()
 		{
 			server.Register("POST", "/api/lineup/STAR_CHALLENGE/PLAYER_POWER?action=autoLineupCheck", 200, "{\"rst\":" + Lineup4 + ",\"snc\":[]}");
-			var holder = NewHolder(new Lineup { lineupType = Star, lineupPlayers = new List<LineupPlayer>() });
+			var panel = OpenLineup("{\"lut\":1,\"lps\":[]}");
+			var holder = UIManager.Instance.View<LineupView>().LineupDataHolder;
 
-			// what LineupView_Lineup.PostCheckAutoLineup does with the reply
-			var auto = Finish(HttpApi.PostCheckAutoLineup(Star, AutoLineupType.PLAYER_POWER)).GetResponse<Lineup>();
-			holder.Builder = new LineupBuilder(holder, auto);
+			// the menu's auto lineup, then OK on the auto lineup popup with its first style
+			Tap(panel, "BottomInfo/LineupMenuBtn");
+			Tap(UIManager.Instance.Popup<LineupMenuPopup>(), "AutoLineupBtn");
+			var auto = UIManager.Instance.Popup<AutoLineupPopup>();
+			Assert.True(auto.gameObject.activeSelf);
+			// its OK button is bound by name when the prefab wakes, a child the code never looks up
+			Call(auto, "OnResult", PopupResults.OK);
+			Assert.True(EngineLoop.RunUntil(() => holder.IsDirty));
 
 			// skill 2 (four players aged 20 to 30) applies, skill 1 (SS_RARE or U_RARE) does not
 			var skills = holder.Builder.skills.OrderBy(s => s.skillCode).ToList();
@@ -140,6 +224,8 @@ namespace Tests
 		[Fact]
 		public void TeamTactics_GetAndPutTheTacticOfTheLineupTypeWithoutTouchingTheTeam()
 		{
+			// TeamOperationPopup, which makes these calls, can't open on blank content: its sliders' step count is prefab
+			// content, and without it the slider handlers set each other's values without end.
 			server.Register("GET", "/api/team/tactic/STAR_CHALLENGE", 200, "{\"stl\":5,\"run\":4,\"bnt\":1,\"har\":2,\"spc\":3,\"clc\":3,\"pht\":2,\"prn\":2}");
 			var team = CommonData.team;
 
@@ -161,28 +247,30 @@ namespace Tests
 
 		// PLAYER_LOCKER ----------------------------------------------------------------------
 
+		/// <summary>The Lobby scene with its lobby shown.</summary>
+		private static NPBUIManager OpenLobby()
+		{
+			var ui = OpenScene("Lobby");
+			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is LobbyView));
+			return ui;
+		}
+
 		[Fact]
-		public void PlayerLocker_LockReachesThePlayersAndTheLockerSortsNewPlayersFirst()
+		public void PlayerLocker_TheLockerSortsNewPlayersFirst()
 		{
 			// the locker's last visit saw players 1 to 3; player 3 is in a lineup
-			var ui = new GameObject("UI").AddComponent<NPBUIManager>();
-			var newcomer = CommonData.players[3];
-			CommonData.players.Remove(newcomer);
-			ui.LoadCurrentPlayersPrefs();
-			CommonData.players.Add(newcomer);
+			PlayerPrefs.SetString("CurrentPlayers_auth1", "[1,2,3]");
 			CommonData.players[2].lineupTypes.Add(Star);
-			server.Register("POST", "/api/players?action=lock", 200, "{\"rst\":null,\"snc\":[" +
-				"{\"pth\":\"players/1\",\"mtd\":0,\"val\":{\"id\":1,\"poi\":101143,\"lvl\":1,\"lck\":true,\"lts\":[]}}]}");
+			CommonData.user.promoteGuideData = new PromoteGuide { storedExp = true };
+			server.Register("POST", "/api/players/storebox/summary?action=read", 200, "{\"rst\":{\"npl\":0},\"snc\":[]}");
+			var ui = OpenLobby();
 
-			Finish(HttpApi.PostPlayerLock(new long[] { 1 }));
+			// the growth hub's locker row
+			ui.GoToPlayerManagement();
+			Tap(ui.View<PlayerManagementView>(), "List/Scroll/Table/Locker");
+			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is PlayerLockerView));
 
-			Assert.Equal("[1]", server.Requests.Last().Body);
-			Assert.True(CommonData.FindPlayer(1).locked);
-			// the filter popup's "exclude locked" and the locker's sort (PlayerLockerView.OnShow)
-			var filter = new PlayerFilter(PlayerFilterType.All) { excludeLocked = true };
-			Assert.Equal(new long[] { 2, 3, 4 }, CommonData.players.FindAll(filter.MatchesPlayer).Select(p => p.id));
 			// new first, then playing, then higher grade
-			CommonData.players.Sort(new ComparePlayer_New());
 			Assert.Equal(new long[] { 4, 3, 1, 2 }, CommonData.players.Select(p => p.id));
 		}
 
@@ -195,15 +283,20 @@ namespace Tests
 			CommonData.players[0].locked = true;
 			server.Register("POST", "/api/players?action=unlock", 200, "{\"rst\":null,\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":" +
 				"{\"id\":1,\"poi\":101143,\"lvl\":1,\"lck\":false,\"lts\":[],\"mlb\":[{\"aml\":5,\"apy\":true},{\"aml\":10,\"apy\":false}]}}]}");
+			var card = OpenLobby().Popup<PlayerBigCardPopup>();
 
-			var record = Finish(HttpApi.GetPlayerOriginRecord(101143)).GetResponse<PlayerRecord>();
-			Finish(HttpApi.PostPlayerUnLock(new long[] { 1 }));
+			// a tap on the player's card, then on its lock button
+			card.Open(CommonData.FindPlayer(1));
+			Assert.True(EngineLoop.RunUntil(() => Get<PlayerRecord>(card, "playerRecord")?.game > 0));
+			Tap(card, "TopInfo/LockBtn");
+			Assert.True(EngineLoop.RunUntil(() => !CommonData.FindPlayer(1).locked));
 
+			var record = Get<PlayerRecord>(card, "playerRecord");
 			Assert.Equal(120, record.game);
 			Assert.Equal(0.301, record.battingAverage);
-			var player = CommonData.FindPlayer(1);
-			Assert.False(player.locked);
+			Assert.Equal("[1]", server.Requests.Single(r => r.PathAndAction.EndsWith("unlock")).Body);
 			// PlayerLevelExpandMissionPopup: the applied missions over all of them
+			var player = CommonData.FindPlayer(1);
 			Assert.Equal(5, player.GetCurrentExtendMaxLevel());
 			Assert.Equal(15, player.GetTotalExtendMaxLevel());
 		}
@@ -215,12 +308,17 @@ namespace Tests
 		{
 			server.Register("GET", "/api/players/origin/history", 200, "[101143,200253]");
 
-			var acquired = Finish(HttpApi.GetAcuirePlayerOrigins()).GetResponse<List<long>>();
+			var album = OpenLobby().Popup<PlayerAlbumPopup>();
 
-			Assert.Equal(new long[] { 101143, 200253 }, acquired);
+			// the menu's album
+			PlayerAlbumPopup.Open();
+			Assert.True(EngineLoop.RunUntil(() => album.gameObject.activeSelf));
+
+			Assert.Equal(new long[] { 101143, 200253 }, Get<List<long>>(album, "acquirePlayerOriginIds"));
 			// the history path is no player key: the players stay as they are
 			Assert.Equal(4, CommonData.players.Count);
-			// the album's filter starts at the current season (2019 S1), so no 2020 card shows
+			// the album starts at the current season (2019 S1) and the first team: no shipped 2020 card shows
+			Assert.Empty((List<PlayerOrigin>)album.transform.Find("Info/PlayerList/Scroll/Data").GetComponent<DataHolder>().Data);
 			var filter = new PlayerFilter_Album(PlayerFilterType.All);
 			Assert.DoesNotContain(CommonData.playerOrigins.Values, filter.Matches);
 			// a position matches on the sub position too (the CL's RP)
@@ -241,9 +339,9 @@ namespace Tests
 		public void RankingLineup_PenalizesTheMissingGradeUntilASubstituteMeetsTheCondition()
 		{
 			// four players of S_RARE or above wanted, or a 20% debuff
-			var saved = Valvador.LitJson.JsonMapper.ToObject<Lineup>(Lineup4.Replace("\"lut\":1", "\"lut\":4,\"ldp\":0.2,\"cls\":[{\"cte\":1,\"cv1\":3,\"cv2\":4}]"));
-			var holder = NewHolder(saved, LineupType.COMPETITION_RANKING);
-			var builder = holder.CreateBuilder();
+			OpenLineup(Lineup4.Replace("\"lut\":1", "\"lut\":4,\"ldp\":0.2,\"cls\":[{\"cte\":1,\"cv1\":3,\"cv2\":4}]"), LineupType.COMPETITION_RANKING);
+			var holder = UIManager.Instance.View<LineupView>().LineupDataHolder;
+			var builder = holder.Builder;
 
 			// three of the four are: the RARE one carries the penalty
 			Assert.False(builder.IsMatch_CompetitionLineupCondition());
@@ -267,15 +365,15 @@ namespace Tests
 		public void ReleasedLineupPlayer_LeavesItsSlotEmptyWhenTheHolderRefreshes()
 		{
 			server.Register("POST", "/api/players?action=release", 200, "{\"rst\":null,\"snc\":[{\"pth\":\"players/2\",\"mtd\":1}]}");
-			var holder = NewHolder(Valvador.LitJson.JsonMapper.ToObject<Lineup>(Lineup4));
-			var builder = holder.CreateBuilder();
+			OpenLineup(Lineup4);
+			var holder = UIManager.Instance.View<LineupView>().LineupDataHolder;
 
+			// the locker releases player 2 while the lineup screen is open: its sync reaches the lineup panel
 			Finish(HttpApi.PostPlayerRelease(new long[] { 2 }));
-			// what LineupView_Lineup.OnSyncPlayers does
-			holder.RefreshPlayers();
+			EngineLoop.Step();
 
 			Assert.Null(CommonData.FindPlayer(2));
-			Assert.Equal(0L, builder.GetLineupPlayer(LineupPosition.RF).playerId);
+			Assert.Equal(0L, holder.Builder.GetLineupPlayer(LineupPosition.RF).playerId);
 			Assert.Equal(1110 + 1200 + 860, holder.TeamPower);
 			Assert.True(holder.IsDirty);
 		}

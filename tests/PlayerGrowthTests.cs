@@ -7,41 +7,47 @@ using BRIDEREN;
 using UnityEngine;
 using Valvador;
 using Xunit;
+using static Tests.PlayerScene;
 
 namespace Tests
 {
 	/// <summary>
-	/// Player growth (area A10): each screen's request against the game server stand-in, what the
-	/// screen keeps from the reply, and the rule it computes from CommonData. The screens have no
-	/// prefab here, so a test runs the screen's own entry, coroutine or rule method and reads what
-	/// it set; what the screen then draws fails on its missing widgets, as expected.
+	/// Player growth (area A10): each screen in the Lobby scene as the player builds it, its request
+	/// against the game server stand-in, what the screen keeps from the reply, and the rule it
+	/// computes from CommonData.
 	/// </summary>
 	public class PlayerGrowthTests : JobTest
 	{
+		private NPBUIManager ui;
+
 		public override void Dispose()
 		{
 			base.Dispose();
 			CommonData.playerOrigins = null;
+			CommonData.gameData = null;
 		}
 
-		/// <summary>A UIManager with its view and popup roots, holding the given screens.</summary>
-		private static T[] Screens<T>(params Type[] types) where T : UILayer
+		/// <summary>The screen of that type in the Lobby scene, opened on first use (its lobby shown).</summary>
+		private T Screen<T>() where T : UILayer
 		{
-			var ui = new GameObject("UI").AddComponent<UIManager>();
-			var roots = new[] { new GameObject("View"), new GameObject("Popup") };
-			Array.ForEach(roots, r => r.transform.parent = ui.transform);
-			return types.Select(t =>
+			if (ui == null)
 			{
-				var go = new GameObject(t.Name);
-				go.transform.parent = roots[typeof(UIPopup).IsAssignableFrom(t) ? 1 : 0].transform;
-				go.SetActive(false);
-				return (T)go.AddComponent(t);
-			}).ToArray();
+				ui = OpenScene("Lobby");
+				Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is LobbyView));
+			}
+			return ui.GetComponentsInChildren<T>(true)[0];
 		}
 
-		private static T Screen<T>() where T : UILayer
+		private static void Tap(Component layer, string path)
 		{
-			return Screens<T>(typeof(T))[0];
+			layer.transform.Find(path).gameObject.SendMessage("OnClick");
+		}
+
+		/// <summary>The footer's management button, then that row of the growth hub.</summary>
+		private void TapHubRow(string row)
+		{
+			ui.GoToPlayerManagement();
+			Tap(ui.View<PlayerManagementView>(), "List/Scroll/Table/" + row);
 		}
 
 		/// <summary>Origins (id, grade, person code[, alias]) and one card per origin id given.</summary>
@@ -53,7 +59,7 @@ namespace Tests
 
 		private static PlayerOrigin Origin(long id, PlayerGrade grade, int person, string alias = null)
 		{
-			return new PlayerOrigin { playerOriginId = id, grade = grade, personCode = person, alias = alias };
+			return new PlayerOrigin { playerOriginId = id, grade = grade, personCode = person, alias = alias, teamOrigin = TeamOrigin.YOMIURI_GIANTS, defaultAbility = new PlayerAbility() };
 		}
 
 		private static long[] Ids(IEnumerable<Player> players)
@@ -71,19 +77,23 @@ namespace Tests
 		[Fact]
 		public void GrowthHub_KeepsTheSkillBadgeAndClaimingTheGuideRewardClearsTheGuide()
 		{
-			server.Register("GET", "/api/notification", 200, "{\"uid\":1,\"psk\":true,\"nmi\":false}");
+			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
+			var guide = new PromoteGuide { storedExp = true, playerSkill = true, playerTraining = true, limitPass = true, rewardIem = new Item { id = 10001, amount = 500 } };
+			User(guide);
+			server.Register("GET", "/api/notification", 200, "{\"uid\":1,\"psk\":false,\"nmi\":false}");
 			server.Register("POST", "/api/promoteGuide?action=reward", 200, "{\"rst\":{\"id\":3,\"amt\":500},\"snc\":[]}");
 			var hub = Screen<PlayerManagementView>();
 
-			Run(hub, "GetUserNotification");
-			Assert.True(Get<UserNotification>(hub, "userNotification").playerSkill);
+			// The footer's management button: no new skill, so the skill row drops its badge.
+			ui.GoToPlayerManagement();
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/api/notification") && !hub.Loading));
+			Assert.False(hub.transform.Find("List/Scroll/Table/Skill/NewIcon").gameObject.activeSelf);
 
-			// all four missions done and the reward not taken: the popup shows "Complete"
-			var guide = new PromoteGuide { storedExp = true, playerSkill = true, playerTraining = true, limitPass = true };
-			Assert.True(guide.State_Complete);
-			var popup = Screen<PlayerGrowthGuidePopup>();
-			Set(popup, "promoteGuide", guide);
-			Run(popup, "PostPromoteGuideReward");
+			// The lobby's guide button with all four missions done: the user claims the reward.
+			var popup = ui.Popup<PlayerGrowthGuidePopup>();
+			popup.Open(guide);
+			Tap(popup, "Info/Misstion/Complete");
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction.Contains("promoteGuide")) && !popup.Loading));
 			Assert.True(guide.State_Clear);
 			Assert.False(guide.State_Complete);
 		}
@@ -93,20 +103,34 @@ namespace Tests
 		[Fact]
 		public void Training_SendsStepMaterialsAndTicketsAndTheSyncedCardCountsTheStepAsTrained()
 		{
+			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
+			User(new PromoteGuide { playerTraining = true });
+			CommonData.user.gold = 1000000;
 			Cards(new[] { Origin(10, PlayerGrade.RARE, 1) }, (1, 10, 5));
-			CommonData.players[0].trainings = new List<Training> { new Training { step = 1 }, new Training { step = 2 } };
+			CommonData.players[0].trainings = new List<Training> { new Training { step = 1, cost = 100 }, new Training { step = 2, cost = 200 } };
+			server.Register("GET", "/api/player/trainingTickets", 200, "{\"rtk\":{\"id\":1,\"amt\":5},\"srt\":{\"id\":2,\"amt\":0},\"sst\":{\"id\":3,\"amt\":0},\"ret\":{\"id\":4,\"amt\":1}}");
 			server.Register("POST", "/api/players?action=training", 200,
 				"{\"rst\":{\"abt\":\"CONTACT\",\"abv\":2},\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":" +
 				"{\"id\":1,\"poi\":10,\"lvl\":5,\"lts\":[],\"trs\":[{\"stp\":1,\"abt\":\"CONTACT\",\"abv\":2},{\"stp\":2}]}}]}");
 			var view = Screen<PlayerTrainingView>();
-			Set(view, "selectedTrainingPlayer", CommonData.FindPlayer(1));
 
-			Run(view, "PostPlayerTraining", new TrainingParam { targetPlayerId = 1, step = 1, materialPlayerIds = new List<long> { 7 }, ticketCount = 2 });
+			// the card's training button opens the view on the card; the user picks step 1, its materials and trains,
+			// its one slot filled with a ticket
+			view.Show(CommonData.FindPlayer(1));
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction.Contains("trainingTickets")) && !view.Loading));
+			Tap(view, "Detail/Steps/1");
+			Tap(view, "Detail/Buttons/MaterailBtn");
+			Tap(view, "Material/Buttons/UseTicketBtn");
+			Tap(view, "Material/Buttons/TrainingBtn");
+			// the confirm popup's OK button is bound by name when the prefab wakes, a child the code never looks up
+			Call(ui.Popup<PlayerTrainingConfirmPopup>(), "OnResult", PopupResults.OK);
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/api/players?action=training") && !view.Loading));
 
-			var body = server.Requests.Last().Body;
+			var body = server.Requests.Single(r => r.PathAndAction == "/api/players?action=training").Body;
 			Assert.Contains("\"tpi\":1", body);
-			Assert.Contains("\"mpi\":[7]", body);
-			Assert.Contains("\"tct\":2", body);
+			Assert.Contains("\"stp\":1", body);
+			Assert.Contains("\"mpi\":[]", body);
+			Assert.Contains("\"tct\":1", body);
 			// the step shown on the player list: the filled steps in a row from step 1
 			Assert.Equal(0, Call(view, "GetPlayerTrainingStep", Get<Player>(view, "beforePlayer")));
 			Assert.Equal(1, Call(view, "GetPlayerTrainingStep", CommonData.FindPlayer(1)));
@@ -128,7 +152,7 @@ namespace Tests
 			CommonData.FindPlayer(5).limitPassCount = PlayerGrade.S_RARE.GetMaxLimitBreakCount();
 			var view = Screen<PlayerLimitBreakView>();
 
-			view.Show(null);
+			TapHubRow("Limit");
 			Assert.True(EngineLoop.RunUntil(() => Get<LimitPassTicketResult>(view, "tickets") != null));
 
 			Assert.Equal(1, Get<LimitPassTicketResult>(view, "tickets").srTicketCount);
@@ -143,20 +167,38 @@ namespace Tests
 		[Fact]
 		public void RarityUp_SendsTheMaterialsAndTheResultShowsTheCardBeforeAndAfter()
 		{
-			Cards(new[] { Origin(10, PlayerGrade.S_RARE, 1), Origin(11, PlayerGrade.SS_RARE, 1), Origin(12, PlayerGrade.RARE, 2) }, (1, 10, 50), (2, 12, 1));
+			// card 1 is at its grade's top level and grades up to origin 11; the shipped table takes two S_RARE cards
+			var target = Origin(10, PlayerGrade.S_RARE, 1);
+			target.cardType = CardType.GRADE_UP;
+			target.gradeupId = 11;
+			Cards(new[] { target, Origin(11, PlayerGrade.SS_RARE, 1), Origin(12, PlayerGrade.S_RARE, 2) },
+				(1, 10, PlayerGradeUtils.GetMaxLevel(PlayerGrade.S_RARE)), (2, 12, 1), (3, 12, 1));
 			server.Register("POST", "/api/players/1?action=gradeup", 200,
 				"{\"rst\":{\"id\":1,\"poi\":11,\"lvl\":1},\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":{\"id\":1,\"poi\":11,\"lvl\":1}}," +
-				"{\"pth\":\"players/2\",\"mtd\":1}]}");
-			var screens = Screens<UILayer>(typeof(PlayerRarityUpView), typeof(PlayerRarityUpResultPopup));
-			Set(screens[0], "selectedPlayer", CommonData.FindPlayer(1));
+				"{\"pth\":\"players/2\",\"mtd\":1},{\"pth\":\"players/3\",\"mtd\":1}]}");
+			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
+			User(new PromoteGuide());
+			CommonData.user.gold = 1000000;
+			var view = Screen<PlayerRarityUpView>();
 
-			Run(screens[0], "PostExcuteGradeUp", new long[] { 2 });
+			// the growth hub's rarity row; the user taps card 1 and Rarity Up, cards 2 and 3 as materials, then OK twice
+			// (the popups' OK buttons are bound by name when the prefab wakes, children the code never looks up)
+			TapHubRow("Gradeup");
+			Get<PlayerCardList>(view, "playerList").SelectPlayer(CommonData.FindPlayer(1));
+			Tap(view, "RarityUpBtn");
+			var material = ui.Popup<PlayerRarityUpMaterialPopup>();
+			Get<PlayerCardList>(material, "materialPlayerList").SelectPlayer(CommonData.FindPlayer(2));
+			Get<PlayerCardList>(material, "materialPlayerList").SelectPlayer(CommonData.FindPlayer(3));
+			Call(material, "OnResult", PopupResults.OK);
+			Call(ui.Popup<PlayerRarityUpConfirmPopup>(), "OnResult", PopupResults.OK);
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction.Contains("gradeup")) && !view.Loading));
 
-			Assert.Equal("[2]", server.Requests.Last().Body);
+			Assert.Equal("[2,3]", server.Requests.Single(r => r.PathAndAction.Contains("gradeup")).Body);
 			Assert.Equal(PlayerGrade.SS_RARE, CommonData.FindPlayer(1).PlayerOrigin.grade);
 			Assert.Null(CommonData.FindPlayer(2));
-			Assert.Equal(10, Get<PlayerOrigin>(screens[1], "beforeOrigin").playerOriginId);
-			Assert.Equal(11, Get<PlayerOrigin>(screens[1], "resultOrigin").playerOriginId);
+			var result = ui.Popup<PlayerRarityUpResultPopup>();
+			Assert.Equal(10, Get<PlayerOrigin>(result, "beforeOrigin").playerOriginId);
+			Assert.Equal(11, Get<PlayerOrigin>(result, "resultOrigin").playerOriginId);
 		}
 
 		// ---- TRANSFER ----
@@ -168,17 +210,24 @@ namespace Tests
 				(1, 1, 3), (2, 2, 2), (3, 1, 1), (4, 3, 9), (5, 4, 8));
 			server.Register("POST", "/api/players/1?action=transferCheck", 200,
 				"{\"rst\":{\"blp\":1,\"alp\":3,\"gdc\":1000,\"trw\":{\"id\":4,\"amt\":2},\"srm\":{\"70\":{\"id\":5,\"amt\":6}}},\"snc\":[]}");
+			User(new PromoteGuide());
 			var view = Screen<PlayerTransferView>();
 
-			var valid = (List<Player>)Call(view, "InitValidTransferPlayers");
-			Assert.Equal(new long[] { 1, 2, 3 }, Ids(valid));
-			Set(view, "validPlayers", valid);
-			// materials for card 1: the same person and grade under another origin
+			// the growth hub's transfer row: the cards with another origin of the same person and grade
+			TapHubRow("Transfer");
+			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView == view));
+			Assert.Equal(new long[] { 1, 2, 3 }, Ids(Get<List<Player>>(view, "validPlayers")));
+
+			// materials for card 1: the same person and grade under another origin (the cards' list items
+			// are prefab content, so the user's picks are set as the lists hand them on)
 			Set(view, "targetPlayer", CommonData.FindPlayer(1));
 			Assert.Equal(new long[] { 2 }, Ids((List<Player>)Call(view, "GetOnSyncMaterialPlayers")));
+			Run(view, "GetTransferInfoData", CommonData.FindPlayer(2));
+			var confirm = ui.Popup<PlayerTransferConfirmPopup>();
+			Assert.True(confirm.gameObject.activeSelf);
 
-			var info = Finish(HttpApi.PostPlayerTransferInfo(1, 2)).GetResponse<PlayerTransferInfo>();
-			Assert.Equal("2", server.Requests.Last().Body);
+			Assert.Equal("2", server.Requests.Single(r => r.PathAndAction.Contains("transferCheck")).Body);
+			var info = Get<PlayerTransferInfo>(confirm, "transferInfo");
 			Assert.Equal(3, info.afterLimitPass);
 			Assert.Equal(6, info.skillRewardMap[70].amount);
 		}
@@ -194,7 +243,7 @@ namespace Tests
 				"\"rgm\":{\"mif\":[{\"mtc\":4,\"ugf\":false}],\"evf\":false}}");
 			var view = Screen<PlayerMixerBridgeView>();
 
-			PlayerMixerBridgeView.Show();
+			TapHubRow("Mixer");
 			Assert.True(EngineLoop.RunUntil(() => Get<PlayerMixInfos>(view, "mixInfos") != null));
 
 			var infos = Get<PlayerMixInfos>(view, "mixInfos");
@@ -213,23 +262,26 @@ namespace Tests
 		public void BlockMixer_GetsTheMixInfoAndCountsBlocksPerGradeAndTheSelectionBounds()
 		{
 			User(new PromoteGuide { playerSkill = true, playerSkillBlockMixer = true });
+			Cards(new PlayerOrigin[0]);
 			server.Register("GET", "/api/players/skills/blocks/mixInfo", 200,
 				"{\"sts\":[{\"grd\":\"SILVER\",\"cnt\":{\"O1\":2,\"T1\":1}}]," +
 				"\"mif\":{\"SILVER\":[{\"mtc\":4,\"ugf\":true},{\"mtc\":2,\"ugf\":false},{\"mtc\":3,\"ugf\":true}]},\"mxc\":{\"SILVER\":100}}");
-			var screens = Screens<UILayer>(typeof(PlayerSkillView), typeof(PlayerSkillView_BlockMixer));
-			var mixer = screens[1];
-			Set(screens[0], "viewState_BlockMixer", mixer);
+			var view = Screen<PlayerSkillView>();
+			var mixer = Get<PlayerSkillView_BlockMixer>(view, "viewState_BlockMixer");
 
-			Run(screens[0], "GetPlayerSkillBlockMixInfos");
+			// the hub's skill row, then the players list's block mixer button
+			TapHubRow("Skill");
+			Tap(Get<PlayerSkillView_Players>(view, "viewState_Players"), "Button/BlockMixerBtn");
+			Assert.True(EngineLoop.RunUntil(() => Get<PlayerSkillBlockMixInfos>(mixer, "mixInfos") != null && !view.Loading));
 			Assert.Equal(100, Get<PlayerSkillBlockMixInfos>(mixer, "mixInfos").GetMixCost(PlayerSkillBlockGrade.SILVER));
 
-			Call(mixer, "Init");
 			var blocks = Get<Dictionary<PlayerSkillBlockGrade, List<PlayerSkillBlock>>>(mixer, "dicBlockDatas");
 			Assert.Equal(Enum.GetValues(typeof(PlayerSkillBlockType)).Length, blocks[PlayerSkillBlockGrade.BRONZE].Count);
 			Assert.Equal(2, blocks[PlayerSkillBlockGrade.SILVER].Find(b => b.type == PlayerSkillBlockType.O1).quantity);
 			Assert.Equal(0, blocks[PlayerSkillBlockGrade.SILVER].Find(b => b.type == PlayerSkillBlockType.N1).quantity);
 			Assert.Equal(0, blocks[PlayerSkillBlockGrade.GOLD].Sum(b => b.quantity));
 
+			// the silver tab (its toggles are prefab content: the tab's grade is set as the tab sets it)
 			Set(mixer, "selectedGrade", PlayerSkillBlockGrade.SILVER);
 			Call(mixer, "SetMinMaxSelectCount");
 			Assert.Equal(2, Get<int>(mixer, "minSelection"));
@@ -245,8 +297,10 @@ namespace Tests
 		[Fact]
 		public void HallOfFame_ShowGetsTheSeasonsRegistrationsAndListsTheTeamsOriginsOfThatSeason()
 		{
+			User(new PromoteGuide());
 			server.Register("GET", "/api/hallOfFame/" + CommonData.currentSeason + "/list", 200, "[2]");
-			var team = TeamOrigin.YOMIURI_GIANTS;
+			// The team shown first (the first by sort order).
+			var team = TeamOrigin.SAITAMA_SEIBU_LIONS;
 			CommonData.playerOrigins = new[]
 			{
 				new PlayerOrigin { playerOriginId = 1, grade = PlayerGrade.RARE, teamOrigin = team, season = CommonData.currentSeason },
@@ -257,19 +311,13 @@ namespace Tests
 				new PlayerOrigin { playerOriginId = 6, grade = PlayerGrade.RARE, teamOrigin = TeamOrigin.CHUNICHI_DRAGONS, season = CommonData.currentSeason },
 			}.ToDictionary(o => o.playerOriginId);
 			var view = Screen<HallOfFameView>();
-			// the list's data holder, which the screen's prefab holds
-			var list = new GameObject("Data").AddComponent<DataHolder>();
-			list.transform.parent = new GameObject("Scroll").transform;
-			list.transform.parent.parent = new GameObject("PlayerList").transform;
-			list.transform.parent.parent.parent = view.transform;
 
-			HallOfFameView.Show();
-			Assert.True(EngineLoop.RunUntil(() => Get<List<long>>(view, "registrationIds").Count > 0));
+			TapHubRow("HallOfFame");
+			Assert.True(EngineLoop.RunUntil(() => view.gameObject.activeSelf));
 			Assert.Equal(new long[] { 2 }, Get<List<long>>(view, "registrationIds"));
 
-			Set(view, "selectedTeamOrigin", team);
-			Call(view, "SetPlayerOriginList");
 			// higher grade first, then by origin id; no anonymous, other season or other team
+			var list = view.transform.Find("PlayerList/Scroll/Data").GetComponent<DataHolder>();
 			Assert.Equal(new long[] { 2, 1, 3 }, ((List<PlayerOrigin>)list.Data).Select(o => o.playerOriginId));
 
 			Set(view, "filter_Album", new PlayerFilter_Album(PlayerFilterType.All) { grades = new List<PlayerGrade> { PlayerGrade.RARE } });
