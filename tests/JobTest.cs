@@ -51,9 +51,6 @@ namespace Tests
 		protected static NPBUIManager OpenLobby()
 		{
 			SignIn();
-			// The community notice was shown earlier in the session (nothing in the code clears the
-			// focus flag that waits for its page to close).
-			SdkManager.Instance.firstShowedPlugNotice = true;
 			var ui = OpenScene("Lobby");
 			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is LobbyView));
 			var synced = false;

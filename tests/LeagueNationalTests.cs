@@ -6,7 +6,6 @@ using BRIDEREN;
 using UnityEngine;
 using Valvador;
 using Xunit;
-using static Tests.PlayerScene;
 
 namespace Tests
 {

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Valvador;
 using Xunit;
-using static Tests.PlayerScene;
 
 namespace Tests
 {
@@ -15,79 +14,6 @@ namespace Tests
 	/// team tactic, the player locker, the big card and the album, over the game server stand-in
 	/// with the shipped master data (origins 101143 SS, 101200 RF, 200253 SP, 200300 CL, all 28).
 	/// </summary>
-	/// <summary>
-	/// Stands for JobTest.OpenScene until that lands: loads the scene as stubs/UnityPlayer builds it (the real
-	/// NPBUIManager on a UIRoot with its cameras and layer roots; the scene's views, headers and footers and every
-	/// popup as blank instances) and returns its UI manager. The first view shows at the next frame.
-	/// </summary>
-	internal static class PlayerScene
-	{
-		private static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
-		{
-			["Intro"] = new[] { "LoginView", "TeamCreationView" },
-			["Lobby"] = new[] { "LobbyView", "GameModeBridgeView", "ShopView", "FriendView", "MailBoxView",
-				"PlayerManagementView", "GachaShopView", "RankingView", "OfficialLeagueView", "RealtimeCommandBattleView",
-				"PlayerLimitBreakView", "PlayerTrainingView", "PlayerSkillView", "PlayerLockerView", "NationalBattleView",
-				"ClanView", "BingoView", "HallOfFameView", "PlayerMixerBridgeView", "PlayerMixerMainView",
-				"PlayerRarityUpView", "PlayerTransferView", "CommonHeader", "CommonButtons" },
-			["LoadingScene"] = new[] { "LoadingView" },
-			["Ingame"] = new[] { "GameEntryView", "GamePlayView", "GameResultView" },
-			["StarChallenge"] = new[] { "StarChallengeView", "GameReadyView" },
-			["OfficialLeague"] = new[] { "OfficialLeagueView" },
-			["NationalBattle"] = new[] { "NationalBattleView" },
-			["Lineup"] = new[] { "LineupView", "CommonHeader", "CommonButtons" },
-		};
-
-		private static readonly Dictionary<string, Type> Layers = typeof(UILayer).Assembly.GetTypes()
-			.Where(t => typeof(UILayer).IsAssignableFrom(t) && !t.IsAbstract).ToDictionary(t => t.Name);
-
-		public static NPBUIManager OpenScene(string sceneName)
-		{
-			foreach (var scene in Scenes)
-			{
-				var names = scene.Value.Concat(Layers.Values.Where(t => typeof(UIPopup).IsAssignableFrom(t)).Select(t => t.Name).OrderBy(n => n, StringComparer.Ordinal)).ToArray();
-				SceneManager.RegisterSceneBuilder(scene.Key, () => Build(names));
-			}
-			SceneManager.LoadScene(sceneName);
-			EngineLoop.Step();
-			return Assert.IsType<NPBUIManager>(UIManager.Instance);
-		}
-
-		private static void Build(IEnumerable<string> names)
-		{
-			if (names.Contains("GamePlayView"))
-			{
-				BlankContent.Create("MgrIngame").AddComponent<BRIDEREN.Ingame.MgrIngame>();
-				BlankContent.Create("Background").tag = "Background";
-			}
-			var root = new GameObject("UI Root");
-			root.AddComponent<UIRoot>();
-			root.AddComponent<NPBUIManager>();
-			var uiCamera = new GameObject("Camera");
-			uiCamera.transform.SetParent(root.transform, false);
-			uiCamera.layer = LayerMask.NameToLayer("UI");
-			uiCamera.AddComponent<Camera>().cullingMask = 1 << uiCamera.layer;
-			uiCamera.AddComponent<UICamera>();
-			var camera = new GameObject("UI3DCamera");
-			camera.transform.SetParent(root.transform, false);
-			camera.layer = LayerMask.NameToLayer("UI_3D");
-			camera.AddComponent<Camera>().cullingMask = 1 << camera.layer;
-			var layerRoots = new Dictionary<UILayerTypes, Transform>();
-			foreach (var type in new[] { UILayerTypes.View, UILayerTypes.Popup, UILayerTypes.Header, UILayerTypes.Footer })
-			{
-				layerRoots[type] = new GameObject(type.ToString()).transform;
-				layerRoots[type].SetParent(root.transform, false);
-			}
-			foreach (var name in names.Where(Layers.ContainsKey))
-			{
-				var go = BlankContent.Create(name);
-				go.SetActive(false);
-				var layer = (UILayer)go.AddComponent(Layers[name]);
-				go.transform.SetParent(layerRoots[layer.LayerType], false);
-			}
-		}
-	}
-
 	public class LineupRosterTests : JobTest
 	{
 		private const LineupType Star = LineupType.STAR_CHALLENGE;

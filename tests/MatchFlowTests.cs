@@ -9,7 +9,6 @@ using UnityEngine;
 using Valvador;
 using Valvador.LitJson;
 using Xunit;
-using static Tests.PlayerScene;
 
 namespace Tests
 {

@@ -7,7 +7,6 @@ using BRIDEREN;
 using UnityEngine;
 using Valvador;
 using Xunit;
-using static Tests.PlayerScene;
 
 namespace Tests
 {
