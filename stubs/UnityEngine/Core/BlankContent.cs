@@ -14,7 +14,7 @@
 //   holding that component, or the component of that type that an object above holds (a page's screen) unless a
 //   lookup added that one; an abstract type is held as its first concrete class by name; a
 //   reference to a script of src/ that another script of the same prefab instance also holds under that field
-//   name is the same object (a prefab's sub-panels point at their sibling sub-panels), so the children of one
+//   name, beside the owner or an object above it, is the same object (sub-panels point at their sibling sub-panels), so the children of one
 //   component are placed before their own references are filled; its other serialized
 //   fields that hold nothing get what deserializing a prefab gives them: "" for a string, an empty array or list
 //   (a list of art that isn't shipped, such as the team logos' meshes, holds blank placeholders: missing art is
@@ -207,10 +207,11 @@ namespace UnityEngine
                     if (t.m_go.FindComponent(type) is Component held && held.GetType() == add && !held.m_blankAdded) return t.m_go;
             if (type != typeof(GameObject) && type != typeof(Transform) && IsProjectType(type))
             {
-                var root = owner.m_transform;
-                while (root.m_parent is not null && root.m_parent.m_go.m_blank) root = root.m_parent;
-                var same = Named(root, name, add);
-                if (same is not null) return same;
+                // A sibling sub-panel stands beside the owner or beside an object above it within the prefab
+                // instance, not inside another sub-panel (two card lists each hold a dataPanel of their own).
+                for (var up = owner.m_transform.m_parent; up is not null && up.m_go.m_blank; up = up.m_parent)
+                    foreach (var ch in up.m_children)
+                        if (Named(ch.m_go, name, add)) return ch.m_go;
             }
             Transform found = null;
             foreach (var ch in owner.m_transform.m_children) if (ch.m_go.name == name) { found = ch; break; }
@@ -220,16 +221,11 @@ namespace UnityEngine
             return child;
         }
 
-        static GameObject Named(Transform t, string name, Type type)
+        static bool Named(GameObject go, string name, Type type)
         {
-            if (t.m_go.name == name)
-            {
-                if (t.m_go.FindComponent(type)?.GetType() == type) return t.m_go;
-                lock (s_placed) if (s_placed.TryGetValue(t.m_go, out var placed) && placed == type) return t.m_go;
-            }
-            foreach (var ch in t.m_children)
-                if (Named(ch, name, type) is GameObject go) return go;
-            return null;
+            if (go.name != name) return false;
+            if (go.FindComponent(type)?.GetType() == type) return true;
+            lock (s_placed) return s_placed.TryGetValue(go, out var placed) && placed == type;
         }
 
         // Classes of src/, as against the plug-in stand-ins compiled beside them (files under stubs/).
