@@ -83,12 +83,12 @@ namespace Tests
 			return go;
 		}
 
-		/// <summary>What a popup's button named after the result does: NGUIPopup binds the prefab's OK, Cancel, Yes
-		/// and No buttons, which blank content lacks, to OnResult.</summary>
+		/// <summary>The player's tap on a popup's button named after the result (OK, Cancel...), which NGUIPopup
+		/// binds; blank content makes it where the code never did, as the player's tap does.</summary>
 		protected static void Press(UIPopup popup, PopupResults result)
 		{
 			Assert.True(EngineLoop.RunUntil(() => popup.gameObject.activeInHierarchy, 600));
-			Call(popup, "OnResult", result);
+			Program.Tap(Program.Reveal(null, Program.PathOf(popup.transform) + "/" + result));
 		}
 
 		/// <summary>The DEV login against the server's own data (user and team synced) and the shipped master data.</summary>

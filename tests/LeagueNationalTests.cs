@@ -110,9 +110,8 @@ namespace Tests
 			Assert.True(EngineLoop.RunUntil(() => join.gameObject.activeSelf));
 			Assert.DoesNotContain(server.Requests, r => r.PathAndAction.Contains("action=join"));
 
-			// Its OK button, bound by name when the prefab wakes (a child the code never looks up, so the
-			// blank popup holds none), answers OnResult(OK).
-			Call(join, "OnResult", PopupResults.OK);
+			// Its OK button, which NGUIPopup binds by name (a child the code never looks up), tapped.
+			Press(join, PopupResults.OK);
 			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction.Contains("action=join"))));
 		}
 

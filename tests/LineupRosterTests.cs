@@ -131,8 +131,8 @@ namespace Tests
 			Tap(UIManager.Instance.Popup<LineupMenuPopup>(), "AutoLineupBtn");
 			var auto = UIManager.Instance.Popup<AutoLineupPopup>();
 			Assert.True(auto.gameObject.activeSelf);
-			// its OK button is bound by name when the prefab wakes, a child the code never looks up
-			Call(auto, "OnResult", PopupResults.OK);
+			// its OK button, which NGUIPopup binds by name (a child the code never looks up), tapped
+			Press(auto, PopupResults.OK);
 			Assert.True(EngineLoop.RunUntil(() => holder.IsDirty));
 
 			// skill 2 (four players aged 20 to 30) applies, skill 1 (SS_RARE or U_RARE) does not

@@ -122,7 +122,7 @@ namespace Tests
 			Tap(view, "Material/Buttons/UseTicketBtn");
 			Tap(view, "Material/Buttons/TrainingBtn");
 			// the confirm popup's OK button is bound by name when the prefab wakes, a child the code never looks up
-			Call(ui.Popup<PlayerTrainingConfirmPopup>(), "OnResult", PopupResults.OK);
+			Press(ui.Popup<PlayerTrainingConfirmPopup>(), PopupResults.OK);
 			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/api/players?action=training") && !view.Loading));
 
 			var body = server.Requests.Single(r => r.PathAndAction == "/api/players?action=training").Body;
@@ -188,8 +188,8 @@ namespace Tests
 			var material = ui.Popup<PlayerRarityUpMaterialPopup>();
 			Get<PlayerCardList>(material, "materialPlayerList").SelectPlayer(CommonData.FindPlayer(2));
 			Get<PlayerCardList>(material, "materialPlayerList").SelectPlayer(CommonData.FindPlayer(3));
-			Call(material, "OnResult", PopupResults.OK);
-			Call(ui.Popup<PlayerRarityUpConfirmPopup>(), "OnResult", PopupResults.OK);
+			Press(material, PopupResults.OK);
+			Press(ui.Popup<PlayerRarityUpConfirmPopup>(), PopupResults.OK);
 			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction.Contains("gradeup")) && !view.Loading));
 
 			Assert.Equal("[2,3]", server.Requests.Single(r => r.PathAndAction.Contains("gradeup")).Body);

@@ -207,7 +207,7 @@ static class Program
 	// holds though the code never looked it up or gave it its UIButton: under the active blank object deepest on the
 	// path, the rest of the path is looked up as the code would (blank content creates it), it gets its UIButton, and
 	// the popup binds it as it binds its buttons (once; the code may have made it after the popup bound its own).
-	static GameObject Reveal(GameObject go, string path)
+	internal static GameObject Reveal(GameObject go, string path)
 	{
 		string[] names = path.Trim('/').Split('/');
 		if (!Enum.TryParse(names[names.Length - 1], true, out PopupResults result) || result.IsNone()) return go;
@@ -256,7 +256,7 @@ static class Program
 			if (child.gameObject.activeSelf) Print(child, path + "/" + child.name);
 	}
 
-	static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+	internal static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
 	static void BuildUIScene(string[] names)
 	{
