@@ -174,7 +174,7 @@ namespace Tests
 		// PLAYER_LOCKER ----------------------------------------------------------------------
 
 		/// <summary>The Lobby scene with its lobby shown.</summary>
-		private static NPBUIManager OpenLobby()
+		private static NPBUIManager OpenLobbyScene()
 		{
 			var ui = OpenScene("Lobby");
 			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is LobbyView));
@@ -189,7 +189,7 @@ namespace Tests
 			CommonData.players[2].lineupTypes.Add(Star);
 			CommonData.user.promoteGuideData = new PromoteGuide { storedExp = true };
 			server.Register("POST", "/api/players/storebox/summary?action=read", 200, "{\"rst\":{\"npl\":0},\"snc\":[]}");
-			var ui = OpenLobby();
+			var ui = OpenLobbyScene();
 
 			// the growth hub's locker row
 			ui.GoToPlayerManagement();
@@ -209,7 +209,7 @@ namespace Tests
 			CommonData.players[0].locked = true;
 			server.Register("POST", "/api/players?action=unlock", 200, "{\"rst\":null,\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":" +
 				"{\"id\":1,\"poi\":101143,\"lvl\":1,\"lck\":false,\"lts\":[],\"mlb\":[{\"aml\":5,\"apy\":true},{\"aml\":10,\"apy\":false}]}}]}");
-			var card = OpenLobby().Popup<PlayerBigCardPopup>();
+			var card = OpenLobbyScene().Popup<PlayerBigCardPopup>();
 
 			// a tap on the player's card, then on its lock button
 			card.Open(CommonData.FindPlayer(1));
@@ -234,7 +234,7 @@ namespace Tests
 		{
 			server.Register("GET", "/api/players/origin/history", 200, "[101143,200253]");
 
-			var album = OpenLobby().Popup<PlayerAlbumPopup>();
+			var album = OpenLobbyScene().Popup<PlayerAlbumPopup>();
 
 			// the menu's album
 			PlayerAlbumPopup.Open();

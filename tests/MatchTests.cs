@@ -11,8 +11,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// The match: IngameState replaying a game that the server decided, and the ball physics with
-	/// the shipped tables under Resources/TextAsset/Simulation.
+	/// The match's ball physics with the shipped tables under Resources/TextAsset/Simulation.
 	/// </summary>
 	public class MatchTests : IDisposable
 	{
@@ -20,44 +19,6 @@ namespace Tests
 		{
 			EngineLoop.Reset();
 			CommonData.user = null;
-		}
-
-		// Away (user 1): batters 101-106 in orders 1-6 and starter 110. Home: catcher 201 and starter 210.
-		const string Lineups =
-			"\"atm\":{\"uid\":1},\"htm\":{\"uid\":2}," +
-			"\"alu\":{\"usr\":true,\"stp\":\"START_1\",\"pls\":[" +
-			"{\"pid\":101,\"lvl\":1,\"lod\":\"BATTER_1\",\"lps\":\"CF\"},{\"pid\":102,\"lvl\":1,\"lod\":\"BATTER_2\",\"lps\":\"SS\"}," +
-			"{\"pid\":103,\"lvl\":1,\"lod\":\"BATTER_3\",\"lps\":\"RF\"},{\"pid\":104,\"lvl\":1,\"lod\":\"BATTER_4\",\"lps\":\"B1\"}," +
-			"{\"pid\":105,\"lvl\":1,\"lod\":\"BATTER_5\",\"lps\":\"B3\"},{\"pid\":106,\"lvl\":1,\"lod\":\"BATTER_6\",\"lps\":\"LF\"}," +
-			"{\"pid\":110,\"lvl\":1,\"lod\":\"START_1\",\"lps\":\"SP\"}]}," +
-			"\"hlu\":{\"stp\":\"START_1\",\"pls\":[" +
-			"{\"pid\":201,\"lvl\":1,\"lod\":\"BATTER_1\",\"lps\":\"C\"},{\"pid\":210,\"lvl\":1,\"lod\":\"START_1\",\"lps\":\"SP\"}]}";
-
-		/// <summary>The top of the first: batting order, outs, runners (orders on 1B-3B), away runs.</summary>
-		static string State(int order, int outs, int r1, int r2, int awayRuns)
-		{
-			return "{\"i\":1,\"t\":\"AWAY\",\"n\":" + order + ",\"o\":" + outs + ",\"r\":[" + r1 + "," + r2 + ",0],\"b\":[" + order + ",1],\"s\":[" + awayRuns + ",0]}";
-		}
-
-		static string Pitching(int pitches)
-		{
-			return "\"p\":{\"pid\":210,\"p\":" + pitches + "}";
-		}
-
-		static readonly string Hit = "{\"s\":" + State(1, 0, 0, 0, 0) + ",\"r\":{\"c\":\"H1\"," + Pitching(3) + ",\"b\":{\"pid\":101},\"r\":[{\"pid\":101,\"p\":1,\"ab\":[\"H\"]}]}}";
-
-		static string Walk(string tactics = "")
-		{
-			return "{\"s\":" + State(2, 0, 1, 0, 0) + tactics + ",\"r\":{\"c\":\"BB\"," + Pitching(5) + ",\"b\":{\"pid\":102}," +
-				"\"r\":[{\"pid\":102,\"p\":2,\"ab\":[\"B\"]},{\"pid\":101,\"p\":1,\"ab\":[\"N\",\"B\"]}]" +
-				(tactics.Length > 0 ? ",\"trs\":[{\"d\":\"G\",\"s\":30},null]" : "") + "}}";
-		}
-
-		static SimpleIngame Game(string plateAppearances, string paState = null)
-		{
-			CommonData.user = new User { id = 1 };
-			return JsonMapper.ToObject<SimpleIngame>("{" + Lineups + ",\"pas\":[" + plateAppearances + "]" +
-				(paState == null ? "" : ",\"pst\":" + paState) + "}");
 		}
 
 		static BallPathFactory Physics()
