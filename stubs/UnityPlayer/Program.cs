@@ -162,7 +162,6 @@ static class Program
 		return false;
 	}
 
-	// What UICamera sends to the object under a finger that touches and lifts.
 	internal static void Tap(GameObject go) => Touch(go, "tap");
 
 	// What UICamera sends to the object under a finger that touches and lifts: a tap is both, and a press held
@@ -194,13 +193,22 @@ static class Program
 	internal static GameObject Lookup(string path, bool report = true)
 	{
 		string[] names = path.Trim('/').Split('/');
-		var root = GameObject.Find("/" + names[0]);
-		Transform t = root == null ? null : root.transform;
-		for (int i = 1; i < names.Length && t != null; i++)
-			t = t.Cast<Transform>().FirstOrDefault(c => c.name == names[i]);
-		if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+		Transform t = Deepest(names, out int reached);
+		if (t != null && reached == names.Length && t.gameObject.activeInHierarchy) return t.gameObject;
 		if (report) Console.WriteLine("[UnityPlayer] nothing active at " + path);
 		return null;
+	}
+
+	// The deepest object that stands along a path of names from a scene root, and how many names it took in.
+	static Transform Deepest(string[] names, out int reached)
+	{
+		var root = GameObject.Find("/" + names[0]);
+		Transform t = root == null ? null : root.transform;
+		int i = t == null ? 0 : 1;
+		for (Transform c; i < names.Length && t != null && (c = t.Cast<Transform>().FirstOrDefault(x => x.name == names[i])) != null; i++)
+			t = c;
+		reached = i;
+		return t;
 	}
 
 	// A popup's result button (OK, Cancel, Yes, No, Close, which NGUIPopup binds by name) that a blank prefab instance
@@ -213,12 +221,8 @@ static class Program
 		if (!Enum.TryParse(names[names.Length - 1], true, out PopupResults result) || result.IsNone()) return go;
 		if (go == null)
 		{
-			var root = GameObject.Find("/" + names[0]);
-			Transform t = root == null ? null : root.transform;
-			int i = 1;
-			for (Transform c; i < names.Length && t != null && (c = t.Cast<Transform>().FirstOrDefault(x => x.name == names[i])) != null; i++)
-				t = c;
-			var made = t == null || i == names.Length || !t.gameObject.activeInHierarchy ? null : t.Find(string.Join("/", names.Skip(i)));
+			Transform t = Deepest(names, out int reached);
+			var made = t == null || reached == names.Length || !t.gameObject.activeInHierarchy ? null : t.Find(string.Join("/", names.Skip(reached)));
 			if (made == null) return null;
 			go = made.gameObject;
 		}

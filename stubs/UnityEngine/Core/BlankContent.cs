@@ -95,8 +95,7 @@ namespace UnityEngine
                 if (!IsProjectType(t)) continue;
                 foreach (var f in t.GetFields(Fields))
                 {
-                    if (f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
-                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (!Cloner.IsSerialized(f)) continue;
                     Type ft = f.FieldType;
                     if (IsReference(ft))
                     {
@@ -110,14 +109,19 @@ namespace UnityEngine
                 }
             }
             // All children placed first: the references they fill in turn find their siblings.
-            foreach (var (f, go) in references)
-            {
-                Type ft = f.FieldType;
-                object r = ft == typeof(GameObject) ? go : ft == typeof(Transform) ? go.m_transform : go.FindComponent(ft) ?? go.AddComponent(Addable(ft));
-                lock (s_placed) s_placed.Remove(go);
-                f.SetValue(c, r);
-            }
+            foreach (var (f, go) in references) f.SetValue(c, Resolve(go, f.FieldType));
         }
+
+        // What a reference of that type points at on the object placed for it: the object, its transform, or the
+        // component, added now if it isn't there yet.
+        static object Resolve(GameObject go, Type type)
+        {
+            lock (s_placed) s_placed.Remove(go);
+            return type == typeof(GameObject) ? go : type == typeof(Transform) ? go.m_transform : go.FindComponent(type) ?? go.AddComponent(Addable(type));
+        }
+
+        // The owner's child of that name; under a blank owner a path lookup makes it when it is missing.
+        static GameObject Child(GameObject owner, string name) => owner.m_transform.Find(name).m_go;
 
         // What deserializing a prefab leaves in a serialized field that holds nothing: "" for a string, an empty
         // array or list, and a [Serializable] class with its own empty fields filled the same way, its references
@@ -143,20 +147,12 @@ namespace UnityEngine
             for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
                 foreach (var f in bt.GetFields(Fields))
                 {
-                    if (f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0
-                        || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(v) != null) continue;
+                    if (!Cloner.IsSerialized(f) || f.GetValue(v) != null) continue;
                     if (IsReference(f.FieldType))
                     {
-                        if (holder is null)
-                        {
-                            var found = owner.m_transform.Find(name);
-                            holder = found is null ? CreateChild(owner.m_transform, name) : found.m_go;
-                        }
+                        holder ??= Child(owner, name);
                         var go = Place(holder, f.Name, f.FieldType);
-                        if (go is null) continue;
-                        Type ft = f.FieldType;
-                        f.SetValue(v, ft == typeof(GameObject) ? go : ft == typeof(Transform) ? go.m_transform : go.FindComponent(ft) ?? go.AddComponent(Addable(ft)));
-                        lock (s_placed) s_placed.Remove(go);
+                        if (go is not null) f.SetValue(v, Resolve(go, f.FieldType));
                     }
                     else f.SetValue(v, Empty(f.FieldType, depth + 1, holder ?? owner, holder is null ? name + "/" + f.Name : f.Name));
                 }
@@ -176,9 +172,7 @@ namespace UnityEngine
         // the field, as many as a list of the game's art holds (one per kind, team or grade).
         static Array Skeletons(GameObject owner, string name, Type type)
         {
-            Transform found = null;
-            foreach (var ch in owner.m_transform.m_children) if (ch.m_go.name == name) { found = ch; break; }
-            GameObject holder = found is null ? CreateChild(owner.m_transform, name) : found.m_go;
+            GameObject holder = Child(owner, name);
             var list = Array.CreateInstance(type, ArtCount);
             for (int i = 0; i < ArtCount; i++)
             {
@@ -197,27 +191,22 @@ namespace UnityEngine
         // placed to hold) that script of src/, else a child of the owner named after the field.
         static GameObject Place(GameObject owner, string name, Type type)
         {
+            if (type == typeof(GameObject) || type == typeof(Transform)) return Child(owner, name);
             // An abstract type (DataPanel) is held as its first concrete class by name, as GetComponent adds it.
-            Type add = type == typeof(GameObject) || type == typeof(Transform) ? type : Addable(type);
+            Type add = Addable(type);
             if (add is null) return null;
             // A reference of a type that an object above holds as its prefab's own part (not one that a lookup added)
             // is that component, as a page's reference to the screen that holds it; a blank child would nest without end.
-            if (type != typeof(GameObject) && type != typeof(Transform))
-                for (var t = owner.m_transform; t is not null; t = t.m_parent)
-                    if (t.m_go.FindComponent(type) is Component held && held.GetType() == add && !held.m_blankAdded) return t.m_go;
-            if (type != typeof(GameObject) && type != typeof(Transform) && IsProjectType(type))
-            {
-                // A sibling sub-panel stands beside the owner or beside an object above it within the prefab
-                // instance, not inside another sub-panel (two card lists each hold a dataPanel of their own).
+            for (var t = owner.m_transform; t is not null; t = t.m_parent)
+                if (t.m_go.FindComponent(type) is Component held && held.GetType() == add && !held.m_blankAdded) return t.m_go;
+            // A sibling sub-panel stands beside the owner or beside an object above it within the prefab instance,
+            // not inside another sub-panel (two card lists each hold a dataPanel of their own).
+            if (IsProjectType(type))
                 for (var up = owner.m_transform.m_parent; up is not null && up.m_go.m_blank; up = up.m_parent)
                     foreach (var ch in up.m_children)
                         if (Named(ch.m_go, name, add)) return ch.m_go;
-            }
-            Transform found = null;
-            foreach (var ch in owner.m_transform.m_children) if (ch.m_go.name == name) { found = ch; break; }
-            GameObject child = found is null ? CreateChild(owner.m_transform, name) : found.m_go;
-            if (type != typeof(GameObject) && type != typeof(Transform) && child.FindComponent(type) is null)
-                lock (s_placed) s_placed[child] = add;
+            GameObject child = Child(owner, name);
+            if (child.FindComponent(type) is null) lock (s_placed) s_placed[child] = add;
             return child;
         }
 
