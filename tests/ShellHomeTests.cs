@@ -36,6 +36,22 @@ namespace Tests
 			Tap("UI Root/Popup/DevLoginPopup/Info/LoginBtn");
 		}
 
+		// The terms' OK turns its collider off until both boxes are ticked: the player's touch passes over it.
+		[Fact]
+		public void Terms_OkTakesNoTouchUntilBothBoxesAreTicked()
+		{
+			OpenScene("Intro");
+			Assert.True(EngineLoop.RunUntil(() => CommonData.playerOrigins != null));
+			Tap("UI Root/View/LoginView/LoginBtn");
+			Tap("UI Root/Popup/TermsAndConditionsAgreementPopup/Info/ContentsAgree/CheckboxAgree");
+			Program.Tap(Active("UI Root/Popup/TermsAndConditionsAgreementPopup/Info/Ok_Btn"));
+			Assert.False(EngineLoop.RunUntil(() => Program.Lookup("UI Root/Popup/SelectLoginPopup", false) != null, 30));
+
+			Tap("UI Root/Popup/TermsAndConditionsAgreementPopup/Info/PrivacyAgree/CheckboxAgree");
+			Tap("UI Root/Popup/TermsAndConditionsAgreementPopup/Info/Ok_Btn");
+			Active("UI Root/Popup/SelectLoginPopup");
+		}
+
 		// LOGIN: the asset check, the data bundles downloaded and loaded, the login whose session
 		// header the next calls carry, and the lobby of the synced team.
 		[Fact]

@@ -7,10 +7,14 @@
 // blank prefab instance (UnityEngine.BlankContent), whose children are created as the code asks.
 // It also does the device's part for a user: it reads the player's commands from standard input while the
 // frames run, one a frame:
-//   tap PATH          the click that NGUI's UICamera delivers to the object at PATH (press, release, click); under
-//                     a blank prefab instance, a popup's result button the code never made (its OK) is made first
+//   tap PATH          the click that NGUI's UICamera delivers to the object at PATH (press, release, click), unless
+//                     its collider is off; under a blank prefab instance, a popup's result button the code never
+//                     made (its OK) is made first
 //   press PATH        the touch alone, and release PATH the lift and click: with a wait between, a long press
 //   type PATH TEXT    sets the UIInput at PATH to TEXT, as typing does (its onChange runs); PATH alone empties it
+//   submit PATH       the keyboard's done key on the UIInput at PATH (its onSubmit runs)
+//   set PATH VALUE    drags the UISlider at PATH to VALUE (0 to 1), or picks the item VALUE of the UIPopupList at
+//                     PATH; each runs its onChange
 //   wait SECONDS      the next line is read after that many seconds of frames
 //   show              prints what is on screen: the current view, the active header and footer and the open
 //                     popups (top-most last), each active object under them by path, with the text of each
@@ -141,25 +145,59 @@ static class Program
 			}
 		case "type":
 			{
-				// The path ends at the last space after which the rest is text; paths may hold spaces ("UI Root").
 				// A path alone, with no text, empties the field.
-				var ends = new List<int>();
-				for (int i = arg.LastIndexOf(' '); i > 0; i = arg.LastIndexOf(' ', i - 1)) ends.Add(i);
-				ends.Add(arg.Length);
-				foreach (int i in ends)
+				var input = Target<UIInput>(arg, out string text);
+				if (input == null) break;
+				try { input.value = text; }
+				catch (Exception e) { Debug.LogException(e); }
+				return false;
+			}
+		case "submit":
+			{
+				// The keyboard's done key: the input submits, as UIInput does.
+				var input = Target<UIInput>(arg, out string rest);
+				if (input == null || rest.Length > 0) break;
+				try { input.Submit(); }
+				catch (Exception e) { Debug.LogException(e); }
+				return false;
+			}
+		case "set":
+			{
+				// A slider's thumb dragged to a value from 0 to 1, or a popup list's item picked; each notifies its onChange.
+				var slider = Target<UISlider>(arg, out string value);
+				var list = slider == null ? Target<UIPopupList>(arg, out value) : null;
+				try
 				{
-					var go = Lookup(arg.Substring(0, i), false);
-					var input = go == null ? null : go.GetComponents<UIInput>().FirstOrDefault();
-					if (input == null) continue;
-					try { input.value = i < arg.Length ? arg.Substring(i + 1) : string.Empty; }
-					catch (Exception e) { Debug.LogException(e); }
-					return false;
+					if (slider != null && float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out float v) && v >= 0f && v <= 1f)
+						slider.value = v;
+					else if (list != null && list.items.Contains(value)) list.value = value;
+					else break;
 				}
-				break;
+				catch (Exception e) { Debug.LogException(e); }
+				return false;
 			}
 		}
 		Console.WriteLine("[UnityPlayer] can't do that: " + command);
 		return false;
+	}
+
+	// The component of type T on the active object at the path that starts the argument, and the rest of it: the
+	// path ends at the last space after which the rest follows (paths may hold spaces, "UI Root").
+	static T Target<T>(string arg, out string rest) where T : Component
+	{
+		var ends = new List<int>();
+		for (int i = arg.LastIndexOf(' '); i > 0; i = arg.LastIndexOf(' ', i - 1)) ends.Add(i);
+		ends.Add(arg.Length);
+		foreach (int i in ends)
+		{
+			var go = Lookup(arg.Substring(0, i), false);
+			var target = go == null ? null : go.GetComponents<T>().FirstOrDefault();
+			if (target == null) continue;
+			rest = i < arg.Length ? arg.Substring(i + 1) : string.Empty;
+			return target;
+		}
+		rest = null;
+		return null;
 	}
 
 	internal static void Tap(GameObject go) => Touch(go, "tap");
@@ -168,6 +206,14 @@ static class Program
 	// over a wait ("press", "wait", "release") is a long press.
 	static void Touch(GameObject go, string kind)
 	{
+		// UICamera's touch reaches only an enabled collider: one whose colliders are all off takes none (a disabled
+		// button). An object without a collider (blank content) takes it.
+		var colliders = go.GetComponents<Collider>();
+		if (colliders.Length > 0 && !colliders.Any(c => c.enabled))
+		{
+			Console.WriteLine("[UnityPlayer] the touch passes over " + PathOf(go.transform) + ": its collider is off");
+			return;
+		}
 		UICamera.currentTouch = UICamera.GetTouch(0, true);
 		UICamera.currentTouch.pos = UICamera.lastEventPosition = Vector2.zero;
 		if (kind != "release")

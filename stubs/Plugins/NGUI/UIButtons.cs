@@ -57,11 +57,19 @@ public class UIButton : UIButtonColor
 
 	[SerializeField] private bool mIsEnabled = true;
 
+	/// <summary>As in NGUI, a button with a collider is enabled while its collider is (UICamera's touch reaches only
+	/// an enabled collider): setting it switches the collider, a BoxCollider on a button of a prefab.</summary>
 	public bool isEnabled
 	{
-		get { return enabled && mIsEnabled; }
+		get {
+			Collider[] colliders = GetComponents<Collider>();
+			return enabled && (colliders.Length > 0 ? colliders[0].enabled : mIsEnabled);
+		}
 		set {
 			mIsEnabled = value;
+			Collider[] colliders = GetComponents<Collider>();
+			Collider col = colliders.Length > 0 ? colliders[0] : GetComponent<BoxCollider>();   // blank content: the prefab's
+			if (col != null) col.enabled = value;
 			SetState(value ? State.Normal : State.Disabled, false);
 		}
 	}
