@@ -232,7 +232,7 @@ namespace Tests
 		[Fact]
 		public void PlayerAlbum_AcquiredOriginsArriveAndTheAlbumFilterAndSortPickTheCards()
 		{
-			server.Register("GET", "/api/players/origin/history", 200, "[101143,200253]");
+			server.Register("GET", "/api/players/origin/history", 200, "[101301,200310,101143]");
 
 			var album = OpenLobbyScene().Popup<PlayerAlbumPopup>();
 
@@ -240,13 +240,15 @@ namespace Tests
 			PlayerAlbumPopup.Open();
 			Assert.True(EngineLoop.RunUntil(() => album.gameObject.activeSelf));
 
-			Assert.Equal(new long[] { 101143, 200253 }, Get<List<long>>(album, "acquirePlayerOriginIds"));
+			Assert.Equal(new long[] { 101301, 200310, 101143 }, Get<List<long>>(album, "acquirePlayerOriginIds"));
 			// the history path is no player key: the players stay as they are
 			Assert.Equal(4, CommonData.players.Count);
-			// the album starts at the current season (2019 S1) and the first team: no shipped 2020 card shows
-			Assert.Empty((List<PlayerOrigin>)album.transform.Find("Info/PlayerList/Scroll/Data").GetComponent<DataHolder>().Data);
+			// the album starts at the current season (2019 S1) and the first team (Seibu): its shipped cards,
+			// higher grade first, the one not acquired under a cover
+			var list = album.transform.Find("Info/PlayerList/Scroll/Data");
+			Assert.Equal(new long[] { 101301, 200310, 101302 }, ((List<PlayerOrigin>)list.GetComponent<DataHolder>().Data).Select(o => o.playerOriginId));
+			Assert.Equal(new[] { false, false, true }, Enumerable.Range(0, 3).Select(i => list.Find("ItemPrefab-" + i + "/Info/Cover").gameObject.activeSelf));
 			var filter = new PlayerFilter_Album(PlayerFilterType.All);
-			Assert.DoesNotContain(CommonData.playerOrigins.Values, filter.Matches);
 			// a position matches on the sub position too (the CL's RP)
 			filter.seasons[0] = Season.Y2020_S1;
 			filter.positions.Add(Position.RP);
