@@ -318,6 +318,8 @@ namespace Tests
 			// higher grade first, then by origin id; no anonymous, other season or other team
 			var list = view.transform.Find("PlayerList/Scroll/Data").GetComponent<DataHolder>();
 			Assert.Equal(new long[] { 2, 1, 3 }, ((List<PlayerOrigin>)list.Data).Select(o => o.playerOriginId));
+			// the registered card shows uncovered
+			Assert.Equal(new[] { false, true, true }, Enumerable.Range(0, 3).Select(i => list.transform.Find("ItemPrefab-" + i + "/Info/Cover").gameObject.activeSelf));
 
 			Set(view, "filter_Album", new PlayerFilter_Album(PlayerFilterType.All) { grades = new List<PlayerGrade> { PlayerGrade.RARE } });
 			Call(view, "SetPlayerOriginList");
