@@ -38,7 +38,7 @@ namespace Tests
 
 		/// <summary>
 		/// Opens the match as LoadingView does once its cover is up: LoadLevel of the Ingame scene with the
-		/// game's view and parameter. (The cover waits for an animation event that the engine stand-in never fires.)
+		/// game's view and parameter.
 		/// </summary>
 		private static GamePlayView Play(GameStartDataParam param)
 		{
@@ -88,32 +88,35 @@ namespace Tests
 
 		// ---- PLAY_MATCH ----
 
-		/// <summary>The star challenge's end reply: the hero and the four reward slots of the result screen.</summary>
-		private const string EndReply = "{\"hpi\":101,\"gst\":3,\"stp\":[{\"typ\":\"TACTIC_SCORE\",\"scr\":20}],\"grw\":{" +
-			"\"0\":{\"id\":10001,\"amt\":10},\"1\":{\"id\":10001,\"amt\":20},\"2\":{\"id\":10001,\"amt\":30},\"3\":{\"id\":10001,\"amt\":40}}}";
-
+		/// <summary>
+		/// The mode select's star challenge, as a user taps it against the server's data: a stage's game started
+		/// with the instant result goes through LoadingView, whose cover's clip ends, into the Ingame scene, whose
+		/// result view replays the game of the start reply and shows its score.
+		/// </summary>
 		[Fact]
-		public void PlayMatch_ResultPlayReplaysTheGamePostsItsEndAndTheResultViewDecidesFromTheReplay()
+		public void PlayMatch_AGameFromTheModeSelectGoesThroughTheLoadingCoverToItsResult()
 		{
-			server.Register("POST", "/api/starchallenge/games/77?action=end", 200,
-				"{\"rst\":" + EndReply + ",\"snc\":[{\"pth\":\"/team/level\",\"mtd\":0,\"val\":5}]}");
+			var bridge = OpenLobby().View<GameModeBridgeView>();
+			Tap("UI Root/Footer/CommonButtons/Widget/GameMode");
+			// The modes take taps once their lock checks are done.
+			Assert.True(EngineLoop.RunUntil(() => Get<bool>(bridge, "bShowUnLockEnd_NB") && Get<bool>(bridge, "bShowUnLockEnd_OF")));
+			Tap("UI Root/View/GameModeBridgeView/List/Scroll/Data/StarChallenge");
+			Tap("UI Root/View/StarChallengeView/stageView/StageMap/ScrollView/Bridge/Round1/0/Emblem");
+			Tap("UI Root/View/StarChallengeView/gameView/List/Scroll/Data/item_1/BG");
+			Tap("UI Root/View/GameReadyView/FastResultBtn");
+			Tap("UI Root/View/GameReadyView/GameStartBtn");
 
-			var play = Play(new GameStartDataParam
-			{
-				gameId = 77, type = LeagueType.StarChallenge, playType = GamePlayingType.Result,
-				simpleIngame = JsonMapper.ToObject<SimpleIngame>(Game(HomeRun(1)))
-			});
-			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance.CurrentView is GameResultView));
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance != null && UIManager.Instance.CurrentView is LoadingView));
+			var cover = Get<ChangeCoverAppear>(UIManager.Instance.CurrentView, "changeCoverAppear");
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance != null && UIManager.Instance.CurrentView is GameResultView));
 
-			Assert.True(Get<IngameState>(play, "ingameState").IsEndOfGame);
-			Assert.Equal("/api/starchallenge/games/77?action=end", server.Requests.Single().PathAndAction);
-			Assert.Equal(5, CommonData.team.level);
-			// GameResultView.ShowView got the replayed state and the reply.
+			Assert.True(cover.AnimationEnd);
+			Assert.Equal(new[] { "/api/starchallenge/games/102?action=start", "/api/starchallenge/games/102?action=end" },
+				server.Requests.Select(r => r.PathAndAction).Where(p => p.Contains("/games/")));
 			var result = UIManager.Instance.View<GameResultView>();
 			Assert.True(Get<bool?>(result, "bMyWin"));
-			Assert.Equal(110, Get<IngamePlayer>(result, "winPitcher").playerId);
-			Assert.Equal(210, Get<IngamePlayer>(result, "losePithcer").playerId);
-			Assert.Equal(101, Get<IngamePlayer>(result, "mvpPlayer").playerId);
+			Assert.Equal("2", result.transform.Find("scoreBoard/InningInfo/R/Away/Score").GetComponent<UILabel>().text);
+			Assert.Equal("0", result.transform.Find("scoreBoard/InningInfo/R/Home/Score").GetComponent<UILabel>().text);
 		}
 
 		[Fact]
@@ -238,15 +241,12 @@ namespace Tests
 			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is LoginView));
 
 			// A new user's download is complete and the scenario lines are read: the tutorial game is asked for
-			// and goes to the loading scene.
+			// and goes through the loading scene's cover to the match.
 			UnityEngine.Object.FindObjectOfType<LoginSceneManager>().StartCoroutine("LoadIngameTutorialData");
-			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance != ui));
-			Assert.IsType<LoadingView>(UIManager.Instance.GetComponentsInChildren<UIView>(true).Single());
-			// What the loading scene's manager hands to LoadingView.Show.
-			var param = (GameStartDataParam)typeof(UIManager).GetField("firstViewParam", Members).GetValue(UIManager.Instance);
-			var play = Play(param);
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance != null && UIManager.Instance.CurrentView is GamePlayView));
+			var play = UIManager.Instance.View<GamePlayView>();
 
-			Assert.Equal(GamePlayingType.Tutorial, param.playType);
+			Assert.Equal(GamePlayingType.Tutorial, Get<GameStartDataParam>(play, "startParam").playType);
 			var state = Get<IngameState>(play, "ingameState");
 			Assert.Equal(8, state.Inning);
 			Assert.Equal(HomeAway.HOME, state.Offense);

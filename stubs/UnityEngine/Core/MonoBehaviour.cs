@@ -28,6 +28,7 @@ namespace UnityEngine
             {
                 m_onEnabled = true;
                 Messages.Send(this, "OnEnable");
+                if (m_onEnabled) BlankClips.PlayDefault(this);
             }
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): Animator and its controller and clip types - holders of the parameter
-// values and the state last asked for; no animation is evaluated and no animation event fires. Written from the project's callers.
+// values and the state last asked for; no animation is evaluated. A played state's clip is blank: its events, listed as data,
+// fire at the next frame (BlankClips). Written from the project's callers.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -73,6 +74,7 @@ namespace UnityEngine
             m_StateName = stateName;
             m_StateLayer = layer;
             m_StateTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+            BlankClips.Play(this, stateName);
         }
 
         public void StopPlayback() { }
