@@ -198,6 +198,9 @@ namespace Tests
 			var result = ui.Popup<PlayerRarityUpResultPopup>();
 			Assert.Equal(10, Get<PlayerOrigin>(result, "beforeOrigin").playerOriginId);
 			Assert.Equal(11, Get<PlayerOrigin>(result, "resultOrigin").playerOriginId);
+			// the result clip's end shows Next, which closes the result
+			Tap(Program.PathOf(result.transform) + "/NextBtn");
+			Assert.True(EngineLoop.RunUntil(() => !result.gameObject.activeSelf));
 		}
 
 		// ---- TRANSFER ----

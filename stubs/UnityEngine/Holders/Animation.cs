@@ -74,7 +74,7 @@ namespace UnityEngine
             m_StateName = stateName;
             m_StateLayer = layer;
             m_StateTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
-            BlankClips.Play(this, stateName);
+            if (m_StateTime < 1f) BlankClips.Play(this, stateName);
         }
 
         public void StopPlayback() { }
