@@ -1,11 +1,11 @@
 // Stand-in for the Unity engine (UnityEngine): the events of blank animation clips. A clip is art that isn't shipped:
-// it plays as a clip of no length (played from its end, it raises nothing). The events it holds name methods of the code; they ship as plain data
-// (Resources/BlankContent/clips.json: the handler's class, the state, or none for the default state that plays when
-// the object becomes active, and the methods in the clip's order). When an Animator plays a listed state, or a
-// listed handler on a blank object becomes active for its default state, the methods are sent at the next frame
-// to the handler's object, as Unity sends a clip's events to the scripts of its animator's object. Where blank
-// content gives the animator as a child named after the handler's field, they still reach the handler above it (in
-// the prefab they share one object).
+// it plays as a clip of no length (played from its end, it raises nothing). The events it holds name methods of the
+// code; they ship as plain data (Resources/BlankContent/clips.json: the handler's class, the state, or none for the
+// default state that plays when the object becomes active, and the methods in the clip's order). When an Animator
+// plays a listed state, or a listed handler on a blank object becomes active for its default state, the methods are
+// sent at the next frame to the handler's object, as Unity sends a clip's events to the scripts of its animator's
+// object. Where blank content gives the animator as a child named after a field of the screen, they still reach the
+// handler above it or beside it (in the prefab they share one object).
 using System.Collections.Generic;
 using System.Text.Json;
 
