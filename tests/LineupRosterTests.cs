@@ -70,29 +70,37 @@ namespace Tests
 		// EDIT_LINEUP ------------------------------------------------------------------------
 
 		[Fact]
-		public void EditLineup_PostLineupFillsTheHolderAndAnOrderSwapIsSavedWithPostModifyLineup()
+		public void EditLineup_TappedStarterAndBenchCardsSwapAndTheSwapIsSavedWithPostModifyLineup()
 		{
-			var panel = OpenLineup(Lineup4);
+			// the slots that the view's prefab holds before Awake, one a lineup order, named as the view looks them up
+			CommonData.players.Add(NewPlayer(5, 101143));
+			string saved = Lineup4.Replace("]}", "," + Slot(5, 101143, "BP", "BENCH_1") + "]}");
+			var panel = OpenLineup(saved);
 			var holder = UIManager.Instance.View<LineupView>().LineupDataHolder;
-			var builder = holder.Builder;
 
 			// every order without a player becomes an empty slot
-			Assert.Equal(Enum.GetValues(typeof(LineupOrder)).Length, builder.lineupPlayers.Count);
+			Assert.Equal(Enum.GetValues(typeof(LineupOrder)).Length, holder.Builder.lineupPlayers.Count);
 			Assert.False(holder.IsDirty);
 
-			// the batting order tab swaps the first two batters on a copy of the saved slots
-			builder.SwapLineupOrder(builder.GetLineupPlayer(1L), builder.GetLineupPlayer(2L));
+			// the shortstop's card, its position change, then the bench card: the two trade slots
+			const string players = "UI Root/View/LineupView/lineupState/Fielder/Players/";
+			JobTest.Tap(players + "Starter/SS/Player");
+			JobTest.Tap("UI Root/Popup/LineupPlayerInfoPopup/Info/ChangePositionBtn");
+			JobTest.Tap(players + "Bench/BENCH_1/Player");
+			Press(UIManager.Instance.Popup<CompareLineupPlayerPopup>(), PopupResults.OK);
 			Assert.True(holder.IsDirty);
+			Assert.Equal(5L, holder.Builder.lineupPlayers.Single(lp => lp.lineupOrder == LineupOrder.BATTER_1).playerId);
 
-			string swapped = Lineup4.Replace("BATTER_1", "X").Replace("BATTER_2", "BATTER_1").Replace("X", "BATTER_2");
+			string swapped = saved.Replace("\"pid\":1,", "\"pid\":0,").Replace("\"pid\":5,", "\"pid\":1,").Replace("\"pid\":0,", "\"pid\":5,");
 			server.Register("POST", "/api/lineup/STAR_CHALLENGE?action=modify", 200, "{\"rst\":" + swapped + ",\"snc\":[]}");
 			Tap(panel, "BottomInfo/SaveBtn");
 			Assert.True(EngineLoop.RunUntil(() => !holder.IsDirty));
 
 			var sent = Valvador.LitJson.JsonMapper.ToObject<List<LineupPlayer>>(server.Requests.Single(r => r.PathAndAction.EndsWith("modify")).Body);
-			Assert.Equal(LineupOrder.BATTER_2, sent.Find(lp => lp.playerId == 1).lineupOrder);
+			Assert.Equal(LineupOrder.BATTER_1, sent.Find(lp => lp.playerId == 5).lineupOrder);
+			Assert.Equal(LineupOrder.BENCH_1, sent.Find(lp => lp.playerId == 1).lineupOrder);
 			// the saved reply is the new baseline
-			Assert.Equal(LineupOrder.BATTER_2, holder.Lineup.GetLineupPlayer(1L).lineupOrder);
+			Assert.Equal(LineupOrder.BATTER_1, holder.Lineup.GetLineupPlayer(5L).lineupOrder);
 		}
 
 		[Fact]

@@ -33,7 +33,7 @@ using System.Reflection.Metadata.Ecma335;
 
 namespace UnityEngine
 {
-    public static class BlankContent
+    public static partial class BlankContent
     {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly Dictionary<Assembly, HashSet<Type>> s_standInTypes = new Dictionary<Assembly, HashSet<Type>>();
@@ -90,12 +90,13 @@ namespace UnityEngine
         internal static void FillReferences(Component c)
         {
             var references = new List<(FieldInfo field, GameObject go)>();
+            var values = PrefabValues(c);
             for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
             {
                 if (!IsProjectType(t)) continue;
                 foreach (var f in t.GetFields(Fields))
                 {
-                    if (!Cloner.IsSerialized(f)) continue;
+                    if (!Cloner.IsSerialized(f) || values.Any(v => v.TryGetProperty(f.Name, out _))) continue;
                     Type ft = f.FieldType;
                     if (IsReference(ft))
                     {
@@ -110,6 +111,7 @@ namespace UnityEngine
             }
             // All children placed first: the references they fill in turn find their siblings.
             foreach (var (f, go) in references) f.SetValue(c, Resolve(go, f.FieldType));
+            foreach (var v in values) Apply(c, v);
         }
 
         // What a reference of that type points at on the object placed for it: the object, its transform, or the

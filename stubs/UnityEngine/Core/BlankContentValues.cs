@@ -1,0 +1,75 @@
+// Stand-in for the Unity engine (UnityEngine): the values of blank prefab content that a blank can't tell (a count,
+// a name list, a step count, two fields that are one object), shipped as data in Resources/BlankContent/prefabs.json.
+// Its top level names the class of a component; when a component of that class is added to a blank object, before
+// its Awake, each property of its entry either names a field of it and sets it (a path from the component's object
+// for a reference, the list of paths of its objects for a list of references, else the JSON value), or is a path
+// under the component's object: a list of names makes blank children there, an object adds the components it names
+// there, each with its own entry read the same way.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static partial class BlankContent
+    {
+        static readonly Lazy<JsonElement> s_prefabs = new Lazy<JsonElement>(() =>
+            JsonDocument.Parse(Resources.Load<TextAsset>("BlankContent/prefabs")?.text ?? "{}").RootElement);
+        // Entries for the components that a path entry adds to that object.
+        static readonly Dictionary<GameObject, JsonElement> s_pending = new Dictionary<GameObject, JsonElement>();
+
+        // The entries of the data file for the component c: its class's own, and the one of the path it was added at.
+        static List<JsonElement> PrefabValues(Component c)
+        {
+            var entries = new List<JsonElement>();
+            string name = c.GetType().Name;
+            if (s_prefabs.Value.TryGetProperty(name, out var own)) entries.Add(own);
+            lock (s_pending)
+                if (s_pending.TryGetValue(c.m_go, out var at) && at.TryGetProperty(name, out var here)) entries.Add(here);
+            return entries;
+        }
+
+        static void Apply(Component c, JsonElement entry)
+        {
+            GameObject owner = c.m_go;
+            foreach (var p in entry.EnumerateObject())
+            {
+                FieldInfo f = null;
+                for (Type t = c.GetType(); f is null && t != null; t = t.BaseType) f = t.GetField(p.Name, Fields);
+                if (f is not null) f.SetValue(c, Value(owner, f.FieldType, p.Value));
+                else if (p.Value.ValueKind == JsonValueKind.Array)
+                    foreach (var name in p.Value.EnumerateArray()) Child(owner, p.Name + "/" + name.GetString());
+                else
+                {
+                    GameObject at = Child(owner, p.Name);
+                    lock (s_pending) s_pending[at] = p.Value;
+                    foreach (var k in p.Value.EnumerateObject())
+                    {
+                        Type type = c.GetType().Assembly.GetTypes().FirstOrDefault(t => t.Name == k.Name && CanAdd(t));
+                        if (type is null) continue;
+                        if (at.FindComponent(type) is Component held) Apply(held, k.Value);
+                        else at.AddComponent(type);
+                    }
+                    lock (s_pending) s_pending.Remove(at);
+                }
+            }
+        }
+
+        // A field's value from the data: references are paths from the owner's object, others the JSON value itself.
+        static object Value(GameObject owner, Type type, JsonElement v)
+        {
+            if (IsReference(type)) return Resolve(Child(owner, v.GetString()), type);
+            Type element = type.IsArray ? type.GetElementType() : type.IsGenericType ? type.GetGenericArguments()[0] : null;
+            if (element is null || !IsReference(element)) return JsonSerializer.Deserialize(v.GetRawText(), type);
+            var items = v.EnumerateArray().Select(path => Resolve(Child(owner, path.GetString()), element)).ToArray();
+            var list = type.IsArray ? Array.CreateInstance(element, items.Length) : (IList)Activator.CreateInstance(type);
+            for (int i = 0; i < items.Length; i++)
+                if (list is Array a) a.SetValue(items[i], i);
+                else list.Add(items[i]);
+            return list;
+        }
+    }
+}
