@@ -258,19 +258,39 @@ namespace Tests
 		// ---- SKILLS_BLOCKS ----
 
 		[Fact]
-		public void BlockMixer_GetsTheMixInfoAndCountsBlocksPerGradeAndTheSelectionBounds()
+		public void SkillBlocks_APlacedBlockIsSavedAndTheMixerMixesItsAutoPickOfTheGradeTab()
 		{
-			User(new PromoteGuide { playerSkill = true, playerSkillBlockMixer = true });
-			Cards(new PlayerOrigin[0]);
 			server.Register("GET", "/api/players/skills/blocks/mixInfo", 200,
 				"{\"sts\":[{\"grd\":\"SILVER\",\"cnt\":{\"O1\":2,\"T1\":1}}]," +
-				"\"mif\":{\"SILVER\":[{\"mtc\":4,\"ugf\":true},{\"mtc\":2,\"ugf\":false},{\"mtc\":3,\"ugf\":true}]},\"mxc\":{\"SILVER\":100}}");
-			var view = Screen<PlayerSkillView>();
+				"\"mif\":{\"BRONZE\":[{\"mtc\":3,\"ugf\":true}],\"SILVER\":[{\"mtc\":4,\"ugf\":true},{\"mtc\":2,\"ugf\":false},{\"mtc\":3,\"ugf\":true}]," +
+				"\"GOLD\":[{\"mtc\":5,\"ugf\":false}]},\"mxc\":{\"SILVER\":100}}");
+			// the server's own data: player 5 (the list's second card) and his skill 501, the block inventory
+			ui = OpenLobby();
+			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
+				.playerOrigins.ToDictionary(p => p.playerOriginId);
+			var view = ui.View<PlayerSkillView>();
 			var mixer = Get<PlayerSkillView_BlockMixer>(view, "viewState_BlockMixer");
+			const string skill = "UI Root/View/PlayerSkillView/";
 
-			// the hub's skill row, then the players list's block mixer button
+			// the block edit from the hub's skill row, the card and his first skill: a bronze T1 of the inventory
+			// placed and saved
 			TapHubRow("Skill");
-			Tap(Get<PlayerSkillView_Players>(view, "viewState_Players"), "Button/BlockMixerBtn");
+			JobTest.Tap(skill + "viewState_Players/List/Scroll/Data/ItemPrefab-1");
+			JobTest.Tap(skill + "viewState_Players/Button/SelectedBtn");
+			JobTest.Tap(skill + "viewState_Detail/List/Scroll/Data/ItemPrefab-0");
+			JobTest.Tap(skill + "viewState_Detail/Button/UpgradeBtn");
+			JobTest.Tap(skill + "viewState_BlockEdit/BlockItems/BRONZE/List/Scroll/Data/ItemPrefab-0");
+			JobTest.Tap(skill + "viewState_BlockEdit/Editor/Buttons/SaveBtn");
+			Press(ui.Popup<MessagePopup>(), PopupResults.OK);
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/api/players/5/skills/501/slot?action=save") && !view.Loading));
+			Assert.Contains("\"typ\":1", server.Requests.Last(r => r.PathAndAction.EndsWith("save")).Body);
+			// back on the detail, the skill's slot draws the saved block in its grid cell
+			JobTest.Tap(skill + "viewState_BlockEdit/BackBtn");
+			Active(skill + "viewState_Detail/List/Scroll/Data/ItemPrefab-0/pos_SkillBlock/prefab_SkillBlock(Clone)/Grid/0/T1(Clone)");
+
+			// the players list's block mixer
+			JobTest.Tap(skill + "viewState_Detail/Button/BackBtn");
+			JobTest.Tap(skill + "viewState_Players/Button/BlockMixerBtn");
 			Assert.True(EngineLoop.RunUntil(() => Get<PlayerSkillBlockMixInfos>(mixer, "mixInfos") != null && !view.Loading));
 			Assert.Equal(100, Get<PlayerSkillBlockMixInfos>(mixer, "mixInfos").GetMixCost(PlayerSkillBlockGrade.SILVER));
 
@@ -280,15 +300,20 @@ namespace Tests
 			Assert.Equal(0, blocks[PlayerSkillBlockGrade.SILVER].Find(b => b.type == PlayerSkillBlockType.N1).quantity);
 			Assert.Equal(0, blocks[PlayerSkillBlockGrade.GOLD].Sum(b => b.quantity));
 
-			// the silver tab (its toggles are prefab content: the tab's grade is set as the tab sets it)
-			Set(mixer, "selectedGrade", PlayerSkillBlockGrade.SILVER);
-			Call(mixer, "SetMinMaxSelectCount");
+			// each grade tab takes as many blocks as its mix table: gold's one mix, silver's smallest to largest
+			JobTest.Tap(skill + "viewState_BlockMixer/TabBtn/GOLD");
+			Assert.Equal(5, Get<int>(mixer, "minSelection"));
+			Assert.Equal(5, Get<int>(mixer, "maxSelection"));
+			// the silver tab, its Auto (as many as the largest mix takes, in type order) and the mix
+			JobTest.Tap(skill + "viewState_BlockMixer/TabBtn/SILVER");
 			Assert.Equal(2, Get<int>(mixer, "minSelection"));
 			Assert.Equal(4, Get<int>(mixer, "maxSelection"));
-			// a grade without a mix table can't be mixed at all
-			Set(mixer, "selectedGrade", PlayerSkillBlockGrade.GOLD);
-			Call(mixer, "SetMinMaxSelectCount");
-			Assert.Equal(0, Get<int>(mixer, "maxSelection"));
+			JobTest.Tap(skill + "viewState_BlockMixer/Button/AutoBtn");
+			JobTest.Tap(skill + "viewState_BlockMixer/Button/MixBtn");
+			Press(ui.Popup<CommonCostConfirmPopup>(), PopupResults.OK);
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/api/players/skills/blocks?action=mix") && !view.Loading));
+			var mixed = Valvador.LitJson.JsonMapper.ToObject<List<PlayerSkillBlock>>(server.Requests.Last().Body);
+			Assert.Equal(new[] { PlayerSkillBlockType.T1, PlayerSkillBlockType.O1, PlayerSkillBlockType.O1 }, mixed.Select(b => b.type));
 		}
 
 		// ---- HALL_OF_FAME ----

@@ -91,12 +91,13 @@ namespace UnityEngine
         {
             var references = new List<(FieldInfo field, GameObject go)>();
             var values = PrefabValues(c);
+            foreach (var v in values) Apply(c, v, false);
             for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
             {
                 if (!IsProjectType(t)) continue;
                 foreach (var f in t.GetFields(Fields))
                 {
-                    if (!Cloner.IsSerialized(f) || values.Any(v => v.TryGetProperty(f.Name, out _))) continue;
+                    if (!Cloner.IsSerialized(f) || values.Any(v => SetsField(v, f.Name))) continue;
                     Type ft = f.FieldType;
                     if (IsReference(ft))
                     {
@@ -111,7 +112,7 @@ namespace UnityEngine
             }
             // All children placed first: the references they fill in turn find their siblings.
             foreach (var (f, go) in references) f.SetValue(c, Resolve(go, f.FieldType));
-            foreach (var v in values) Apply(c, v);
+            foreach (var v in values) Apply(c, v, true);
         }
 
         // What a reference of that type points at on the object placed for it: the object, its transform, or the

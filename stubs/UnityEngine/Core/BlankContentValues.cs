@@ -4,7 +4,7 @@
 // its Awake, each property of its entry either names a field of it and sets it (a path from the component's object
 // for a reference, the list of paths of its objects for a list of references, else the JSON value), or is a path
 // under the component's object: a list of names makes blank children there, an object adds the components it names
-// there, each with its own entry read the same way.
+// there (at a reference field's name, the object that field points at), each with its own entry read the same way.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,15 +32,22 @@ namespace UnityEngine
             return entries;
         }
 
-        static void Apply(Component c, JsonElement entry)
+        // Whether the entry sets the field of that name (an object there is a path: what the field points at).
+        static bool SetsField(JsonElement entry, string name) =>
+            entry.TryGetProperty(name, out var v) && v.ValueKind != JsonValueKind.Object;
+
+        // Applies an entry to the component c: its paths first (fields false), so that the references that c is filled
+        // with find what they hold, then its fields.
+        static void Apply(Component c, JsonElement entry, bool fields)
         {
             GameObject owner = c.m_go;
             foreach (var p in entry.EnumerateObject())
             {
                 FieldInfo f = null;
-                for (Type t = c.GetType(); f is null && t != null; t = t.BaseType) f = t.GetField(p.Name, Fields);
-                if (f is not null) f.SetValue(c, Value(owner, f.FieldType, p.Value));
-                else if (p.Value.ValueKind == JsonValueKind.Array)
+                for (Type t = c.GetType(); f is null && t != null && SetsField(entry, p.Name); t = t.BaseType) f = t.GetField(p.Name, Fields);
+                if (f is not null && fields) f.SetValue(c, Value(owner, f.FieldType, p.Value));
+                if (f is not null || fields) continue;
+                if (p.Value.ValueKind == JsonValueKind.Array)
                     foreach (var name in p.Value.EnumerateArray()) Child(owner, p.Name + "/" + name.GetString());
                 else
                 {
@@ -49,9 +56,7 @@ namespace UnityEngine
                     foreach (var k in p.Value.EnumerateObject())
                     {
                         Type type = c.GetType().Assembly.GetTypes().FirstOrDefault(t => t.Name == k.Name && CanAdd(t));
-                        if (type is null) continue;
-                        if (at.FindComponent(type) is Component held) Apply(held, k.Value);
-                        else at.AddComponent(type);
+                        if (type is not null && at.FindComponent(type) is null) at.AddComponent(type);
                     }
                     lock (s_pending) s_pending.Remove(at);
                 }
