@@ -139,7 +139,7 @@ namespace Tests
 		}
 
 		// CLAN_CHAT: the lobby's clan button opens the member's clan lobby with its chat; a message
-		// sent there reaches the clan's channel and the chat list.
+		// sent there reaches the clan's channel and the chat list; the member popup lists the members.
 		[Fact]
 		public void ClanChat_MessageSentFromTheClanLobbyReachesTheChannel()
 		{
@@ -156,10 +156,18 @@ namespace Tests
 			Tap(chat + "sendButton");
 
 			Assert.True(EngineLoop.RunUntil(() => received.Count > 0, 60));
-			Assert.Single(Active(chat + "chatHolder").GetData<System.Collections.IList>());
+			// the chat holder renders into its table panel (one object in the prefab): the list shows the message
+			Assert.Single(Active(chat + "chatTablePanel").GetData<System.Collections.IList>());
+			Assert.Equal("Hello", Active(chat + "chatTablePanel/ItemPrefab-0/UserMsg/Message").GetComponent<UILabel>().text);
 			var model = JsonUtility.FromJson<ChatModel>(((SendBird.UserMessage)received[0]).Message);
 			Assert.Equal("Stub Team", model.teamName);
 			Assert.Equal("Hello", ChatManager.Instance.MessageBase64Decoding(model.message));
+
+			// the member popup's first tab asks for the clan's members and lists them
+			server.Register("GET", "/api/clan/7/members", 200, "[{\"tid\":2,\"pft\":3,\"tnm\":\"River Hawks\",\"grd\":9,\"cid\":7}]");
+			Tap("UI Root/View/ClanView/lobbyView/MemberManageBtn");
+			const string members = "UI Root/Popup/Clan_MemberManagePopup/Info/MEMBERS/List/ScrollView/Data/";
+			Assert.Equal("River Hawks", Active(members + "ItemPrefab-0/Name").GetComponent<UILabel>().text);
 			SendBirdClient.Disconnect(() => { });
 		}
 
