@@ -66,7 +66,7 @@ namespace Tests
 			var go = Active(path);
 			var button = go.GetComponent<UIButton>();
 			Assert.True(button == null || EngineLoop.RunUntil(() => button.isEnabled, 600), path + " stays disabled");
-			Program.Tap(go);
+			Program.Tap(Program.Reveal(go, path));
 		}
 
 		/// <summary>The player's typing into the UIInput at a path.</summary>

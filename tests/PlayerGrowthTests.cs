@@ -107,6 +107,7 @@ namespace Tests
 			CommonData.user.gold = 1000000;
 			Cards(new[] { Origin(10, PlayerGrade.RARE, 1) }, (1, 10, 5));
 			CommonData.players[0].trainings = new List<Training> { new Training { step = 1, cost = 100 }, new Training { step = 2, cost = 200 } };
+			CommonData.players[0].maxLevelBuffs = new List<PlayerMaxLevelBuffInfo>();
 			server.Register("GET", "/api/player/trainingTickets", 200, "{\"rtk\":{\"id\":1,\"amt\":5},\"srt\":{\"id\":2,\"amt\":0},\"sst\":{\"id\":3,\"amt\":0},\"ret\":{\"id\":4,\"amt\":1}}");
 			server.Register("POST", "/api/players?action=training", 200,
 				"{\"rst\":{\"abt\":\"CONTACT\",\"abv\":2},\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":" +
@@ -133,6 +134,12 @@ namespace Tests
 			// the step shown on the player list: the filled steps in a row from step 1
 			Assert.Equal(0, Call(view, "GetPlayerTrainingStep", Get<Player>(view, "beforePlayer")));
 			Assert.Equal(1, Call(view, "GetPlayerTrainingStep", CommonData.FindPlayer(1)));
+
+			// OK on the result: the view's player detail (the renderer of its holder) shows the card's PP gain
+			JobTest.Tap("UI Root/Popup/PlayerTrainingResultPopup/OK");
+			int gain = CommonData.FindPlayer(1).GetPP() - Get<Player>(view, "beforePlayer").GetPP();
+			Assert.True(gain > 0);
+			Assert.Equal("+" + gain.ToString("N0"), view.transform.Find("Detail/PlayerDetail/PP/EffectValue").GetComponent<UILabel>().text);
 		}
 
 		// ---- LIMIT_BREAK ----
