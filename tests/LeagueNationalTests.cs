@@ -118,9 +118,9 @@ namespace Tests
 		// NATIONAL_BATTLE ----------------------------------------------------
 
 		[Fact]
-		public void NationalBattle_TopReachesTheHandlerAndOnlyASeasonChangeAcrossTiersPlaysTheMapAnimation()
+		public void NationalBattle_TopReachesTheHandlerAndTheSearchReachesTheReadyPageWithTheMatchedTeam()
 		{
-			server.Register("POST", "/api/nationalBattle/top?action=read", 200, "{\"rst\":{\"lvl\":\"EAST_WEST_5\",\"prf\":\"AICHIKEN\",\"fpt\":1200," +
+			server.Register("POST", "/api/nationalBattle/top?action=read", 200, "{\"rst\":{\"lvl\":\"EAST_WEST_5\",\"prf\":\"AICHIKEN\",\"fpt\":1200,\"mss\":[],\"mcr\":[{\"id\":10001,\"typ\":1,\"amt\":500}]," +
 				"\"mch\":false,\"rfp\":-1,\"clr\":{\"bsl\":\"NEAR_REGION_1\",\"lvl\":\"EAST_WEST_5\"}},\"snc\":[]}");
 
 			// The bridge's national challenge: the scene's view asks for the top.
@@ -136,6 +136,14 @@ namespace Tests
 			Assert.True(NationalBattleLevelUtils.IsPlayDownUpAnimation(reward.level, reward.beforeSeasonLevel));
 			Assert.True(reward.level.GetBoundaryNum() < reward.beforeSeasonLevel.GetBoundaryNum());
 			Assert.False(NationalBattleLevelUtils.IsPlayDownUpAnimation(NationalBattleLevel.EAST_WEST_5, NationalBattleLevel.EAST_WEST_1));
+
+			// The week's level popup closed, the main lobby's search: the map plays the effect of the match (the west's,
+			// for a team of the west met in the east-west tier), then the ready page shows the matched team.
+			server.Register("POST", "/api/nationalBattle/game?action=match", 200,
+				"{\"rst\":{\"mtp\":\"EAST_WEST\",\"lvl\":\"EAST_WEST_5\",\"opf\":\"EHIMEKEN\",\"oto\":3,\"otn\":\"River Hawks\",\"mev\":[]},\"snc\":[]}");
+			Press(UIManager.Instance.Popup<NB_ThisWeekLeagueLevelPopup>(), PopupResults.OK);
+			Tap("UI Root/View/NationalBattleView/mainLobbyView/SearchBtn");
+			Assert.Equal("River Hawks", Active("UI Root/View/NationalBattleView/gameReadyView/Opponent/TeamName").GetComponent<UILabel>().text);
 		}
 
 		[Fact]
