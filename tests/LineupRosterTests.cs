@@ -130,15 +130,19 @@ namespace Tests
 		[Fact]
 		public void AutoLineup_CheckedLineupBecomesTheBuilderWithItsLineupSkillsWorkedOut()
 		{
-			server.Register("POST", "/api/lineup/STAR_CHALLENGE/PLAYER_POWER?action=autoLineupCheck", 200, "{\"rst\":" + Lineup4 + ",\"snc\":[]}");
+			server.Register("POST", "/api/lineup/STAR_CHALLENGE/PREFERED_TEAM?action=autoLineupCheck", 200, "{\"rst\":" + Lineup4 + ",\"snc\":[]}");
 			var panel = OpenLineup("{\"lut\":1,\"lps\":[]}");
 			var holder = UIManager.Instance.View<LineupView>().LineupDataHolder;
 
-			// the menu's auto lineup, then OK on the auto lineup popup with its first style
+			// the menu's auto lineup, then OK on the auto lineup popup with its second style (one name a style, in the
+			// enum's order, picked from its list)
 			Tap(panel, "BottomInfo/LineupMenuBtn");
 			Tap(UIManager.Instance.Popup<LineupMenuPopup>(), "AutoLineupBtn");
 			var auto = UIManager.Instance.Popup<AutoLineupPopup>();
 			Assert.True(auto.gameObject.activeSelf);
+			var styles = auto.transform.Find("Info/PopupList").GetComponent<UIPopupList>();
+			Assert.Equal(new[] { "PLAYER_POWER", "PREFERED_TEAM" }, styles.items);
+			styles.value = styles.items[1];
 			// its OK button, which NGUIPopup binds by name (a child the code never looks up), tapped
 			Press(auto, PopupResults.OK);
 			Assert.True(EngineLoop.RunUntil(() => holder.IsDirty));
