@@ -160,25 +160,28 @@ namespace Tests
 		// TEAM_TACTICS -----------------------------------------------------------------------
 
 		[Fact]
-		public void TeamTactics_GetAndPutTheTacticOfTheLineupTypeWithoutTouchingTheTeam()
+		public void TeamTactics_ThePopupShowsTheTacticOfTheReplyAndSaveSendsTheMovedSlider()
 		{
-			// TeamOperationPopup, which makes these calls, can't open on blank content: its sliders' step count is prefab
-			// content, and without it the slider handlers set each other's values without end.
 			server.Register("GET", "/api/team/tactic/STAR_CHALLENGE", 200, "{\"stl\":5,\"run\":4,\"bnt\":1,\"har\":2,\"spc\":3,\"clc\":3,\"pht\":2,\"prn\":2}");
+			var panel = OpenLineup(Lineup4);
 			var team = CommonData.team;
 
-			var tactic = Finish(HttpApi.GetTeamTactic(Star)).GetResponse<Tactic>();
-			Assert.Equal(5, tactic.steal);
-			Assert.Equal(4, tactic.running);
+			// the lineup's team policy button opens the popup on the lineup's type; its sliders (one step a tactic
+			// value, 0 to maxStep 9) show the reply's tactic
+			Tap(panel, "BottomInfo/TeamPolicyBtn");
+			var popup = UIManager.Instance.Popup<TeamOperationPopup>();
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Count > 1 && !popup.Loading));
+			var steal = popup.transform.Find("Info/Steal/Controll").GetComponent<UISlider>();
+			Assert.Equal(5f / 9f, steal.value, 4);
+			Assert.Equal(4f / 9f, popup.transform.Find("Info/Running/Controll").GetComponent<UISlider>().value, 4);
 
-			// the "Trust" preset of the shipped table replaces the loaded values, which Save sends
-			var preset = CommonData.gameData.GetAutoTeamOperation(AutoTeamOperationType.Trust).Copy();
-			Assert.False(preset.EqualTactic(tactic));
-			Finish(HttpApi.PutTeamTactic(preset, Star));
+			// the user moves the steal slider two steps up, then saves
+			steal.value = 7f / 9f;
+			JobTest.Tap("UI Root/Popup/TeamOperationPopup/Info/SaveBtn");
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.Method == "PUT") && !popup.Loading));
 
-			var put = server.Requests.Last();
-			Assert.Equal("PUT", put.Method);
-			Assert.True(Valvador.LitJson.JsonMapper.ToObject<Tactic>(put.Body).EqualTactic(preset));
+			var put = Valvador.LitJson.JsonMapper.ToObject<Tactic>(server.Requests.Single(r => r.Method == "PUT").Body);
+			Assert.Equal(new[] { 7, 4, 1, 2, 3, 3, 2, 2 }, new[] { put.steal, put.running, put.bunt, put.hitAndRun, put.startingPitcherChnge, put.closerChange, put.pinchHitter, put.pinchRunner });
 			Assert.Same(team, CommonData.team);
 			Assert.Equal("Tigers", CommonData.team.name);
 		}
