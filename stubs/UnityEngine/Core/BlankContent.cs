@@ -21,6 +21,8 @@
 //   blank), a [Serializable] class with its empty fields filled alike and its references as blank children of a
 //   child named after the field (the result banner's my/teamLogo); a list of Spine skeletons (characters, art
 //   that isn't shipped) holds blank ones, as a list of the game's art would.
+// What a prefab holds that a blank can't tell (a count, a name list, a step count) is data, applied before the rules
+// above fill the rest (BlankContentValues.cs).
 // Objects that the code creates itself (new GameObject, AddComponent on an object that isn't blank) are not blank.
 using System;
 using System.Collections;

@@ -71,9 +71,8 @@ namespace UnityEngine
             if (element is null || !IsReference(element)) return JsonSerializer.Deserialize(v.GetRawText(), type);
             var items = v.EnumerateArray().Select(path => Resolve(Child(owner, path.GetString()), element)).ToArray();
             var list = type.IsArray ? Array.CreateInstance(element, items.Length) : (IList)Activator.CreateInstance(type);
-            for (int i = 0; i < items.Length; i++)
-                if (list is Array a) a.SetValue(items[i], i);
-                else list.Add(items[i]);
+            if (list is Array array) Array.Copy(items, array, items.Length);
+            else foreach (var item in items) list.Add(item);
             return list;
         }
     }
