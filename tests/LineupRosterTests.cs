@@ -70,29 +70,37 @@ namespace Tests
 		// EDIT_LINEUP ------------------------------------------------------------------------
 
 		[Fact]
-		public void EditLineup_PostLineupFillsTheHolderAndAnOrderSwapIsSavedWithPostModifyLineup()
+		public void EditLineup_TappedStarterAndBenchCardsSwapAndTheSwapIsSavedWithPostModifyLineup()
 		{
-			var panel = OpenLineup(Lineup4);
+			// the slots that the view's prefab holds before Awake, one a lineup order, named as the view looks them up
+			CommonData.players.Add(NewPlayer(5, 101143));
+			string saved = Lineup4.Replace("]}", "," + Slot(5, 101143, "BP", "BENCH_1") + "]}");
+			var panel = OpenLineup(saved);
 			var holder = UIManager.Instance.View<LineupView>().LineupDataHolder;
-			var builder = holder.Builder;
 
 			// every order without a player becomes an empty slot
-			Assert.Equal(Enum.GetValues(typeof(LineupOrder)).Length, builder.lineupPlayers.Count);
+			Assert.Equal(Enum.GetValues(typeof(LineupOrder)).Length, holder.Builder.lineupPlayers.Count);
 			Assert.False(holder.IsDirty);
 
-			// the batting order tab swaps the first two batters on a copy of the saved slots
-			builder.SwapLineupOrder(builder.GetLineupPlayer(1L), builder.GetLineupPlayer(2L));
+			// the shortstop's card, its position change, then the bench card: the two trade slots
+			const string players = "UI Root/View/LineupView/lineupState/Fielder/Players/";
+			JobTest.Tap(players + "Starter/SS/Player");
+			JobTest.Tap("UI Root/Popup/LineupPlayerInfoPopup/Info/ChangePositionBtn");
+			JobTest.Tap(players + "Bench/BENCH_1/Player");
+			Press(UIManager.Instance.Popup<CompareLineupPlayerPopup>(), PopupResults.OK);
 			Assert.True(holder.IsDirty);
+			Assert.Equal(5L, holder.Builder.lineupPlayers.Single(lp => lp.lineupOrder == LineupOrder.BATTER_1).playerId);
 
-			string swapped = Lineup4.Replace("BATTER_1", "X").Replace("BATTER_2", "BATTER_1").Replace("X", "BATTER_2");
+			string swapped = saved.Replace("\"pid\":1,", "\"pid\":0,").Replace("\"pid\":5,", "\"pid\":1,").Replace("\"pid\":0,", "\"pid\":5,");
 			server.Register("POST", "/api/lineup/STAR_CHALLENGE?action=modify", 200, "{\"rst\":" + swapped + ",\"snc\":[]}");
 			Tap(panel, "BottomInfo/SaveBtn");
 			Assert.True(EngineLoop.RunUntil(() => !holder.IsDirty));
 
 			var sent = Valvador.LitJson.JsonMapper.ToObject<List<LineupPlayer>>(server.Requests.Single(r => r.PathAndAction.EndsWith("modify")).Body);
-			Assert.Equal(LineupOrder.BATTER_2, sent.Find(lp => lp.playerId == 1).lineupOrder);
+			Assert.Equal(LineupOrder.BATTER_1, sent.Find(lp => lp.playerId == 5).lineupOrder);
+			Assert.Equal(LineupOrder.BENCH_1, sent.Find(lp => lp.playerId == 1).lineupOrder);
 			// the saved reply is the new baseline
-			Assert.Equal(LineupOrder.BATTER_2, holder.Lineup.GetLineupPlayer(1L).lineupOrder);
+			Assert.Equal(LineupOrder.BATTER_1, holder.Lineup.GetLineupPlayer(5L).lineupOrder);
 		}
 
 		[Fact]
@@ -122,15 +130,19 @@ namespace Tests
 		[Fact]
 		public void AutoLineup_CheckedLineupBecomesTheBuilderWithItsLineupSkillsWorkedOut()
 		{
-			server.Register("POST", "/api/lineup/STAR_CHALLENGE/PLAYER_POWER?action=autoLineupCheck", 200, "{\"rst\":" + Lineup4 + ",\"snc\":[]}");
+			server.Register("POST", "/api/lineup/STAR_CHALLENGE/PREFERED_TEAM?action=autoLineupCheck", 200, "{\"rst\":" + Lineup4 + ",\"snc\":[]}");
 			var panel = OpenLineup("{\"lut\":1,\"lps\":[]}");
 			var holder = UIManager.Instance.View<LineupView>().LineupDataHolder;
 
-			// the menu's auto lineup, then OK on the auto lineup popup with its first style
+			// the menu's auto lineup, then OK on the auto lineup popup with its second style (one name a style, in the
+			// enum's order, picked from its list)
 			Tap(panel, "BottomInfo/LineupMenuBtn");
 			Tap(UIManager.Instance.Popup<LineupMenuPopup>(), "AutoLineupBtn");
 			var auto = UIManager.Instance.Popup<AutoLineupPopup>();
 			Assert.True(auto.gameObject.activeSelf);
+			var styles = auto.transform.Find("Info/PopupList").GetComponent<UIPopupList>();
+			Assert.Equal(new[] { "PLAYER_POWER", "PREFERED_TEAM" }, styles.items);
+			styles.value = styles.items[1];
 			// its OK button, which NGUIPopup binds by name (a child the code never looks up), tapped
 			Press(auto, PopupResults.OK);
 			Assert.True(EngineLoop.RunUntil(() => holder.IsDirty));
@@ -148,25 +160,28 @@ namespace Tests
 		// TEAM_TACTICS -----------------------------------------------------------------------
 
 		[Fact]
-		public void TeamTactics_GetAndPutTheTacticOfTheLineupTypeWithoutTouchingTheTeam()
+		public void TeamTactics_ThePopupShowsTheTacticOfTheReplyAndSaveSendsTheMovedSlider()
 		{
-			// TeamOperationPopup, which makes these calls, can't open on blank content: its sliders' step count is prefab
-			// content, and without it the slider handlers set each other's values without end.
 			server.Register("GET", "/api/team/tactic/STAR_CHALLENGE", 200, "{\"stl\":5,\"run\":4,\"bnt\":1,\"har\":2,\"spc\":3,\"clc\":3,\"pht\":2,\"prn\":2}");
+			var panel = OpenLineup(Lineup4);
 			var team = CommonData.team;
 
-			var tactic = Finish(HttpApi.GetTeamTactic(Star)).GetResponse<Tactic>();
-			Assert.Equal(5, tactic.steal);
-			Assert.Equal(4, tactic.running);
+			// the lineup's team policy button opens the popup on the lineup's type; its sliders (one step a tactic
+			// value, 0 to maxStep 9) show the reply's tactic
+			Tap(panel, "BottomInfo/TeamPolicyBtn");
+			var popup = UIManager.Instance.Popup<TeamOperationPopup>();
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Count > 1 && !popup.Loading));
+			var steal = popup.transform.Find("Info/Steal/Controll").GetComponent<UISlider>();
+			Assert.Equal(5f / 9f, steal.value, 4);
+			Assert.Equal(4f / 9f, popup.transform.Find("Info/Running/Controll").GetComponent<UISlider>().value, 4);
 
-			// the "Trust" preset of the shipped table replaces the loaded values, which Save sends
-			var preset = CommonData.gameData.GetAutoTeamOperation(AutoTeamOperationType.Trust).Copy();
-			Assert.False(preset.EqualTactic(tactic));
-			Finish(HttpApi.PutTeamTactic(preset, Star));
+			// the user moves the steal slider two steps up, then saves
+			steal.value = 7f / 9f;
+			JobTest.Tap("UI Root/Popup/TeamOperationPopup/Info/SaveBtn");
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.Method == "PUT") && !popup.Loading));
 
-			var put = server.Requests.Last();
-			Assert.Equal("PUT", put.Method);
-			Assert.True(Valvador.LitJson.JsonMapper.ToObject<Tactic>(put.Body).EqualTactic(preset));
+			var put = Valvador.LitJson.JsonMapper.ToObject<Tactic>(server.Requests.Single(r => r.Method == "PUT").Body);
+			Assert.Equal(new[] { 7, 4, 1, 2, 3, 3, 2, 2 }, new[] { put.steal, put.running, put.bunt, put.hitAndRun, put.startingPitcherChnge, put.closerChange, put.pinchHitter, put.pinchRunner });
 			Assert.Same(team, CommonData.team);
 			Assert.Equal("Tigers", CommonData.team.name);
 		}
