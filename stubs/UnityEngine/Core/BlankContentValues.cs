@@ -63,12 +63,13 @@ namespace UnityEngine
             }
         }
 
-        // A field's value from the data: references are paths from the owner's object, others the JSON value itself.
+        // A field's value from the data: references are paths from the owner's object, others the JSON value itself (a
+        // class's fields by name).
         static object Value(GameObject owner, Type type, JsonElement v)
         {
             if (IsReference(type)) return Resolve(Child(owner, v.GetString()), type);
             Type element = type.IsArray ? type.GetElementType() : type.IsGenericType ? type.GetGenericArguments()[0] : null;
-            if (element is null || !IsReference(element)) return JsonSerializer.Deserialize(v.GetRawText(), type);
+            if (element is null || !IsReference(element)) return JsonSerializer.Deserialize(v.GetRawText(), type, new JsonSerializerOptions { IncludeFields = true });
             var items = v.EnumerateArray().Select(path => Resolve(Child(owner, path.GetString()), element)).ToArray();
             var list = type.IsArray ? Array.CreateInstance(element, items.Length) : (IList)Activator.CreateInstance(type);
             for (int i = 0; i < items.Length; i++)
