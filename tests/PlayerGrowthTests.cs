@@ -206,7 +206,7 @@ namespace Tests
 		// ---- TRANSFER ----
 
 		[Fact]
-		public void Transfer_ListsCardsWithAnotherOriginOfTheSamePersonAndGradeAndReadsTheCheckReply()
+		public void Transfer_ReadsTheCheckReplyOfAMaterialOfTheSamePersonAndGradeAndTheResultShowsTheTransferredCard()
 		{
 			Cards(new[] { Origin(1, PlayerGrade.S_RARE, 100), Origin(2, PlayerGrade.S_RARE, 100), Origin(3, PlayerGrade.SS_RARE, 100), Origin(4, PlayerGrade.S_RARE, 200) },
 				(1, 1, 3), (2, 2, 2), (3, 1, 1), (4, 3, 9), (5, 4, 8));
@@ -232,6 +232,18 @@ namespace Tests
 			var info = Get<PlayerTransferInfo>(confirm, "transferInfo");
 			Assert.Equal(3, info.afterLimitPass);
 			Assert.Equal(6, info.skillRewardMap[70].amount);
+
+			// the confirm's button, the gold covering the cost: the transfer's synced card shows in the result, whose
+			// clip's end shows Next, which closes it
+			CommonData.user.gold = 1000;
+			server.Register("POST", "/api/players/1?action=transfer", 200,
+				"{\"rst\":{\"blp\":1,\"alp\":3,\"gdc\":1000,\"trw\":{\"id\":4,\"amt\":2},\"srm\":{}}," +
+				"\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":{\"id\":1,\"poi\":1,\"lvl\":3,\"lpc\":3}},{\"pth\":\"players/2\",\"mtd\":1}]}");
+			JobTest.Tap(Program.PathOf(confirm.transform) + "/Info/Frame/ConfirmBtn");
+			var result = ui.Popup<PlayerTransferResultPopup>();
+			JobTest.Tap(Program.PathOf(result.transform) + "/NextBtn");
+			Assert.Equal("3", result.transform.Find("List/Data/LimitPass/Cur").GetComponent<UILabel>().text);
+			Assert.True(EngineLoop.RunUntil(() => !result.gameObject.activeSelf));
 		}
 
 		// ---- PLAYER_MIX ----
