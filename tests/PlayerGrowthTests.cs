@@ -138,7 +138,7 @@ namespace Tests
 		// ---- LIMIT_BREAK ----
 
 		[Fact]
-		public void LimitBreak_ShowLoadsTheTicketsAndListsCardsByDuplicateOrHeldTicket()
+		public void LimitBreak_ListsCardsByDuplicateOrHeldTicketAndTheResultShowsTheBrokenCard()
 		{
 			User(new PromoteGuide { limitPass = true });
 			server.Register("GET", "/api/player/limitPassTickets", 200, "{\"srtc\":1,\"ssrtc\":0,\"urtc\":0}");
@@ -159,6 +159,24 @@ namespace Tests
 			Assert.Equal(new long[] { 1, 2 }, Ids((List<Player>)Call(view, "GetLimitBreakablePlayers_Material")));
 			// ticket tab: grades with a ticket held, not anonymous and not at the limit
 			Assert.Equal(new long[] { 1, 2, 6 }, Ids((List<Player>)Call(view, "GetLimitBreakablePlayers_Ticket")));
+
+			// card 1 with card 2 as its material (the lists hand the picks on), the gold covering the shipped cost; the
+			// synced card shows in the result, whose clip's end shows Next, which closes it
+			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
+			CommonData.user.gold = 1000000;
+			server.Register("POST", "/api/player/1?action=limitPass", 200,
+				"{\"rst\":null,\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":{\"id\":1,\"poi\":1,\"lvl\":10,\"lpc\":1}},{\"pth\":\"players/2\",\"mtd\":1}]}");
+			Get<PlayerCardList>(view, "materialPlayers").SelectPlayer(CommonData.FindPlayer(1));
+			Tap(view, "LimitBreakBtn");
+			var material = ui.Popup<PlayerLimitBreakMaterialPopup>();
+			Get<PlayerCardList>(material, "materialPlayerList").SelectPlayer(CommonData.FindPlayer(2));
+			Press(material, PopupResults.OK);
+			JobTest.Tap("UI Root/Popup/PlayerLimitBreakConfirmPopup/Info/SelectBtn");
+			var result = ui.Popup<PlayerLimitBreakResultPopup>();
+			JobTest.Tap(Program.PathOf(result.transform) + "/NextBtn");
+			Assert.Contains("\"mpi\":2", server.Requests.Single(r => r.PathAndAction == "/api/player/1?action=limitPass").Body);
+			Assert.Equal("1", result.transform.Find("List/Data/LimitPass/Cur").GetComponent<UILabel>().text);
+			Assert.True(EngineLoop.RunUntil(() => !result.gameObject.activeSelf));
 		}
 
 		// ---- RARITY_UP ----
