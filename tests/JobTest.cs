@@ -88,7 +88,8 @@ namespace Tests
 		protected static void Press(UIPopup popup, PopupResults result)
 		{
 			Assert.True(EngineLoop.RunUntil(() => popup.gameObject.activeInHierarchy, 600));
-			Program.Tap(Program.Reveal(null, Program.PathOf(popup.transform) + "/" + result));
+			string path = Program.PathOf(popup.transform) + "/" + result;
+			Program.Tap(Program.Reveal(Program.Lookup(path, false), path));
 		}
 
 		/// <summary>The DEV login against the server's own data (user and team synced) and the shipped master data.</summary>

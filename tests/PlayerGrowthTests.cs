@@ -267,7 +267,7 @@ namespace Tests
 		// ---- PLAYER_MIX ----
 
 		[Fact]
-		public void Mixer_ShowLoadsTheMixInfoThatOpensGradesAndGivesTheirEventFactor()
+		public void Mixer_MixInfoOpensGradesAndGivesTheirEventFactorAndTheMixResultShowsTheNewCard()
 		{
 			User(new PromoteGuide { mixer = true });
 			server.Register("GET", "/api/players/mixInfo", 200,
@@ -286,6 +286,24 @@ namespace Tests
 			// the fewest cards that can give the next grade
 			Assert.Equal(3, infos.FindFirstUpgradeGradeFactor(PlayerGrade.NORMAL));
 			Assert.Equal(0, infos.FindFirstUpgradeGradeFactor(PlayerGrade.RARE));
+
+			// the normal mixer, its Auto (the three normal cards) and Mix: the new card shows in the result, whose clip's
+			// end shows OK, which closes it
+			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
+			Cards(new[] { Origin(1, PlayerGrade.NORMAL, 1), Origin(2, PlayerGrade.NORMAL, 2), Origin(3, PlayerGrade.NORMAL, 3), Origin(4, PlayerGrade.RARE, 4) },
+				(1, 1, 1), (2, 2, 1), (3, 3, 1));
+			server.Register("POST", "/api/players?action=mix", 200, "{\"rst\":{\"id\":4,\"poi\":4,\"lvl\":1},\"snc\":[{\"pth\":\"players/1\",\"mtd\":1}," +
+				"{\"pth\":\"players/2\",\"mtd\":1},{\"pth\":\"players/3\",\"mtd\":1},{\"pth\":\"players/4\",\"mtd\":0,\"val\":{\"id\":4,\"poi\":4,\"lvl\":1,\"lts\":[]}}]}");
+			Tap(view, "MixerBtn/NBtn/Btn");
+			var main = ui.View<PlayerMixerMainView>();
+			JobTest.Tap(Program.PathOf(main.transform) + "/PlayerList/Button/AutoBtn");
+			JobTest.Tap(Program.PathOf(main.transform) + "/PlayerList/Button/MixBtn");
+			var result = ui.Popup<PlayerMixerResultPopup>();
+			Active(Program.PathOf(result.transform) + "/OK");
+			Press(result, PopupResults.OK);
+			Assert.Equal("[1,2,3]", server.Requests.Single(r => r.PathAndAction == "/api/players?action=mix").Body);
+			Assert.Equal(4, Get<Player>(result, "resultPlayer").playerOriginId);
+			Assert.True(EngineLoop.RunUntil(() => !result.gameObject.activeSelf));
 		}
 
 		// ---- SKILLS_BLOCKS ----
