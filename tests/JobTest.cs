@@ -31,6 +31,7 @@ namespace Tests
 			CommonData.user = null;
 			CommonData.team = null;
 			CommonData.players = null;
+			CommonData.playerOrigins = null;
 			CommonData.gameData = null;
 		}
 

@@ -187,9 +187,9 @@ namespace Tests
 		}
 
 		// RANKING: the competition from the event list; a joined competition counts its challenge
-		// time down from the reply's arrival.
+		// time down from the reply's arrival, and a listed team's match starts through the cover.
 		[Fact]
-		public void Ranking_CompetitionFromTheEventListCountsTheChallengeTimeDown()
+		public void Ranking_CompetitionFromTheEventListCountsTheChallengeTimeDownAndItsMatchStartsThroughTheCover()
 		{
 			server.Register("POST", "/api/lobby?action=read", 200, "{\"rst\":{\"ema\":true},\"snc\":[]}");
 			server.Register("GET", "/api/event/bridges", 200, "[{\"ete\":1,\"sdt\":1700000000000,\"edt\":1700086400000}]");
@@ -204,6 +204,15 @@ namespace Tests
 			var time = Active("UI Root/View/RankingView/mainViewRoot/BottomUI/JoinUI/FrameData/Timer/RemainTime").GetComponent<UILabel>();
 			Assert.True(EngineLoop.RunUntil(() => time.text.StartsWith("0")));
 			Assert.Contains(time.text, new[] { "05:00", "04:59", "04:58" });
+
+			// the first team's match, started from the ready page (the server's start reply), goes through the cover
+			// into the match, whose players are of the shipped origins
+			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
+				.playerOrigins.ToDictionary(p => p.playerOriginId);
+			Tap("UI Root/View/RankingView/mainViewRoot/BottomUI/JoinUI/GameList/ScrollView/Data/ItemPrefab-0/StartBtn");
+			Tap("UI Root/View/RankingView/readyViewRoot/StartBtn");
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance is { CurrentView: GamePlayView }));
+			Assert.Contains("\"gtv\":1", server.Requests.Single(r => r.PathAndAction == "/api/competition?action=start").Body);
 		}
 
 		// REALTIME_BATTLE: the mode bridge's realtime battle, then the match button: a room is
