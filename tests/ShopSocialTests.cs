@@ -216,9 +216,9 @@ namespace Tests
 		}
 
 		// REALTIME_BATTLE: the mode bridge's realtime battle, then the match button: a room is
-		// created and opened on its match server.
+		// created and opened on its match server, and its accepted challenger's battle starts.
 		[Fact]
-		public void RealtimeBattle_MatchButtonCreatesARoomAndOpensItOnItsMatchServer()
+		public void RealtimeBattle_MatchButtonOpensARoomOnItsMatchServerAndTheAcceptedChallengersBattleStarts()
 		{
 			server.Register("GET", "/api/mode/bridge", 200, "{\"sme\":[],\"nme\":[],\"rco\":true}");
 			server.Register("POST", "/api/realtimebattle/room?action=create", 200,
@@ -233,6 +233,14 @@ namespace Tests
 			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/rooms/5?action=open")));
 			Assert.Equal("0", server.Requests.Single(r => r.PathAndAction == "/api/realtimebattle/room?action=create").Body);
 			Assert.Equal("{\"testGame\":false}", server.Requests.Last().Body);
+
+			// the server's challenger, accepted in the ready popup: the room's battle (its first sync, of the shipped
+			// origins' players) goes through the cover into the match
+			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
+				.playerOrigins.ToDictionary(p => p.playerOriginId);
+			Tap("UI Root/Popup/RCB_GameReadyPopup/Info/InvitationMatchBtn");
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance is { CurrentView: GamePlayView }));
+			Assert.Contains(server.Requests, r => r.PathAndAction == "/rooms/5/challengers/2?action=accept");
 		}
 	}
 }
