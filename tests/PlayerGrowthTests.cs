@@ -145,7 +145,7 @@ namespace Tests
 		// ---- LIMIT_BREAK ----
 
 		[Fact]
-		public void LimitBreak_ShowLoadsTheTicketsAndListsCardsByDuplicateOrHeldTicket()
+		public void LimitBreak_ListsCardsByDuplicateOrHeldTicketAndTheResultShowsTheBrokenCard()
 		{
 			User(new PromoteGuide { limitPass = true });
 			server.Register("GET", "/api/player/limitPassTickets", 200, "{\"srtc\":1,\"ssrtc\":0,\"urtc\":0}");
@@ -166,6 +166,24 @@ namespace Tests
 			Assert.Equal(new long[] { 1, 2 }, Ids((List<Player>)Call(view, "GetLimitBreakablePlayers_Material")));
 			// ticket tab: grades with a ticket held, not anonymous and not at the limit
 			Assert.Equal(new long[] { 1, 2, 6 }, Ids((List<Player>)Call(view, "GetLimitBreakablePlayers_Ticket")));
+
+			// card 1 with card 2 as its material (the lists hand the picks on), the gold covering the shipped cost; the
+			// synced card shows in the result, whose clip's end shows Next, which closes it
+			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
+			CommonData.user.gold = 1000000;
+			server.Register("POST", "/api/player/1?action=limitPass", 200,
+				"{\"rst\":null,\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":{\"id\":1,\"poi\":1,\"lvl\":10,\"lpc\":1}},{\"pth\":\"players/2\",\"mtd\":1}]}");
+			Get<PlayerCardList>(view, "materialPlayers").SelectPlayer(CommonData.FindPlayer(1));
+			Tap(view, "LimitBreakBtn");
+			var material = ui.Popup<PlayerLimitBreakMaterialPopup>();
+			Get<PlayerCardList>(material, "materialPlayerList").SelectPlayer(CommonData.FindPlayer(2));
+			Press(material, PopupResults.OK);
+			JobTest.Tap("UI Root/Popup/PlayerLimitBreakConfirmPopup/Info/SelectBtn");
+			var result = ui.Popup<PlayerLimitBreakResultPopup>();
+			JobTest.Tap(Program.PathOf(result.transform) + "/NextBtn");
+			Assert.Contains("\"mpi\":2", server.Requests.Single(r => r.PathAndAction == "/api/player/1?action=limitPass").Body);
+			Assert.Equal("1", result.transform.Find("List/Data/LimitPass/Cur").GetComponent<UILabel>().text);
+			Assert.True(EngineLoop.RunUntil(() => !result.gameObject.activeSelf));
 		}
 
 		// ---- RARITY_UP ----
@@ -213,7 +231,7 @@ namespace Tests
 		// ---- TRANSFER ----
 
 		[Fact]
-		public void Transfer_ListsCardsWithAnotherOriginOfTheSamePersonAndGradeAndReadsTheCheckReply()
+		public void Transfer_ReadsTheCheckReplyOfAMaterialOfTheSamePersonAndGradeAndTheResultShowsTheTransferredCard()
 		{
 			Cards(new[] { Origin(1, PlayerGrade.S_RARE, 100), Origin(2, PlayerGrade.S_RARE, 100), Origin(3, PlayerGrade.SS_RARE, 100), Origin(4, PlayerGrade.S_RARE, 200) },
 				(1, 1, 3), (2, 2, 2), (3, 1, 1), (4, 3, 9), (5, 4, 8));
@@ -239,12 +257,24 @@ namespace Tests
 			var info = Get<PlayerTransferInfo>(confirm, "transferInfo");
 			Assert.Equal(3, info.afterLimitPass);
 			Assert.Equal(6, info.skillRewardMap[70].amount);
+
+			// the confirm's button, the gold covering the cost: the transfer's synced card shows in the result, whose
+			// clip's end shows Next, which closes it
+			CommonData.user.gold = 1000;
+			server.Register("POST", "/api/players/1?action=transfer", 200,
+				"{\"rst\":{\"blp\":1,\"alp\":3,\"gdc\":1000,\"trw\":{\"id\":4,\"amt\":2},\"srm\":{}}," +
+				"\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":{\"id\":1,\"poi\":1,\"lvl\":3,\"lpc\":3}},{\"pth\":\"players/2\",\"mtd\":1}]}");
+			JobTest.Tap(Program.PathOf(confirm.transform) + "/Info/Frame/ConfirmBtn");
+			var result = ui.Popup<PlayerTransferResultPopup>();
+			JobTest.Tap(Program.PathOf(result.transform) + "/NextBtn");
+			Assert.Equal("3", result.transform.Find("List/Data/LimitPass/Cur").GetComponent<UILabel>().text);
+			Assert.True(EngineLoop.RunUntil(() => !result.gameObject.activeSelf));
 		}
 
 		// ---- PLAYER_MIX ----
 
 		[Fact]
-		public void Mixer_ShowLoadsTheMixInfoThatOpensGradesAndGivesTheirEventFactor()
+		public void Mixer_MixInfoOpensGradesAndGivesTheirEventFactorAndTheMixResultShowsTheNewCard()
 		{
 			User(new PromoteGuide { mixer = true });
 			server.Register("GET", "/api/players/mixInfo", 200,
@@ -263,6 +293,24 @@ namespace Tests
 			// the fewest cards that can give the next grade
 			Assert.Equal(3, infos.FindFirstUpgradeGradeFactor(PlayerGrade.NORMAL));
 			Assert.Equal(0, infos.FindFirstUpgradeGradeFactor(PlayerGrade.RARE));
+
+			// the normal mixer, its Auto (the three normal cards) and Mix: the new card shows in the result, whose clip's
+			// end shows OK, which closes it
+			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
+			Cards(new[] { Origin(1, PlayerGrade.NORMAL, 1), Origin(2, PlayerGrade.NORMAL, 2), Origin(3, PlayerGrade.NORMAL, 3), Origin(4, PlayerGrade.RARE, 4) },
+				(1, 1, 1), (2, 2, 1), (3, 3, 1));
+			server.Register("POST", "/api/players?action=mix", 200, "{\"rst\":{\"id\":4,\"poi\":4,\"lvl\":1},\"snc\":[{\"pth\":\"players/1\",\"mtd\":1}," +
+				"{\"pth\":\"players/2\",\"mtd\":1},{\"pth\":\"players/3\",\"mtd\":1},{\"pth\":\"players/4\",\"mtd\":0,\"val\":{\"id\":4,\"poi\":4,\"lvl\":1,\"lts\":[]}}]}");
+			Tap(view, "MixerBtn/NBtn/Btn");
+			var main = ui.View<PlayerMixerMainView>();
+			JobTest.Tap(Program.PathOf(main.transform) + "/PlayerList/Button/AutoBtn");
+			JobTest.Tap(Program.PathOf(main.transform) + "/PlayerList/Button/MixBtn");
+			var result = ui.Popup<PlayerMixerResultPopup>();
+			Active(Program.PathOf(result.transform) + "/OK");
+			Press(result, PopupResults.OK);
+			Assert.Equal("[1,2,3]", server.Requests.Single(r => r.PathAndAction == "/api/players?action=mix").Body);
+			Assert.Equal(4, Get<Player>(result, "resultPlayer").playerOriginId);
+			Assert.True(EngineLoop.RunUntil(() => !result.gameObject.activeSelf));
 		}
 
 		// ---- SKILLS_BLOCKS ----

@@ -187,9 +187,9 @@ namespace Tests
 		}
 
 		// RANKING: the competition from the event list; a joined competition counts its challenge
-		// time down from the reply's arrival.
+		// time down from the reply's arrival, and a listed team's match starts through the cover.
 		[Fact]
-		public void Ranking_CompetitionFromTheEventListCountsTheChallengeTimeDown()
+		public void Ranking_CompetitionFromTheEventListCountsTheChallengeTimeDownAndItsMatchStartsThroughTheCover()
 		{
 			server.Register("POST", "/api/lobby?action=read", 200, "{\"rst\":{\"ema\":true},\"snc\":[]}");
 			server.Register("GET", "/api/event/bridges", 200, "[{\"ete\":1,\"sdt\":1700000000000,\"edt\":1700086400000}]");
@@ -204,12 +204,21 @@ namespace Tests
 			var time = Active("UI Root/View/RankingView/mainViewRoot/BottomUI/JoinUI/FrameData/Timer/RemainTime").GetComponent<UILabel>();
 			Assert.True(EngineLoop.RunUntil(() => time.text.StartsWith("0")));
 			Assert.Contains(time.text, new[] { "05:00", "04:59", "04:58" });
+
+			// the first team's match, started from the ready page (the server's start reply), goes through the cover
+			// into the match, whose players are of the shipped origins
+			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
+				.playerOrigins.ToDictionary(p => p.playerOriginId);
+			Tap("UI Root/View/RankingView/mainViewRoot/BottomUI/JoinUI/GameList/ScrollView/Data/ItemPrefab-0/StartBtn");
+			Tap("UI Root/View/RankingView/readyViewRoot/StartBtn");
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance is { CurrentView: GamePlayView }));
+			Assert.Contains("\"gtv\":1", server.Requests.Single(r => r.PathAndAction == "/api/competition?action=start").Body);
 		}
 
 		// REALTIME_BATTLE: the mode bridge's realtime battle, then the match button: a room is
-		// created and opened on its match server.
+		// created and opened on its match server, and its accepted challenger's battle starts.
 		[Fact]
-		public void RealtimeBattle_MatchButtonCreatesARoomAndOpensItOnItsMatchServer()
+		public void RealtimeBattle_MatchButtonOpensARoomOnItsMatchServerAndTheAcceptedChallengersBattleStarts()
 		{
 			server.Register("GET", "/api/mode/bridge", 200, "{\"sme\":[],\"nme\":[],\"rco\":true}");
 			server.Register("POST", "/api/realtimebattle/room?action=create", 200,
@@ -224,6 +233,14 @@ namespace Tests
 			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/rooms/5?action=open")));
 			Assert.Equal("0", server.Requests.Single(r => r.PathAndAction == "/api/realtimebattle/room?action=create").Body);
 			Assert.Equal("{\"testGame\":false}", server.Requests.Last().Body);
+
+			// the server's challenger, accepted in the ready popup: the room's battle (its first sync, of the shipped
+			// origins' players) goes through the cover into the match
+			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
+				.playerOrigins.ToDictionary(p => p.playerOriginId);
+			Tap("UI Root/Popup/RCB_GameReadyPopup/Info/InvitationMatchBtn");
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance is { CurrentView: GamePlayView }));
+			Assert.Contains(server.Requests, r => r.PathAndAction == "/rooms/5/challengers/2?action=accept");
 		}
 	}
 }
