@@ -89,28 +89,32 @@ namespace Tests
 		// ---- PLAY_MATCH ----
 
 		/// <summary>
-		/// The mode select's star challenge, as a user taps it against the server's data: a stage's game started
-		/// with the instant result goes through LoadingView, whose cover's clip ends, into the Ingame scene, whose
-		/// result view replays the game of the start reply and shows its score.
+		/// The mode select's star challenge, as a user taps it against the server's data: a stage's game goes
+		/// through LoadingView, whose cover's clip ends, into the Ingame scene, where the game of the start reply
+		/// is played on the board to its end, and the result view shows its score.
 		/// </summary>
 		[Fact]
 		public void PlayMatch_AGameFromTheModeSelectGoesThroughTheLoadingCoverToItsResult()
 		{
 			var bridge = OpenLobby().View<GameModeBridgeView>();
+			// A user who has seen the star challenge's first lesson.
+			PlayerPrefs.SetInt("Tutorial_SC_Begin_" + CommonData.user.authId, 1);
 			Tap("UI Root/Footer/CommonButtons/Widget/GameMode");
 			// The modes take taps once their lock checks are done.
 			Assert.True(EngineLoop.RunUntil(() => Get<bool>(bridge, "bShowUnLockEnd_NB") && Get<bool>(bridge, "bShowUnLockEnd_OF")));
 			Tap("UI Root/View/GameModeBridgeView/List/Scroll/Data/StarChallenge");
 			Tap("UI Root/View/StarChallengeView/stageView/StageMap/ScrollView/Bridge/Round1/0/Emblem");
 			Tap("UI Root/View/StarChallengeView/gameView/List/Scroll/Data/item_1/BG");
-			Tap("UI Root/View/GameReadyView/FastResultBtn");
 			Tap("UI Root/View/GameReadyView/GameStartBtn");
 
 			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance != null && UIManager.Instance.CurrentView is LoadingView));
 			var cover = Get<ChangeCoverAppear>(UIManager.Instance.CurrentView, "changeCoverAppear");
-			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance != null && UIManager.Instance.CurrentView is GameResultView));
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance != null && UIManager.Instance.CurrentView is GamePlayView));
+			var state = Get<IngameState>(UIManager.Instance.CurrentView, "ingameState");
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance.CurrentView is GameResultView));
 
 			Assert.True(cover.AnimationEnd);
+			Assert.True(state.IsEndOfGame);
 			Assert.Equal(new[] { "/api/starchallenge/games/102?action=start", "/api/starchallenge/games/102?action=end" },
 				server.Requests.Select(r => r.PathAndAction).Where(p => p.Contains("/games/")));
 			var result = UIManager.Instance.View<GameResultView>();
