@@ -54,14 +54,22 @@ namespace Tests
 			layer.transform.Find(path).gameObject.SendMessage("OnClick");
 		}
 
-		// Away is the user (1): batter 101, starter 110. Home (2): catcher 201, starter 210.
-		private const string Lineups = "\"atm\":{\"uid\":1,\"ptm\":1},\"htm\":{\"uid\":2,\"ptm\":2}," +
-			"\"alu\":{\"stp\":\"START_1\",\"pls\":[{\"pid\":101,\"lvl\":1,\"lod\":\"BATTER_1\",\"lps\":\"CF\"},{\"pid\":110,\"lvl\":1,\"lod\":\"START_1\",\"lps\":\"SP\"}]}," +
-			"\"hlu\":{\"stp\":\"START_1\",\"pls\":[{\"pid\":201,\"lvl\":1,\"lod\":\"BATTER_1\",\"lps\":\"C\"},{\"pid\":210,\"lvl\":1,\"lod\":\"START_1\",\"lps\":\"SP\"}]}";
-
-		private static string State(int inning, string half, int awayRuns)
+		/// <summary>A team's lineup: nine batters from the id first at the given positions, and its starter (first + 9).</summary>
+		private static string Lineup(int first, params string[] positions)
 		{
-			return "{\"i\":" + inning + ",\"t\":\"" + half + "\",\"n\":1,\"o\":0,\"r\":[0,0,0],\"b\":[1,1],\"s\":[" + awayRuns + ",0]}";
+			return "{\"stp\":\"START_1\",\"pls\":[" + string.Concat(positions.Select((p, i) => "{\"pid\":" + (first + i) + ",\"poi\":101143,\"lvl\":1,\"lod\":\"BATTER_" + (i + 1) + "\",\"lps\":\"" + p + "\"},")) +
+				"{\"pid\":" + (first + 9) + ",\"poi\":200253,\"lvl\":1,\"lod\":\"START_1\",\"lps\":\"SP\"}]}";
+		}
+
+		// Away is the user (1): batters 101-109 (101 leads off), starter 110. Home (2): catcher 201, short 205,
+		// centre 207, starter 210.
+		private static readonly string Lineups = "\"atm\":{\"uid\":1,\"ptm\":1},\"htm\":{\"uid\":2,\"ptm\":2}," +
+			"\"alu\":" + Lineup(101, "CF", "LF", "RF", "C", "B1", "B2", "B3", "SS", "DH") + ",\"hlu\":" + Lineup(201, "C", "B1", "B2", "B3", "SS", "LF", "CF", "RF", "DH");
+
+		/// <summary>The state before the inning half's plate appearance number; runners by batting order.</summary>
+		private static string State(int inning, string half, int awayRuns, int number = 1, int outs = 0, string runners = "[0,0,0]")
+		{
+			return "{\"i\":" + inning + ",\"t\":\"" + half + "\",\"n\":" + number + ",\"o\":" + outs + ",\"r\":" + runners + ",\"b\":[" + number + ",1],\"s\":[" + awayRuns + ",0]}";
 		}
 
 		private static string Pa(string state, string code, long batter, long pitcher, string rest = "}")
@@ -123,6 +131,62 @@ namespace Tests
 			Assert.Equal("0", result.transform.Find("scoreBoard/InningInfo/R/Home/Score").GetComponent<UILabel>().text);
 		}
 
+		/// <summary>A ball batted off 210 to the fielder, at a direction, angle and speed.</summary>
+		private static string Batted(string state, string code, long batter, string fielder, string ball, string rest)
+		{
+			return "{\"s\":" + state + ",\"r\":{\"c\":\"" + code + "\",\"p\":{\"pid\":210,\"p\":3},\"b\":{\"pid\":" + batter + ",\"s\":\"NORMAL\",\"f\":\"" + fielder +
+				"\",\"b\":" + ball + "}," + rest + "}}";
+		}
+
+		/// <summary>
+		/// The 2D board as the match plays it (issue 26): a grounder to short, whose fielder is where the ball
+		/// stops, a walk, and a drive off the centre-field fence, which the centre fielder runs down and throws
+		/// home from, where the runner from first is tagged out; every fielder stays on the field.
+		/// </summary>
+		[Fact]
+		public void PlayMatch_TheBoardsFieldersReachTheBallAndTheThrowHomeFromTheFenceTagsTheRunner()
+		{
+			// A user who has seen the star challenge's lessons.
+			foreach (var lesson in new[] { "Begin", "Tactic", "SpecialTactic" })
+				PlayerPrefs.SetInt("Tutorial_SC_" + lesson + "_a1", 1);
+			var play = Play(new GameStartDataParam
+			{
+				gameId = 77, type = LeagueType.StarChallenge, playType = GamePlayingType.Playing,
+				simpleIngame = JsonMapper.ToObject<SimpleIngame>(Game(
+					Batted(State(1, "AWAY", 0), "GO", 101, "SS", "{\"dir\":-20,\"ang\":-8,\"spd\":120}",
+						"\"f\":[{\"pid\":205,\"pos\":\"SS\",\"act\":\"TH\",\"b\":1,\"a\":1},{\"pid\":202,\"pos\":\"B1\",\"act\":\"FP\",\"b\":1,\"po\":1}]," +
+						"\"r\":[{\"pid\":101,\"p\":4,\"ab\":[\"AO\"]}]"),
+					Pa(State(1, "AWAY", 0, 2, 1), "BB", 102, 210, ",\"r\":[{\"pid\":102,\"p\":4,\"ab\":[\"B\"]}]}"),
+					Batted(State(1, "AWAY", 0, 3, 1, "[2,0,0]"), "H2", 103, "CF", "{\"dir\":0,\"ang\":25,\"spd\":160}",
+						"\"f\":[{\"pid\":207,\"pos\":\"CF\",\"act\":\"TH\",\"b\":4,\"a\":1},{\"pid\":201,\"pos\":\"C\",\"act\":\"AO\",\"b\":4,\"po\":1}]," +
+						"\"r\":[{\"pid\":103,\"p\":4,\"ab\":[\"H\",\"H\"]},{\"pid\":102,\"p\":1,\"ab\":[\"N\",\"H\",\"H\",\"XBO\"]}]")))
+			});
+			var board = Get<Ingame2D>(play, "ingame2D");
+			var ball = board.Ball;
+			var onField = true;
+			// Frames until the batted ball has stopped, each fielder checked at every frame.
+			Func<bool> stopped = () =>
+			{
+				onField &= Enum.GetValues(typeof(IngamePosition)).Cast<IngamePosition>().Select(board.GetFielder).Where(f => f != null)
+					.All(f => float.IsFinite(f.Position.x) && float.IsFinite(f.Position.z));
+				return board.IsBatted && Get<object>(ball, "path") == null;
+			};
+
+			Assert.True(EngineLoop.RunUntil(stopped));
+			Vector3 fielded = board.GetFielder(IngamePosition.SS).Position;
+			Assert.True(Vector3.Distance(fielded, ball.Position) < 0.1f, fielded + " " + ball.Position);
+			Assert.NotEqual(board.GetFielder(IngamePosition.SS).InitialPosition, fielded);
+			// The drive comes off the fence; the centre fielder runs it down and throws home, and the cut-in at home
+			// shows the runner from first tagged out there.
+			var home = Get<Transform>(board, "cutInRoot").Find("Pre4/Image").GetComponent<UISprite>();
+			Assert.True(EngineLoop.RunUntil(() => stopped() && !string.IsNullOrEmpty(home.spriteName)));
+			Assert.Equal("ingameIMAGE_basehome_TagOut", home.spriteName);
+			Vector3 thrown = board.GetFielder(IngamePosition.CF).Position;
+			Assert.True(Vector3.Distance(thrown, ball.Position) < 0.1f, thrown + " " + ball.Position);
+			Assert.InRange(thrown.magnitude, 100f, 123f);
+			Assert.True(onField);
+		}
+
 		[Fact]
 		public void PlayMatch_TacticPostIsSignedAndItsReplyIsPlayedByTheInterruption()
 		{
@@ -136,8 +200,8 @@ namespace Tests
 				simpleIngame = JsonMapper.ToObject<SimpleIngame>("{" + Lineups + ",\"pas\":[" + Out(1) + "],\"pst\":" + State(1, "AWAY", 0) + "}")
 			});
 			var interruption = play.GetComponentsInChildren<InterruptionLayer>(true).Single();
-			// The match loop stops at the 2D field (Ingame2D's players are prefab content): the test takes
-			// its steps to the plate appearance that waits for the user's tactic, and its interruption.
+			// The match loop waits at the star challenge's first lesson (not seen yet): the test takes its
+			// steps to the plate appearance that waits for the user's tactic, and its interruption.
 			var state = Get<IngameState>(play, "ingameState");
 			state.UpdateCurrentPA();
 			state.NextPA();
