@@ -187,7 +187,7 @@ namespace Tests
 		}
 
 		// RANKING: the competition from the event list; a joined competition counts its challenge
-		// time down from the reply's arrival, and a listed team's match starts through the cover.
+		// time down from the reply's arrival, and a listed team's match starts through the cover and is played to its result.
 		[Fact]
 		public void Ranking_CompetitionFromTheEventListCountsTheChallengeTimeDownAndItsMatchStartsThroughTheCover()
 		{
@@ -213,10 +213,14 @@ namespace Tests
 			Tap("UI Root/View/RankingView/readyViewRoot/StartBtn");
 			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance is { CurrentView: GamePlayView }));
 			Assert.Contains("\"gtv\":1", server.Requests.Single(r => r.PathAndAction == "/api/competition?action=start").Body);
+			// played to its result, whose Next shows the won match's rank and goes back to the ranking view
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance is { CurrentView: GameResultView }));
+			Tap("UI Root/View/GameResultView/result_CompetitionRanking/NextBtn");
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance is { CurrentView: RankingView }));
 		}
 
 		// REALTIME_BATTLE: the mode bridge's realtime battle, then the match button: a room is
-		// created and opened on its match server, and its accepted challenger's battle starts.
+		// created and opened on its match server, and its accepted challenger's battle is played to its result.
 		[Fact]
 		public void RealtimeBattle_MatchButtonOpensARoomOnItsMatchServerAndTheAcceptedChallengersBattleStarts()
 		{
@@ -239,8 +243,13 @@ namespace Tests
 			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
 				.playerOrigins.ToDictionary(p => p.playerOriginId);
 			Tap("UI Root/Popup/RCB_GameReadyPopup/Info/InvitationMatchBtn");
+			server.Register("GET", "/rooms/5/versions/1/sync", 200, "{\"org\":\"1\",\"ver\":\"2\",\"cpt\":true}");
 			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance is { CurrentView: GamePlayView }));
 			Assert.Contains(server.Requests, r => r.PathAndAction == "/rooms/5/challengers/2?action=accept");
+			// the room's sync says the game is completed: the played battle leaves the room and posts its end for the result
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance is { CurrentView: GameResultView }));
+			Assert.Equal(new[] { "/rooms/5?action=leave", "/api/realtimebattle/game?action=end" },
+				server.Requests.Select(r => r.PathAndAction).Where(p => p.EndsWith("leave") || p.EndsWith("end")));
 		}
 	}
 }
