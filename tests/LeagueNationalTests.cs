@@ -28,8 +28,6 @@ namespace Tests
 		{
 			base.Dispose();
 			PlayerPrefs.DeleteAll();
-			CommonData.gameData = null;
-			CommonData.playerOrigins = null;
 		}
 
 		/// <summary>The official league view's tab of that field, in the OfficialLeague scene.</summary>

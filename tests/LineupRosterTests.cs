@@ -40,8 +40,6 @@ namespace Tests
 		{
 			base.Dispose();
 			PlayerPrefs.DeleteAll();
-			CommonData.gameData = null;
-			CommonData.playerOrigins = null;
 		}
 
 		private static Player NewPlayer(long id, long origin)

@@ -32,8 +32,6 @@ namespace Tests
 		{
 			base.Dispose();
 			PlayerPrefs.DeleteAll();
-			CommonData.gameData = null;
-			CommonData.playerOrigins = null;
 		}
 
 		/// <summary>

@@ -19,13 +19,6 @@ namespace Tests
 	{
 		private NPBUIManager ui;
 
-		public override void Dispose()
-		{
-			base.Dispose();
-			CommonData.playerOrigins = null;
-			CommonData.gameData = null;
-		}
-
 		/// <summary>The screen of that type in the Lobby scene, opened on first use (its lobby shown).</summary>
 		private T Screen<T>() where T : UILayer
 		{

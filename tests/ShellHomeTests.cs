@@ -18,7 +18,6 @@ namespace Tests
 		{
 			base.Dispose();
 			AssetBundleInfo.Load("playerorigin")?.Delete();
-			CommonData.playerOrigins = null;
 		}
 
 		/// <summary>The player's way from the start through the DEV login: the Intro scene checks the assets and
