@@ -29,7 +29,7 @@ namespace UnityEngine
                 if (s_clips is null)
                 {
                     var text = Resources.Load<TextAsset>("BlankContent/clips");
-                    s_clips = text is null ? new List<Clip>() : JsonSerializer.Deserialize<List<Clip>>(text.text, new JsonSerializerOptions { IncludeFields = true });
+                    s_clips = text is null ? new List<Clip>() : JsonSerializer.Deserialize<List<Clip>>(text.text, BlankContent.s_fieldsJson);
                 }
                 return s_clips;
             }

@@ -18,6 +18,8 @@ namespace UnityEngine
     {
         static readonly Lazy<JsonElement> s_prefabs = new Lazy<JsonElement>(() =>
             JsonDocument.Parse(Resources.Load<TextAsset>("BlankContent/prefabs")?.text ?? "{}").RootElement);
+        // JSON read onto the fields of plain classes (the data files of blank content), one set of options for all reads.
+        internal static readonly JsonSerializerOptions s_fieldsJson = new JsonSerializerOptions { IncludeFields = true };
         // Entries for the components that a path entry adds to that object.
         static readonly Dictionary<GameObject, JsonElement> s_pending = new Dictionary<GameObject, JsonElement>();
 
@@ -69,7 +71,7 @@ namespace UnityEngine
         {
             if (IsReference(type)) return Resolve(Child(owner, v.GetString()), type);
             Type element = type.IsArray ? type.GetElementType() : type.IsGenericType ? type.GetGenericArguments()[0] : null;
-            if (element is null || !IsReference(element)) return JsonSerializer.Deserialize(v.GetRawText(), type, new JsonSerializerOptions { IncludeFields = true });
+            if (element is null || !IsReference(element)) return JsonSerializer.Deserialize(v.GetRawText(), type, s_fieldsJson);
             var items = v.EnumerateArray().Select(path => Resolve(Child(owner, path.GetString()), element)).ToArray();
             var list = type.IsArray ? Array.CreateInstance(element, items.Length) : (IList)Activator.CreateInstance(type);
             if (list is Array array) Array.Copy(items, array, items.Length);
