@@ -150,17 +150,20 @@ namespace Tests
 			const string chat = "UI Root/View/ClanView/lobbyView/chatController/";
 			// In the clan's channel (made as it had none), the lobby reports its address.
 			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/api/clan/chatUrl?action=modify")));
-			var received = new List<SendBird.BaseMessage>();
-			ChatManager.Instance.SetMessageReceiveHandler((channel, message) => received.Add(message));
 			Type(chat + "messageInput", "Hello");
 			Tap(chat + "sendButton");
 
-			Assert.True(EngineLoop.RunUntil(() => received.Count > 0, 60));
-			// the chat holder renders into its table panel (one object in the prefab): the list shows the message
+			// the sent line is listed once, from the send's answer (the SDK hands one's own message to no channel handler)
+			Assert.True(EngineLoop.RunUntil(() => Active(chat + "chatTablePanel").GetData<System.Collections.IList>() != null, 60));
+			EngineLoop.Run(5);
 			Assert.Single(Active(chat + "chatTablePanel").GetData<System.Collections.IList>());
 			Assert.Equal("Hello", Active(chat + "chatTablePanel/ItemPrefab-0/UserMsg/Message").GetComponent<UILabel>().text);
-			var model = JsonUtility.FromJson<ChatModel>(((SendBird.UserMessage)received[0]).Message);
-			Assert.Equal("Stub Team", model.teamName);
+			Assert.Equal("Stub Team", Active(chat + "chatTablePanel/ItemPrefab-0/UserMsg/TeamName").GetComponent<UILabel>().text);
+			// and it is stored in the clan's channel
+			var stored = new List<SendBird.BaseMessage>();
+			SendBird.OpenChannel.GetChannel(ChatManager.Instance.OpenChannelUrl, (channel, e) => channel.CreatePreviousMessageListQuery().Load(10, true, (messages, e2) => stored.AddRange(messages)));
+			Assert.True(EngineLoop.RunUntil(() => stored.Count > 0));
+			var model = JsonUtility.FromJson<ChatModel>(((SendBird.UserMessage)stored[0]).Message);
 			Assert.Equal("Hello", ChatManager.Instance.MessageBase64Decoding(model.message));
 
 			// the member popup's first tab asks for the clan's members and lists them

@@ -1,6 +1,6 @@
 // Stand-in for the SendBird chat SDK (namespace SendBird): channels, messages and their queries, kept in
-// this process's memory. A message sent is stored in its channel, answered to the sender and handed to
-// the channel handlers (SendBirdClient.Deliver). Written from the project's callers.
+// this process's memory. A message sent is stored in its channel and answered to the sender's send
+// callback only, as the SDK hands a user's own message to no channel handler. Written from the project's callers.
 using System;
 using System.Collections.Generic;
 
@@ -61,7 +61,6 @@ namespace SendBird
 			};
 			messages.Add(sent);
 			SendBirdClient.Post(() => handler(sent, null));
-			SendBirdClient.Deliver(this, sent);
 		}
 
 		public PreviousMessageListQuery CreatePreviousMessageListQuery()

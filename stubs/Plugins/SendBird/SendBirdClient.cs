@@ -159,20 +159,6 @@ namespace SendBird
 				: new SendBirdException(SendBirdException.ConnectionRequired, "Connection must be made first.");
 		}
 
-		/// <summary>Hands a new message to every channel handler, as the SDK does for each channel the user is in.</summary>
-		internal static void Deliver(BaseChannel channel, BaseMessage message)
-		{
-			foreach (ChannelHandler handler in new List<ChannelHandler>(channelHandlers.Values))
-			{
-				ChannelHandler h = handler;
-				Post(() =>
-				{
-					if (h.OnMessageReceived != null)
-						h.OnMessageReceived(channel, message);
-				});
-			}
-		}
-
 		internal static void Post(Action answer)
 		{
 			if (dispatching && dispatcherObject != null)
