@@ -330,7 +330,12 @@ namespace Tests
 			JobTest.Tap(skill + "viewState_Players/Button/SelectedBtn");
 			JobTest.Tap(skill + "viewState_Detail/List/Scroll/Data/ItemPrefab-0");
 			JobTest.Tap(skill + "viewState_Detail/Button/UpgradeBtn");
-			JobTest.Tap(skill + "viewState_BlockEdit/BlockItems/BRONZE/List/Scroll/Data/ItemPrefab-0");
+			// the bronze list shows the reply's blocks by name and count
+			const string bronze = skill + "viewState_BlockEdit/BlockItems/BRONZE/List/Scroll/Data/ItemPrefab-";
+			Assert.Equal(new[] { "T1 3", "N1 2", "O1 1" }, new[] { 0, 4, 18 }.Select(i => Active(bronze + i + "/blockItemName").GetComponent<UILabel>().text
+				+ " " + Active(bronze + i + "/blockItemCount").GetComponent<UILabel>().text));
+			JobTest.Tap(bronze + "0");
+			Active(skill + "viewState_BlockEdit/Editor/SkillBlocks/Grid/0/T1(Clone)");
 			JobTest.Tap(skill + "viewState_BlockEdit/Editor/Buttons/SaveBtn");
 			Press(ui.Popup<MessagePopup>(), PopupResults.OK);
 			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/api/players/5/skills/501/slot?action=save") && !view.Loading));

@@ -25,6 +25,8 @@ namespace Tests
 			server.Register("POST", "/api/gacha?action=buy", 200, "{\"rst\":[{\"id\":901,\"poi\":101143,\"lvl\":1}]," +
 				"\"snc\":[{\"pth\":\"players/901\",\"mtd\":0,\"val\":{\"id\":901,\"poi\":101143,\"lvl\":1}}]}");
 			OpenLobby();
+			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
+				.playerOrigins.ToDictionary(p => p.playerOriginId);
 
 			Tap("UI Root/Footer/CommonButtons/Widget/Gacha");
 			Tap("UI Root/View/GachaShopView/Normal/Scroll/Table/ItemPrefab-0/Buttons/GachaBtn_1");
@@ -32,6 +34,9 @@ namespace Tests
 			Assert.True(EngineLoop.RunUntil(() => CommonData.FindPlayer(901) != null));
 			Assert.Equal("{\"pid\":\"g1\",\"p10g\":false}", server.Requests.Last(r => r.PathAndAction == "/api/gacha?action=buy").Body);
 			Assert.Equal(101143, CommonData.FindPlayer(901).playerOriginId);
+			// the reveal ends without Skip; its Next lists the drawn card by the player's name
+			Tap("UI Root/Popup/GachaShopCardOpenPopup/Info/NextBtn");
+			Assert.Equal("山田 一郎", Active("UI Root/Popup/GachaGetPlayerPopup/Info/Data/ItemPrefab-0/slot/playerCardPrefab(Clone)/playerName").GetComponent<UILabel>().text);
 		}
 
 		/// <summary>The shop from the footer with the products of its item tab.</summary>
