@@ -87,9 +87,9 @@ namespace Tests
 		}
 
 		[Fact]
-		public void OfficialLeague_BridgeOffersTheJoinPopupWhenNotJoinedAndJoinsOnOK()
+		public void OfficialLeague_BridgeOffersTheJoinPopupWhenNotJoinedAndJoinsOnOKIntoTheLobby()
 		{
-			server.Register("POST", "/api/officialLeague/summary?action=read", 200, GameServer.Server.EmptyEnvelope);
+			// The summary read is the shipped data's, answered in turn: a team that hasn't joined, then its summary.
 			server.Register("POST", "/api/officialLeague?action=join", 200, GameServer.Server.EmptyEnvelope);
 			server.Register("GET", "/api/mode/bridge", 200, "{\"sme\":[],\"nme\":[]}");
 			// A user who has seen the modes' unlock effects and the league's lesson.
@@ -111,6 +111,13 @@ namespace Tests
 			// Its OK button, which NGUIPopup binds by name (a child the code never looks up), tapped.
 			Press(join, PopupResults.OK);
 			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction.Contains("action=join"))));
+
+			// The league's lobby, rendered from the summary read after the join (its next round).
+			var lobby = Get<OfficialLeagueView_Lobby>(ui.View<OfficialLeagueView>(), "lobbyView");
+			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is OfficialLeagueView && Get<OfficialLeagueSummary>(lobby, "summary") != null));
+			var round = UIUtils.Find<UILabel>(Get<GameObject>(lobby, "scheduleSummaryRoot"), "SummaryType/TimeArea/REGame/Round");
+			Assert.True(EngineLoop.RunUntil(() => round.text == "3"));
+			Assert.Equal(2, server.Requests.Count(r => r.PathAndAction == "/api/officialLeague/summary?action=read"));
 		}
 
 		// NATIONAL_BATTLE ----------------------------------------------------

@@ -29,7 +29,8 @@ namespace GameServer
 	/// <summary>
 	/// Routes are "METHOD /path" plus "?action=x" when the query carries an action; other query
 	/// parameters are ignored. A data file for a route is data/METHOD/path[@action].json holding
-	/// {"status":200,"headers":{...},"delay":ms,"body":...} (all but body optional).
+	/// {"status":200,"headers":{...},"delay":ms,"body":...} (all but body optional), or a list of
+	/// them answered in turn, its last one repeating.
 	/// </summary>
 	public sealed class Server : IDisposable
 	{
@@ -48,6 +49,7 @@ namespace GameServer
 		private readonly Dictionary<string, Reply> registered = new Dictionary<string, Reply>();
 		private readonly Dictionary<string, byte[]> bundles = new Dictionary<string, byte[]>();
 		private readonly List<ReceivedRequest> requests = new List<ReceivedRequest>();
+		private readonly Dictionary<string, int> turns = new Dictionary<string, int>();
 		private readonly string dataDir;
 		private string assetCheck;
 
@@ -232,6 +234,16 @@ namespace GameServer
 			using (var document = JsonDocument.Parse(File.ReadAllText(file)))
 			{
 				var root = document.RootElement;
+				if (root.ValueKind == JsonValueKind.Array)
+				{
+					int turn;
+					lock (turns)
+					{
+						turns.TryGetValue(file, out turn);
+						turns[file] = turn + 1;
+					}
+					root = root[Math.Min(turn, root.GetArrayLength() - 1)];
+				}
 				var reply = new Reply();
 				JsonElement element;
 				if (root.TryGetProperty("status", out element)) reply.Status = element.GetInt32();
