@@ -30,9 +30,10 @@ namespace Tests
 			PlayerPrefs.DeleteAll();
 		}
 
-		/// <summary>The official league view's tab of that field, in the OfficialLeague scene.</summary>
-		private static T Tab<T>(string field) where T : UILayer
+		/// <summary>The official league view's tab of that field, in the OfficialLeague scene of a team that has joined.</summary>
+		private T Tab<T>(string field) where T : UILayer
 		{
+			server.Register("POST", "/api/officialLeague/summary?action=read", 200, "{\"rst\":{\"ngs\":\"REGULAR\",\"mtp\":[]},\"snc\":[]}");
 			return Get<T>(OpenScene("OfficialLeague").View<OfficialLeagueView>(), field);
 		}
 
