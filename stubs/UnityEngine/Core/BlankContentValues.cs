@@ -20,6 +20,7 @@ namespace UnityEngine
             JsonDocument.Parse(Resources.Load<TextAsset>("BlankContent/prefabs")?.text ?? "{}").RootElement);
         // JSON read onto the fields of plain classes (the data files of blank content), one set of options for all reads.
         internal static readonly JsonSerializerOptions s_fieldsJson = new JsonSerializerOptions { IncludeFields = true };
+        static readonly Dictionary<(Assembly, string), Type> s_named = new Dictionary<(Assembly, string), Type>();
         // Entries for the components that a path entry adds to that object.
         static readonly Dictionary<GameObject, JsonElement> s_pending = new Dictionary<GameObject, JsonElement>();
 
@@ -57,11 +58,22 @@ namespace UnityEngine
                     lock (s_pending) s_pending[at] = p.Value;
                     foreach (var k in p.Value.EnumerateObject())
                     {
-                        Type type = c.GetType().Assembly.GetTypes().FirstOrDefault(t => t.Name == k.Name && CanAdd(t));
+                        Type type = Named(c.GetType().Assembly, k.Name);
                         if (type is not null && at.FindComponent(type) is null) at.AddComponent(type);
                     }
                     lock (s_pending) s_pending.Remove(at);
                 }
+            }
+        }
+
+        // The component class of that name in the assembly, looked up once.
+        static Type Named(Assembly assembly, string name)
+        {
+            lock (s_named)
+            {
+                if (!s_named.TryGetValue((assembly, name), out var found))
+                    s_named[(assembly, name)] = found = assembly.GetTypes().FirstOrDefault(t => t.Name == name && CanAdd(t));
+                return found;
             }
         }
 
