@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using System.Reflection;
 using BRIDEREN;
 using UnityEngine;
@@ -22,6 +23,13 @@ namespace Tests
 			BuildPhaseSetting.Instance.initUrl = server.BaseUrl + "/init?version={0}-{1}";
 			BuildPhaseSetting.Instance.Apply(new ServerSetting { apiUrl = server.BaseUrl + "/api" });
 			HttpApi.InitSessionHeader(string.Empty);
+		}
+
+		/// <summary>The shipped player origins (Resources/PlayerOrigin), as the login's "playerorigin" bundle gives them.</summary>
+		protected static void LoadShippedOrigins()
+		{
+			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
+				.playerOrigins.ToDictionary(p => p.playerOriginId);
 		}
 
 		public virtual void Dispose()

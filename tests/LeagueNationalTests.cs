@@ -18,8 +18,7 @@ namespace Tests
 		public LeagueNationalTests()
 		{
 			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
-			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
-				.playerOrigins.ToDictionary(p => p.playerOriginId);
+			LoadShippedOrigins();
 			CommonData.user = new User { id = 1, authId = "a1", leaguePoint = 30 };
 			CommonData.team = new Team { userId = 1, level = 99, preferedTeam = TeamOrigin.HANSHIN_TIGERS };
 		}

@@ -29,8 +29,7 @@ namespace Tests
 		public LineupRosterTests()
 		{
 			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
-			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
-				.playerOrigins.ToDictionary(p => p.playerOriginId);
+			LoadShippedOrigins();
 			CommonData.user = new User { id = 1, authId = "auth1" };
 			CommonData.team = new Team { userId = 1, name = "Tigers", preferedTeam = TeamOrigin.HANSHIN_TIGERS };
 			CommonData.players = new List<Player> { NewPlayer(1, 101143), NewPlayer(2, 101200), NewPlayer(3, 200253), NewPlayer(4, 200300) };

@@ -22,8 +22,7 @@ namespace Tests
 		public MatchFlowTests()
 		{
 			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
-			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
-				.playerOrigins.ToDictionary(p => p.playerOriginId);
+			LoadShippedOrigins();
 			CommonData.user = new User { id = 1, authId = "a1", ball = 5, tutorialStep = TutorialStep.FINISH };
 			CommonData.team = new Team { userId = 1, level = 4 };
 		}

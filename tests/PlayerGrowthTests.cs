@@ -317,8 +317,7 @@ namespace Tests
 				"\"GOLD\":[{\"mtc\":5,\"ugf\":false}]},\"mxc\":{\"SILVER\":100}}");
 			// the server's own data: player 5 (the list's second card) and his skill 501, the block inventory
 			ui = OpenLobby();
-			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
-				.playerOrigins.ToDictionary(p => p.playerOriginId);
+			LoadShippedOrigins();
 			var view = ui.View<PlayerSkillView>();
 			var mixer = Get<PlayerSkillView_BlockMixer>(view, "viewState_BlockMixer");
 			const string skill = "UI Root/View/PlayerSkillView/";

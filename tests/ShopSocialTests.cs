@@ -25,8 +25,7 @@ namespace Tests
 			server.Register("POST", "/api/gacha?action=buy", 200, "{\"rst\":[{\"id\":901,\"poi\":101143,\"lvl\":1}]," +
 				"\"snc\":[{\"pth\":\"players/901\",\"mtd\":0,\"val\":{\"id\":901,\"poi\":101143,\"lvl\":1}}]}");
 			OpenLobby();
-			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
-				.playerOrigins.ToDictionary(p => p.playerOriginId);
+			LoadShippedOrigins();
 
 			Tap("UI Root/Footer/CommonButtons/Widget/Gacha");
 			Tap("UI Root/View/GachaShopView/Normal/Scroll/Table/ItemPrefab-0/Buttons/GachaBtn_1");
@@ -215,8 +214,7 @@ namespace Tests
 
 			// the first team's match, started from the ready page (the server's start reply), goes through the cover
 			// into the match, whose players are of the shipped origins
-			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
-				.playerOrigins.ToDictionary(p => p.playerOriginId);
+			LoadShippedOrigins();
 			Tap("UI Root/View/RankingView/mainViewRoot/BottomUI/JoinUI/GameList/ScrollView/Data/ItemPrefab-0/StartBtn");
 			Tap("UI Root/View/RankingView/readyViewRoot/StartBtn");
 			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance is { CurrentView: GamePlayView }));
@@ -248,8 +246,7 @@ namespace Tests
 
 			// the server's challenger, accepted in the ready popup: the room's battle (its first sync, of the shipped
 			// origins' players) goes through the cover into the match
-			CommonData.playerOrigins = JsonUtility.FromJson<PlayerOriginContainer>(Resources.Load<TextAsset>("PlayerOrigin/playerorigin").text)
-				.playerOrigins.ToDictionary(p => p.playerOriginId);
+			LoadShippedOrigins();
 			Tap("UI Root/Popup/RCB_GameReadyPopup/Info/InvitationMatchBtn");
 			server.Register("GET", "/rooms/5/versions/1/sync", 200, "{\"org\":\"1\",\"ver\":\"2\",\"cpt\":true}");
 			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance is { CurrentView: GamePlayView }));
