@@ -71,7 +71,7 @@ namespace Tests
 		{
 			// the slots that the view's prefab holds before Awake, one a lineup order, named as the view looks them up
 			CommonData.players.Add(NewPlayer(5, 101143));
-			string saved = Lineup4.Replace("]}", "," + Slot(5, 101143, "BP", "BENCH_1") + "]}");
+			string saved = Lineup4.Replace("]}", "," + Slot(5, 101143, "BP", "BENCH_1") + "],\"lss\":[{\"scd\":1,\"epi\":[1,5],\"cdt\":3,\"apl\":false}]}");
 			var panel = OpenLineup(saved);
 			var holder = UIManager.Instance.View<LineupView>().LineupDataHolder;
 
@@ -98,6 +98,11 @@ namespace Tests
 			Assert.Equal(LineupOrder.BENCH_1, sent.Find(lp => lp.playerId == 1).lineupOrder);
 			// the saved reply is the new baseline
 			Assert.Equal(LineupOrder.BATTER_1, holder.Lineup.GetLineupPlayer(5L).lineupOrder);
+
+			// the fielders' tip help opens the lineup skill popup, whose A tab lists the lineup's A grade skill
+			JobTest.Tap("UI Root/View/LineupView/lineupState/Fielder/Tip/HelpBtn");
+			JobTest.Tap("UI Root/Popup/LineupSkillPopup/Info/TabBtn/Tap_A");
+			Assert.Equal("クリーンナップ", Active("UI Root/Popup/LineupSkillPopup/Info/SkillList/Scroll/Data/ItemPrefab-0/Name").GetComponent<UILabel>().text);
 		}
 
 		[Fact]

@@ -147,7 +147,7 @@ namespace Tests
 				Origin(1, PlayerGrade.S_RARE, 100), Origin(2, PlayerGrade.S_RARE, 100), Origin(3, PlayerGrade.S_RARE, 200, "alias"),
 				Origin(4, PlayerGrade.SS_RARE, 300), Origin(5, PlayerGrade.S_RARE, 400), Origin(6, PlayerGrade.S_RARE, 500),
 				Origin(7, PlayerGrade.SS_RARE, 100),
-			}, (1, 1, 10), (2, 2, 9), (3, 3, 8), (4, 4, 7), (5, 5, 6), (6, 6, 5), (7, 7, 4));
+			}, (1, 1, 10), (2, 2, 9), (3, 3, 8), (4, 4, 7), (5, 5, 6), (6, 6, 5), (7, 7, 4), (8, 1, 3));
 			CommonData.FindPlayer(5).limitPassCount = PlayerGrade.S_RARE.GetMaxLimitBreakCount();
 			var view = Screen<PlayerLimitBreakView>();
 
@@ -156,16 +156,16 @@ namespace Tests
 
 			Assert.Equal(1, Get<LimitPassTicketResult>(view, "tickets").srTicketCount);
 			// material tab: cards with another card of the same person and grade
-			Assert.Equal(new long[] { 1, 2 }, Ids((List<Player>)Call(view, "GetLimitBreakablePlayers_Material")));
+			Assert.Equal(new long[] { 1, 2, 8 }, Ids((List<Player>)Call(view, "GetLimitBreakablePlayers_Material")));
 			// ticket tab: grades with a ticket held, not anonymous and not at the limit
-			Assert.Equal(new long[] { 1, 2, 6 }, Ids((List<Player>)Call(view, "GetLimitBreakablePlayers_Ticket")));
+			Assert.Equal(new long[] { 1, 2, 6, 8 }, Ids((List<Player>)Call(view, "GetLimitBreakablePlayers_Ticket")));
 
 			// card 1 with card 2 as its material (the lists hand the picks on), the gold covering the shipped cost; the
 			// synced card shows in the result, whose clip's end shows Next, which closes it
 			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
 			CommonData.user.gold = 1000000;
 			server.Register("POST", "/api/player/1?action=limitPass", 200,
-				"{\"rst\":null,\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":{\"id\":1,\"poi\":1,\"lvl\":10,\"lpc\":1}},{\"pth\":\"players/2\",\"mtd\":1}]}");
+				"{\"rst\":null,\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":{\"id\":1,\"poi\":1,\"lvl\":10,\"lpc\":1,\"lts\":[]}},{\"pth\":\"players/2\",\"mtd\":1}]}");
 			Get<PlayerCardList>(view, "materialPlayers").SelectPlayer(CommonData.FindPlayer(1));
 			Tap(view, "LimitBreakBtn");
 			var material = ui.Popup<PlayerLimitBreakMaterialPopup>();
@@ -177,6 +177,19 @@ namespace Tests
 			Assert.Contains("\"mpi\":2", server.Requests.Single(r => r.PathAndAction == "/api/player/1?action=limitPass").Body);
 			Assert.Equal("1", result.transform.Find("List/Data/LimitPass/Cur").GetComponent<UILabel>().text);
 			Assert.True(EngineLoop.RunUntil(() => !result.gameObject.activeSelf));
+
+			// the broken card again, with card 8: the confirm shows the second step's price and OK sends it
+			server.Register("POST", "/api/player/1?action=limitPass", 200,
+				"{\"rst\":null,\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":{\"id\":1,\"poi\":1,\"lvl\":10,\"lpc\":2,\"lts\":[]}},{\"pth\":\"players/8\",\"mtd\":1}]}");
+			Get<PlayerCardList>(view, "materialPlayers").SelectPlayer(CommonData.FindPlayer(1));
+			Tap(view, "LimitBreakBtn");
+			Get<PlayerCardList>(material, "materialPlayerList").SelectPlayer(CommonData.FindPlayer(8));
+			Press(material, PopupResults.OK);
+			Assert.Equal("6,000", ui.Popup<PlayerLimitBreakConfirmPopup>().transform.Find("Info/Cost/Gold/Amount").GetComponent<UILabel>().text);
+			JobTest.Tap("UI Root/Popup/PlayerLimitBreakConfirmPopup/Info/SelectBtn");
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Count(r => r.PathAndAction == "/api/player/1?action=limitPass") == 2));
+			Assert.Contains("\"mpi\":8", server.Requests.Last(r => r.PathAndAction == "/api/player/1?action=limitPass").Body);
+			Assert.True(EngineLoop.RunUntil(() => result.transform.Find("List/Data/LimitPass/Cur").GetComponent<UILabel>().text == "2"));
 		}
 
 		// ---- RARITY_UP ----
