@@ -164,13 +164,18 @@ namespace Tests
 			// synced card shows in the result, whose clip's end shows Next, which closes it
 			SingletonMonoBehaviour<TextAssetLoader>.Instance.LoadGameData();
 			CommonData.user.gold = 1000000;
-			server.Register("POST", "/api/player/1?action=limitPass", 200,
-				"{\"rst\":null,\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":{\"id\":1,\"poi\":1,\"lvl\":10,\"lpc\":1,\"lts\":[]}},{\"pth\":\"players/2\",\"mtd\":1}]}");
-			Get<PlayerCardList>(view, "materialPlayers").SelectPlayer(CommonData.FindPlayer(1));
-			Tap(view, "LimitBreakBtn");
-			var material = ui.Popup<PlayerLimitBreakMaterialPopup>();
-			Get<PlayerCardList>(material, "materialPlayerList").SelectPlayer(CommonData.FindPlayer(2));
-			Press(material, PopupResults.OK);
+			// card 1 picked with that material, up to the confirm, the server's reply giving the card its new count
+			void Break(long materialId, int limitPassCount)
+			{
+				server.Register("POST", "/api/player/1?action=limitPass", 200, "{\"rst\":null,\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":" +
+					"{\"id\":1,\"poi\":1,\"lvl\":10,\"lpc\":" + limitPassCount + ",\"lts\":[]}},{\"pth\":\"players/" + materialId + "\",\"mtd\":1}]}");
+				Get<PlayerCardList>(view, "materialPlayers").SelectPlayer(CommonData.FindPlayer(1));
+				Tap(view, "LimitBreakBtn");
+				var material = ui.Popup<PlayerLimitBreakMaterialPopup>();
+				Get<PlayerCardList>(material, "materialPlayerList").SelectPlayer(CommonData.FindPlayer(materialId));
+				Press(material, PopupResults.OK);
+			}
+			Break(2, 1);
 			JobTest.Tap("UI Root/Popup/PlayerLimitBreakConfirmPopup/Info/SelectBtn");
 			var result = ui.Popup<PlayerLimitBreakResultPopup>();
 			JobTest.Tap(Program.PathOf(result.transform) + "/NextBtn");
@@ -179,12 +184,7 @@ namespace Tests
 			Assert.True(EngineLoop.RunUntil(() => !result.gameObject.activeSelf));
 
 			// the broken card again, with card 8: the confirm shows the second step's price and OK sends it
-			server.Register("POST", "/api/player/1?action=limitPass", 200,
-				"{\"rst\":null,\"snc\":[{\"pth\":\"players/1\",\"mtd\":0,\"val\":{\"id\":1,\"poi\":1,\"lvl\":10,\"lpc\":2,\"lts\":[]}},{\"pth\":\"players/8\",\"mtd\":1}]}");
-			Get<PlayerCardList>(view, "materialPlayers").SelectPlayer(CommonData.FindPlayer(1));
-			Tap(view, "LimitBreakBtn");
-			Get<PlayerCardList>(material, "materialPlayerList").SelectPlayer(CommonData.FindPlayer(8));
-			Press(material, PopupResults.OK);
+			Break(8, 2);
 			Assert.Equal("6,000", ui.Popup<PlayerLimitBreakConfirmPopup>().transform.Find("Info/Cost/Gold/Amount").GetComponent<UILabel>().text);
 			JobTest.Tap("UI Root/Popup/PlayerLimitBreakConfirmPopup/Info/SelectBtn");
 			Assert.True(EngineLoop.RunUntil(() => server.Requests.Count(r => r.PathAndAction == "/api/player/1?action=limitPass") == 2));
