@@ -218,9 +218,8 @@ public class Avatar : MonoBehaviour
 
     Transform[] TranslateTransforms(Transform[] sources, TransformCatalog transformCatalog)
     {
-        // The array is as long as the catalog, not the source list; slots past the source bone
-        // count stay null.
-        var destinations = new Transform[catlog.Count];
+        // The array is as long as the source bone list, matching the mesh bind poses.
+        var destinations = new Transform[sources.Length];
 
         for (int i = 0; i < sources.Length; i++)
         {
