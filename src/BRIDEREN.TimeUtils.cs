@@ -26,6 +26,6 @@ using System;
         public static long DateTimeToJavaTimestamp(System.DateTime datetime)
         {
             // ミリ秒で返す
-            return (long)((datetime - new System.DateTime(1970, 1, 1).ToLocalTime()).TotalSeconds * 1000);
+            return (long)((datetime.ToUniversalTime() - new System.DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds * 1000);
         }
     }
