@@ -682,9 +682,8 @@ namespace BRIDEREN
 					if(userAchievement.achievement.googleAchievement && userAchievement.achievement.googleAchievementId != string.Empty)
 					{
 						socialAchievementQueue.Enqueue(userAchievement.achievement);
-						if(socialAchievementQueue.Count == 0)
+						if(socialAchievementQueue.Count > 0)
 						{
-							socialAchievementQueue.Enqueue(userAchievement.achievement);
 							if(!this.isProcessSocialAchievement)
 							{
 								CheckSocialAchievement();
@@ -755,20 +754,20 @@ namespace BRIDEREN
 					achievementTop.achievementCategory = result.achievementCategory;
 					UIManager.Instance.Popup<CommonItemRewardPopup>().Open(result.achievedItems);
 					SoundManager.Instance.PlaySoundByKey("STAR_REWARD_POPUP");
+					var claimedSocialAchievements = new List<Achievement>(receiveSocialAchievements);
 					// The server's full list replaces the local one, so each tab is rebuilt and
 					// sorted again.
 					SeparationAchievementList();
 					SetTabNoticeIcon();
 					SetAchievementList();
 					// 外部用実績
-					for(var i=0; i < receiveSocialAchievements.Count; i++)
+					for(var i=0; i < claimedSocialAchievements.Count; i++)
 					{
-						if(receiveSocialAchievements[i].googleAchievement && receiveSocialAchievements[i].googleAchievementId != string.Empty)
+						if(claimedSocialAchievements[i].googleAchievement && claimedSocialAchievements[i].googleAchievementId != string.Empty)
 						{
-							socialAchievementQueue.Enqueue(receiveSocialAchievements[i]);
-							if(socialAchievementQueue.Count == 0)
+							socialAchievementQueue.Enqueue(claimedSocialAchievements[i]);
+							if(socialAchievementQueue.Count > 0)
 							{
-								socialAchievementQueue.Enqueue(receiveSocialAchievements[i]);
 								if(!this.isProcessSocialAchievement)
 								{
 									CheckSocialAchievement();
