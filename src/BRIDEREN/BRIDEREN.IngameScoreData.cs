@@ -22,6 +22,8 @@ namespace BRIDEREN {
         public int prevScore_My;
         public int prevScore_Other;
 
+        int playScore;
+
         public void InitScoreData(IngameState ingameState, GameStartDataParam startParam) {
             homeAway_My = startParam.MyHomeAway;
             // This takes a snapshot at init; later changes arrive only through UpdateScoreData.
@@ -43,8 +45,14 @@ namespace BRIDEREN {
             prevScore_My = currentScore_My;
             prevScore_Other = currentScore_Other;
 
-            // Events other than Score1 through Score4 add nothing.
+            // Events other than Score1 through Score4 add nothing; a pitch that can start a play
+            // begins a new run count.
             switch (evt) {
+                case IngameEvents.Inplay:
+                case IngameEvents.BaseOnBalls:
+                case IngameEvents.HitByPitch:
+                    playScore = 0;
+                    break;
                 case IngameEvents.Score1:
                     eventScore = 1;
                     break;
@@ -59,10 +67,15 @@ namespace BRIDEREN {
                     break;
             }
 
-            // Subtracts the previous delta, so the same Score event repeated alternates between 2
-            // and 0 instead of adding 2 each time; the defending side's delta is reset to 0.
-            addScore_My = ingameState.Offense == homeAway_My ? eventScore - addScore_My : 0;
-            addScore_Other = ingameState.Offense != homeAway_My ? eventScore - addScore_Other : 0;
+            // Score1 to Score4 count the runs of the play so far (IngameSimulator fires Score1, then
+            // Score2 as a second runner crosses), so the offense side adds only the rise since the
+            // play's last Score event; a count that does not rise starts a new play. The
+            // defending side's delta is reset to 0.
+            int delta = eventScore > playScore ? eventScore - playScore : eventScore;
+            if (eventScore > 0)
+                playScore = eventScore;
+            addScore_My = ingameState.Offense == homeAway_My ? delta : 0;
+            addScore_Other = ingameState.Offense != homeAway_My ? delta : 0;
 
             currentScore_My += addScore_My;
             currentScore_Other += addScore_Other;
