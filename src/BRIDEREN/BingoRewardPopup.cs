@@ -129,9 +129,9 @@ namespace BRIDEREN
             go.Find<UILabel>("Value").text = data.value.ToString();
             go.Find("Get").SetActive(bingo.accrueLines >= data.value);
 
-            // This loop runs once per reward, so it never hides a slot; a reused row can keep a
-            // slot from an earlier row with more rewards.
-            for (int i = 0; i < data.rewards.Count; i++)
+            // This loop runs over both reward slots, so a reused row hides the slots that an
+            // earlier row with more rewards left visible.
+            for (int i = 0; i < 2; i++)
             {
                 go.Find($"Grid/Reward_{i}").SetActive(i < data.rewards.Count);
 
