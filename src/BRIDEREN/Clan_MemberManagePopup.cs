@@ -204,7 +204,8 @@ namespace BRIDEREN
             }
             currentSortType = memberSortTypeDic[sortKey];
 
-            SortMembers(memberSortTypeDic[sortKey], membersHolder, members);
+            if (members != null)
+                SortMembers(memberSortTypeDic[sortKey], membersHolder, members);
         }
 
         /// <summary>
@@ -254,11 +255,12 @@ namespace BRIDEREN
                     yield break;
                 }
 
-                // The response may be null. CheckSubMasterCount handles that, but SortMembers
-                // would then pass null to List.Sort.
+                // The response may be null. CheckSubMasterCount handles that, and sorting is
+                // skipped in that case.
                 members = HttpApiUtils.GetResponse<List<ClanMember>>(req);
                 CheckSubMasterCount();
-                SortMembers(currentSortType, membersHolder, members);
+                if (members != null)
+                    SortMembers(currentSortType, membersHolder, members);
                 RenderMembersTopUI();
             }
             Loading = false;
