@@ -340,7 +340,7 @@ namespace BRIDEREN
                 {
                     clanTop.clan = popup.ResultParam.clan;
                     RenderClanInfoUI();
-                    SetWeeklyMissionButtonNotice(popup.ResultParam.isEmptyCompleteMission);
+                    SetWeeklyMissionButtonNotice(!popup.ResultParam.isEmptyCompleteMission);
                 }
             };
         }

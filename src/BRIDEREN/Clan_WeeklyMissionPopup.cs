@@ -310,11 +310,11 @@ namespace BRIDEREN
                     UIManager.Instance.Popup<Clan_ItemRewardPopup>().Open(result.rewards, result.clanExp, Localization.Get("Clan_WeeklyMission_Txt03"));
                     // Started by name, so it runs on this popup and not on UIManager, unlike the
                     // fetch in OnShow.
-                    StartCoroutine("GetClanWeeklyMissions");
+                    yield return StartCoroutine("GetClanWeeklyMissions");
 
                     resultParam.clan = result.clan;
-                    // Checked against the list still bound to the holder, since the refetch above
-                    // has not finished yet; that list still marks the claimed mission as complete.
+                    // Checked against the list bound to the holder once the refetch above has
+                    // finished.
                     resultParam.isEmptyCompleteMission = IsEmptyCompleteMission();
                     // The result is handed to the parent only after a successful claim; if nothing
                     // is claimed, ResultParam is never set.
