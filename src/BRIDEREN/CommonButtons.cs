@@ -99,7 +99,7 @@ namespace BRIDEREN {
 			if (LineupView.ConfirmDiscard(OnClick_GameMode)) {
 				return;
 			}
-			if (OfficialLeagueView_Tactics.ConfirmDiscard(OnClick_Home)) {
+			if (OfficialLeagueView_Tactics.ConfirmDiscard(OnClick_GameMode)) {
 				return;
 			}
 
@@ -129,7 +129,7 @@ namespace BRIDEREN {
 			if (LineupView.ConfirmDiscard(OnClick_Lineup)) {
 				return;
 			}
-			if (OfficialLeagueView_Tactics.ConfirmDiscard(OnClick_Home)) {
+			if (OfficialLeagueView_Tactics.ConfirmDiscard(OnClick_Lineup)) {
 				return;
 			}
 
@@ -144,7 +144,7 @@ namespace BRIDEREN {
 			if (LineupView.ConfirmDiscard(OnClick_Management)) {
 				return;
 			}
-			if (OfficialLeagueView_Tactics.ConfirmDiscard(OnClick_Home)) {
+			if (OfficialLeagueView_Tactics.ConfirmDiscard(OnClick_Management)) {
 				return;
 			}
 			if (PlayerSkillView_BlockEdit.IsProcessTutorial()) {
@@ -158,7 +158,7 @@ namespace BRIDEREN {
 			if (LineupView.ConfirmDiscard(OnClick_Gacha)) {
 				return;
 			}
-			if (OfficialLeagueView_Tactics.ConfirmDiscard(OnClick_Home)) {
+			if (OfficialLeagueView_Tactics.ConfirmDiscard(OnClick_Gacha)) {
 				return;
 			}
 
@@ -180,7 +180,7 @@ namespace BRIDEREN {
 			if (LineupView.ConfirmDiscard(OnClick_Shop)) {
 				return;
 			}
-			if (OfficialLeagueView_Tactics.ConfirmDiscard(OnClick_Home)) {
+			if (OfficialLeagueView_Tactics.ConfirmDiscard(OnClick_Shop)) {
 				return;
 			}
 			if (PlayerSkillView_BlockEdit.IsProcessTutorial()) {
