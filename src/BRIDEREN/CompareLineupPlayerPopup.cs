@@ -151,9 +151,9 @@ namespace BRIDEREN
             if (substitute)
             {
                 // Only a substitution shows a PP difference: the incoming player's PP at its new
-                // position minus the outgoing player's PP at the position held in the changed
+                // position minus the outgoing player's PP at the position held in the current
                 // lineup, e.g. 1200 vs 1150 shows +50.
-                var curFitPP = player.GetPP(changeBuilder.GetLineupPosition(playerId_1));
+                var curFitPP = player.GetPP(voldBuilder.GetLineupPosition(playerId_1));
                 var resultFitPP = changedPlayer.GetPP(changeBuilder.GetLineupPosition(playerId_2));
                 var diffPP = resultFitPP - curFitPP;
                 Find<UILabel>("Info/Simplex/PP").text = (diffPP >= 0) ? string.Format("+{0}", diffPP.ToString("N0")) : diffPP.ToString("N0");
