@@ -25,7 +25,9 @@ namespace BRIDEREN
 		public PopupState Open(LoginEventRewards loginEventRewards)
 		{
 			this.loginEventRewards = loginEventRewards;
-			this.bShowStamp = false;
+			// With no reward for today no stamp runs, so close works at once.
+			this.skipGetTween = !loginEventRewards.rewards.Exists(r => r.day == loginEventRewards.todayReward);
+			this.bShowStamp = this.skipGetTween;
 
 			return ShowPopup();
 		}
@@ -91,6 +93,7 @@ namespace BRIDEREN
 
 			// Escape and the close button work only after this point.
 			bShowStamp = true;
+			skipGetTween = true;
 			Find<UIButton>("Info/Frame/Close").isEnabled = true;
 		}
 
