@@ -271,7 +271,7 @@ namespace BRIDEREN
 		public void OnClick_Close()
 		{
 			// The lobby badge reflects whether any claimable mission remains after this popup.
-			if (NPBUIManager.Instance.IsViewLoaded<LobbyView>())
+			if (missionList != null && NPBUIManager.Instance.IsViewLoaded<LobbyView>())
 			{
 				LobbyView.missionNoticeBadge = missionList.Exists(m => { return m.State_Complete == true; });
 				NPBUIManager.Instance.View<LobbyView>().SetBadgeState();
