@@ -531,7 +531,9 @@ namespace BRIDEREN {
 
                     // Clears the target from the recommend list and binds that list to the search
                     // panel, which replaces any search results shown.
-                    friendViewData.recommandList.RemoveAll(m => m.authId == friendData.authId);
+                    if (friendViewData.recommandList != null) {
+                        friendViewData.recommandList.RemoveAll(m => m.authId == friendData.authId);
+                    }
                     Find<DataHolder>("Search/ScrollView/Data").Data = friendViewData.recommandList;
 
                     // The server returns the full sent list, which replaces the local one, so it
