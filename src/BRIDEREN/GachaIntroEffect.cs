@@ -21,9 +21,11 @@ namespace BRIDEREN
 
         public void Skip()
         {
-            // StopPlayback ends recorder playback, not a normal Play; bAnimationEnd is set only by
-            // the animation event.
+            // StopPlayback ends recorder playback, not a normal Play; so the clip is also jumped to
+            // its end and bAnimationEnd is set here.
             cardIntroAnim.StopPlayback();
+            cardIntroAnim.Play("GachaIntro", 0, 1f);
+            bAnimationEnd = true;
         }
 
         /// <summary>
