@@ -275,7 +275,7 @@ namespace BRIDEREN
 				switch(currentTab)
 				{
 				case Tab.Season:
-					foreach(GachaProduct product in respone.gachaSeasons)
+					foreach(GachaProduct product in respone.gachaSeasons ?? new List<GachaProduct>())
 					{
 						if(product.gachaType == GachaType.FREE)
 						{
@@ -304,7 +304,7 @@ namespace BRIDEREN
 					break;
 					
 				case Tab.Normal:
-					foreach(GachaProduct product in respone.gachaNormals)
+					foreach(GachaProduct product in respone.gachaNormals ?? new List<GachaProduct>())
 					{
 						if(product.gachaType == GachaType.FREE)
 						{
@@ -327,7 +327,7 @@ namespace BRIDEREN
 					break;
 					
 				case Tab.Mileage:
-					foreach(GachaProduct product in respone.gachaMileage)
+					foreach(GachaProduct product in respone.gachaMileage ?? new List<GachaProduct>())
 					{
 						if(product.gachaType == GachaType.FREE)
 						{
