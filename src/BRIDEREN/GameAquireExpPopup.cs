@@ -389,6 +389,13 @@ namespace BRIDEREN
         {
             Player playerData;
 
+            playerData = CommonData.FindPlayer(mvpPlayer.playerId);
+
+            if(mvpPlayer.level < playerData.maxLevel)
+            {
+                return false;
+            }
+
             foreach(PlayerExpData data in expDatas)
             {
                 playerData = CommonData.FindPlayer(data.player.playerId);
