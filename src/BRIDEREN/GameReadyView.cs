@@ -96,11 +96,11 @@ namespace BRIDEREN
 
 		private void Update()
 		{
-			// This is re-evaluated every frame. The logos and the vs marker are active only while
-			// some popup is active.
-			Find("My/TeamLogo").SetActive(UIManager.Instance.IsExistAcivePopup());
-			Find("Other/TeamLogo").SetActive(UIManager.Instance.IsExistAcivePopup());
-			Find("Frame/vs").SetActive(UIManager.Instance.IsExistAcivePopup());
+			// This is re-evaluated every frame. The logos and the vs marker are hidden while some
+			// popup is active.
+			Find("My/TeamLogo").SetActive(!UIManager.Instance.IsExistAcivePopup());
+			Find("Other/TeamLogo").SetActive(!UIManager.Instance.IsExistAcivePopup());
+			Find("Frame/vs").SetActive(!UIManager.Instance.IsExistAcivePopup());
 		}
 
 		private void Init_EventInfo()

@@ -93,15 +93,15 @@ namespace BRIDEREN
 
 
         /// <summary>
-        /// Runs every frame: the logo and state widgets are shown only while some popup is active,
-        /// and hidden otherwise.
+        /// Runs every frame: the logo and state widgets are hidden while some popup is active,
+        /// and shown otherwise.
         /// </summary>
         private void Update()
         {
-            Find("TeamInfo/My/Logo").SetActive(Valvador.UIManager.Instance.IsExistAcivePopup());
-            Find("TeamInfo/My/State").SetActive(Valvador.UIManager.Instance.IsExistAcivePopup());
-            Find("TeamInfo/Other/Logo").SetActive(Valvador.UIManager.Instance.IsExistAcivePopup());
-            Find("TeamInfo/Other/State").SetActive(Valvador.UIManager.Instance.IsExistAcivePopup());
+            Find("TeamInfo/My/Logo").SetActive(!Valvador.UIManager.Instance.IsExistAcivePopup());
+            Find("TeamInfo/My/State").SetActive(!Valvador.UIManager.Instance.IsExistAcivePopup());
+            Find("TeamInfo/Other/Logo").SetActive(!Valvador.UIManager.Instance.IsExistAcivePopup());
+            Find("TeamInfo/Other/State").SetActive(!Valvador.UIManager.Instance.IsExistAcivePopup());
         }
 
         // MVP 선수 설정

@@ -75,10 +75,10 @@ namespace BRIDEREN
 
         void Update()
         {
-            // Both emblem sprites are shown only while some popup is active, and this is
+            // Both emblem sprites are hidden while some popup is active, and this is
             // re-evaluated every frame.
-            Find("FINISHSELECT/Selected_Emblem").SetActive(UIManager.Instance.IsExistAcivePopup());
-            Find("TEAMSELECT/SelectAlphaObjs/Selected_Emblem").SetActive(UIManager.Instance.IsExistAcivePopup());
+            Find("FINISHSELECT/Selected_Emblem").SetActive(!UIManager.Instance.IsExistAcivePopup());
+            Find("TEAMSELECT/SelectAlphaObjs/Selected_Emblem").SetActive(!UIManager.Instance.IsExistAcivePopup());
         }
 
         void InitTeamCreationView()
