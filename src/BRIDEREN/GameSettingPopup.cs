@@ -188,9 +188,11 @@ namespace BRIDEREN
             // override its sibling.
             if (isEnable != settingData.pushEnable)
             {
-                // Only local push follows the master; server push stays as it was.
+                // Both local and server push follow the master.
                 this.Find<UIToggle>("Info/PUSH/CheckboxLocalPush").Set(isEnable, false);
                 settingData.localPushEnable = isEnable;
+                this.Find<UIToggle>("Info/PUSH/CheckboxServerPush").Set(isEnable, false);
+                settingData.serverPushEnable = isEnable;
             }
         }
 
@@ -213,7 +215,7 @@ namespace BRIDEREN
             // Same guard as push: refreshing from a child must not reset both children.
             if (isEnable != settingData.vibrationEnable)
             {
-                // Unlike push, the master vibration toggle switches both hit and gacha.
+                // Like push, the master vibration toggle switches both hit and gacha.
                 this.Find<UIToggle>("Info/VIBRATION/CheckboxVibHit").Set(isEnable, false);
                 settingData.hitVibrationEnable = isEnable;
                 this.Find<UIToggle>("Info/VIBRATION/CheckboxVibGacha").Set(isEnable, false);
