@@ -324,9 +324,9 @@ public class BatterPlayer : RunnerPlayer
 	/// <returns>コルーチン</returns>
 	public Coroutine Swing(float hitAfter, Vector3 batPosition, bool isPowerBatting = false, bool isRepeatSwing = false)
 	{
-		// A non-power hit uses Continue, so its running delay equals the power one.
+		// A non-power hit uses Normal, so its running delay follows the batter's side.
 		return StartCoroutine(Batting(
-			hitAfter, isPowerBatting ? BattingTypes.Power : BattingTypes.Continue, States.Running, PaResults.None, batPosition, isRepeatSwing));
+			hitAfter, isPowerBatting ? BattingTypes.Power : BattingTypes.Normal, States.Running, PaResults.None, batPosition, isRepeatSwing));
 	}
 	/// <summary>バットを構える（バントでの見送り中）</summary>
 	public void ReadyBunt()
