@@ -665,7 +665,7 @@ namespace BRIDEREN.Ingame
 
             if (baseFielding.tag)
             {
-                Tag(baseFielding, 0);
+                Tag(baseFielding, catchTime);
             }
             else
             {
