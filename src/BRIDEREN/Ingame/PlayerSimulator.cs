@@ -349,7 +349,7 @@ namespace BRIDEREN.Ingame
                 Mover.RotateTo(target, false);
             }
             // Move appears to take a start velocity, an acceleration, and a duration.
-            Mover.Move(Vector3.zero, direction * linear.AccelerationTime, linear.AccelerationTime);
+            Mover.Move(Vector3.zero, direction * linear.Acceleration, linear.AccelerationTime);
             Mover.Move(direction * linear.MaxSpeed, Vector3.zero, linear.MaxSpeedTime);
             Mover.Move(direction * linear.MaxSpeed, direction * linear.Deceleration, linear.DecelerationTime);
             Mover.Play();
