@@ -56,7 +56,8 @@ namespace BRIDEREN.Ingame
 
         public static void Begin(Player player, Vector3 glovePosition)
         {
-            var spineTransform = player.GetComponent<PlayerSpineTransform>() ?? player.gameObject.AddComponent<PlayerSpineTransform>();
+            var spineTransform = player.GetComponent<PlayerSpineTransform>();
+            if (spineTransform == null) spineTransform = player.gameObject.AddComponent<PlayerSpineTransform>();
             spineTransform.originalGlovePosition = glovePosition;
             spineTransform.enabled = true;
         }
