@@ -945,9 +945,10 @@ namespace BRIDEREN {
         public PlayerAbility CurrentAbility { get { return currentAbility; } }
         public PlayerAbility CurrentAbilityWithTacticBuff {
             get {
-                // TacticBuff is null when no plate appearance is active, so this getter depends on
-                // PlayerAbility.Sum accepting that.
-                return PlayerAbility.Sum(currentAbility, PlayerAbility.Sum(TacticBuff.ConvertAll<PlayerAbility>(b => b.ability)));
+                // TacticBuff is null when no plate appearance is active, so a null term is passed
+                // to PlayerAbility.Sum in that case.
+                var tacticBuff = TacticBuff;
+                return PlayerAbility.Sum(currentAbility, tacticBuff == null ? null : PlayerAbility.Sum(tacticBuff.ConvertAll<PlayerAbility>(b => b.ability)));
             }
         }
         /// <summary>
