@@ -121,7 +121,7 @@ namespace BRIDEREN
           futurePaState = this.futurePaState;
         }
 
-        if(futurePaState != null)
+        if(futurePaState != null && futurePaState.GetInterruption(User) != null)
         {
           return futurePaState.GetInterruption(User).tacticPoint;
         }
@@ -287,7 +287,7 @@ namespace BRIDEREN
     {
       get
       {
-        return CurrentPA == null ? null : CurrentPA.result.GetTacticResult(User);
+        return CurrentPA == null || CurrentPA.result == null ? null : CurrentPA.result.GetTacticResult(User);
       }
     }
 
