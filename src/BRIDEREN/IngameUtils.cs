@@ -356,7 +356,7 @@ namespace BRIDEREN {
 						location = (Vector3)PitchLocationUtils.RandomCorner(pitch.location, 0, 1);
 						break;
 					case PitchLocation.B7:
-						location = (Vector3)PitchLocationUtils.RandomCorner(pitch.location, -1, 1);
+						location = (Vector3)PitchLocationUtils.RandomCorner(pitch.location, 1, 1);
 						break;
 					default:
 						location = (Vector3)PitchLocationUtils.Random(pitch.location);
