@@ -92,7 +92,7 @@ namespace BRIDEREN
 		public List<Player> CollectPlayers(List<Player> players)
 		{
 			var collected = new List<Player>();
-			collected.AddRange(players);
+			collected.AddRange(players.FindAll(p => GetLineupPlayer(p.id) != null));
 			return collected;
 		}
 	}
