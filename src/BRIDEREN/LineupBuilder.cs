@@ -421,10 +421,10 @@ namespace BRIDEREN
 
         public bool IsMatch_CompetitionLineupCondition()
         {
-            // With no conditions, the lineup counts as not matching. GetTeamPower then applies
-            // lineupDebuffPercent for a ranking competition lineup.
+            // With no conditions, there is nothing to break, so the lineup counts as matching.
+            // GetTeamPower then applies no lineupDebuffPercent.
             if (competitionLineupConditions == null)
-                return false;
+                return true;
 
             foreach (var competitionLineupCondition in competitionLineupConditions)
             {
