@@ -154,12 +154,29 @@ namespace BRIDEREN
                 this.SetState_ModeRecordBtn();
             }
             this.SetTeamPowerInfo();
+            this.HidePlayerItems(Find<Transform>("Info/Fielder/Players/Starter"));
+            this.HidePlayerItems(Find<Transform>("Info/Fielder/Players/Bench"));
+            this.HidePlayerItems(Find<Transform>("Info/Pitcher/Players/Starter"));
+            this.HidePlayerItems(Find<Transform>("Info/Pitcher/Players/Relief"));
+            this.HidePlayerItems(Find<Transform>("Info/Pitcher/Players/Closer"));
             Builder.lineupPlayers.ForEach(this.UpdatePlayer);
             this.SetInfo_BattingOrder();
             // The toggle can be null when SetInfo runs before OnFirstShow has found it.
             if (viewStateToggleBtn != null)
             {
                 viewStateToggleBtn.InitDraw();
+            }
+        }
+
+        private void HidePlayerItems(Transform t)
+        {
+            for (var i = 0; i < t.childCount; i++)
+            {
+                var player = t.GetChild(i).Find("Player");
+                if (player != null)
+                {
+                    player.gameObject.SetActive(false);
+                }
             }
         }
 

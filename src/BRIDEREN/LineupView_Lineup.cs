@@ -248,6 +248,10 @@ namespace BRIDEREN
 			RefreshTopInfo();
 			// Each LineupPlayer is redrawn into a slot that depends on its position and order. A
 			// null entry is skipped inside UpdatePlayer.
+			foreach (var slots in new[] { "Fielder/Players/Starter", "Fielder/Players/Bench", "Pitcher/Players/Starter", "Pitcher/Players/Relief", "Pitcher/Players/Closer" })
+				foreach (Transform slot in Find<Transform>(slots))
+					if (slot.Find("Player") != null)
+						slot.Find("Player").gameObject.SetActive(false);
 			lineupDataHolder.Builder.lineupPlayers.ForEach(UpdatePlayer);
 			SetInfo_BattingOrder();
 			UpdateButtons();
