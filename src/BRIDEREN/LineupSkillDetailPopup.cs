@@ -66,8 +66,13 @@ namespace BRIDEREN
 
             this.SetSkillInfo();
 
-            // Slots with no matching lineup entry keep whatever state they had before; only the
+            // Every card is hidden first, so slots with no matching lineup entry stay empty; only the
             // players in the lineup are refreshed.
+            this.HidePlayerItems(Find<Transform>("Info/Fielder/Players/Starter"));
+            this.HidePlayerItems(Find<Transform>("Info/Fielder/Players/Bench"));
+            this.HidePlayerItems(Find<Transform>("Info/Pitcher/Players/Starter"));
+            this.HidePlayerItems(Find<Transform>("Info/Pitcher/Players/Relief"));
+            this.HidePlayerItems(Find<Transform>("Info/Pitcher/Players/Closer"));
             this.lineupDataHolder.Builder.lineupPlayers.ForEach(this.UpdatePlayer);
 
             var condition = CommonData.gameData.GetLineupSkillCondition(this.lineupSkill.skillCode);
@@ -107,6 +112,14 @@ namespace BRIDEREN
             go.Find<UILabel>("Count").color = lineupSkill.apply
                 ? new Color32(255, 208, 84, 255)
                 : new Color32(255, 255, 255, 255);
+        }
+
+        private void HidePlayerItems(Transform t) {
+            for (var i = 0; i < t.childCount; i++) {
+                var player = t.GetChild(i).Find("Player");
+                if (player != null)
+                    player.gameObject.SetActive(false);
+            }
         }
 
         private void CreatePlayerItems(Transform t) {
