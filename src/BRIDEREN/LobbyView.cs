@@ -92,10 +92,10 @@ namespace BRIDEREN
         private IEnumerator SetLobbyInfo(bool preload)
         {
             // The lobby response must arrive first, since every step of the preload reads fields
-            // of lobby; if PostLobby fails, lobby stays unset and PreLoadProcess would read a null
-            // or stale object.
+            // of lobby; if PostLobby fails, lobby is not replaced and the preload is skipped.
+            var previousLobby = lobby;
             yield return StartCoroutine(PostLobby());
-            if(preload)
+            if(preload && lobby != null && !ReferenceEquals(lobby, previousLobby))
                 yield return StartCoroutine(PreLoadProcess());
         }
 
