@@ -98,6 +98,8 @@ namespace BRIDEREN {
             }
             if (downloader.State != AssetBundleDownloader.States.Complete) {
                 Debug.LogError("DownloadPopup : download fail");
+                UIManager.Instance.Popup<MessagePopup>().Open(Localization.Get("warning_message_text01"), false, false,
+                    string.Empty, Localization.Get("common_button_retry")).OnClose = p => Retry();
                 yield break;
             }
             yield return NPBUIManager.Instance.LoadGameData();

@@ -126,6 +126,12 @@ namespace BRIDEREN
                 // Text data must be ready before login finishes, so it is downloaded here.
                 yield return DownloadTextAsset();
 
+                if (SingletonMonoBehaviour<AssetBundleDownloader>.Instance.State != AssetBundleDownloader.States.Complete)
+                {
+                    isFail = true;
+                    yield break;
+                }
+
                 isComplete = true;
             }
             finally
@@ -355,6 +361,16 @@ namespace BRIDEREN
                         else
                         {
                             Debug.LogError("CheckDownload : download fail");
+                            PopupState state = UIManager.Instance.Popup<MessagePopup>().Open(
+                                Localization.Get("warning_message_text01"),
+                                false,
+                                false,
+                                string.Empty,
+                                Localization.Get("common_button_retry"));
+                            state.OnClose = p =>
+                            {
+                                StartCoroutine("DownloadAsset");
+                            };
                         }
                     }
                 }
