@@ -122,6 +122,7 @@ namespace BRIDEREN
 
         void OnClick_Login()
         {
+            StopCoroutine("CheckTermsAndLogin");
             StartCoroutine("CheckTermsAndLogin");
 
             SdkManager.Instance.SendAdjustEvent(SdkManager.AdjustEventKey_Game_Start);
@@ -131,8 +132,8 @@ namespace BRIDEREN
 		{
 			CheckTermsAgreement ();
 			// Polled once per frame until the terms popup's OK handler sets termsAgree. If the
-			// popup is closed without OK, this coroutine keeps waiting, and a later click starts a
-			// second one.
+			// popup is closed without OK, this coroutine keeps waiting until a later click stops it
+			// and starts a new one.
 			while (!termsAgree) {
 				yield return null;
 			}
