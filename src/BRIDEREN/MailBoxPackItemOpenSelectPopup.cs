@@ -8,6 +8,7 @@ namespace BRIDEREN {
     public class MailBoxPackItemOpenSelectPopup : NGUIPopup {
         private Mail mail;
         int duplicationCount;
+        bool pressListenerAdded;
         public PopupState Open(Mail mail, int duplicationCount)
         {
             this.mail = mail;
@@ -32,14 +33,16 @@ namespace BRIDEREN {
             item.type = mail.itemType;
             var go = Find("Info/Item");
             go.GetComponent<DataHolder>().Data = item;
-            // A press listener is added on every show and never removed, so repeated shows stack
-            // listeners on the same source.
+            // A press listener is added once, on the first show, and kept for later shows.
             var eventSource = go.GetComponent<DataEventSource>() ?? go.AddComponent<DataEventSource>();
-            eventSource.OnEvent.Add(new DataEvents {
-                OnPress = delegate(DataEventSource source, bool isPress) {
-                    NPBUIManager.Instance.OnPress_ItemInfo(source, isPress);
-                }
-            });
+            if (!pressListenerAdded) {
+                pressListenerAdded = true;
+                eventSource.OnEvent.Add(new DataEvents {
+                    OnPress = delegate(DataEventSource source, bool isPress) {
+                        NPBUIManager.Instance.OnPress_ItemInfo(source, isPress);
+                    }
+                });
+            }
             var itemData = CommonData.gameData.GetItemData(item.id);
             TextureStyles.ItemIcon(this.Find<UITexture>("Info/Item/Icon"), itemData);
             this.Find<UILabel>("Info/Item/Amount").text = item.amount.ToString("N0");
