@@ -137,6 +137,7 @@ namespace BRIDEREN
 			this.Find<DataHolder>("Info/MyRank/Rank/Scroll/Data").Data = this.myProvinceRankings;
 			this.Find("Info/Top100/Rank").SetActive(this.totalRankings.Count != 0);
 			this.Find("Info/Top100/Empty").SetActive(this.totalRankings.Count == 0);
+			this.selectedProvinceLabel.text = this.selectedProvince.ToLocalizedString();
 			this.SetRegionSelectArea(false);
 		}
 
