@@ -59,6 +59,7 @@ namespace BRIDEREN
       {
         // Sorts each rank's rewards by descending id; equal ids keep no guaranteed order, because
         // List.Sort is not stable.
+        if (rewardInfo.rankRewards[i].rewards == null) continue;
         rewardInfo.rankRewards[i].rewards.Sort((A, B) => { if (A.id > B.id) return -1; else if (A.id < B.id) return 1; else return 0; });
       }
     }
