@@ -98,7 +98,7 @@ namespace BRIDEREN
             if (isRegularSeason)
             {
                 // 팝업 연출에서 사용할 이미지 교체 (PS, 본선)
-                Find<UITexture>("PSAdvance/ResultTexture").mainTexture = ResourceLoader.Instance.LoadFrom<Texture>("common", teamRankReward.advancedNextSeries ? "advance_successful_txt.png" : "advance_failed_txt");
+                Find<UITexture>("PSAdvance/ResultTexture").mainTexture = ResourceLoader.Instance.LoadFrom<Texture>("common", teamRankReward.advancedNextSeries ? "advance_successful_txt" : "advance_failed_txt");
 
                 // 리그정보 & 순위 보여주기
                 RenderLeagueData(teamRankReward);
