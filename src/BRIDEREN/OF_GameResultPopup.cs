@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Valvador;
 
 namespace BRIDEREN
@@ -24,9 +25,9 @@ namespace BRIDEREN
 		public static void Open(OfficialLeagueGameData gameData)
 		{
 
-			// Fetches the record of the first listed game before showing, so Open fails with an
-			// index error if the series has no games.
-			UIManager.Instance.WaitForResponse<OfficialLeagueGameRecord>(HttpApi.GetOF_GameRecord(gameData.gamesummaries[0].gameId), res =>
+			// Fetches the record of the first played game before showing, so Open fails if the
+			// series has no played games.
+			UIManager.Instance.WaitForResponse<OfficialLeagueGameRecord>(HttpApi.GetOF_GameRecord(gameData.gamesummaries.First(g => !g.canceled).gameId), res =>
 			{
 				UIManager.Instance.Popup<OF_GameResultPopup>().Open(res, gameData);
 			});
@@ -222,10 +223,8 @@ namespace BRIDEREN
 			tacticsData.applyTactics = new List<int>();
 			tacticsData.applyTactics.AddRange(applyTacticsIds);
 			tacticsData.gameIds = new List<long>();
-			// The game id is read from the unfiltered gameData list while the tactics come from
-			// the filtered list, so the two can point at different games once a canceled game
-			// comes before curIndex.
-			tacticsData.gameIds.Add(gameData.gamesummaries[curIndex].gameId);
+			// The game id is read from the same filtered list as the tactics.
+			tacticsData.gameIds.Add(gamesummaries[curIndex].gameId);
 			tacticsData.propertyInfos = new List<OF_TacticsPropertyInfo>();
 
 			foreach (var item in applyTacticsIds)
@@ -303,9 +302,8 @@ namespace BRIDEREN
 				{
 					gameStr = "common_bottomOfTheInning";
 				}
-				// The inning always comes from the first result, and the label is overwritten on
-				// each pass, so only the last pass's text stays.
-				hrString = string.Format("{0} {1}", string.Format(Localization.Get(gameStr), data.results[0].inning), hrType);
+				// Each result's inning is appended, so the label lists every homerun.
+				hrString += string.Format("{0}{1} {2}", i > 0 ? "\n" : string.Empty, string.Format(Localization.Get(gameStr), data.results[i].inning), hrType);
 				go.Find<UILabel>("Record").text = string.Format("{0}({1})", data.name, hrString);
 				hrType += "\n";
 			}
