@@ -96,9 +96,9 @@ namespace BRIDEREN
 
 			if (isEnable) 
 			{
-				if (type == LeagueOperationApplyType.DECREASE) 
+				if (type == LeagueOperationApplyType.KEEP) 
 				{
-					// A decrease is allowed only if the points cover the keep threshold of the
+					// Keeping the level is allowed only if the points cover the keep threshold of the
 					// current level, and an increase only if they cover its upgrade threshold.
 					if (CommonData.gameData.officialLeagueOperationLevelLP [leagueOperationLevel].needKeepLeaguePoint > myLeaguePoint ) 
 					{
