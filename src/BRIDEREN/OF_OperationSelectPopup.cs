@@ -263,7 +263,7 @@ namespace BRIDEREN
         {
             if (result == PopupResults.OK)
             {
-                state.ResultParam = tacticsData;
+                state.ResultParam = tacticsData_init;
             }
             base.OnResult(result);
         }
