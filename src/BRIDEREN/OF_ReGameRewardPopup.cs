@@ -223,9 +223,9 @@ namespace BRIDEREN
             else if (iconState == RoundIconState.WIN)
             {
                 UnityEngine.ParticleSystem.MainModule main = UIUtils.Find<ParticleSystem>(effectObject, "square").main;
-                main.startColor = new ParticleSystem.MinMaxGradient(new Color(96f, 255f, 0f, 255f));
+                main.startColor = new ParticleSystem.MinMaxGradient(new Color32(96, 255, 0, 255));
                 main = UIUtils.Find<ParticleSystem>(effectObject, "square_glow").main;
-                main.startColor = new ParticleSystem.MinMaxGradient(new Color(96f, 255f, 0f, 255f));
+                main.startColor = new ParticleSystem.MinMaxGradient(new Color32(96, 255, 0, 255));
                 UIUtils.Find<UISprite>(go, "Box").spriteName = "round_check_on";
                 UIUtils.Find<UILabel>(go, "Round").color = new Color32(0xff, 0xe2, 0x3f, 0xff);
                 UIUtils.Find(go, "Disable").SetActive(false);
@@ -233,9 +233,9 @@ namespace BRIDEREN
             else if (iconState == RoundIconState.LOSE)
             {
                 UnityEngine.ParticleSystem.MainModule main2 = UIUtils.Find<ParticleSystem>(effectObject, "square").main;
-                main2.startColor = new ParticleSystem.MinMaxGradient(new Color(255f, 64f, 64f, 255f));
+                main2.startColor = new ParticleSystem.MinMaxGradient(new Color32(255, 64, 64, 255));
                 main2 = UIUtils.Find<ParticleSystem>(effectObject, "square_glow").main;
-                main2.startColor = new ParticleSystem.MinMaxGradient(new Color(255f, 64f, 64f, 255f));
+                main2.startColor = new ParticleSystem.MinMaxGradient(new Color32(255, 64, 64, 255));
                 UIUtils.Find<UISprite>(go, "Box").spriteName = "round_check_on";
                 UIUtils.Find<UILabel>(go, "Round").color = new Color32(0xff, 0x40, 0x40, 0xff);
                 UIUtils.Find(go, "Disable").SetActive(false);
