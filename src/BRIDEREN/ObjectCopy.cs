@@ -18,7 +18,13 @@ namespace BRIDEREN
             if (obj == null)
                 throw new ArgumentException("Object cannot be null.");
 
-            return (T)Process(obj, new Dictionary<object, object>());
+            return (T)Process(obj, new Dictionary<object, object>(new ReferenceComparer()));
+        }
+
+        private sealed class ReferenceComparer : IEqualityComparer<object>
+        {
+            public new bool Equals(object x, object y) { return ReferenceEquals(x, y); }
+            public int GetHashCode(object obj) { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(obj); }
         }
 
         static object Process(object obj, Dictionary<object, object> circular)
@@ -37,10 +43,8 @@ namespace BRIDEREN
                 if (circular.ContainsKey(obj))
                     return circular[obj];
 
-                // The element type is rebuilt from the type name by removing "[]", and looked up
-                // in the array type's own assembly.
-                var typeName = type.FullName.Replace("[]", string.Empty);
-                var elementType = System.Type.GetType(typeName + ", " + type.Assembly.FullName);
+                // The element type is taken from the array type itself.
+                var elementType = type.GetElementType();
                 var array = obj as Array;
                 var arrayCopy = Array.CreateInstance(elementType, array.Length);
                 // The copy is registered before its elements are processed, so an element that
