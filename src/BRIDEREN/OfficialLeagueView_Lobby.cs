@@ -347,12 +347,15 @@ namespace BRIDEREN
 			}
 			else
 			{
+				UIUtils.Find(scheduleSummaryRoot, "DemotionBg").SetActive(true);
 				if (summary.promotionRank)
 				{
 					UIUtils.Find(scheduleSummaryRoot, "DemotionBg/LeagueUpTexture").SetActive(true);
+					UIUtils.Find(scheduleSummaryRoot, "DemotionBg/LeagueDownTexture").SetActive(false);
 				}
 				else if (summary.demotionRank)
 				{
+					UIUtils.Find(scheduleSummaryRoot, "DemotionBg/LeagueUpTexture").SetActive(false);
 					UIUtils.Find(scheduleSummaryRoot, "DemotionBg/LeagueDownTexture").SetActive(true);
 				}
 				else
