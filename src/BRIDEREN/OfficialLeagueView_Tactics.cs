@@ -305,7 +305,7 @@ namespace BRIDEREN
 					// The new baseline and the stored entry are both updated, so the buttons
 					// disable and paging back shows the saved tactics.
 					curTacticsData_init =curTacticsData.DeepClone();
-					tacticsDatas[curIndex] = curTacticsData;
+					tacticsDatas[curIndex] = curTacticsData.DeepClone();
 
 					SetInfo();
 					NPBUIManager.Instance.Popup<ToastMessagePopup>().Open("OF_Toast_OperationSave");
