@@ -8,6 +8,7 @@ namespace BRIDEREN
     public class OntimeEventPopup : Valvador.NGUIPopup
     {
         OntimeEvent ontimeEvent;
+        private readonly System.Collections.Generic.HashSet<GameObject> pressBoundItems = new System.Collections.Generic.HashSet<GameObject>();
 
         public OntimeEventPopup()
         { }
@@ -57,10 +58,11 @@ namespace BRIDEREN
                 itemObj.Find<UILabel>("Amount").text = item.amount.ToString();
                 itemObj.Find<UILabel>("Name").text = itemData.Name;
                 itemObj.GetComponent<Valvador.DataHolder>().Data = item;
-                // The event source is reused if present, but a new listener is added on every
-                // show, so repeated shows add more handlers.
+                // The event source is reused if present, and the press listener is added only
+                // once per slot.
                 var targetES = itemObj.GetComponent<Valvador.DataEventSource>() ?? itemObj.AddComponent<Valvador.DataEventSource>();
-                targetES.OnEvent.Add(new Valvador.DataEvents { OnPress = Valvador.NPBUIManager.Instance.OnPress_ItemInfo });
+                if (this.pressBoundItems.Add(itemObj))
+                    targetES.OnEvent.Add(new Valvador.DataEvents { OnPress = Valvador.NPBUIManager.Instance.OnPress_ItemInfo });
             }
         }
     }
