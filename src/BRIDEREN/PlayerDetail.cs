@@ -23,9 +23,11 @@ namespace BRIDEREN
 
 		public PlayerInfoToggleState ToggleState {
 			get {
+				Initialize();
 				return infoRenderer.ToggleState;
 			}
 			set {
+				Initialize();
 				infoRenderer.ToggleState = value;
 			}
 		}
