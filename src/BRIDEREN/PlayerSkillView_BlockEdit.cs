@@ -521,6 +521,7 @@ namespace BRIDEREN
             // 저장
             skill.Save();
             skill_init = ObjectCopy.DeepClone<PlayerSkill>(skill);
+            dicBlockDatas_init = ObjectCopy.DeepClone<Dictionary<PlayerSkillBlockGrade, List<PlayerSkillBlock>>>(dicBlockDatas);
             selectedSlot = null;            
             UpdateState_Editor();
             SingletonMonoBehaviour<SoundManager>.Instance.PlaySoundByKey("INVEN_PLAYER_SKILL_EQUIP");
@@ -785,6 +786,8 @@ namespace BRIDEREN
         {
             selectedSlot = null;
             skill = ObjectCopy.DeepClone<PlayerSkill>(skill_init);
+            dicBlockDatas = ObjectCopy.DeepClone<Dictionary<PlayerSkillBlockGrade, List<PlayerSkillBlock>>>(dicBlockDatas_init);
+            SetInfo_BlockItems();
             SetInfo_Editor();
             Find<DataScrollPanel>("BlockItems/{0}/List/Scroll/Data", selectedGrade).Redraw(OnRedraw_BlockItem);
         }
