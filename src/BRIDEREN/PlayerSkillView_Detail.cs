@@ -122,6 +122,10 @@ namespace BRIDEREN {
 			ShortageGoodsType? shortage = null;
 			CostCurrencyType costType = CostCurrencyType.Diamond;
 			
+			if (this.reEquipCost == null) {
+				return;
+			}
+			
 			if (this.reEquipCost.type == ItemType.CURRENCY) {
 				switch (this.reEquipCost.id) {
 					case 10001:
