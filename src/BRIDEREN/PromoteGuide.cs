@@ -44,7 +44,7 @@ namespace BRIDEREN
 		public bool State_Ing {
 			get
 			{
-				return CompleteCount <= maxCount;
+				return CompleteCount < maxCount;
 			}
 		}
 
