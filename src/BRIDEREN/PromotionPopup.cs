@@ -154,7 +154,7 @@ namespace BRIDEREN
     private void SaveDayRefuseBanner()
     {
       var prefs = PrefsUtils.GetObject<PromotionPrefs>(string.Format(prefsKey, SdkManager.Instance.GetUserId()));
-      if (prefs == null)
+      if (prefs == null || prefs.expireDtm < DateTime.Now)
       {
         prefs = new PromotionPrefs();
       }
