@@ -27,6 +27,7 @@ namespace BRIDEREN
             // Selects the Basic tab visually on every open.
             Find<UIToggle>("Info/TabBtn/Tap_Basic").value = true;
             Find<UICustomButton>("Info/TabBtn/Tap_Basic").SetState(UIButtonColor.State.Pressed, true);
+            SetTab(true);
         }
 
         private void SetTab(bool basic)
