@@ -203,7 +203,7 @@ public class RCB_GameReadyPopup : NGUIPopup {
 		var isOk = confirmPopup.Result == PopupResults.OK;
 		// Cleared so OnResult no longer closes a MessagePopup this popup doesn't own.
 		confirmPopup = null;
-		if (isOk) {
+		if (isOk && guest != null) {
 			using (var req = HttpApi.DenyPvPChallenger(roomInfo, guest.team.userId)) {
 				while (!req.State.IsFinal()) yield return null;
 				if (!req.ResultState.IsOK()) yield break;
