@@ -160,7 +160,15 @@ namespace BRIDEREN
                             // 9 and the labels are renumbered.
                             int gap = (inning > 9 && j > 8) ? j - 8 : 0;
                             SetScoreBoardInningName(dataRoot.Find("Game{0}/ScoreBoard/InningInfo", i + 1), j + 1, gap);
-                            this.Find<EffectManager>("ResultsList/ScrollView/Games/Game{0}/ScoreBoard/InningInfo/{1}", i + 1, j + 1).Set(true);
+                            if (gap > 0)
+                            {
+                                for (int k = 1; k < 9; k++)
+                                {
+                                    dataRoot.Find<UILabel>("Game{0}/ScoreBoard/InningInfo/{1}/Away/Score", i + 1, k).text = dataRoot.Find<UILabel>("Game{0}/ScoreBoard/InningInfo/{1}/Away/Score", i + 1, k + 1).text;
+                                    dataRoot.Find<UILabel>("Game{0}/ScoreBoard/InningInfo/{1}/Home/Score", i + 1, k).text = dataRoot.Find<UILabel>("Game{0}/ScoreBoard/InningInfo/{1}/Home/Score", i + 1, k + 1).text;
+                                }
+                            }
+                            this.Find<EffectManager>("ResultsList/ScrollView/Games/Game{0}/ScoreBoard/InningInfo/{1}", i + 1, j + 1 - gap).Set(true);
 
                             if (j < games[i].awayLineScore.inningScores.Count)
                             {
@@ -262,7 +270,7 @@ namespace BRIDEREN
             gap = inning - 9;
             for (int i = 0; i < 9; i++)
             {
-                inningInfoRoot.Find<UILabel>("{0}/Num", i + 1).text = (i + gap).ToString();
+                inningInfoRoot.Find<UILabel>("{0}/Num", i + 1).text = (i + 1 + gap).ToString();
             }
         }
 
