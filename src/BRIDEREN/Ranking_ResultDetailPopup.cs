@@ -199,7 +199,7 @@ namespace BRIDEREN
 			string record = string.Empty;
 			string resultRecord = string.Empty;
 			string recordKey = string.Empty;
-			// Each result overwrites the label, so only the last home run appears; RBI 4 is a
+			// Each result is appended to the label, so every home run appears; RBI 4 is a
 			// grand slam.
 			for(int i = 0;i < data.results.Count; i++)
 			{
@@ -224,7 +224,7 @@ namespace BRIDEREN
 				else
 					recordKey = "common_bottomOfTheInning";
 
-				resultRecord = string.Format("{0} {1}", string.Format(Localization.Get(recordKey), data.results[i].inning), record);
+				resultRecord += string.Format("{0}{1} {2}", i > 0 ? ", " : string.Empty, string.Format(Localization.Get(recordKey), data.results[i].inning), record);
 				go.Find<UILabel>("Record").text = string.Format("{0}({1})", data.name, resultRecord);
 				
 				record = record + "\n";
