@@ -412,7 +412,7 @@ namespace BRIDEREN
 			{
 				NGUIUtils.Text(UIUtils.Find<UILabel>(modechild, "Reward/Amount"), userAchievement.achievement.rewardItem.amount.ToString("N0"));
 				TextureStyles.ItemIcon(UIUtils.Find<UITexture>(modechild, "Reward"), itemData);
-				NGUIUtils.Text(UIUtils.Find<UILabel>(modechild, "RewardDesc"), Localization.Get("Achieve_RewardDesc"), itemData.name_jp);
+				NGUIUtils.Text(UIUtils.Find<UILabel>(modechild, "RewardDesc"), Localization.Get("Achieve_RewardDesc"), itemData.Name);
 			}
 			UIUtils.Find<UILabel>(modechild, "Name").text = userAchievement.achievement.contentText;
 			UIUtils.Find<UILabel>(modechild, "Name/Shadow").text = userAchievement.achievement.contentText;

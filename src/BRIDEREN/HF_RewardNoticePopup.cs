@@ -34,7 +34,7 @@ namespace BRIDEREN
                     ItemData itemData = CommonData.gameData.GetItemData(rewardInfos[i].rewards[j].id);
                     // One "name amount" line per reward, joined by newlines with no trailing
                     // newline; a null ItemData throws here.
-                    text += string.Format("{0} {1}", itemData.name_jp, rewardInfos[i].rewards[j].amount);
+                    text += string.Format("{0} {1}", itemData.Name, rewardInfos[i].rewards[j].amount);
                     if (j != rewardInfos[i].rewards.Count - 1)
                     {
                         text += "\n";

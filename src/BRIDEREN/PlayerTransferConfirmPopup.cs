@@ -147,7 +147,7 @@ namespace BRIDEREN
 
 				UIUtils.Find<UILabel>(go, "SkillName").text = CommonData.gameData.GetPlayerSkillProperty(skill.code).name_jp;
 				NGUIUtils.Text(UIUtils.Find<UILabel>(go, "Reward"), "{0}{1}",
-					reward.name_jp,
+					reward.Name,
 					string.Format(Localization.Get("Inheriting_SkillBlockNum"), transferInfo.skillRewardMap[skill.id].amount));
 
 				SetSkillTextColor(go, true);

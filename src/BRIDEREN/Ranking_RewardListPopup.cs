@@ -109,7 +109,7 @@ namespace BRIDEREN
 
             TextureStyles.ItemIcon(go.Find<UITexture>("{0}/Item", info.received ? "Get" : "Normal"), reward);
 
-            NGUIUtils.Text(go.Find<UILabel>("{0}/RewardLabel", info.received ? "Get" : "Normal"), "{0} {1:N0}", reward.name_jp, info.itemCount);
+            NGUIUtils.Text(go.Find<UILabel>("{0}/RewardLabel", info.received ? "Get" : "Normal"), "{0} {1:N0}", reward.Name, info.itemCount);
 
             go.Find("Get").SetActive(info.received);
             go.Find("Normal").SetActive(!info.received);
