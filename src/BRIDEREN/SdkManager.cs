@@ -594,8 +594,8 @@ namespace BRIDEREN
 
         /// <summary>
         /// Forces a token refresh. Requires a signed-in user, since CurrentUser is used without a
-        /// check. On cancel or fault, failCallback runs first, and then the success callback is
-        /// still called with task.Result.
+        /// check. On cancel or fault, only failCallback runs, and the success callback is not
+        /// called.
         /// </summary>
         public void GetIdTokenAsync(System.Action<string> callback, System.Action failCallback = null)
         {
@@ -616,7 +616,7 @@ namespace BRIDEREN
                         failCallback.Invoke();
                 }
 
-                if (callback != null)
+                if (callback != null && !task.IsCanceled && !task.IsFaulted)
                 {
                     callback.Invoke(task.Result);
                 }
