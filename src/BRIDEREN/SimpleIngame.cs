@@ -61,8 +61,7 @@ namespace BRIDEREN
         public List<PlateAppearance> AwayHR => plateAppearances.FindAll( pa => pa.Offense == HomeAway.AWAY && PaResultCodeUtils.IsHR( pa.Code ) );
         public List<PlateAppearance> HomeHR => plateAppearances.FindAll( pa => pa.Offense == HomeAway.HOME && PaResultCodeUtils.IsHR( pa.Code ) );
         /// <summary>
-        /// Despite the name, when the user's team plays, the value is true when the user's team
-        /// lost and false when it won. Otherwise it is true when the away team won. Null on a tie.
+        /// True when the away team won and false when the home team won. Null on a tie.
         /// </summary>
         public bool? AwayWin
         {
@@ -72,12 +71,12 @@ namespace BRIDEREN
                 {
                     if ( MyLineupResult.lineScore.r > OtherLineupResult.lineScore.r )
                     {
-                        return false;
+                        return CommonData.team.userId == awayTeam.userId;
                     }
 
                     if ( MyLineupResult.lineScore.r < OtherLineupResult.lineScore.r )
                     {
-                        return true;
+                        return CommonData.team.userId != awayTeam.userId;
                     }
                 }
                 else
@@ -102,8 +101,7 @@ namespace BRIDEREN
             get
             {
                 // The winning and save pitchers are taken from the away side when AwayWin is true,
-                // so these lookups follow the same meaning of AwayWin, including its inverted
-                // meaning when the user plays.
+                // so these lookups follow the same meaning of AwayWin.
                 if ( AwayWin.HasValue )
                 {
                     IngamePitcherResult pitcherResult = AwayWin.Value
