@@ -286,7 +286,10 @@ namespace BRIDEREN.Simulation
             }
 
             // Taken after the step past contact, not at the interpolated contact time.
-            finalVelocity = simulator.Velocity;
+            if (Collision != BallCollision.None)
+            {
+                finalVelocity = simulator.Velocity;
+            }
             var arrayPath = new ArrayPath(trajectory, time, timeInterval)
             {
                 InitialVelocity = initialVelocity,
