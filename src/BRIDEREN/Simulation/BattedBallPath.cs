@@ -129,7 +129,7 @@ namespace BRIDEREN.Simulation
         /// </summary>
         public float MaxHeightTimeAfter(float after)
         {
-            var maxValue = InitialPosition.y;
+            var maxValue = float.MinValue;
             var t = after;
             for (var i = after; i < Duration; i += 0.01f) {
                 var y = GetPositionAtTime(i).y;
