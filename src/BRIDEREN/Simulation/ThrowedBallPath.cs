@@ -64,7 +64,7 @@ namespace BRIDEREN.Simulation
 
         public override Vector3 GetVelocityAtTime(float t)
         {
-            Vector3 vt = base.GetVelocityAtTime(t);
+            Vector3 vt = base.GetVelocityAtTime(t * timeScale) * timeScale;
             return MathUtils.XZ(vt) * xzScale + MathUtils.Y(vt);
         }
 
