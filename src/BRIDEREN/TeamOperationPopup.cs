@@ -159,12 +159,9 @@ namespace BRIDEREN {
         /// True when every slider, converted back to an integer step, equals tactic_init.
         /// </summary>
         bool EqualTactic() {
-            slider_Bunt.value = tactic.bunt / maxStep;
-            slider_HitandRun.value = tactic.hitAndRun / maxStep;
-            slider_StartingPitcher.value = tactic.startingPitcherChnge / maxStep;
-            slider_CloserPitcher.value = tactic.closerChange / maxStep;
-            slider_PinchHitter.value = tactic.pinchHitter / maxStep;
-            slider_PinchRunner.value = tactic.pinchRunner / maxStep;
+            if (tactic_init == null) {
+                return true;
+            }
 
             // The cast truncates, so a slider at 0.555 with maxStep 9 gives (int)4.995 = 4 unless
             // the float lands exactly on 5.
