@@ -138,7 +138,7 @@ namespace BRIDEREN
                 // Keeps the frame's far edge inside the screen, e.g. an offset of 0.2 caps x at
                 // 0.8.
                 mPos.x = Mathf.Min(mPos.x, (1f - offset.x));
-                mPos.y = Mathf.Min(mPos.y, (1f - offset.y));
+                mPos.y = Mathf.Max(mPos.y, offset.y);
 
                 infoTrans.position = uiCamera.ViewportToWorldPoint(mPos);
 
