@@ -123,6 +123,7 @@ public class BallMover : MonoBehaviour
 				hand = fhand.fielderHand;
 			}
 			
+			IsBatterViewIgnore = fhand != null && fhand.batterViewIgnore;
 			var shouldShowTrail = hand == null;
 			
 			// Free flight: the spin terms are divided by 60 and multiplied by 360, treating them
