@@ -161,6 +161,10 @@ public class DynamicTargetFielder : DynamicCameraTarget
                     changeTime = Time.time + targetChangeDelay;
                 }
             }
+            else
+            {
+                nextFielder = lastFielder;
+            }
 
             if (lastFielder == null)
             {
