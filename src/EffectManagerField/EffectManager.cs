@@ -106,6 +106,18 @@ public class EffectManager : MonoBehaviour
     /// </summary>
     private void SetEffect()
     {
+        int offset = addedSortingOrder;
+        if (_renderers != null)
+        {
+            ResetSortingOrder();
+        }
+
+        if (EffectObj != null && EffectObj != gameObject)
+        {
+            EffectObj.transform.SetParent(null);
+            Destroy(EffectObj);
+        }
+
         //프리팹 있으면 복제 해옴
         if (renderQueueOption.effectPrefab != null)
         {
@@ -121,6 +133,12 @@ public class EffectManager : MonoBehaviour
         // queue adjusted.
         _renderers = EffectObj.GetComponentsInChildren<Renderer>(true);
         _widgets = EffectObj.GetComponentsInChildren<UIWidget>(true);
+
+        foreach (Renderer r in _renderers)
+        {
+            r.sortingOrder += offset;
+        }
+        addedSortingOrder = offset;
 
         SetEffectLayer(EffectObj.transform, otherEffectOption.layer);
 
