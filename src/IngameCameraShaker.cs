@@ -31,6 +31,11 @@ public class IngameCameraShaker : MonoBehaviour
 	[SerializeField]
 	List<Setting> settings = new List<Setting>();
 
+	Transform shakeTransform;
+	Vector3 shakePosition;
+	Vector3 shakeRotation;
+	int activeShakes;
+
 	/// <summary>
 	/// A duration above zero rescales fade in and fade out to add up to it, e.g. 0.2+0.3 with
 	/// duration 1 gives 0.4+0.6. If both fades are zero, the divide gives an infinite or NaN
@@ -65,6 +70,17 @@ public class IngameCameraShaker : MonoBehaviour
 	public void Stop()
 	{
 		StopCoroutine("Shake");
+		if (activeShakes > 0 && shakeTransform != null)
+		{
+			shakeTransform.position = shakePosition;
+			shakeTransform.eulerAngles = shakeRotation;
+		}
+		activeShakes = 0;
+	}
+
+	void OnDisable()
+	{
+		Stop();
 	}
 
 	public IEnumerator Shake(ShakeParameters parameters)
@@ -83,8 +99,15 @@ public class IngameCameraShaker : MonoBehaviour
 
 		// The pose is captured once and restored at the end, so any camera motion made by others
 		// during the shake is overwritten.
-		Vector3 position = transform.position;
-		Vector3 rotation = transform.eulerAngles;
+		if (activeShakes == 0 || shakeTransform != transform)
+		{
+			shakeTransform = transform;
+			shakePosition = transform.position;
+			shakeRotation = transform.eulerAngles;
+		}
+		activeShakes++;
+		Vector3 position = shakePosition;
+		Vector3 rotation = shakeRotation;
 		while (shake.CurrentState != EZCameraShake.CameraShakeState.Inactive)
 		{
 			Vector3 posAddShake = EZCameraShake.CameraUtilities.MultiplyVectors(shake.UpdateShake(), shake.PositionInfluence);
@@ -97,6 +120,8 @@ public class IngameCameraShaker : MonoBehaviour
 		}
 		transform.position = position;
 		transform.eulerAngles = rotation;
+		if (activeShakes > 0)
+			activeShakes--;
 	}
 
 	public EZCameraShake.CameraShakeInstance CreateShakeInstance(float magnitude, float roughness, float fadeInTime, float fadeOutTime)
