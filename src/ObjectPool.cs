@@ -23,6 +23,7 @@ public class ObjectPool : MonoBehaviour
     /// <remarks>
     /// 인스펙터에서 프리팹 목록을 넣을 때 사용된다.
     /// </remarks>
+    [Serializable]
     public class EffectPrefabContainer
     {
         public GameObject effectPrefab;
@@ -235,6 +236,11 @@ public class ObjectPool : MonoBehaviour
     List<GameObject> activeObjects = new List<GameObject>();
 
     /// <summary>
+    /// 자동 반환 대기중인 코루틴 목록
+    /// </summary>
+    Dictionary<GameObject, Coroutine> returnTimers = new Dictionary<GameObject, Coroutine>();
+
+    /// <summary>
     /// 미리 가져온 객체의 리스트
     /// </summary>
     List<GameObject> preloadedObjects = new List<GameObject>();
@@ -336,7 +342,7 @@ public class ObjectPool : MonoBehaviour
         if (returnTime > 0f) {
             // The coroutine runs on this pool; if the pool is disabled the timer stops and the
             // object stays active.
-            StartCoroutine(ReturnAfter(go, returnTime));
+            returnTimers[go] = StartCoroutine(ReturnAfter(go, returnTime));
         }
 
         return go;
@@ -418,6 +424,11 @@ public class ObjectPool : MonoBehaviour
         // Remove succeeding is what guards against double returns, so an object returned twice or
         // from another pool is ignored.
         if (obj != null && activeObjects.Remove(obj)) {
+            Coroutine timer;
+            if (returnTimers.TryGetValue(obj, out timer)) {
+                returnTimers.Remove(obj);
+                if (timer != null) StopCoroutine(timer);
+            }
             obj.SetActive(false);
             // Reparenting back under the pool keeps the object alive when the parent it was shown
             // under is destroyed.
