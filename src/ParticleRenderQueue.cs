@@ -116,9 +116,8 @@ public class ParticleRenderQueue : MonoBehaviour
 			yield return null;
 		}
         
-		// An empty list only delays one frame; the loop below then leaves the start value
-		// unchanged.
-		if (uiPanel.drawCalls.Count <= 0)
+		// An empty list is waited out frame by frame so the loop below always has a draw call.
+		while (uiPanel.drawCalls.Count <= 0)
 		{
             yield return null;
 		}
