@@ -298,10 +298,10 @@ public class PlayerMover : MonoBehaviour
             if (duration > 0)
             {
                 // Once tracking stops, the remaining shift shrinks in proportion to the time left.
-                // For example, 0.2 m left with 0.5 s remaining and a 0.05 s frame uses 0.02 m,
-                // leaving 0.18 m.
-                offsetPos = nextDelta * Time.deltaTime / TimeRemain;
-                nextDelta -= offsetPos;
+                // For example, 0.2 m left with 0.5 s remaining and a 0.05 s frame removes 0.02 m,
+                // leaving 0.18 m applied.
+                nextDelta -= nextDelta * Time.deltaTime / TimeRemain;
+                offsetPos = nextDelta;
             }
             else
             {
