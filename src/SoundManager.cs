@@ -166,9 +166,9 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
                 configBgmLoaded = true;
                 globalBgmVolume = value;
                 PlayerPrefs.SetFloat("BgmSound", value);
-                // Applied at once to the current music source; a cross-fade already running picks
-                // up the new level on its next frame.
-                if (bgmAudioSource != null)
+                // Applied at once to the current music source while music is on and no cross-fade
+                // runs; a cross-fade already running picks up the new level on its next frame.
+                if (bgmAudioSource != null && soundBGMState && (bgmTransitionTarget == null || !bgmTransitionTarget.isPlaying))
                     bgmAudioSource.volume = value;
             }
         }
@@ -295,6 +295,8 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
     }
     string currentBgmClipName;
     string beforeBgmClipName;
+    string currentBgmKey;
+    string beforeBgmKey;
     public void PlayBgm(string key, bool isIgnore = false)
     {
         if (string.IsNullOrEmpty(key)) return;
@@ -307,8 +309,10 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
             {
                 SetListener();
 
-                // Remembers the previous file name for PlayBgmBefore.
+                // Remembers the previous file name, and the previous key for PlayBgmBefore.
                 beforeBgmClipName = currentBgmClipName;
+                beforeBgmKey = currentBgmKey;
+                currentBgmKey = key;
                 currentBgmClipName = GetSoundTableProperty(key).filename;
                 bgmTransitionTarget.clip = clip;
                 // Stopping by name before restarting leaves only one fade running; a fade cut off
@@ -320,12 +324,11 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
     }
 
     /// <summary>
-    /// beforeBgmClipName holds a file name, not a table key, so it resolves only where a key
-    /// matches its file name; otherwise the lookup logs a warning and nothing plays.
+    /// Replays the music of the previous table key passed to PlayBgm.
     /// </summary>
     public void PlayBgmBefore()
     {
-        PlayBgm(beforeBgmClipName);
+        PlayBgm(beforeBgmKey);
     }
 
     public void StopBgm()

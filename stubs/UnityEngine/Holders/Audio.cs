@@ -20,7 +20,7 @@ namespace UnityEngine
         float m_Until = -1f;
 
         /// <summary>True from a play until Stop or until the clip's length has passed in game time (a looping clip plays on).</summary>
-        public bool isPlaying => m_Until == float.PositiveInfinity || Time.time < m_Until;
+        public bool isPlaying => isActiveAndEnabled && (m_Until == float.PositiveInfinity || Time.time < m_Until);
 
         public void Play()
         {
