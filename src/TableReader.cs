@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using UnityEngine;
 using BRIDEREN;
 using Valvador;
@@ -132,9 +133,9 @@ public class TableReader {
 		if (IsNullValue(str))
 			return defaultValue;
 		else if (str.EndsWith("%"))
-			return double.Parse(str.Substring(0, str.Length - 1)) * 0.01;
+			return double.Parse(str.Substring(0, str.Length - 1), CultureInfo.InvariantCulture) * 0.01;
 		else
-			return double.Parse(str);
+			return double.Parse(str, CultureInfo.InvariantCulture);
 	}
 
 	public double[] NextDoubleArray (int length) {
@@ -149,9 +150,9 @@ public class TableReader {
 		if (IsNullValue(str))
 			return defaultValue;
 		else if (str.EndsWith("%"))
-			return float.Parse(str.Substring(0, str.Length - 1)) * 0.01f;
+			return float.Parse(str.Substring(0, str.Length - 1), CultureInfo.InvariantCulture) * 0.01f;
 		else
-			return float.Parse(str);
+			return float.Parse(str, CultureInfo.InvariantCulture);
 	}
 
 	public float[] NextFloatArray (int length) {
