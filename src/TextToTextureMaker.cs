@@ -242,14 +242,17 @@ public class TextToTextureMaker
 			x	= 0;
 			y	= 0;
 
-			// These loops stop only when the step lands exactly on the glyph's edge vectors, so
-			// they depend on the exact float values of the UV deltas.
-			for (Vector2 i = Vector2.zero; i != uvVectors.ty;	i += uvVectors.v)
+			// These loops walk the glyph's edge lengths, rounded to whole unit steps.
+			int		rows	= Mathf.RoundToInt(uvVectors.ty.magnitude);
+			int		cols	= Mathf.RoundToInt(uvVectors.tx.magnitude);
+			for (int row = 0; row < rows; row++)
 			{
+				Vector2	i	= uvVectors.v * row;
 				x	= 0;
 
-				for (Vector2 j = Vector2.zero; j != uvVectors.tx;	j += uvVectors.u)
+				for (int col = 0; col < cols; col++)
 				{
+					Vector2	j	= uvVectors.u * col;
 					res	= uvVectors.tl + j + i;
 
 					// Each glyph is drawn at its slot offset, 20 px below currentY, with y growing
