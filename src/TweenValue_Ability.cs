@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class TweenValue_Ability : UITweener
@@ -19,9 +20,9 @@ public class TweenValue_Ability : UITweener
         get
         {
             if (!isCached) Cache();
-            // The label is written as "(+1,234)", which int.Parse cannot read back, so this getter
-            // throws once a value has been shown.
-            if (uiText != null) return (int)(int.Parse(uiText.text));
+            // The label is written as "(+1,234)", so the parentheses are trimmed and the sign and
+            // group separators are allowed when reading it back.
+            if (uiText != null) return (int)(int.Parse(uiText.text.Trim('(', ')'), NumberStyles.AllowLeadingSign | NumberStyles.AllowThousands));
             return 0;
         }
 
