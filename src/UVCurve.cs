@@ -56,7 +56,7 @@ public class UVCurve : MonoBehaviour {
 		mStartTime = Time.time;
 		if(m_randomStartTime)
 		{
-			mStartTime = UnityEngine.Random.value;
+			mStartTime -= UnityEngine.Random.value;
 		}
 
 	}
