@@ -89,10 +89,12 @@ namespace Valvador
 			{
 				if (JniWorker())
 				{
-					// break while loop
-					break;
+					// stop retrying
+					return;
 				}
 			}
+			OnInternalFailWithError(new Exception("java.io.EOFException: connection closed before a response was received"),
+				interrupted ? HttpRequestStates.Aborted : HttpRequestStates.Error, true);
 		}
 
 		private bool JniWorker()
