@@ -137,7 +137,10 @@ namespace Valvador
         {
             using (var httpResponseCacheClass = new AndroidJavaClass("android.net.http.HttpResponseCache"))
             {
-                httpResponseCacheClass.CallStatic("close");
+                using (var cache = httpResponseCacheClass.CallStatic<AndroidJavaObject>("getInstalled"))
+                {
+                    cache.Call("close");
+                }
                 AndroidHttpResponseCache.enabled = false;
             }
         }
@@ -149,7 +152,10 @@ namespace Valvador
         {
             using (var httpResponseCacheClass = new AndroidJavaClass("android.net.http.HttpResponseCache"))
             {
-                httpResponseCacheClass.CallStatic("delete");
+                using (var cache = httpResponseCacheClass.CallStatic<AndroidJavaObject>("getInstalled"))
+                {
+                    cache.Call("delete");
+                }
                 AndroidHttpResponseCache.enabled = false;
             }
         }
