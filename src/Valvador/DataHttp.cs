@@ -648,8 +648,13 @@ namespace Valvador
             int childCount = transform.childCount;
             for (int i = 0; i < childCount; i++)
             {
-                EnqueuePool(transform.GetChild(i).gameObject);
+                var go = transform.GetChild(i).gameObject;
+                if (!itemPool.Contains(go))
+                {
+                    EnqueuePool(go);
+                }
             }
+            children.Clear();
             FlushPool();
         }
 
