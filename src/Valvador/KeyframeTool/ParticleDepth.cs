@@ -52,7 +52,7 @@ namespace Valvador.KeyframeTool
         IEnumerator StartRoutine()
         {
             // Renderers are collected once per enable, so ones added later are not updated.
-            renders = GetComponentsInChildren<Renderer>(includeChildren);
+            renders = includeChildren ? GetComponentsInChildren<Renderer>() : GetComponents<Renderer>();
             prevRenderQueue = 9000;
             
             while(true)
