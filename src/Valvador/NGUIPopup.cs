@@ -80,6 +80,7 @@ namespace Valvador
 			if (topPanel != this) {
 				// Places this popup one above the highest value found; with a highest depth of
 				// 100, every child panel gains 101.
+				ResetDepth();
 				addedDepth = topDepth + 1;
 				addedSortingOrder = topSortingOrder + 1;
 				foreach (var panel in GetComponentsInChildren<UIPanel>(true)) {
