@@ -375,7 +375,8 @@ namespace BRIDEREN {
 				else {
 					location = (Vector3)new Vector2(rect.xMin - PitchOutDistance, rect.yMax);
 				}
-				var mover = catcher.GetComponent<PlayerMover>() ?? catcher.gameObject.AddComponent<PlayerMover>();
+				var mover = catcher.GetComponent<PlayerMover>();
+				if (mover == null) mover = catcher.gameObject.AddComponent<PlayerMover>();
 				mover.Init();
 				mover.Move(direction * PitchOutSpeed, Vector3.zero, PitchOutDistance);
 				mover.Play();

@@ -34,7 +34,8 @@ namespace BRIDEREN {
             var go = Find("Info/Item");
             go.GetComponent<DataHolder>().Data = item;
             // A press listener is added once, on the first show, and kept for later shows.
-            var eventSource = go.GetComponent<DataEventSource>() ?? go.AddComponent<DataEventSource>();
+            var eventSource = go.GetComponent<DataEventSource>();
+            if (eventSource == null) eventSource = go.AddComponent<DataEventSource>();
             if (!pressListenerAdded) {
                 pressListenerAdded = true;
                 eventSource.OnEvent.Add(new DataEvents {

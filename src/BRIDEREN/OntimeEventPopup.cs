@@ -60,7 +60,8 @@ namespace BRIDEREN
                 itemObj.GetComponent<Valvador.DataHolder>().Data = item;
                 // The event source is reused if present, and the press listener is added only
                 // once per slot.
-                var targetES = itemObj.GetComponent<Valvador.DataEventSource>() ?? itemObj.AddComponent<Valvador.DataEventSource>();
+                var targetES = itemObj.GetComponent<Valvador.DataEventSource>();
+                if (targetES == null) targetES = itemObj.AddComponent<Valvador.DataEventSource>();
                 if (this.pressBoundItems.Add(itemObj))
                     targetES.OnEvent.Add(new Valvador.DataEvents { OnPress = Valvador.NPBUIManager.Instance.OnPress_ItemInfo });
             }

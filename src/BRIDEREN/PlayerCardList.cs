@@ -45,7 +45,8 @@ namespace BRIDEREN
 		{
 			// Items are either a bare PlayerRenderer or a PlayerCardSlot wrapping one; the slot's
 			// Card getter creates the card on first use.
-			PlayerRenderer card = go.GetComponent<PlayerRenderer>() ?? go.GetComponent<PlayerCardSlot>().Card;
+			PlayerRenderer card = go.GetComponent<PlayerRenderer>();
+			if (card == null) card = go.GetComponent<PlayerCardSlot>().Card;
 			card.PlayerStatusVisible = playingTagVisible;
 			card.LongPressAction = longPressAction;
 		}

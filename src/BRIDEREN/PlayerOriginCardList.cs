@@ -13,7 +13,8 @@ namespace BRIDEREN {
         protected override void OnCreateItem (GameObject go)
         {
             // Items may be a PlayerRenderer or a slot wrapping one.
-            PlayerRenderer pr = go.GetComponent<PlayerRenderer>() ?? go.GetComponent<PlayerCardSlot>().Card;
+            PlayerRenderer pr = go.GetComponent<PlayerRenderer>();
+            if (pr == null) pr = go.GetComponent<PlayerCardSlot>().Card;
             pr.LongPressAction = longPressAction;
         }
 

@@ -354,7 +354,8 @@ namespace Valvador
 			{
 				// Children created before this listener was added get it attached here;
 				// CreateChild covers later ones.
-				DataEventSource des = child.GetComponent<DataEventSource>() ?? child.AddComponent<DataEventSource>();
+				DataEventSource des = child.GetComponent<DataEventSource>();
+				if (des == null) des = child.AddComponent<DataEventSource>();
 				des.OnEvent.Add(listener);
 			}
 		}
@@ -441,7 +442,8 @@ namespace Valvador
 			}
 			if (OnChildEvent.Count > 0)
 			{
-				DataEventSource des = child.GetComponent<DataEventSource>() ?? child.AddComponent<DataEventSource>();
+				DataEventSource des = child.GetComponent<DataEventSource>();
+				if (des == null) des = child.AddComponent<DataEventSource>();
 				des.OnEvent.AddRange(OnChildEvent);
 			}
 			children[key] = child;

@@ -24,7 +24,7 @@ namespace BRIDEREN.Ingame
 		public float BallTrailDelay = 0.06f;
 		GameObject ballTrail;
 
-		public BallMover Mover { get { return mover ?? GetComponent<BallMover>() ?? gameObject.AddComponent<BallMover>(); } }
+		public BallMover Mover { get { if (mover == null) mover = GetComponent<BallMover>(); if (mover == null) mover = gameObject.AddComponent<BallMover>(); return mover; } }
 		BallMover mover;
 		Vector3 defaultScale = Vector3.one;
 		float defaultTrailWidth = 0.05f;

@@ -198,7 +198,9 @@ namespace BRIDEREN.Ingame
 
         public PlayerMover GetMover()
         {
-            return mover ?? (mover = Player.GetComponent<PlayerMover>() ?? player.gameObject.AddComponent<PlayerMover>());
+            if (mover == null) mover = Player.GetComponent<PlayerMover>();
+            if (mover == null) mover = player.gameObject.AddComponent<PlayerMover>();
+            return mover;
         }
 
         public float IdleTime
