@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using BRIDEREN;
 using BRIDEREN.Ingame;
 using BRIDEREN.Simulation;
@@ -113,6 +114,20 @@ namespace Tests
 			Assert.Equal(3f, reader.NextFloat(3f));
 			Assert.True(reader.IsEndOfLine);
 			Assert.False(reader.NextRow());
+
+			// the tables are written with a dot, also on a device whose culture writes a comma
+			var culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				Assert.True(reader.OpenString("2.5\t12.5%\n"));
+				Assert.Equal(2.5f, reader.NextFloat());
+				Assert.Equal(0.125, reader.NextDouble(), 5);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 	}
 }
