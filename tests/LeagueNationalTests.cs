@@ -69,6 +69,34 @@ namespace Tests
 		}
 
 		[Fact]
+		public void OfficialLeague_TacticsLeftUnsavedAreDiscardedOnTheFootersPromptIntoTheTappedScreen()
+		{
+			// A playoff game at home to Hawks with the team's tactic 2 applied; the lessons seen.
+			server.Register("GET", "/api/officialLeague/tactics", 200, "[{\"srs\":\"PO\",\"rud\":1,\"gsm\":[" +
+				Game(1, "\"hti\":1,\"ati\":8,\"atn\":\"Hawks\",\"ato\":2,\"hts\":[2]") + "]}]");
+			server.Register("POST", "/api/officialLeague/summary?action=read", 200, "{\"rst\":{\"ngs\":\"REGULAR\",\"mtp\":[]},\"snc\":[]}");
+			server.Register("POST", "/api/shop/item?action=read", 200, "{\"rst\":{\"itemProducts\":[]},\"snc\":[]}");
+			foreach (var key in new[] { "UnLock_NationalChallenge_a1", "UnLock_OfficialLeague_a1", "Tutorial_OfficialLeague_a1", "TutorialGuide_OF_Tactics_a1" })
+			{
+				PlayerPrefs.SetString(key, "a1");
+			}
+			var ui = OpenScene("Lobby");
+			var bridge = ui.View<GameModeBridgeView>();
+
+			// The league's management page from the footer's game mode, reached by taps.
+			Tap("UI Root/Footer/CommonButtons/Widget/GameMode");
+			Assert.True(EngineLoop.RunUntil(() => Get<bool>(bridge, "bShowUnLockEnd_NB") && Get<bool>(bridge, "bShowUnLockEnd_OF")));
+			Tap("UI Root/View/GameModeBridgeView/List/Scroll/Data/OfficialLeague");
+			Tap("UI Root/View/OfficialLeagueView/lobbyView/managementSummaryRoot/Texture");
+
+			// Reset all leaves the tactics unsaved; the footer's Shop, its discard prompt's Yes, and the shop shows.
+			Tap("UI Root/View/OfficialLeagueView/tacticsView/Info/Buttons/ResetAllBtn");
+			Tap("UI Root/Footer/CommonButtons/Widget/Shop");
+			Press(ui.MessagePopup, PopupResults.Yes);
+			Assert.True(EngineLoop.RunUntil(() => ui.CurrentView is ShopView), "the discard led to " + ui.CurrentView);
+		}
+
+		[Fact]
 		public void OfficialLeague_TeamTrainingAllowsALevelOnlyWhileItsSidesPointsAndTheTotalLimitCoverIt()
 		{
 			// Costs (shipped table): the 1st level 0, the 2nd 10.

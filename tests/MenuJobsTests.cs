@@ -73,6 +73,21 @@ namespace Tests
 			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/api/mission/daily/4/reward?action=receive")));
 		}
 
+		// DAILY_MISSIONS: when the list fails to load, the popup's close button still closes it
+		// once the error's popup is closed.
+		[Fact]
+		public void DailyMissions_CloseButtonClosesThePopupWhenTheListFailedToLoad()
+		{
+			server.Register("GET", "/api/mission/daily", 500, "");
+			OpenLobby();
+
+			Tap(Lobby + "DailyMissionBtn");
+			Tap("UI Root/Popup/MaintenancePopup/Info/CloseBtn");
+			Tap("UI Root/Popup/DailyMissionPopup/Info/Frame/CloseBtn");
+
+			Assert.True(EngineLoop.RunUntil(() => !UIManager.Instance.Popup<DailyMissionPopup>().gameObject.activeSelf), "the mission popup stays open");
+		}
+
 		// ACHIEVEMENTS: the lobby's achievement button opens the list of the top, claimable first,
 		// then in progress, then new, then claimed.
 		[Fact]

@@ -191,6 +191,14 @@ namespace Tests
 			var requests = UIManager.Instance.View<FriendView>().transform.Find("ReceivedRequest/ScrollView/Data").GetComponent<DataHolder>();
 			Assert.True(EngineLoop.RunUntil(() => requests.Data != null));
 			Assert.Equal(new[] { "new", "mid", "old" }, ((List<FriendData>)requests.Data).Select(f => f.authId));
+
+			// a request sent from a search result, with no recommend list in the reply, lists the sent requests and toasts
+			Type("UI Root/View/FriendView/Search/Btn_SearchId", "find41");
+			Active("UI Root/View/FriendView/Search/Btn_SearchId").GetComponent<UIInput>().Submit();
+			Tap("UI Root/View/FriendView/Search/ScrollView/Data/ItemPrefab-0/ButtonGroup/NONE/Btn_Request");
+			var sent = UIManager.Instance.View<FriendView>().transform.Find("SentRequest/ScrollView/Data").GetComponent<DataHolder>();
+			Assert.True(EngineLoop.RunUntil(() => UIManager.Instance.Popup<ToastMessagePopup>().gameObject.activeSelf));
+			Assert.Equal("rec21", ((List<FriendData>)sent.Data).Single().authId);
 		}
 
 		// RANKING: the competition from the event list; a joined competition counts its challenge
