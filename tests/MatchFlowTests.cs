@@ -218,6 +218,25 @@ namespace Tests
 			Assert.Equal(PaResultCode.BB, state.CurrentPA.result.code);
 		}
 
+		// Head to head (both lineups are users'), plays without tactics as the server sends them: the decision popup shows and closes with no error.
+		[Fact]
+		public void PlayMatch_AHeadToHeadPlayWithoutTacticsShowsItsDecisionPopupWithoutAnError()
+		{
+			var errors = new List<string>();
+			Application.LogCallback logged = (text, stack, type) => { if (type == LogType.Exception) errors.Add(text); };
+			Application.logMessageReceived += logged;
+			Play(new GameStartDataParam
+			{
+				gameId = 77, type = LeagueType.RealtimeCommandBattle, playType = GamePlayingType.Playing,
+				simpleIngame = JsonMapper.ToObject<SimpleIngame>(Game(Out(1), HomeRun(2)).Replace("{\"stp\"", "{\"usr\":true,\"stp\""))
+			});
+			var popup = UIManager.Instance.Popup<TacticDecisionPopup>();
+			Assert.True(EngineLoop.RunUntil(() => popup.gameObject.activeInHierarchy));
+			Assert.True(EngineLoop.RunUntil(() => !popup.gameObject.activeInHierarchy));
+			Application.logMessageReceived -= logged;
+			Assert.Empty(errors);
+		}
+
 		// ---- STAR_CHALLENGE ----
 
 		private static string Summary(long id, int round, bool ended)
