@@ -138,24 +138,24 @@ namespace BRIDEREN
         //   [7~11]  세로줄 (4열 / 3열 / 2열 / 1열 / 0열)
         private void InitBingoLineIndex(int lineIndex)
         {
-            // Each line is five blocks starting at firxdIndex and stepping by oneIncrease, e.g.
+            // Each line is five blocks starting at startIndex and stepping by indexStep, e.g.
             // line 0: 20, 16, 12, 8, 4; line 8: 3, 8, 13, 18, 23.
-            int firxdIndex = 0;
-            int oneIncrease = 0;
+            int startIndex = 0;
+            int indexStep = 0;
             switch (lineIndex)
             {
-                case 0: firxdIndex = 20; oneIncrease = -4; break;
-                case 1: firxdIndex = 0; oneIncrease = 1; break;
-                case 2: firxdIndex = 5; oneIncrease = 1; break;
-                case 3: firxdIndex = 10; oneIncrease = 1; break;
-                case 4: firxdIndex = 15; oneIncrease = 1; break;
-                case 5: firxdIndex = 20; oneIncrease = 1; break;
-                case 6: firxdIndex = 0; oneIncrease = 6; break;
-                case 7: firxdIndex = 4; oneIncrease = 5; break;
-                case 8: firxdIndex = 3; oneIncrease = 5; break;
-                case 9: firxdIndex = 2; oneIncrease = 5; break;
-                case 10: firxdIndex = 1; oneIncrease = 5; break;
-                case 11: firxdIndex = 0; oneIncrease = 5; break;
+                case 0: startIndex = 20; indexStep = -4; break;
+                case 1: startIndex = 0; indexStep = 1; break;
+                case 2: startIndex = 5; indexStep = 1; break;
+                case 3: startIndex = 10; indexStep = 1; break;
+                case 4: startIndex = 15; indexStep = 1; break;
+                case 5: startIndex = 20; indexStep = 1; break;
+                case 6: startIndex = 0; indexStep = 6; break;
+                case 7: startIndex = 4; indexStep = 5; break;
+                case 8: startIndex = 3; indexStep = 5; break;
+                case 9: startIndex = 2; indexStep = 5; break;
+                case 10: startIndex = 1; indexStep = 5; break;
+                case 11: startIndex = 0; indexStep = 5; break;
                 // An index outside 0..11 keeps start 0 and step 0, giving five copies of block 0.
                 default: break;
             }
@@ -163,8 +163,8 @@ namespace BRIDEREN
             List<int> blockedIndexinfo = new List<int>();
             for (int i = 0; i < 5; i++)
             {
-                blockedIndexinfo.Add(firxdIndex);
-                firxdIndex = firxdIndex + oneIncrease;
+                blockedIndexinfo.Add(startIndex);
+                startIndex = startIndex + indexStep;
             }
 
             // Add throws on a duplicate key, so this runs once per line, only from Init.

@@ -65,25 +65,25 @@ namespace BRIDEREN
 					ShowLayer();
 					if (clanTop == null)
 					{
-						using (var req2 = HttpApi.GetClanList())
+						using (var clanListReq = HttpApi.GetClanList())
 						{
-							HttpApiUtils.SetCustomErrorHandler(req2, (r) =>
+							HttpApiUtils.SetCustomErrorHandler(clanListReq, (r) =>
 							{
 								NPBUIManager.Instance.GoToHome();
 							},
 							false);
 
-							while (!req2.State.IsFinal())
+							while (!clanListReq.State.IsFinal())
 							{
 								yield return null;
 							}
 
-							if (!req2.ResultState.IsOK())
+							if (!clanListReq.ResultState.IsOK())
 							{
 								yield break;
 							}
 
-							clanListModel = HttpApiUtils.GetResponse<ClanListModel>(req2);
+							clanListModel = HttpApiUtils.GetResponse<ClanListModel>(clanListReq);
 
 							ShowView(ClanPage.CLANLIST);
 						}

@@ -122,23 +122,23 @@ namespace BRIDEREN
 
 		private void SetInfo()
 		{
-			GameObject gameObject = Find("My");
-			gameObject.Find<UILabel>("HomeAway/Label").text = ((overview.MyTeamHomeAway == HomeAway.HOME) ? Localization.Get("ingame_ready_home") : Localization.Get("ingame_ready_away"));
-			SpriteStyles.LargeTeamLogo(gameObject.Find<UISprite>("TeamLogo/Sprite"), overview.MyTeam.preferedTeam.Value);
-			gameObject.Find<UILabel>("TP").text = overview.MyTeam.GetTeamPower(LineupType.STAR_CHALLENGE).ToString("N0");
-			gameObject.Find<UILabel>("TeamName").text = overview.MyTeam.name;
+			GameObject myInfo = Find("My");
+			myInfo.Find<UILabel>("HomeAway/Label").text = ((overview.MyTeamHomeAway == HomeAway.HOME) ? Localization.Get("ingame_ready_home") : Localization.Get("ingame_ready_away"));
+			SpriteStyles.LargeTeamLogo(myInfo.Find<UISprite>("TeamLogo/Sprite"), overview.MyTeam.preferedTeam.Value);
+			myInfo.Find<UILabel>("TP").text = overview.MyTeam.GetTeamPower(LineupType.STAR_CHALLENGE).ToString("N0");
+			myInfo.Find<UILabel>("TeamName").text = overview.MyTeam.name;
 
 			// These coroutines run on the UIManager instance, not on this view. Disabling this
 			// view therefore does not stop the pitcher cards from finishing their load.
-			UIManager.Instance.StartCoroutine(SetStartPitcher(gameObject.Find("StartPitcher"), overview.MyStartPitcher));
+			UIManager.Instance.StartCoroutine(SetStartPitcher(myInfo.Find("StartPitcher"), overview.MyStartPitcher));
 
-			GameObject gameObject2 = Find("Other");
-			gameObject2.Find<UILabel>("HomeAway/Label").text = ((overview.OtherTeamHomeAway == HomeAway.HOME) ? Localization.Get("ingame_ready_home") : Localization.Get("ingame_ready_away"));
-			SpriteStyles.LargeTeamLogo(gameObject2.Find<UISprite>("TeamLogo/Sprite"), overview.OtherTeam.preferedTeam.Value);
-			gameObject2.Find<UILabel>("TP").text = overview.OtherTeam.GetTeamPower(LineupType.STAR_CHALLENGE).ToString("N0");
-			gameObject2.Find<UILabel>("TeamName").text = overview.OtherTeam.name;
+			GameObject otherInfo = Find("Other");
+			otherInfo.Find<UILabel>("HomeAway/Label").text = ((overview.OtherTeamHomeAway == HomeAway.HOME) ? Localization.Get("ingame_ready_home") : Localization.Get("ingame_ready_away"));
+			SpriteStyles.LargeTeamLogo(otherInfo.Find<UISprite>("TeamLogo/Sprite"), overview.OtherTeam.preferedTeam.Value);
+			otherInfo.Find<UILabel>("TP").text = overview.OtherTeam.GetTeamPower(LineupType.STAR_CHALLENGE).ToString("N0");
+			otherInfo.Find<UILabel>("TeamName").text = overview.OtherTeam.name;
 
-			UIManager.Instance.StartCoroutine(SetStartPitcher(gameObject2.Find("StartPitcher"), overview.OtherStartPitcher));
+			UIManager.Instance.StartCoroutine(SetStartPitcher(otherInfo.Find("StartPitcher"), overview.OtherStartPitcher));
 
 			teamVS_GameReady.Show(overview.MyTeam.preferedTeam.Value, overview.OtherTeam.preferedTeam.Value);
 			SetTPDetailInfo();

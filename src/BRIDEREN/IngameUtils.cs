@@ -680,27 +680,27 @@ namespace BRIDEREN {
 		/// can be addressed as 0..1.
 		/// </summary>
 		private static float ConvertRunnerPosition(Vector3[] bases, Vector3 pos, int runnerBaseNumber) {
-			float[] tmpd = new float[5];
-			int tmpi = 0;
-			float tmpMin = float.MaxValue;
+			float[] baseDistances = new float[5];
+			int nearestBase = 0;
+			float nearestDistance = float.MaxValue;
 			for(int i = 1; i <= 4; i++) {
-				tmpd[i] = MathUtils.DistanceXZ(bases[i], pos);
-				MathUtils.UpdateMin(ref tmpMin, ref tmpi, tmpd[i], i);
+				baseDistances[i] = MathUtils.DistanceXZ(bases[i], pos);
+				MathUtils.UpdateMin(ref nearestDistance, ref nearestBase, baseDistances[i], i);
 			}
-			tmpd[0] = tmpd[4];
+			baseDistances[0] = baseDistances[4];
 			// Past a base's outer corner the runner is reported exactly on that base, so
 			// overrunning never reads as progress toward the next one.
 			if(pos.x <= bases[1].x && pos.z <= bases[1].z) return 1;
 			if(pos.x >= bases[2].x && pos.z <= bases[2].z) return 2;
 			if(pos.x >= bases[3].x && pos.z >= bases[3].z) return 3;
 			if(pos.x <= bases[4].x && pos.z >= bases[4].z) return 4;
-			int minId = tmpi;
+			int minId = nearestBase;
 			// Nearest to home is ambiguous: a runner who did not start at home, or who is closer
 			// to third than to first, is on the third-to-home segment (3..4); otherwise on
 			// home-to-first (0..1).
-			if(tmpi == 4) minId = (runnerBaseNumber > 0 || tmpd[3] < tmpd[1]) ? 3 : 0;
-			else minId = tmpd[tmpi - 1] < tmpd[tmpi + 1] ? tmpi - 1 : tmpi;
-			return tmpd[minId] / (tmpd[minId] + tmpd[minId + 1]) + minId;
+			if(nearestBase == 4) minId = (runnerBaseNumber > 0 || baseDistances[3] < baseDistances[1]) ? 3 : 0;
+			else minId = baseDistances[nearestBase - 1] < baseDistances[nearestBase + 1] ? nearestBase - 1 : nearestBase;
+			return baseDistances[minId] / (baseDistances[minId] + baseDistances[minId + 1]) + minId;
 		}
 		/// <summary>
 		/// Moves runner markers around a small diamond each frame. Slot 0 is the batter-runner and

@@ -737,8 +737,8 @@ namespace BRIDEREN
       string awayUniform = this.ingameState.AwayLineup.PreferedTeam.GetUniformName(HomeAway.AWAY);
       string homeUniform = this.ingameState.HomeLineup.PreferedTeam.GetUniformName(HomeAway.HOME);
 
-      var req1 = ResourceLoader.Instance.LoadAsyncFrom<Texture>("uniform", awayUniform);
-      var req2 = ResourceLoader.Instance.LoadAsyncFrom<Texture>("uniform", homeUniform);
+      var awayUniformLoad = ResourceLoader.Instance.LoadAsyncFrom<Texture>("uniform", awayUniform);
+      var homeUniformLoad = ResourceLoader.Instance.LoadAsyncFrom<Texture>("uniform", homeUniform);
 
       SoundManager.Instance.PreloadSfx(new [] {
         "CATCH_FASTBALL",
@@ -751,8 +751,8 @@ namespace BRIDEREN
         "HIT_OUTFIELD_FLY",
       });
 
-      yield return req1;
-      yield return req2;
+      yield return awayUniformLoad;
+      yield return homeUniformLoad;
 
       while (SoundManager.Instance.IsLoading)
       {

@@ -244,14 +244,14 @@ namespace BRIDEREN
                 // player lands on a fitting position.
                 if (!inventoryPlayer.IsBatter)
                 {
-                    var lineupPlayers1 = lineupPlayers.FindAll(lp => (object)lp != lineupPlayer && lp.playerId == default && lp.lineupOrder.IsBatter() && lp.lineupOrder.IsStarter());
+                    var emptyStarterBatterSlots = lineupPlayers.FindAll(lp => (object)lp != lineupPlayer && lp.playerId == default && lp.lineupOrder.IsBatter() && lp.lineupOrder.IsStarter());
 
-                    var target = lineupPlayers1.Find(lp => LineupPositionUtils.IsFit(lp.lineupPosition, inventoryPlayer.PlayerOrigin.mainPosition));
+                    var target = emptyStarterBatterSlots.Find(lp => LineupPositionUtils.IsFit(lp.lineupPosition, inventoryPlayer.PlayerOrigin.mainPosition));
                     if (target == null)
                     {
                         if (inventoryPlayer.PlayerOrigin.subPosition.HasValue)
                         {
-                            target = lineupPlayers1.Find(lp => LineupPositionUtils.IsFit(lp.lineupPosition, inventoryPlayer.PlayerOrigin.subPosition.Value));
+                            target = emptyStarterBatterSlots.Find(lp => LineupPositionUtils.IsFit(lp.lineupPosition, inventoryPlayer.PlayerOrigin.subPosition.Value));
                         }
                     }
                     if (target != null)

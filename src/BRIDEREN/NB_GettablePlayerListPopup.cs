@@ -74,10 +74,10 @@ namespace BRIDEREN
 			foreach (object obj in Enum.GetValues(typeof(TeamOrigin)))
 			{
 				TeamOrigin teamOrigin = (TeamOrigin)obj;
-				List<PlayerOrigin> list2 = list.FindAll((PlayerOrigin p) => p.teamOrigin == teamOrigin);
+				List<PlayerOrigin> teamPlayers = list.FindAll((PlayerOrigin p) => p.teamOrigin == teamOrigin);
 				// Players are sorted by grade, highest first.
-				list2.Sort((PlayerOrigin x, PlayerOrigin y) => y.grade.CompareTo(x.grade));
-				this.teamOriginPlayersDic.Add(teamOrigin, list2);
+				teamPlayers.Sort((PlayerOrigin x, PlayerOrigin y) => y.grade.CompareTo(x.grade));
+				this.teamOriginPlayersDic.Add(teamOrigin, teamPlayers);
 			}
 		}
 

@@ -25,21 +25,21 @@ namespace BRIDEREN
 		{
 			// Tiers are split into four groups (national, east/west, nearby region, region), and
 			// each group is sorted by enum value so its cells read from level 1 to level 5.
-			List<NationalBattleLevelInfo> list = levelInfo.FindAll((NationalBattleLevelInfo m) => m.level == NationalBattleLevel.NATIONAL_1 || m.level == NationalBattleLevel.NATIONAL_2 || m.level == NationalBattleLevel.NATIONAL_3 || m.level == NationalBattleLevel.NATIONAL_4 || m.level == NationalBattleLevel.NATIONAL_5);
-			list.Sort((NationalBattleLevelInfo x, NationalBattleLevelInfo y) => ((int)x.level).CompareTo((int)y.level));
-			List<NationalBattleLevelInfo> list2 = levelInfo.FindAll((NationalBattleLevelInfo m) => m.level == NationalBattleLevel.EAST_WEST_1 || m.level == NationalBattleLevel.EAST_WEST_2 || m.level == NationalBattleLevel.EAST_WEST_3 || m.level == NationalBattleLevel.EAST_WEST_4 || m.level == NationalBattleLevel.EAST_WEST_5);
-			list2.Sort((NationalBattleLevelInfo x, NationalBattleLevelInfo y) => ((int)x.level).CompareTo((int)y.level));
-			List<NationalBattleLevelInfo> list3 = levelInfo.FindAll((NationalBattleLevelInfo m) => m.level == NationalBattleLevel.NEAR_REGION_1 || m.level == NationalBattleLevel.NEAR_REGION_2 || m.level == NationalBattleLevel.NEAR_REGION_3 || m.level == NationalBattleLevel.NEAR_REGION_4 || m.level == NationalBattleLevel.NEAR_REGION_5);
-			list3.Sort((NationalBattleLevelInfo x, NationalBattleLevelInfo y) => ((int)x.level).CompareTo((int)y.level));
-			List<NationalBattleLevelInfo> list4 = levelInfo.FindAll((NationalBattleLevelInfo m) => m.level == NationalBattleLevel.REGION_1 || m.level == NationalBattleLevel.REGION_2 || m.level == NationalBattleLevel.REGION_3 || m.level == NationalBattleLevel.REGION_4 || m.level == NationalBattleLevel.REGION_5);
-			list4.Sort((NationalBattleLevelInfo x, NationalBattleLevelInfo y) => ((int)x.level).CompareTo((int)y.level));
+			List<NationalBattleLevelInfo> nationalLevels = levelInfo.FindAll((NationalBattleLevelInfo m) => m.level == NationalBattleLevel.NATIONAL_1 || m.level == NationalBattleLevel.NATIONAL_2 || m.level == NationalBattleLevel.NATIONAL_3 || m.level == NationalBattleLevel.NATIONAL_4 || m.level == NationalBattleLevel.NATIONAL_5);
+			nationalLevels.Sort((NationalBattleLevelInfo x, NationalBattleLevelInfo y) => ((int)x.level).CompareTo((int)y.level));
+			List<NationalBattleLevelInfo> eastWestLevels = levelInfo.FindAll((NationalBattleLevelInfo m) => m.level == NationalBattleLevel.EAST_WEST_1 || m.level == NationalBattleLevel.EAST_WEST_2 || m.level == NationalBattleLevel.EAST_WEST_3 || m.level == NationalBattleLevel.EAST_WEST_4 || m.level == NationalBattleLevel.EAST_WEST_5);
+			eastWestLevels.Sort((NationalBattleLevelInfo x, NationalBattleLevelInfo y) => ((int)x.level).CompareTo((int)y.level));
+			List<NationalBattleLevelInfo> nearRegionLevels = levelInfo.FindAll((NationalBattleLevelInfo m) => m.level == NationalBattleLevel.NEAR_REGION_1 || m.level == NationalBattleLevel.NEAR_REGION_2 || m.level == NationalBattleLevel.NEAR_REGION_3 || m.level == NationalBattleLevel.NEAR_REGION_4 || m.level == NationalBattleLevel.NEAR_REGION_5);
+			nearRegionLevels.Sort((NationalBattleLevelInfo x, NationalBattleLevelInfo y) => ((int)x.level).CompareTo((int)y.level));
+			List<NationalBattleLevelInfo> regionLevels = levelInfo.FindAll((NationalBattleLevelInfo m) => m.level == NationalBattleLevel.REGION_1 || m.level == NationalBattleLevel.REGION_2 || m.level == NationalBattleLevel.REGION_3 || m.level == NationalBattleLevel.REGION_4 || m.level == NationalBattleLevel.REGION_5);
+			regionLevels.Sort((NationalBattleLevelInfo x, NationalBattleLevelInfo y) => ((int)x.level).CompareTo((int)y.level));
 			// The order these groups are added sets the row index, which picks both the row title
 			// key and the stripe colour.
 			this.levelDetailInfoList = new List<List<NationalBattleLevelInfo>>();
-			this.levelDetailInfoList.Add(list);
-			this.levelDetailInfoList.Add(list2);
-			this.levelDetailInfoList.Add(list3);
-			this.levelDetailInfoList.Add(list4);
+			this.levelDetailInfoList.Add(nationalLevels);
+			this.levelDetailInfoList.Add(eastWestLevels);
+			this.levelDetailInfoList.Add(nearRegionLevels);
+			this.levelDetailInfoList.Add(regionLevels);
 			return this.ShowPopup();
 		}
 
@@ -60,7 +60,7 @@ namespace BRIDEREN
 			DataHolder component = go.GetComponent<DataHolder>();
 			UIUtils.Find<UISprite>(go, "RegionBgSprite").color = ((component.Index % 2 != 0) ? new Color32(45, 53, 60, byte.MaxValue) : new Color32(24, 31, 37, byte.MaxValue));
 			UIUtils.Find<UILabel>(go, "RegionLabel").text = Localization.Get(string.Format("NB_RewardInfo_Table0{0}", component.Index + 1));
-			List<GameObject> list2 = new List<GameObject>();
+			List<GameObject> levelCells = new List<GameObject>();
 			// Counts the level cells from the prefab by probing Level0, Level1 and so on until one
 			// is missing, so the cell count follows the layout and not the data.
 			for (int i = 0; ; i++)
@@ -70,14 +70,14 @@ namespace BRIDEREN
 				{
 					break;
 				}
-				list2.Add(gameObject);
+				levelCells.Add(gameObject);
 			}
 			// Indexes the group list by cell count, so a group with fewer entries than the prefab
 			// has cells throws here.
-			for (int j = 0; j < list2.Count; j++)
+			for (int j = 0; j < levelCells.Count; j++)
 			{
 				NationalBattleLevelInfo nationalBattleLevelInfo = list[j];
-				GameObject go2 = list2[j];
+				GameObject go2 = levelCells[j];
 				// Adding the row index to the cell index gives a checkerboard, so adjacent rows
 				// start on opposite shades.
 				UIUtils.Find<UISprite>(go2, "BgSprite").color = (((component.Index + j) % 2 != 0) ? new Color32(45, 53, 60, byte.MaxValue) : new Color32(24, 31, 37, byte.MaxValue));

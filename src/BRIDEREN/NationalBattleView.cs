@@ -122,18 +122,18 @@ namespace BRIDEREN
 
                         // A match is already pending, so its overview is loaded and the ready
                         // screen opens without a new search.
-                        using (HttpRequest req2 = HttpApi.GetNationalBattleOverview())
+                        using (HttpRequest overviewReq = HttpApi.GetNationalBattleOverview())
                         {
-                            while (req2.State.IsFinal() == false)
+                            while (overviewReq.State.IsFinal() == false)
                             {
                                 yield return null;
                             }
-                            if (req2.ResultState.IsOK() == false)
+                            if (overviewReq.ResultState.IsOK() == false)
                             {
                                 Loading = false;
                                 yield break;
                             }
-                            NationalBattleOverview overview = HttpApiUtils.GetResponse<NationalBattleOverview>(req2);
+                            NationalBattleOverview overview = HttpApiUtils.GetResponse<NationalBattleOverview>(overviewReq);
                             SetPage(NationalBattlePage.GAMEREADY, overview);
                         }
                     }

@@ -96,13 +96,13 @@ namespace BRIDEREN
                 startParam.viewName = "GameEntryView";
                 startParam.type = LeagueType.NationalBattle;
 
-                using (HttpRequest req2 = HttpApi.Post_NB_GameEnd())
+                using (HttpRequest gameEndReq = HttpApi.Post_NB_GameEnd())
                 {
-                    while (req2.State.IsFinal() == false)
+                    while (gameEndReq.State.IsFinal() == false)
                     {
                         yield return null;
                     }
-                    if (req2.ResultState.IsOK() == false)
+                    if (gameEndReq.ResultState.IsOK() == false)
                     {
                         Loading = false;
                         yield break;

@@ -93,42 +93,42 @@ namespace BRIDEREN
 		void SetTeamInfo()
 		{
 			var group = Find("Info/TeamInfo");
-			string result = string.Empty;
-			string result2 = string.Empty;
+			string awayResult = string.Empty;
+			string homeResult = string.Empty;
 			string round = string.Empty;
 			round = string.Format( Localization.Get("League_gameInfo_text01"), currentGame.round);
 
 			group.Find<UILabel>("Round").text = round;
 			group.Find<UILabel>("GameRound").text = string.Format(Localization.Get("League_gameInfo_text10"), currentGame.round);
 
-			// The away result texture uses result and the home one uses result2, so each side gets
+			// The away result texture uses awayResult and the home one uses homeResult, so each side gets
 			// its own outcome.
 			if(currentGame.awayScore > currentGame.homeScore)
 			{
-				result = "WIN_txt";
-				result2 = "LOSE_txt";
+				awayResult = "WIN_txt";
+				homeResult = "LOSE_txt";
 			}
 			else if(currentGame.awayScore < currentGame.homeScore)
 			{
-				result = "LOSE_txt";
-				result2 = "WIN_txt";
+				awayResult = "LOSE_txt";
+				homeResult = "WIN_txt";
 			}
 			else
 			{
-				result = "DRAW_txt";
-				result2 = "DRAW_txt";
+				awayResult = "DRAW_txt";
+				homeResult = "DRAW_txt";
 			}
 
 			SpriteStyles.LargeTeamLogo(group.Find<UISprite>("Home/Logo/Sprite"), currentGame.MyTemaOrigin, true);
 			group.Find<UILabel>("Home/Name/Label").text = currentGame.MyTeamName;
 			group.Find<UILabel>("Home/Score").text = currentGame.MyScore.ToString();
-			group.Find<UITexture>("Home/State/Texture").mainTexture = ResourceLoader.Instance.LoadFrom<Texture>("game", result2);
+			group.Find<UITexture>("Home/State/Texture").mainTexture = ResourceLoader.Instance.LoadFrom<Texture>("game", homeResult);
 			group.Find<UITexture>("Home/State/Texture").MakePixelPerfect();
 						
 			SpriteStyles.LargeTeamLogo(group.Find<UISprite>("Away/Logo/Sprite"), currentGame.OtherTemaOrigin, true);
 			group.Find<UILabel>("Away/Name/Label").text = currentGame.OtherTeamName;
 			group.Find<UILabel>("Away/Score").text = currentGame.OtherScore.ToString();
-			group.Find<UITexture>("Away/State/Texture").mainTexture = ResourceLoader.Instance.LoadFrom<Texture>("game", result);
+			group.Find<UITexture>("Away/State/Texture").mainTexture = ResourceLoader.Instance.LoadFrom<Texture>("game", awayResult);
 			group.Find<UITexture>("Away/State/Texture").MakePixelPerfect();
 		}
 

@@ -29,13 +29,13 @@ namespace BRIDEREN
 			scrollView.Scroll(0f);
 			scrollView.ResetPosition();
 
-			var backObj = UIUtils.Find<UISprite>(scrollView.gameObject, "Logo");
-			var backObj2 = UIUtils.Find<UILabel>(scrollView.gameObject, "Name");
-			var backObj3 = UIUtils.Find<UILabel>(scrollView.gameObject, "Record");
+			var logo = UIUtils.Find<UISprite>(scrollView.gameObject, "Logo");
+			var nameLabel = UIUtils.Find<UILabel>(scrollView.gameObject, "Name");
+			var recordLabel = UIUtils.Find<UILabel>(scrollView.gameObject, "Record");
 
 			// A negative value means the logo, name and record are wider than the panel. The
 			// overflow is how far the view must scroll.
-			scrollSize = scrollView.panel.width - (backObj.width + backObj2.width + backObj3.width);
+			scrollSize = scrollView.panel.width - (logo.width + nameLabel.width + recordLabel.width);
 
 			// Scrolling runs only when the content overflows the panel.
 			bScrolling = scrollSize < 0;

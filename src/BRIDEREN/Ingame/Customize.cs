@@ -523,8 +523,8 @@ namespace BRIDEREN.Ingame
         protected void SetUniform()
         {
             var uniform = Valvador.SingletonMonoBehaviour<Valvador.ResourceLoader>.Instance.LoadFrom<Texture>("uniform", teamOrigin.GetUniformName( homeAway ) );
-            var skmt = GetComponentsInChildren<SkinnedMeshRenderer>();
-            foreach (var v in skmt)
+            var skinnedMeshRenderers = GetComponentsInChildren<SkinnedMeshRenderer>();
+            foreach (var v in skinnedMeshRenderers)
             {
                 var m = v.materials;
                 foreach (var o in m)

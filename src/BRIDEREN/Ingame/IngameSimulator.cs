@@ -761,9 +761,9 @@ namespace BRIDEREN.Ingame
 
             // Fielders head to the dugout only when this play made exactly the third out.
             bool out3 = numOut + parameters.outCount == 3;
-            HomeAway offnese = mgrIngame.Offense;
-            Vector3 dugout = mgrIngame.FieldPositions.Find(offnese == HomeAway.HOME ? "DUGOUT_HOME" : "DUGOUT_AWAY").position;
-            Vector3 defenseDugout = mgrIngame.FieldPositions.Find(offnese == HomeAway.AWAY ? "DUGOUT_HOME" : "DUGOUT_AWAY").position;
+            HomeAway offense = mgrIngame.Offense;
+            Vector3 dugout = mgrIngame.FieldPositions.Find(offense == HomeAway.HOME ? "DUGOUT_HOME" : "DUGOUT_AWAY").position;
+            Vector3 defenseDugout = mgrIngame.FieldPositions.Find(offense == HomeAway.AWAY ? "DUGOUT_HOME" : "DUGOUT_AWAY").position;
 
             // 움파이어 상태 초기화
             foreach (UmpireRole role in System.Enum.GetValues(typeof(UmpireRole)))
