@@ -148,7 +148,7 @@ public class Avatar : MonoBehaviour
 
 	public void AttachHelmet(GameObject source)
 	{
-        HelmatObj = GameObject.Instantiate(source) as GameObject;
+        HelmatObj = GameObject.Instantiate(source);
         HelmatObj.transform.parent = helmetTransform;
         HelmatObj.transform.localPosition = source.transform.localPosition;
     }

@@ -11,7 +11,7 @@ public static class MeshTextureStyles
     /// <summary>
     /// Shared placeholder, replaced by each public overload before the private overload reads it.
     /// </summary>
-    static Texture2D backCard = Resources.Load<Texture2D>("Texture/Card/back_card_L") as Texture2D;
+    static Texture2D backCard = Resources.Load<Texture2D>("Texture/Card/back_card_L");
 
     private static MeshRenderer LargePlayerCard(this MeshRenderer renderer, Valvador.MeshTextureLoader loader, long playerOriginId, string shaderTextureName)
     {

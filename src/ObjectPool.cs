@@ -317,7 +317,7 @@ public class ObjectPool : MonoBehaviour
         if (pooledObjects.Count == 0) {
             // New instances are parented to the pool so that returned and fresh objects live under
             // the same transform.
-            go = GameObject.Instantiate(prefab, initialPosition, initialRotation) as GameObject;
+            go = GameObject.Instantiate(prefab, initialPosition, initialRotation);
             go.transform.parent = transform;
         }
         else {
@@ -465,7 +465,7 @@ public class ObjectPool : MonoBehaviour
         while (count-- > 0) {
             // Preloaded instances are not parented to the pool and not tracked as active until
             // ReturnPreloaded moves them over.
-            GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+            GameObject obj = GameObject.Instantiate(prefab);
             obj.transform.position = new Vector3(0f, 1f, 0f);
             preloadedObjects.Add(obj);
         }

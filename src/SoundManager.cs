@@ -553,10 +553,10 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
         // logs again.
         if (!clipPool.TryGetValue(clipname, out clip))
         {
-            clip = Resources.Load<AudioClip>(sfxPath + clipname) as AudioClip;
+            clip = Resources.Load<AudioClip>(sfxPath + clipname);
             if (clip == null)
             {
-                clip = Resources.Load<AudioClip>(bgmPath + clipname) as AudioClip;
+                clip = Resources.Load<AudioClip>(bgmPath + clipname);
                 if (clip == null)
                     UnityEngine.Debug.LogWarning("No Clip in resources : " + clipname);
             }

@@ -327,13 +327,13 @@ public static class SpriteStyles
 	{
 		switch (id)
 		{
-		case 10001:
+		case ItemId.GOLD:
 			sprite.spriteName = "main_coin_icon";
 			break;
-		case 10002:
+		case ItemId.DIA:
 			sprite.spriteName = "main_dia_icon";
 			break;
-		case 10003:
+		case ItemId.BALL:
 			sprite.spriteName = "main_ball_icon";
 			break;
 		case 10005:
@@ -351,13 +351,13 @@ public static class SpriteStyles
 	{
 		switch (id)
 		{
-		case 10001:
+		case ItemId.GOLD:
 			sprite.spriteName = "gold_img_01";
 			break;
-		case 10002:
+		case ItemId.DIA:
 			sprite.spriteName = "dia_img_00";
 			break;
-		case 10003:
+		case ItemId.BALL:
 			sprite.spriteName = "ball_img_01";
 			break;
 		case 10005:

@@ -21,7 +21,7 @@ public class TweenValue : UITweener
             if (!isCached) Cache();
             // Parsing assumes the label holds a plain integer; text written with a format that
             // adds separators or other characters will throw here.
-            if (uiText != null) return (int)(int.Parse(uiText.text));
+            if (uiText != null) return int.Parse(uiText.text);
             return 0;
         }
 

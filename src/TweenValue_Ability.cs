@@ -22,7 +22,7 @@ public class TweenValue_Ability : UITweener
             if (!isCached) Cache();
             // The label is written as "(+1,234)", so the parentheses are trimmed and the sign and
             // group separators are allowed when reading it back.
-            if (uiText != null) return (int)(int.Parse(uiText.text.Trim('(', ')'), NumberStyles.AllowLeadingSign | NumberStyles.AllowThousands));
+            if (uiText != null) return int.Parse(uiText.text.Trim('(', ')'), NumberStyles.AllowLeadingSign | NumberStyles.AllowThousands);
             return 0;
         }
 

@@ -31,7 +31,7 @@ public class VerticalMoveHelper : MonoBehaviour {
 				isFirstInc = false;
 				beforeLabelSize = labelSize;
 			} else if (!beforeLabelSize.Equals(labelSize)) {
-				var plusDiff = (Vector3)contentRect.transform.localPosition;
+				var plusDiff = contentRect.transform.localPosition;
 				// When the text grows, the label moves by the size change so the drag offset is
 				// kept.
 				plusDiff.y += labelSize.y - beforeLabelSize.y;

@@ -100,8 +100,7 @@ namespace BRIDEREN
             if ( textAsset == null ) {
                 return null;
             }
-            string assetString = textAsset.text;
-            return assetString;
+            return textAsset.text;
         }
 
         /// <summary>指定したパスのアセットをjsonデータとして、指定した型のリストにして返す</summary>

@@ -152,8 +152,7 @@ namespace BRIDEREN
 
 		public static LineupPosition? GetLineupPosition(this LineupOrder lineupOrder)
 		{
-			var attribute = LineupPositionAttribute.GetLineupPosition<LineupOrder>(lineupOrder);
-			return attribute;
+			return LineupPositionAttribute.GetLineupPosition<LineupOrder>(lineupOrder);
 		}
 	}
 }

@@ -543,8 +543,7 @@ namespace BRIDEREN
 
         private OfficialLeagueTeamStats GetTeamStats(OfficialLeagueGroup group, long teamId)
         {
-            OfficialLeagueTeamStats teamStats = standingDatas[group].teamStats.Find(p => p.userId == teamId);
-            return teamStats;
+            return standingDatas[group].teamStats.Find(p => p.userId == teamId);
         }
         
         private void SetColor_BGSprite(GameObject go, OfficialLeagueGroup group, bool checkHightLight = true)

@@ -50,7 +50,7 @@ namespace BRIDEREN
         {
             UIManager.Instance.WaitForResponse<PlayerMixInfos>(HttpApi.GetPlayerPlayerMixInfo(), (res) =>
             {
-                (UIManager.Instance.View<PlayerMixerBridgeView>() as PlayerMixerBridgeView).Show(res, promoteGuideReward);
+                UIManager.Instance.View<PlayerMixerBridgeView>().Show(res, promoteGuideReward);
             });
         }
         
@@ -210,27 +210,27 @@ namespace BRIDEREN
 
         private void OnClick_N_Btn()
         {
-            (UIManager.Instance.View<PlayerMixerMainView>() as PlayerMixerMainView).Show(mixInfos.nGradeMixInfo, PlayerGrade.NORMAL, promoteGuideReward);
+            UIManager.Instance.View<PlayerMixerMainView>().Show(mixInfos.nGradeMixInfo, PlayerGrade.NORMAL, promoteGuideReward);
         }
 
         private void OnClick_R_Btn()
         {
-            (UIManager.Instance.View<PlayerMixerMainView>() as PlayerMixerMainView).Show(mixInfos.rGradeMixInfo, PlayerGrade.RARE, promoteGuideReward);
+            UIManager.Instance.View<PlayerMixerMainView>().Show(mixInfos.rGradeMixInfo, PlayerGrade.RARE, promoteGuideReward);
         }
 
         private void OnClick_SR_Btn()
         {
-            (UIManager.Instance.View<PlayerMixerMainView>() as PlayerMixerMainView).Show(mixInfos.srGradeMixInfo, PlayerGrade.S_RARE, promoteGuideReward);
+            UIManager.Instance.View<PlayerMixerMainView>().Show(mixInfos.srGradeMixInfo, PlayerGrade.S_RARE, promoteGuideReward);
         }
 
         private void OnClick_SSR_Btn()
         {
-            (UIManager.Instance.View<PlayerMixerMainView>() as PlayerMixerMainView).Show(mixInfos.ssrGradeMixInfo, PlayerGrade.SS_RARE, promoteGuideReward);
+            UIManager.Instance.View<PlayerMixerMainView>().Show(mixInfos.ssrGradeMixInfo, PlayerGrade.SS_RARE, promoteGuideReward);
         }
 
         private void OnClick_UR_Btn()
         {
-            (UIManager.Instance.View<PlayerMixerMainView>() as PlayerMixerMainView).Show(mixInfos.urGradeMixInfo, PlayerGrade.U_RARE, promoteGuideReward);
+            UIManager.Instance.View<PlayerMixerMainView>().Show(mixInfos.urGradeMixInfo, PlayerGrade.U_RARE, promoteGuideReward);
         }    
 
         /// <summary>

@@ -184,7 +184,7 @@ namespace BRIDEREN
             var materialSelectPopup = UIManager.Instance.Popup<PlayerTransferMaterialPopup>().Open(targetPlayer, materialPlayers, GetOnSyncMaterialPlayers);
             materialSelectPopup.OnOK = (p) =>
             {
-                Player materialPlayer = (Player)materialSelectPopup.ResultParam;
+                Player materialPlayer = materialSelectPopup.ResultParam;
                 StartCoroutine(GetTransferInfoData(materialPlayer));
             };
         }
@@ -196,8 +196,7 @@ namespace BRIDEREN
         {
             // Same rule as the eligibility search, applied to the chosen target, so the popup only
             // offers cards that can feed this target.
-            var findResult = validPlayers.FindAll(x => x.id != targetPlayer.id && x.playerOriginId != targetPlayer.playerOriginId && x.PlayerOrigin.personCode == targetPlayer.PlayerOrigin.personCode && x.PlayerOrigin.grade == targetPlayer.PlayerOrigin.grade);
-            return findResult;
+            return validPlayers.FindAll(x => x.id != targetPlayer.id && x.playerOriginId != targetPlayer.playerOriginId && x.PlayerOrigin.personCode == targetPlayer.PlayerOrigin.personCode && x.PlayerOrigin.grade == targetPlayer.PlayerOrigin.grade);
         }
 
         IEnumerator GetTransferInfoData(Player materialPlayer)

@@ -291,11 +291,11 @@ namespace BRIDEREN
             // Computes the Touch texture's borders so the uncovered area matches the collider.
             // Example: texture 1000 wide, collider 200 wide at local x 100 gives left border 100 -
             // 100 + 500 = 500 and right border 1000 - 500 - 200 = 300.
-            vector.x = trsTouchWidget.localPosition.x - ((int) (x / 2)) + ((int) (uiTexture.width / 2));
+            vector.x = trsTouchWidget.localPosition.x - (x / 2) + (uiTexture.width / 2);
             vector.z = uiTexture.width - vector.x - x;
             // Y is negated because the border's bottom and top run opposite to local y, and the
             // top border is derived from the bottom one the same way as right from left.
-            vector.w = -trsTouchWidget.localPosition.y - ((int) (y / 2)) + ((int) (uiTexture.height / 2));
+            vector.w = -trsTouchWidget.localPosition.y - (y / 2) + (uiTexture.height / 2);
             vector.y = uiTexture.height - vector.w - y;
             uiTexture.border = vector;
         }

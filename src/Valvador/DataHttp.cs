@@ -412,7 +412,7 @@ namespace Valvador
 
         protected virtual GameObject InstantiateChild()
         {
-            var child = (GameObject)MonoBehaviour.Instantiate(GetItemPrefab());
+            var child = MonoBehaviour.Instantiate(GetItemPrefab());
             Transform t = child.transform;
             t.parent = this.transform;
             t.localPosition = Vector3.zero;

@@ -99,7 +99,7 @@ namespace Valvador
 		/// </summary>
 		public static GameObject Instantiate(GameObject prefab, Transform parent, string name = null)
 		{
-			var go = (GameObject)Object.Instantiate(prefab);
+			var go = Object.Instantiate(prefab);
 			var t = go.transform;
 			t.parent = parent;
 			t.localPosition = Vector3.zero;

@@ -45,7 +45,7 @@ namespace BRIDEREN.Ingame
 			defaultScale = transform.localScale;
 			if (BallTrailPrefab != null)
 			{
-				ballTrail = Instantiate(BallTrailPrefab) as GameObject;
+				ballTrail = Instantiate(BallTrailPrefab);
 				ballTrail.transform.parent = transform;
 				ballTrail.transform.localPosition = Vector3.zero;
 				ballTrail.transform.localScale = Vector3.one;

@@ -461,7 +461,7 @@ namespace BRIDEREN.Ingame
 
             var isOffensePlayer = (attribute.type == CustomizeCharacterType.BATTER || attribute.type == CustomizeCharacterType.RUNNER);
 
-            var go = GameObject.Instantiate(isOffensePlayer ? this.offensePlayerPrefab : this.defensePlayerPrefab) as GameObject;
+            var go = GameObject.Instantiate(isOffensePlayer ? this.offensePlayerPrefab : this.defensePlayerPrefab);
             go.name = string.Format("{0}_player", role.ToString());
             // The player is parented under the position transform named after its role.
             // ResetPlayers and SetFieldingPosition move these anchors.
@@ -521,7 +521,7 @@ namespace BRIDEREN.Ingame
 
         private Umpire CreateUmpire(UmpireRole role)
         {
-            GameObject go = GameObject.Instantiate(this.umpirePrefab) as GameObject;
+            GameObject go = GameObject.Instantiate(this.umpirePrefab);
             go.name = string.Format("{0}_umpire", role.ToString());
             go.transform.parent = this.umpirePositions.Find(role.ToString());
 
@@ -542,7 +542,7 @@ namespace BRIDEREN.Ingame
             }
             else
             {
-                ballObj = GameObject.Instantiate(this.ballPrefab) as GameObject;
+                ballObj = GameObject.Instantiate(this.ballPrefab);
                 ballObj.transform.parent = this.transform;
             }
             // Pooled balls keep their last state, so the position is reset and the mover is

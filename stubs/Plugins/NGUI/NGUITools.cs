@@ -23,7 +23,7 @@ public static class NGUITools
 
 	public static GameObject AddChild(GameObject parent, GameObject prefab, int layer)
 	{
-		var go = (GameObject)Object.Instantiate(prefab);
+		var go = Object.Instantiate(prefab);
 		go.name = prefab.name;
 		Attach(parent, go, layer);
 		return go;
