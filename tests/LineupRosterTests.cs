@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Lineup and roster (issue 9): the lineup screens' builder and holder, the auto lineup, the
+	/// Lineup and roster: the lineup screens' builder and holder, the auto lineup, the
 	/// team tactic, the player locker, the big card and the album, over the game server stand-in
 	/// with the shipped master data (origins 101143 SS, 101200 RF, 200253 SP, 200300 CL, all 28).
 	/// </summary>

@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Match flow and the star challenge (issue 10): each screen opened in its scene as the program
+	/// Match flow and the star challenge: each screen opened in its scene as the program
 	/// opens it, its game start, tactic and game-end exchanges over the game server stand-in, and the
 	/// rules it computes.
 	/// </summary>
@@ -136,7 +136,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The 2D board as the match plays it (issue 26): a grounder to short, whose fielder is where the ball
+		/// The 2D board as the match plays it: a grounder to short, whose fielder is where the ball
 		/// stops, a walk, and a drive off the centre-field fence, which the centre fielder runs down and throws
 		/// home from, where the runner from first is tagged out; every fielder stays on the field.
 		/// </summary>

@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Player growth (area A10): each screen in the Lobby scene as the player builds it, its request
+	/// Player growth: each screen in the Lobby scene as the player builds it, its request
 	/// against the game server stand-in, what the screen keeps from the reply, and the rule it
 	/// computes from CommonData.
 	/// </summary>
