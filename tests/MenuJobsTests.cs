@@ -73,8 +73,7 @@ namespace Tests
 			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/api/mission/daily/4/reward?action=receive")));
 		}
 
-		// DAILY_MISSIONS: when the list fails to load, the popup's close button still closes it
-		// once the error's popup is closed.
+		// DAILY_MISSIONS: when the list fails to load, the popup's close button still closes it.
 		[Fact]
 		public void DailyMissions_CloseButtonClosesThePopupWhenTheListFailedToLoad()
 		{
@@ -82,10 +81,11 @@ namespace Tests
 			OpenLobby();
 
 			Tap(Lobby + "DailyMissionBtn");
-			Tap("UI Root/Popup/MaintenancePopup/Info/CloseBtn");
+			var popup = UIManager.Instance.Popup<DailyMissionPopup>();
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.PathAndAction == "/api/mission/daily") && !popup.Loading));
 			Tap("UI Root/Popup/DailyMissionPopup/Info/Frame/CloseBtn");
 
-			Assert.True(EngineLoop.RunUntil(() => !UIManager.Instance.Popup<DailyMissionPopup>().gameObject.activeSelf), "the mission popup stays open");
+			Assert.True(EngineLoop.RunUntil(() => !popup.gameObject.activeSelf), "the mission popup stays open");
 		}
 
 		// ACHIEVEMENTS: the lobby's achievement button opens the list of the top, claimable first,
