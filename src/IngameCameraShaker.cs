@@ -31,7 +31,6 @@ public class IngameCameraShaker : MonoBehaviour
 	[SerializeField]
 	List<Setting> settings = new List<Setting>();
 
-	Transform shakeTransform;
 	Vector3 shakePosition;
 	Vector3 shakeRotation;
 	int activeShakes;
@@ -70,10 +69,10 @@ public class IngameCameraShaker : MonoBehaviour
 	public void Stop()
 	{
 		StopCoroutine("Shake");
-		if (activeShakes > 0 && shakeTransform != null)
+		if (activeShakes > 0)
 		{
-			shakeTransform.position = shakePosition;
-			shakeTransform.eulerAngles = shakeRotation;
+			transform.position = shakePosition;
+			transform.eulerAngles = shakeRotation;
 		}
 		activeShakes = 0;
 	}
@@ -99,9 +98,8 @@ public class IngameCameraShaker : MonoBehaviour
 
 		// The pose is captured once and restored at the end, so any camera motion made by others
 		// during the shake is overwritten.
-		if (activeShakes == 0 || shakeTransform != transform)
+		if (activeShakes == 0)
 		{
-			shakeTransform = transform;
 			shakePosition = transform.position;
 			shakeRotation = transform.eulerAngles;
 		}
