@@ -248,10 +248,11 @@ namespace BRIDEREN
 			RefreshTopInfo();
 			// Each LineupPlayer is redrawn into a slot that depends on its position and order. A
 			// null entry is skipped inside UpdatePlayer.
-			foreach (var slots in new[] { "Fielder/Players/Starter", "Fielder/Players/Bench", "Pitcher/Players/Starter", "Pitcher/Players/Relief", "Pitcher/Players/Closer" })
-				foreach (Transform slot in Find<Transform>(slots))
-					if (slot.Find("Player") != null)
-						slot.Find("Player").gameObject.SetActive(false);
+			HidePlayerItems(Find<Transform>("Fielder/Players/Starter"));
+			HidePlayerItems(Find<Transform>("Fielder/Players/Bench"));
+			HidePlayerItems(Find<Transform>("Pitcher/Players/Starter"));
+			HidePlayerItems(Find<Transform>("Pitcher/Players/Relief"));
+			HidePlayerItems(Find<Transform>("Pitcher/Players/Closer"));
 			lineupDataHolder.Builder.lineupPlayers.ForEach(UpdatePlayer);
 			SetInfo_BattingOrder();
 			UpdateButtons();
@@ -377,6 +378,18 @@ namespace BRIDEREN
 			}
 
 			yield return null;
+		}
+
+		private void HidePlayerItems(Transform t)
+		{
+			for (int i = 0; i < t.childCount; i++)
+			{
+				Transform player = t.GetChild(i).Find("Player");
+				if (player != null)
+				{
+					player.gameObject.SetActive(false);
+				}
+			}
 		}
 
 		private void CreatePlayerItems(Transform t)
