@@ -38,6 +38,31 @@ namespace Tests
 			Assert.Equal("山田 一郎", Active("UI Root/Popup/GachaGetPlayerPopup/Info/Data/ItemPrefab-0/slot/playerCardPrefab(Clone)/playerName").GetComponent<UILabel>().text);
 		}
 
+		// GACHA, a draw's info: the rates tab lists the team tapped on it, whatever team the players
+		// tab shows; a draw without rates opens with none listed.
+		[Fact]
+		public void Gacha_InfoRatesTabListsTheTeamTappedOnItEvenAfterThePlayersTabPickedIt()
+		{
+			server.Register("POST", "/api/gacha?action=read", 200, "{\"rst\":{\"gachaNormals\":[" +
+				"{\"pid\":\"g1\",\"gte\":1,\"pts\":[{\"cct\":1,\"rrt\":25,\"ssrr\":4,\"urr\":1}],\"poi\":[101143,101200,200253]}," +
+				"{\"pid\":\"g2\",\"gte\":1,\"pts\":[],\"poi\":[101143]}]},\"snc\":[]}");
+			OpenLobby();
+			LoadShippedOrigins();
+			const string Info = "UI Root/Popup/GachaShopInfoPopup/Info/";
+			var popup = UIManager.Instance.Popup<GachaShopInfoPopup>();
+
+			Tap("UI Root/Footer/CommonButtons/Widget/Gacha");
+			Tap("UI Root/View/GachaShopView/Normal/Scroll/Table/ItemPrefab-0/InfoBtn");
+			Tap(Info + "GachaShopAquirePlayers/Info/TopInfo/Data/ItemPrefab-1");
+			Tap(Info + "GachaShopProbability/Info/TopInfo/Data/ItemPrefab-1");
+			Assert.Equal("佐藤 次郎", Active(Info + "GachaShopProbability/Info/List/Scroll/Data/ItemPrefab-0/Data/ItemPrefab-0/PlayerName").GetComponent<UILabel>().text);
+
+			Press(popup, PopupResults.Close);
+			Tap("UI Root/View/GachaShopView/Normal/Scroll/Table/ItemPrefab-1/InfoBtn");
+			Assert.True(EngineLoop.RunUntil(() => popup.gameObject.activeInHierarchy));
+			Assert.Empty(Active(Info + "GachaShopProbability/Info/TopInfo/Data").GetData<List<TeamOrigin>>());
+		}
+
 		/// <summary>The shop from the footer with the products of its item tab.</summary>
 		private void OpenShop(string products)
 		{

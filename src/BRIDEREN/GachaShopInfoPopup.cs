@@ -39,6 +39,7 @@ namespace BRIDEREN
 		List<PlayerOrigin> playerOrigins;
 		Dictionary<TeamOrigin, List<PlayerPercentageData>> percentageDatas = new Dictionary<TeamOrigin, List<PlayerPercentageData>>();
 		TeamOrigin selectedTeamOrigin;
+		TeamOrigin selectedProbabilityTeamOrigin;
 
 		bool bTableReposition = false;
 
@@ -326,11 +327,11 @@ namespace BRIDEREN
 			}
 
 			List<TeamOrigin> teamOriginList = new List<TeamOrigin>(percentageDatas.Keys);
-			// There must be at least one team with a grade whose share is positive, or this
-			// indexing throws.
-			selectedTeamOrigin = teamOriginList[0];
+			// With no team whose grades have a positive share, as when there is no rate info, the
+			// list stays empty.
+			selectedProbabilityTeamOrigin = teamOriginList.Count > 0 ? teamOriginList[0] : default(TeamOrigin);
 			Find<DataHolder>("Info/GachaShopProbability/Info/TopInfo/Data").Data = teamOriginList;
-			Find<DataHolder>("Info/GachaShopProbability/Info/List/Scroll/Data").Data = GetPlayerPersentageData(selectedTeamOrigin);
+			Find<DataHolder>("Info/GachaShopProbability/Info/List/Scroll/Data").Data = GetPlayerPersentageData(selectedProbabilityTeamOrigin);
 			Find<UITable>("Info/GachaShopProbability/Info/List/Scroll/Data").repositionNow = true;
 		}
 
@@ -365,12 +366,17 @@ namespace BRIDEREN
 		/// <summary>
 		/// Returns one player's share of a grade: the grade rate divided by the number of players
 		/// of that grade across all teams, rounded to 4 decimals. For example, a 3% rate split over
-		/// 7 players is 0.428571, shown as 0.4286. The result is 0 when no player has the grade.
+		/// 7 players is 0.428571, shown as 0.4286. The result is 0 when no player has the grade or
+		/// there is no rate info.
 		/// </summary>
 		private float GetPlayerGradePersent(PlayerGrade grade)
 		{
 			float totalPercentage = 0.0f;
 			double playerPercentage = 0.0;
+			if (curInfo == null)
+			{
+				return totalPercentage;
+			}
 			switch (grade)
 			{
 				case PlayerGrade.NORMAL:
@@ -410,13 +416,13 @@ namespace BRIDEREN
 		{
 			TeamOrigin teamOrigin = (TeamOrigin)value;
 			SpriteStyles.SmallTeamLogo(UIUtils.Find<UISprite>(go, "Logo/Sprite"), teamOrigin, true);
-			UIUtils.Find<UISprite>(go, "Logo/Sprite").alpha = (selectedTeamOrigin == teamOrigin) ? 1.0f : 0.3f;
+			UIUtils.Find<UISprite>(go, "Logo/Sprite").alpha = (selectedProbabilityTeamOrigin == teamOrigin) ? 1.0f : 0.3f;
 		}
 
 		private void OnRedraw_ProbabilityTeamLogoBtn(GameObject go, object value)
 		{
 			TeamOrigin teamOrigin = (TeamOrigin)value;
-			UIUtils.Find<UISprite>(go, "Logo/Sprite").alpha = (selectedTeamOrigin == teamOrigin) ? 1.0f : 0.3f;
+			UIUtils.Find<UISprite>(go, "Logo/Sprite").alpha = (selectedProbabilityTeamOrigin == teamOrigin) ? 1.0f : 0.3f;
 		}
 
 		private void OnRender_ProbabilityGrade(GameObject go, object value)
@@ -450,11 +456,11 @@ namespace BRIDEREN
 		{
 			DataHolder holder = source as DataHolder;
 			TeamOrigin teamOrigin = (TeamOrigin)holder.Data;
-			if (selectedTeamOrigin != teamOrigin)
+			if (selectedProbabilityTeamOrigin != teamOrigin)
 			{
-				selectedTeamOrigin = teamOrigin;
+				selectedProbabilityTeamOrigin = teamOrigin;
 				Find<DataGridPanel>("Info/GachaShopProbability/Info/TopInfo/Data").Redraw(OnRedraw_ProbabilityTeamLogoBtn);
-				Find<DataHolder>("Info/GachaShopProbability/Info/List/Scroll/Data").Data = GetPlayerPersentageData(selectedTeamOrigin);
+				Find<DataHolder>("Info/GachaShopProbability/Info/List/Scroll/Data").Data = GetPlayerPersentageData(selectedProbabilityTeamOrigin);
 				Find<UITable>("Info/GachaShopProbability/Info/List/Scroll/Data").repositionNow = true;
 			}
 		}
