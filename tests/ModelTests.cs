@@ -72,6 +72,9 @@ namespace Tests
 			Assert.Equal(200, player.GetPP(LineupPosition.SS));
 			Assert.Equal(150, player.GetPP(LineupPosition.B2));
 			Assert.Equal(100, player.GetPP(LineupPosition.C));
+			// the penalty is the one of the position asked, not of the first position asked
+			Assert.Equal(0, player.GetPenaltyPP(null));
+			Assert.Equal(50, player.GetPenaltyPP(LineupPosition.B2));
 		}
 
 		private static PlayerSkillBlockSlot Block(int x, int y)

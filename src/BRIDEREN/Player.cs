@@ -91,6 +91,7 @@ namespace BRIDEREN {
 		int? limitBreakPP;
 		int? trainingPP;
 		int? penaltyPP;
+		LineupPosition? penaltyPosition;
 
 		/// <summary>
 		/// Unlock level per skill slot, indexed by slot number minus one; a grade whose
@@ -173,8 +174,7 @@ namespace BRIDEREN {
 				this.penaltyPP = Mathf.CeilToInt(total * p);
 			}
 			else {
-				// With no position the cached penalty is zero, and later calls keep that zero
-				// whatever position they pass.
+				// With no position there is no penalty.
 				this.penaltyPP = 0;
 			}
 			return (int)this.penaltyPP;
@@ -202,11 +202,12 @@ namespace BRIDEREN {
 		}
 
 		/// <summary>
-		/// Only the first call computes; later calls return the cached penalty even for a different
-		/// position.
+		/// The penalty is cached for the position it was computed for; another position computes
+		/// it again.
 		/// </summary>
 		public int GetPenaltyPP(LineupPosition? lineupPosition) {
-			if (this.penaltyPP == null) {
+			if (this.penaltyPP == null || this.penaltyPosition != lineupPosition) {
+				this.penaltyPosition = lineupPosition;
 				Calculate_PenaltyPP(lineupPosition);
 			}
 			return (int)this.penaltyPP;
