@@ -146,7 +146,7 @@ namespace BRIDEREN
 
                 SdkManager.Instance.GetIdTokenAsync((t) => {
                     SuccessLogin(SdkManager.Instance.GetLoginTypeState(), SdkManager.Instance.GetUserId(), t);
-                }, null);
+                }, FailLogin);
             }
         }
 

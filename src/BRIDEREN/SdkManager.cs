@@ -570,7 +570,7 @@ namespace BRIDEREN
                         {
                             UnityEngine.Debug.LogWarning(string.Format("Firebase uid:{0}", newUser.UserId));
                             this.successLoginCallback.Invoke(GetLoginTypeState(), newUser.UserId, token);
-                        });
+                        }, this.failLoginCallback);
                     }
                 }
                 else
@@ -1037,7 +1037,7 @@ namespace BRIDEREN
                             {
                                 UnityEngine.Debug.LogWarning(string.Format("Firebase uid:{0}", newUser.UserId));
                                 this.successLoginCallback.Invoke(GetLoginTypeState(), newUser.UserId, token);
-                            });
+                            }, this.failLoginCallback);
                         }
                     }
                     else
@@ -1241,7 +1241,7 @@ namespace BRIDEREN
                         {
                             UnityEngine.Debug.LogWarning(string.Format("Firebase uid:{0}", user.UserId));
                             linkSuccessCallback.Invoke();
-                        });
+                        }, this.failLoginCallback);
                     }
                 });
             }
@@ -1376,7 +1376,7 @@ namespace BRIDEREN
                         {
                             UnityEngine.Debug.LogWarning(string.Format("Firebase uid:{0}", user.UserId));
                             linkSuccessCallback.Invoke();
-                        });
+                        }, this.failLoginCallback);
                     }
                 });
             }
@@ -1412,7 +1412,7 @@ namespace BRIDEREN
                         {
                             UnityEngine.Debug.LogWarning(string.Format("Firebase uid:{0}", newUser.UserId));
                             this.successLoginCallback.Invoke(GetLoginTypeState(), newUser.UserId, token);
-                        });
+                        }, this.failLoginCallback);
                     }
                 });
             }
