@@ -237,6 +237,15 @@ namespace Tests
 			Assert.Empty(errors);
 		}
 
+		// The pitch view dresses a switch hitter to bat from the side opposite the pitcher's hand.
+		[Fact]
+		public void PlayMatch_ASwitchHitterBatsLeftHandedAgainstARightHandedPitcher()
+		{
+			var setting = (BRIDEREN.Ingame.Customize.Setting)typeof(IngameUtils).GetMethod("ToCustomizeSetting", BindingFlags.Static | BindingFlags.NonPublic)
+				.Invoke(null, new object[] { new PlayerOrigin { hitHand = HitHand.SWITCH }, BRIDEREN.Ingame.CustomizeCharacterType.BATTER, PitchHand.RIGHT });
+			Assert.Equal(BRIDEREN.Ingame.HandType.LEFT, setting.handType);
+		}
+
 		// ---- STAR_CHALLENGE ----
 
 		private static string Summary(long id, int round, bool ended)

@@ -82,10 +82,10 @@ namespace BRIDEREN {
 			var result = new Ingame.Customize.Setting();
 			result.type = type;
 			if(type == Ingame.CustomizeCharacterType.BATTER) {
-				// A switch hitter gets the hand type that matches the pitcher's throwing hand.
+				// A switch hitter bats from the side opposite the pitcher's throwing hand.
 				// Non-batter callers get the RIGHT default.
 				if(playerOrign.hitHand == HitHand.SWITCH)
-					result.handType = (pitchHand == PitchHand.RIGHT) ? Ingame.HandType.RIGHT : Ingame.HandType.LEFT;
+					result.handType = (pitchHand == PitchHand.RIGHT) ? Ingame.HandType.LEFT : Ingame.HandType.RIGHT;
 				else
 					result.handType = (playerOrign.hitHand == HitHand.RIGHT) ? Ingame.HandType.RIGHT : Ingame.HandType.LEFT;
 			}
